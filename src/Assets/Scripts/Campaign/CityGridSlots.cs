@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Fencing
+{
+    public class CityGridSlots : MonoBehaviour
+    {
+        public List<Transform> Slots;
+    }
+}

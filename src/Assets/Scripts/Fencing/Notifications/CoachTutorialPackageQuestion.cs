@@ -1,0 +1,24 @@
+namespace Fencing
+{
+    public class CoachTutorialPackageQuestion : CoachQuestionNotification
+    {
+        public CoachTutorialPackageQuestion(S.CoachQestionType type) : base(type)
+        {
+        }
+
+        protected override void SetData()
+        {
+            var messageEvent = DefinitionsComponent.Defs.MessageEventsById["tutorial_old_players_2_1"];
+
+            _caption = messageEvent.CaptionId;
+            _description = messageEvent.DescriptionId;
+            _buttonA = "get_present";
+            _buttonB = string.Empty;
+        }
+
+        protected override void OnButtonA()
+        {
+            BankScreen.Show(BankScreenSubType.PackageShopScreen);
+        }
+    }
+}

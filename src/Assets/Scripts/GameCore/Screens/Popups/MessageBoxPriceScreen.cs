@@ -1,0 +1,26 @@
+using PestelLib.SharedLogic.Defs;
+
+using UnityDI;
+using UnityEngine;
+using UnityEngine.UI;
+using PestelLib.Localization;
+using PestelLib.UI;
+using PestelLib.SharedLogic;
+
+namespace Fencing
+{
+	public class MessageBoxPriceScreen : MessageBoxScreen
+	{
+		protected override void CreateContext()
+		{	
+			bdw = new MessageBoxPriceContext(this);
+		}
+
+		public void SetPrice(int price, int moneyType)
+		{
+			var vm = (MessageBoxPriceContext)bdw;
+			vm.MoneyType = moneyType;
+			vm.Price = price;
+		}
+	}
+}

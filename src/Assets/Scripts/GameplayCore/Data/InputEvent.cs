@@ -1,0 +1,13 @@
+using UnityEngine;
+using S = ServerClientUtils;
+
+namespace Fencing {
+	[System.Serializable]
+	public class InputEvent {
+		public int Frame;
+		public int Order;
+
+		public InputEventType EventType;
+		public S.BattleActionSlot Slot;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Fencing
+{
+	public class BattleInputTapSlideScreen : BattleInputBaseScreen
+	{
+		public void ClickAction(int actionIndex)
+		{
+			SelectAction(actionIndex);
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using Fencing;
+
+namespace Fencing
+{
+    public class CoachPvpQuestion : CoachQuestionNotification
+    {
+        public CoachPvpQuestion(S.CoachQestionType type) : base(type)
+        {
+        }
+
+        protected override void SetData()
+        {
+            var messageEvent = DefinitionsComponent.Defs.MessageEventsById["tutorial_tournament"];
+
+            _caption = messageEvent.CaptionId;
+            _description = messageEvent.DescriptionId;
+            _buttonA = "in_fight";
+            _buttonB = "pause_continue";
+        }
+
+        protected override void OnButtonA()
+        {
+            _gui.Show<PvpScreen>();
+        }
+
+        protected override void OnButtonB()
+        {
+            _gui.Close(_msgWindow);
+        }
+    }
+}

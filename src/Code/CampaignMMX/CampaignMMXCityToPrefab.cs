@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Fencing
+{
+    [System.Serializable]
+    public class CampaignMMXCityToPrefab 
+    {
+        public string BackgroundId;
+        public GameObject Prefab;  
+    }
+}

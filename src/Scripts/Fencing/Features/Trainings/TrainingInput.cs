@@ -1,0 +1,39 @@
+using UnityEngine;
+using System;
+
+namespace Fencing
+{
+    public class TrainingInput : MonoBehaviour, IPlayerInput
+    {
+        #region IPlayerInput implementation
+        public event Action<CommonMessages.BattleActionSlot> ActionSelected;
+
+        public event Action<bool> OnBackwardPressed;
+
+        public event Action<bool> OnForwardPressed;
+
+        public event Action OnResetMovement;
+
+        public void ExecuteAction(QTESequenceElementType type)
+        {
+            if (type == QTESequenceElementType.Attack)
+            {
+                if (UnityEngine.Random.Range(0f, 1f) > 0.5f)
+                {
+                    ActionSelected(CommonMessages.BattleActionSlot.ATTACK_PRIMARY);
+                }
+                else
+                {
+                    ActionSelected(CommonMessages.BattleActionSlot.ATTACK_SECONDARY);
+                }
+            }
+            else
+            {
+                ActionSelected(CommonMessages.BattleActionSlot.BLOCK);
+            }
+        }
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using PestelLib.SharedLogic;
+
+namespace Fencing
+{
+    public class UnlockMenuNotification : FencingNotificationBase
+    {
+        private string _menuId;
+
+        public UnlockMenuNotification(string menuId)
+        {
+            _menuId = menuId;
+        }
+
+        protected override void SetData()
+        {
+            var menuBtn = DefinitionsComponent.Defs.MenuButtons.First(x => x.Id == _menuId);
+            Caption = menuBtn.Id + "_shortcut";
+            Description = menuBtn.Description;
+            _buttonA = "unlock_no";
+            _buttonB = "unlock_yes";
+        }
+
+        public override void Execute(Action onExecuted)
+        {
+            base.Execute(onExecuted);
+
+            var msgWnd = _msgWindow.GetComponent<MessageBoxRevenueScreen>();
+            var menuBtn = DefinitionsComponent.Defs.MenuButtons.FirstOrDefault(x => x.Id == _menuId);
+            var rev = new Defs.RevenueDef
+            {
+                Icon = menuBtn.Icon,
+                Description = Description,
+                LockerId = menuBtn.LockerId
+            };
+            msgWnd.SetRevenue(rev);
+        }
+
+        protected override void OnButtonB()
+        {
+            base.OnButtonB();
+
+            switch (_menuId)
+            {
+                case "Pvp":
+                    PvpScreen.Show();
+                    break;
+                case "Club":
+                    ClubScreen.Show();
+                    break;
+            }
+        }
+
+        public override object Serialize() => new S.NotificationContainer
+        {
+            CommandMenuUnlockNotification = new S.CommandMenuUnlockNotification
+            {
+                menuId = _menuId
+            }
+        };
+    }
+}

@@ -1,0 +1,12 @@
+using PestelLib.TaskQueueLib;
+
+namespace Fencing
+{
+	public class TaskTest : Task
+	{
+		public override void Run()
+		{
+			OnComplete(this);
+		}
+	}
+}

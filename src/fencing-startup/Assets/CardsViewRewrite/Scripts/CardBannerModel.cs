@@ -1,0 +1,6 @@
+namespace Fencing
+{
+	public class CardBannerModel : CardItemBaseModel
+	{
+	}
+}

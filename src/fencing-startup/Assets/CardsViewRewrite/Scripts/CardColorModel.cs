@@ -1,0 +1,7 @@
+namespace Fencing
+{
+	public class CardColorModel : CardItemBaseModel
+	{
+
+	}
+}
