@@ -71,7 +71,7 @@ namespace Fencing
         {
             get
             {
-                if (_tutorialModule.ConcentrationTutorialState == ConcentrationTutorialPassedState.PASSED)
+                if (_tutorialModule.ConcentrationTutorialState == ConcentrationTutorialPassedState.Passed)
                 {
                     if (_tutorialModule.IsMetaTutorialStepPassed(MetaTutorialNewPlayersFlags.k_WAS_TRAINING_SPLIT_SECTIONS) &&
                             !_tutorialModule.IsMetaTutorialStepPassed(MetaTutorialNewPlayersFlags.k_WAS_INSIDE_EQ))
@@ -92,7 +92,7 @@ namespace Fencing
 
         private void Awake()
         {
-            _lastSelectedEquipmentType = ItemCardType.BODY;
+            _lastSelectedEquipmentType = ItemCardType.Body;
 
             ContainerHolder.Container.BuildUp(this);
 
@@ -146,13 +146,13 @@ namespace Fencing
         {
             switch (screenEvent)
             {
-                case ScreenEvent.SHOW:
+                case ScreenEvent.Show:
                     OnShowScreen();
                     break;
-                case ScreenEvent.SHOWN:
+                case ScreenEvent.Shown:
                     _player.Customization.UpdateView();
                     break;
-                case ScreenEvent.HIDE:
+                case ScreenEvent.Hide:
                     _player.Customization.UpdateView();
                     _lastSelectedEquipmentType = (S.ItemCardType)_viewModel.Slots.SelectedIndex;
                     break;
@@ -367,11 +367,11 @@ namespace Fencing
             _viewModel.Energy  = (int)cardEffects.Energy;
             _viewModel.Attack  = (int)cardEffects.Attack;
             _viewModel.Protection = (int)cardEffects.Protection;
-            _viewModel.HeadBonus = cardEffects.SchoolBonuses[S.ItemCardType.HEAD];
-            _viewModel.BodyBonus = cardEffects.SchoolBonuses[S.ItemCardType.BODY];
-            _viewModel.LegsBonus = cardEffects.SchoolBonuses[S.ItemCardType.LEGS];
-            _viewModel.WeaponBonus = cardEffects.SchoolBonuses[S.ItemCardType.WEAPON];
-            _viewModel.BannerBonus = cardEffects.SchoolBonuses[S.ItemCardType.BANNER];
+            _viewModel.HeadBonus = cardEffects.SchoolBonuses[S.ItemCardType.Helmet];
+            _viewModel.BodyBonus = cardEffects.SchoolBonuses[S.ItemCardType.Body];
+            _viewModel.LegsBonus = cardEffects.SchoolBonuses[S.ItemCardType.Legs];
+            _viewModel.WeaponBonus = cardEffects.SchoolBonuses[S.ItemCardType.Weapon];
+            _viewModel.BannerBonus = cardEffects.SchoolBonuses[S.ItemCardType.Banner];
             _viewModel.SetBonus = (cardEffects.SetItemsIds != null) && !IsDeafultEquipment(cardEffects.SetItemsIds);
         }
 
@@ -470,7 +470,7 @@ namespace Fencing
 
         private void MetaTutorialEquipCard()
         {
-            if (_tutorialModule.ConcentrationTutorialState == ConcentrationTutorialPassedState.PASSED)
+            if (_tutorialModule.ConcentrationTutorialState == ConcentrationTutorialPassedState.Passed)
             {
                 if (_tutorialModule.IsMetaTutorialStepPassed(MetaTutorialNewPlayersFlags.k_WAS_TRAINING_SPLIT_SECTIONS) &&
                         (false == _tutorialModule.IsMetaTutorialStepPassed(MetaTutorialNewPlayersFlags.k_WAS_INSIDE_EQ)))
@@ -537,12 +537,12 @@ namespace Fencing
 
         private void MetaTutorialOnScreenShown()
         {
-            if (_tutorialModule.ConcentrationTutorialState == ConcentrationTutorialPassedState.PASSED)
+            if (_tutorialModule.ConcentrationTutorialState == ConcentrationTutorialPassedState.Passed)
             {
                 if (_tutorialModule.IsMetaTutorialStepPassed(MetaTutorialNewPlayersFlags.k_WAS_TRAINING_SPLIT_SECTIONS) &&
                         (false == _tutorialModule.IsMetaTutorialStepPassed(MetaTutorialNewPlayersFlags.k_WAS_INSIDE_EQ)))
                 {
-                    TrySelectCardSlot(ItemCardType.BODY);
+                    TrySelectCardSlot(ItemCardType.Body);
                     MessageBoxScreen.ShowMessageEvent(_sharedLogic.Defs.MessageEventsById["stage_1_city1_4"],
                         () => { _viewModel.isPutOnButtonHighlighted = true; });
                     _fencingStats.LogFirstEquipedByTutorial();

@@ -92,14 +92,14 @@ namespace Fencing {
 
 			_roundLogic = _gameBbMediator.RoundLogic;
 			var res = _roundLogic.GetResultCode();
-			ViewModel.Win = (res == EloRatingGameResult.PlayerWin);
+			ViewModel.Win = (res == EloRatingGameResult.Win);
 			Prepare();
 
 			int winMaterialInd;
-			if (res == EloRatingGameResult.PlayerWin) {
+			if (res == EloRatingGameResult.Win) {
 				ViewModel.WinOrLose = "result_victory";
 				winMaterialInd = 0;
-			} else if (res == EloRatingGameResult.OpponentWin) {
+			} else if (res == EloRatingGameResult.Lose) {
 				ViewModel.WinOrLose = "result_defeat";
 				winMaterialInd = 1;
 			} else {
@@ -143,7 +143,7 @@ namespace Fencing {
 
 			yield return new WaitForSeconds(1f);
 
-			if (_gameBbMediator.RoundLogic.GetResultCode() == EloRatingGameResult.PlayerWin) {
+			if (_gameBbMediator.RoundLogic.GetResultCode() == EloRatingGameResult.Win) {
 			}
 		}
 
@@ -221,10 +221,10 @@ namespace Fencing {
 
 		public void OnScreenEvent(ScreenEvent evt) {
 			switch (evt) {
-				case ScreenEvent.Appear:
+				case ScreenEvent.Show:
 					_questTimerCoroutine = StartCoroutine(QuestTimerPerSecond());
 					break;
-				case ScreenEvent.Disappear:
+				case ScreenEvent.Hide:
 					if (_questTimerCoroutine != null)
 						StopCoroutine(_questTimerCoroutine);
 					_questTimerCoroutine = null;

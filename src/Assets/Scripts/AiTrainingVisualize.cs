@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MadLevelManager;
 using S;
 using S.Provider;
 using UnityDI;

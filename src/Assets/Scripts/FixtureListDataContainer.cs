@@ -45,7 +45,7 @@ namespace Fencing
 
             _viewModel.Elements.Clear();
             _viewModel.Elements.Add(elem);
-            var isMan = _sharedLogicCore.Context.Queries.Gender == S.PlayerChar.man;
+            var isMan = _sharedLogicCore.Context.Queries.Gender == S.PlayerChar.Male;
             for (int i = 1; i < 8; i++)
             {
                 var t = _gameBbMediator.CurrentLevel.Def.Tier;

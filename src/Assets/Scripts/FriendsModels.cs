@@ -6,7 +6,6 @@ using UnityEngine;
 using S;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;
-using Purchasing.Common;
 using UI.Sources;
 using PestelLib.UI;
 namespace Fencing

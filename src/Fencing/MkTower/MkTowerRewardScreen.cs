@@ -30,7 +30,7 @@ namespace Fencing{
 
         [Dependency] private Animator _animator;
 
-        [Dependency] private SharedLogicCore _sharedLogicCore;
+        [Dependency] private PestelLib.SharedLogic.SharedLogicCore _sharedLogicCore;
 
         [Dependency] private Definitions _definitions;
         
@@ -68,9 +68,9 @@ namespace Fencing{
         {
             switch (evt)
             {
-                case ScreenEvent.WillBecameHidden:
+                case ScreenEvent.Hide:
                     break;
-                case ScreenEvent.WasShown:
+                case ScreenEvent.Show:
                     _notificationManager.ShowNotifications();
                     break;
                 case ScreenEvent.WillBecameShown:
@@ -131,7 +131,7 @@ namespace Fencing{
             _viewModel.TotalPoints = result.TotalPoints;
             _viewModel.IsLastlevel = (_sharedLogicCore.Context.MkTowerModule.TotalWins + 1) == 12;
             _result = result.Result;
-            if (result.Result == EloRatingGameResult.WIN)
+            if (result.Result == EloRatingGameResult.Win)
             {
                 _viewModel.IsWin = true;
                 _gameSessionData.TowerFightVictory = true;
@@ -157,11 +157,11 @@ namespace Fencing{
                     _viewModel.AgainButtonText = step.Price.ToString();
                 }
 
-                if (result.Result == EloRatingGameResult.LOOSE)
+                if (result.Result == EloRatingGameResult.Lose)
                 {
                     _viewModel.BattleResult = _localizationData.Get("result_defeat");
                 }
-                else if (result.Result == EloRatingGameResult.DRAW)
+                else if (result.Result == EloRatingGameResult.Draw)
                 {
                     _viewModel.BattleResult = _localizationData.Get("result_draw");
                 }
@@ -181,7 +181,7 @@ namespace Fencing{
         {
             SendPvpProcessResultCommand();
             _gui.Hide<MkTowerRewardScreen>();
-            if (_result != EloRatingGameResult.WIN)
+            if (_result != EloRatingGameResult.Win)
             {
                 _gameBbMediator.CleanUpAndExitFromBattle();
             }
@@ -228,7 +228,7 @@ namespace Fencing{
         private List<Shop.MarketOfferEntity> GetMarketOffer()
         {
             var bankCardsDefs =
-                _sharedLogicCore.Defs.BankCards.FindAll(def => def.MoneyType == MoneyType.Hard);
+                _sharedLogicCore.Defs.BankCards.FindAll(def => def.MoneyType == MoneyType.HardMoney);
             var products = _billing.GetProducts();
             return bankCardsDefs.Select(def =>
                     new Shop.MarketOfferEntity(products.First(product => product.sku == def.Id), def))

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using Boo.Lang;
+using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using JetBrains.Annotations;
 using PestelLib.Localization;
@@ -344,12 +344,12 @@ namespace Fencing
         {
             switch (evt)
             {
-                case ScreenEvent.Shown:
+                case ScreenEvent.Show:
                     {
                         ShowScreenInternal();
                         break;
                     }
-                case ScreenEvent.Hidden:
+                case ScreenEvent.Hide:
                     {
                         CompleteShopMetaTutorial();
                         break;

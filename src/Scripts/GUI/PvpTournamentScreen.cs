@@ -111,7 +111,7 @@ namespace Fencing
         [BindableMethod]
         public void GoBack()
         {
-            _Gui.Show<MainMenuScreen>(GuiScreenType.FULL_SCREEN, false, true);
+            _Gui.Show<MainMenuScreen>(GuiScreenType.Fullscreen, false, true);
         }
 
         [BindableMethod]
@@ -119,7 +119,7 @@ namespace Fencing
         {
             if (Input.GetKey(KeyCode.LeftControl))
             {
-                _commandProcessor.ExecuteCommand(new CommandTournamentProcessResults(){ OpponentUid = _gameBbMediator.CurrentOpponentUid, Result = EloRatingGameResult.WIN});
+                _commandProcessor.ExecuteCommand(new CommandTournamentProcessResults(){ OpponentUid = _gameBbMediator.CurrentOpponentUid, Result = EloRatingGameResult.Win});
             }
             else
             {

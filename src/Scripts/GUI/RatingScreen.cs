@@ -70,7 +70,7 @@ namespace Fencing
         [BindableMethod]
         public void RateInApp()
         {
-            _gui.Show<FeedbackScreen>(PestelLib.UI.GuiScreenType.POPUP, false, true);
+            _gui.Show<FeedbackScreen>(PestelLib.UI.GuiScreenType.Popup, false, true);
             PlayerPrefs.SetInt("ShowRatingRated", 1);
 
             Close();

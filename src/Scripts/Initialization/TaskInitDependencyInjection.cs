@@ -15,7 +15,6 @@ using PestelLib.Utils;
 using S;
 using PestelLib.ObjectsPool;
 using PestelLib.QualitySwitcher;
-using SmartLocalization;
 using UnityDI;
 using UnityEngine;
 using System;

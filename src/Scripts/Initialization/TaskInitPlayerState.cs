@@ -202,7 +202,7 @@ namespace Fencing
             {
                 return -1L;
             }
-            return sportsmanState.Levels.Count(x => x.EventState == EventState.EsCompleted);
+            return sportsmanState.Levels.Count(x => x.EventState == EventState.Completed);
         }
 
         private void InitSharedLogic()

@@ -181,7 +181,7 @@ namespace Fencing
         {
             switch (evt)
             {
-                case ScreenEvent.Activate:
+                case ScreenEvent.Show:
                     base.StartCoroutine(StartMetaTutorial());
                     _player.Customization.UpdateView(false);
                     UpdateLockers();
@@ -192,7 +192,7 @@ namespace Fencing
                     _fencingNotificationManager.ShowNotifications();
                     break;
 
-                case ScreenEvent.Deactivate:
+                case ScreenEvent.Hide:
                     break;
 
                 case ScreenEvent.Destroy:

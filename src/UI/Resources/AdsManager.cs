@@ -1,5 +1,4 @@
 using System;
-using External_Scripts.Ads;
 using SM.Core;
 using UnityDI;
 using UnityEngine;

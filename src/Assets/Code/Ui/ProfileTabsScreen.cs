@@ -164,13 +164,13 @@ namespace Fencing
             switch (newValue)
             {
                 case TabState.Achievements:
-                    this._gui.Show<AchievementsScreen>(GuiScreenType.Separate, useTranslateAnimation: false);
+                    this._gui.Show<AchievementsScreen>(GuiScreenType.Separate, isOverride: false);
                     break;
                 case TabState.Profile:
-                    this._gui.Show<ProfileScreen>(GuiScreenType.Separate, useTranslateAnimation: false);
+                    this._gui.Show<ProfileScreen>(GuiScreenType.Separate, isOverride: false);
                     break;
                 case TabState.Settings:
-                    this._gui.Show<SettingsScreen>(GuiScreenType.Separate, useTranslateAnimation: false);
+                    this._gui.Show<SettingsScreen>(GuiScreenType.Separate, isOverride: false);
                     break;
             }
         }
@@ -244,7 +244,7 @@ namespace Fencing
         {
             switch (evt)
             {
-                case ScreenEvent.BecomingVisible:
+                case ScreenEvent.Show:
                     this.UpdateAchievementsIndicatioState();
                     break;
 

@@ -4,7 +4,6 @@ using DarkTonic.MasterAudio;
 using GoodScripts.GUI;
 using GoodScripts.UI;
 using PestelLib.SharedLogic.Defs;
-using UniRx;
 using UiData;
 using UiScriptData.Operations;
 using UnityDI;
@@ -50,7 +49,7 @@ namespace Fencing
         {
             switch (evt)
             {
-                case PestelLib.UI.ScreenEvent.Shown:
+                case PestelLib.UI.ScreenEvent.Show:
                     StartCoroutine(Hide(4f));
                     break;
             }

@@ -338,7 +338,7 @@ namespace Fencing
             {
                 bool locked = 
                     string.IsNullOrEmpty(tierDef.BlockerId) 
-                    || _sharedLogicCore.Context.CampaignModule.GetLevelState(tierDef.BlockerId).EventState == EventState.Complete;
+                    || _sharedLogicCore.Context.CampaignModule.GetLevelState(tierDef.BlockerId).EventState == EventState.Completed;
 
                 if (!locked && lastLocked)
                 {

@@ -251,17 +251,17 @@ namespace Fencing
                 CommandMkTowerNotification command = noficationContainer.CommandMkTowerNotification;
                 switch (command.TowerMessage)
                 {
-                    case TowerMessage.FirstTimeFinished:
+                    case TowerMessage.TowerFirstTimeFinishedId:
                         notification = new MkTowerNotificationFirstTimeFinished(
                             command.TowerMessage, command.MkTowerMode);
                         break;
-                    case TowerMessage.Failed:
+                    case TowerMessage.TowerFailedId:
                         notification = new MkTowerNotificationFailed(command.TowerMessage);
                         break;
-                    case TowerMessage.Close:
+                    case TowerMessage.TowerClosedId:
                         notification = new MkTowerNotificationClose(command.TowerMessage);
                         break;
-                    case TowerMessage.FirstTimeEntered:
+                    case TowerMessage.TowerFirstTimeEnteredId:
                         notification = new MkTowerNotificationFirstTimeEntered(command.TowerMessage);
                         break;
                     default:

@@ -36,8 +36,8 @@ namespace Fencing
 		{
 			get
 			{
-				var realGender = _sportsmanConstructor.Gender == S.PlayerChar.male || _sportsmanConstructor.Gender == S.PlayerChar.child
-					? S.PlayerChar.male
+				var realGender = _sportsmanConstructor.Gender == S.PlayerChar.Male || _sportsmanConstructor.Gender == S.PlayerChar.child
+					? S.PlayerChar.Male
 					: _sportsmanConstructor.Gender;
 				var path = "Customization/" + realGender + "/";
 				return path;
@@ -144,7 +144,7 @@ namespace Fencing
 			};
 
 			var color = GetColorById(card.Color);
-			var id = _sportsmanConstructor.Gender == S.PlayerChar.male || _sportsmanConstructor.Gender == S.PlayerChar.child
+			var id = _sportsmanConstructor.Gender == S.PlayerChar.Male || _sportsmanConstructor.Gender == S.PlayerChar.child
 				? card.CustomizationIdMan
 				: card.CustomizationIdWoman;
 			var materialName = MaterialNameById(card.Type, id);

@@ -34,7 +34,7 @@ namespace Fencing
 
 		protected string CustomizationPath
 		{
-			get { return _gender == S.PlayerChar.male || _gender == S.PlayerChar.child ? "Customization/Man/" : "Customization/Woman/"; }
+			get { return _gender == S.PlayerChar.Male || _gender == S.PlayerChar.child ? "Customization/Man/" : "Customization/Woman/"; }
 		}
 
 		public void Initialize()
@@ -129,7 +129,7 @@ namespace Fencing
 				Item = card
 			};
 			var color = GetColorById(card.Color);
-			var id = _gender == S.PlayerChar.male || _gender == S.PlayerChar.child ? card.CustomizationIdMan : card.CustomizationIdWoman;
+			var id = _gender == S.PlayerChar.Male || _gender == S.PlayerChar.child ? card.CustomizationIdMan : card.CustomizationIdWoman;
 			var materialName = MaterialNameById(card.Type, id);
 			if (materialName != null)
 			{

@@ -18,7 +18,6 @@ using PestelLib.Utils;
 using UiData;
 using UnityDI;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 namespace Fencing
@@ -343,7 +342,7 @@ namespace Fencing
         {
             switch (evt)
             {
-                case ScreenEvent.AfterShow:
+                case ScreenEvent.Show:
                     _updateTokens = false;
                     _fencingNotificationManager.ShowingNotificationsCompleted += ShowingNotificationsCompleted;
                     _fencingNotificationManager.ShowNotifications();
@@ -364,7 +363,7 @@ namespace Fencing
                     _updateTokens = false;
                     _fencingNotificationManager.ShowingNotificationsCompleted += ShowingNotificationsCompleted;
                     break;
-                case ScreenEvent.AfterHideRestore:
+                case ScreenEvent.Hide:
                     StopCoroutine(UpdateTockensCount());
                     _sharedLogicCore.Context.MkTowerModule.TowerCompleted -= TowerCompleted;
                     _updateTokens = false;

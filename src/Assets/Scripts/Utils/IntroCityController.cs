@@ -4,11 +4,11 @@ using S;
 using DarkTonic.MasterAudio;
 using SM.B2;
 using Lordara.BackendServer.Infrastructure;
-using LordaraLib.Localization;
-using LordaraLib.SharedLogic;
-using LordaraLib.SharedLogic.Defs;
-using LordaraLib.SharedLogic.Modules;
-using LordaraLib.SharedLogicClient;
+using PestelLib.Localization;
+using PestelLib.SharedLogic;
+using PestelLib.SharedLogic.Defs;
+using PestelLib.SharedLogic.Modules;
+using PestelLib.SharedLogicClient;
 using UnityEngine;
 using UnityDI;
 
@@ -117,7 +117,7 @@ public class IntroCityController : MonoBehaviour
             _lastCity.transform.parent = _lastCityLoc;
             _lastCity.transform.localPosition = Vector3.zero;
             _lastCity.transform.localRotation = _firstCity.transform.localRotation;
-            LordaraLib.Utils.LayerUtils.ChangeLayersRecursively(_lastCity, gameObject.layer);
+            PestelLib.Utils.LayerUtils.ChangeLayersRecursively(_lastCity, gameObject.layer);
         }
 
         _pveScreen.OverrideCityName(firstStoryTier);

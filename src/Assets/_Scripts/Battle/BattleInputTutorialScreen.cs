@@ -28,9 +28,9 @@ namespace Fencing
 				{
 					if (_gameMediator.IsEventType(CampaignEventType.Tutorial_Meata_Battle))
 					{
-						if (action.Def.ActionType == BattleActionType.GoForAttack)
+						if (action.Def.Type == BattleActionType.GoForAttack)
 						{
-							BattleActionDef itsActiont = tutorialInfo.ActionsDatabase.GetActionByType(BattleActionType.ItsAttack);
+							PestelLib.SharedLogic.Defs.BattleActionDef itsActiont = tutorialInfo.ActionsDatabase.GetActionByType(BattleActionType.ItsAttack);
 							if (itsActiont != null)
 							{
 								var player = _gameMediator.Bb.GetPlayer();

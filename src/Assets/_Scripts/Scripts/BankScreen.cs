@@ -46,7 +46,7 @@ namespace Fencing
 		{
 			if (show && !isShowed)
 			{
-				Gui.Show<T>(GuiScreenType.ModalDialog, warnIfAlreadyVisible: false);
+				Gui.Show<T>(GuiScreenType.ModalDialog, isOverride: false);
 			}
 			else if (!show && isShowed)
 			{
@@ -177,7 +177,7 @@ namespace Fencing
 		{
 			switch (evt)
 			{
-				case ScreenEvent.Shown:
+				case ScreenEvent.Show:
 					if (AfterShowingSwithToMoney)
 					{
 						SwitchToMoneyShopScreen();
@@ -195,7 +195,7 @@ namespace Fencing
 					TryToStartMetaTutorial();
 					break;
 
-				case ScreenEvent.Hidden:
+				case ScreenEvent.Hide:
 					SetSubScreenActive(money: false, package: false, cards: false);
 					break;
 

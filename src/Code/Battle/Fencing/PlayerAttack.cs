@@ -347,7 +347,7 @@ namespace Fencing
             if (action == null)
                 return false;
 
-            if (CounterAttackAllowed && input == BattleActionSlot.ATTACK && _animEventDispatcher.AnimTag == "Parry")
+            if (CounterAttackAllowed && input == BattleActionSlot.Attack && _animEventDispatcher.AnimTag == "Parry")
             {
                 if (CurSabreState != SabreState.NULL)
                 {
@@ -422,7 +422,7 @@ namespace Fencing
             else
             {
                 string str;
-                if (action.Def.Slot == BattleActionSlot.DEFENCE)
+                if (action.Def.Slot == BattleActionSlot.Defence)
                 {
                     str = "Parry";
                 }
@@ -640,7 +640,7 @@ namespace Fencing
             {
                 CurrentActionData.OnBlockSuccessfull();
                 OnCanCounterAttack();
-                TryExecuteAction(BattleActionSlot.ATTACK);
+                TryExecuteAction(BattleActionSlot.Attack);
             }
         }
 

@@ -24,12 +24,12 @@ namespace Fencing {
 
 
 			if (playerAttack.CurSabreState != PlayerAttack.SabreState.DEFENDING) {
-				if (action.Def.Subset == BattleActionSubset.DEFENCE) {
+				if (action.Def.Subset == BattleActionSubset.Defence) {
 					SubscribeOnBlockEvents();
 
 					return;
 				}
-				if (action.Def.Subset == BattleActionSubset.ATTACK) {
+				if (action.Def.Subset == BattleActionSubset.Attack) {
 					SubscribeOnAttackEvents();
 
 					return;

@@ -196,10 +196,10 @@ namespace Fencing
 		{
 			switch (screenEvent)
 			{
-				case ScreenEvent.OnShow:
+				case ScreenEvent.Show:
 					OnScreenShown();
 					break;
-				case ScreenEvent.OnHide:
+				case ScreenEvent.Hide:
 					PopupClosed();
 					break;
 				case ScreenEvent.OnHideWithoutAnimation:

@@ -33,12 +33,12 @@ namespace Fencing.Shop
         
         private List<BankCardsDef> SoftOffer()
         {
-            return new List<BankCardsDef>(_sharedLogicCore.Defs.BankCards.FindAll((def)=>def.MoneyType == MoneyType.Soft));
+            return new List<BankCardsDef>(_sharedLogicCore.Defs.BankCards.FindAll((def)=>def.MoneyType == MoneyType.SoftMoney));
         }
 
         private List<MarketOfferEntity> GetMarketOffer()
         {
-            var hardOffer = _sharedLogicCore.Defs.BankCards.FindAll((def)=>def.MoneyType == MoneyType.Hard);
+            var hardOffer = _sharedLogicCore.Defs.BankCards.FindAll((def)=>def.MoneyType == MoneyType.HardMoney);
             var products = _billing.GetProducts();
                     
             return hardOffer.Select((def) =>

@@ -4,7 +4,7 @@ using PestelLib.SharedLogic.Utils;
 using PestelLib.SharedLogicClient;
 using UnityDI;
 using UnityEngine;
-using S = ServerClientUtils;
+using S;
 
 namespace Fencing {
 	public class Player : Sportsman {
@@ -24,8 +24,8 @@ namespace Fencing {
 			ViewModel.Name = _sharedLogicCore.Context.PlayerIdentity.PlayerName ?? "Player";
 			_sharedLogicCore.Context.StyleModule.OnStyleChanged += UpdateOpenedActions;
 
-			if (GetGender() == S.PlayerChar.Dude2) {
-				SetGender(S.PlayerChar.Dude);
+			if (GetGender() == S.PlayerChar.Female) {
+				SetGender(S.PlayerChar.Male);
 			}
 			OverrideStyle(_sharedLogicCore.Context.StyleModule.CurrentStyleId);
 

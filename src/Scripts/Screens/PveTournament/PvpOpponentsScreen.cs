@@ -334,7 +334,7 @@ namespace Fencing
         {
             switch (evt)
             {
-                case ScreenEvent.Open:
+                case ScreenEvent.Show:
                     if (!_sharedLogicCore.Context.TutorialModule.IsStepPassed(TutorialFlags.Started) &&
                         !FacebookWrapper.IsLoggedIn)
                     {

@@ -230,7 +230,7 @@ namespace Fencing
 
         private void SportsmanOnOnChangeCharacter()
         {
-            if (Gender == PlayerChar.female) return;
+            if (Gender == PlayerChar.Female) return;
             InstantiateCharacter(CharPrefabName);
         }
 

@@ -45,7 +45,7 @@ namespace Fencing
 
         private void LoadVsScreen()
         {
-            _loadingScreen = _gui.Show<RepertuarScreenTemp>(GuiScreenType.GameScreen, autoClose: false, usePopupManager: false);
+            _loadingScreen = _gui.Show<RepertuarScreenTemp>(GuiScreenType.GameScreen, isOverride: false, shouldOverrideIfAlreadyOpened: false);
         }
 
         private IEnumerator LoadScene(string sceneName, bool isAutoClose, bool useVsScreen)

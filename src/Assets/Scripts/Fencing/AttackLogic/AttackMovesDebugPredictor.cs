@@ -59,7 +59,7 @@ namespace Fencing
 
             _realData = new S.MoveRecordData();
 
-            var dataBase = _playerConstructor.Gender == S.PlayerChar.MALE ? _animationsData.ManRecords : _animationsData.WomanRecords;
+            var dataBase = _playerConstructor.Gender == S.PlayerChar.Male ? _animationsData.ManRecords : _animationsData.WomanRecords;
             var foundData = new List<S.MoveRecordData>();
             var currentAnim = _playerConstructor.AnimEventDispatcher.AnimId;
 
@@ -77,7 +77,7 @@ namespace Fencing
             var stepBlendValue = _playerConstructor.Animator.GetFloat("StepDist");
             if (foundData.Count > 1)
             {
-                if (currentAnim == S.AnimationId.STEP_FORWARD || currentAnim == S.AnimationId.STEP_BACK)
+                if (currentAnim == S.AnimationId.STEP_FORWARD || currentAnim == S.AnimationId.StepBack)
                 {
                     foundData.Sort((a, b) =>
                     {

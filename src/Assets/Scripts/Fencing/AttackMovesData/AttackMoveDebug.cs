@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PestelLib.UniGif.MiniGIF;
 using UnityEngine;
 
 namespace Fencing.AttackMovesData

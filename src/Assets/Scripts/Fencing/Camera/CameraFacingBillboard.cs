@@ -1,4 +1,4 @@
-using LordaraLib.TaskQueueLib;
+using PestelLib.TaskQueueLib;
 using UnityDI;
 using UnityEngine;
 

@@ -44,7 +44,7 @@ namespace Fencing
                 _currentWeapon.transform.SetParent(_slot, false);
                 _currentWeapon.transform.localPosition = Vector3.zero;
                 _currentWeapon.transform.localRotation = Quaternion.identity;
-                LordaraLib.Utils.LayerUtils.ChangeLayersRecursively(_currentWeapon, _slot.gameObject.layer);
+                PestelLib.Utils.LayerUtils.ChangeLayersRecursively(_currentWeapon, _slot.gameObject.layer);
 
                 //add collider
                 var col = Instantiate(_weaponCollider);

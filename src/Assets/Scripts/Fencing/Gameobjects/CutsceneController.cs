@@ -7,7 +7,6 @@ using UI.UI_Core;
 using UI.UI_Core.Actors;
 using UnityDI;
 using UnityEngine;
-using UnityToolbag;
 using Vector3 = UnityEngine.Vector3;
 
 namespace Fencing
@@ -91,7 +90,7 @@ namespace Fencing
 
             List<string> possibleAnims = new List<string>();
 
-            string gendered = _player.GetGender() == S.PlayerChar.Man ? "M_" : "F_";
+            string gendered = _player.GetGender() == S.PlayerChar.Male ? "M_" : "F_";
             string gender = gendered + curAnim;
             int count = 1;
             while (true)
@@ -165,7 +164,7 @@ namespace Fencing
             }
 
             switch (_gameMediator.CurrentLevel.Def.CampaignSection) {
-                case S.CampaignSection.PVP:
+                case S.CampaignSection.Pvp:
                     _resultScreen = _gui.Show<RewardPVPScreen>(PestelLib.UI.GuiScreenType.Battle);
                     break;
                 case S.CampaignSection.MkTower:

@@ -34,7 +34,7 @@ namespace Assets.Scripts.Fencing.Initialization
 
         private void OnFailedRequest(Response response, Exception exception)
         {
-            Debug.LogWarning ("TaskInitRequestQueue: " + JsonConvert.SerializeObject (response) + " " + JsonConvert.SerializeObject (exception));
+            UnityEngine.Debug.LogWarning ("TaskInitRequestQueue: " + JsonConvert.SerializeObject (response) + " " + JsonConvert.SerializeObject (exception));
             if (response == null)
             {
                 ShowNoResponse(exception);

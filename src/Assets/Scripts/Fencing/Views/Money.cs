@@ -1,5 +1,5 @@
-using LordaraLib.SharedLogic;
-using LordaraLib.SharedLogic.Modules;
+using PestelLib.SharedLogic;
+using PestelLib.SharedLogic.Modules;
 using UnityDI;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using System.Collections;
-using LordaraLib.SharedLogic;
+using PestelLib.SharedLogic;
 using S;
 using UnityDI;
 using UnityEngine;

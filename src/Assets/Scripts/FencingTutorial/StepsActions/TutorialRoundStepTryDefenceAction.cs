@@ -1,4 +1,4 @@
-using S = FencingSerialization;
+using S;
 
 namespace Fencing
 {

@@ -4,7 +4,7 @@ using UnityDI;
 
 using PestelLib.Utils;
 
-using S = FencingSerialization;
+using S;
 
 namespace Fencing
 {

@@ -2,7 +2,7 @@ using System.Linq;
 
 using UnityDI;
 
-using S = FencingSerialization;
+using S;
 
 namespace Fencing
 {

@@ -8,7 +8,7 @@ using DG.Tweening;
 
 using PestelLib.Utils;
 
-using S = FencingSerialization;
+using S;
 
 namespace Fencing
 {

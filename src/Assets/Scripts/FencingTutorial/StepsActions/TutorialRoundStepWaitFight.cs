@@ -6,7 +6,7 @@ using UnityEngine;
 
 using PestelLib.Utils;
 
-using S = FencingSerialization;
+using S;
 
 namespace Fencing
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using PestelLib.SharedLogicClient;
 using UnityDI;
 using UnityEngine;
-using S = ServerClientUtils;
+using S;
 using PestelLib.SharedLogic.Defs;
 
 namespace Fencing {
@@ -12,7 +12,7 @@ namespace Fencing {
 
 		public S.PlayerChar Gender {
 			get {
-				return State.Character == S.PlayerChar.Dude2 ? S.PlayerChar.Dude : State.Character;
+				return State.Character == S.PlayerChar.Female ? S.PlayerChar.Male : State.Character;
 			}
 		}
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityDI;
 using UnityEngine;
-using S = ServerClientUtils;
+using S;
 
 namespace Fencing {
 	public class MovesAnimationDataDispatcher : MonoBehaviour {
@@ -66,7 +66,7 @@ namespace Fencing {
 		}
 
 		public S.MoveRecordData GetMoveData(S.BattleActionType actionType) {
-			List<S.MoveRecordData> records = _sportsmanConstructor.Gender == S.PlayerChar.Dude ? _animationData.Data.ManRecords : _animationData.Data.WomanRecords;
+			List<S.MoveRecordData> records = _sportsmanConstructor.Gender == S.PlayerChar.Male ? _animationData.Data.ManRecords : _animationData.Data.WomanRecords;
 			List<S.MoveRecordData> candidates = new List<S.MoveRecordData>();
 
 			var fromAnimId = _sportsmanConstructor.AnimEventDispatcher.AnimId;

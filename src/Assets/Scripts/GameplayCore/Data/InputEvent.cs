@@ -1,5 +1,5 @@
 using UnityEngine;
-using S = ServerClientUtils;
+using S;
 
 namespace Fencing {
 	[System.Serializable]

@@ -370,11 +370,11 @@ namespace Fencing
         {
             switch (evt)
             {
-                case ScreenEvent.AfterHide:
+                case ScreenEvent.Hide:
                     OnHideInternal();
                     break;
 
-                case ScreenEvent.AfterShow:
+                case ScreenEvent.Show:
                     OnShowInternal();
                     break;
             }

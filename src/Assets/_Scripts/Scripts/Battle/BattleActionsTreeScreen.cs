@@ -34,7 +34,7 @@ namespace Fencing
 		public override void GoBack()
 		{
 			// actions tree not a root screen, it should never be with reset (first will shown Repertuar Screen, on actions tree back)
-			_Gui.Show<RepertuarScreen>(PestelLib.UI.GuiScreenType.MainMenuScreen, resetCachedHierarchyScreens: false);
+			_Gui.Show<RepertuarScreen>(PestelLib.UI.GuiScreenType.MainMenuScreen, isOverride: false);
 		}
 
 		[BindableMethod]

@@ -2,7 +2,7 @@ using System;
 using PestelLib.SharedLogic.Utils;
 using PestelLib.UI;
 using PestelLib.Utils.ClientConfig;
-using S = PestelLib.ServerShared;
+using S;
 using UnityDI;
 using UnityEngine;
 

@@ -6,7 +6,7 @@ using PestelLib.SharedLogic.Defs;
 using PestelLib.SharedLogicBase;
 using PestelLib.SharedLogicClient;
 using PestelLib.SharedLogicClient.SharedLogicExtensions;
-using S = PestelLib.ServerShared;
+using S;
 using SM.Core;
 using UnityDI;
 
@@ -129,7 +129,7 @@ namespace Fencing
         {
             ++Player.TotalBattleHits;
             ++Player.Hits;
-            Log.AddData(battleAction, battleAction, S.EloRatingGameResult.player1, RoundIdx);
+            Log.AddData(battleAction, battleAction, S.EloRatingGameResult.Win, RoundIdx);
             HitsOnChange();
         }
 
@@ -137,7 +137,7 @@ namespace Fencing
         {
             ++Opponent.TotalBattleHits;
             ++Opponent.Hits;
-            Log.AddData(battleAction, battleAction, S.EloRatingGameResult.player2, this.RoundIdx);
+            Log.AddData(battleAction, battleAction, S.EloRatingGameResult.Lose, this.RoundIdx);
             HitsOnChange();
         }
 
@@ -212,12 +212,12 @@ namespace Fencing
         {
             if (Player.Points > Opponent.Points)
             {
-                return S.EloRatingGameResult.player1;
+                return S.EloRatingGameResult.Win;
             }
 
             if (Player.Points < Opponent.Points)
             {
-                return S.EloRatingGameResult.player2;
+                return S.EloRatingGameResult.Lose;
             }
 
             return S.EloRatingGameResult.Draw;
@@ -263,12 +263,12 @@ namespace Fencing
         {
             switch (result)
             {
-                case S.EloRatingGameResult.player1:
+                case S.EloRatingGameResult.Win:
                     AddPlayerHit(null);
                     Player.Points = MaxPoints;
                     break;
 
-                case S.EloRatingGameResult.player2:
+                case S.EloRatingGameResult.Lose:
                     AddOpponentHit(null);
                     Opponent.Points = MaxPoints;
                     break;

@@ -1,4 +1,4 @@
-using S = PestelLib.ServerShared;
+using S;
 using UnityDI;
 using UnityEngine;
 

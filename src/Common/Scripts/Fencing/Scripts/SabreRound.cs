@@ -30,7 +30,7 @@ namespace Fencing
 
         private BattleEffectsController _battleEffectsController;
 
-        public SabreRound(PestelLib.ServerShared.CampaignEventType battleMode) : base(battleMode)
+        public SabreRound(S.CampaignEventType battleMode) : base(battleMode)
         {
             ContainerHolder.Container.BuildUp(this);
             MovesInteractionRules = new MovesInteractionRulesSaber();

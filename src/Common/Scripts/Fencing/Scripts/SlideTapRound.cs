@@ -2,7 +2,7 @@ using PestelLib.Log;
 using PestelLib.UI;
 using PestelLib.Utils.ClientConfig;
 using PestelLib.Utils.Scripts.MecanimTransitionStorage;
-using S = PestelLib.ServerShared;
+using S;
 using UnityDI;
 using UnityEngine;
 

@@ -309,10 +309,10 @@ namespace Fencing
             foreach (var itemCardDef in standartItems)
             {
                 _commandProcessor.ExecuteCommand(
-                    new CommandEquipCardWithoutOwning { itemCardState = new ItemCardState {Id = itemCardDef.Id, Quantity = 1} }, null);
+                    new S.CommandEquipCardWithoutOwning { itemCardState = new S.ItemCardState {Id = itemCardDef.Id, Quantity = 1} }, null);
                 
             }
-            _commandProcessor.ExecuteCommand(new CommandRegistration
+            _commandProcessor.ExecuteCommand(new S.CommandRegistration
                 {Name = _localization.Get("default_player_name"), Country = "zentano"}, null);
         }
 
@@ -469,13 +469,13 @@ namespace Fencing
             if (RoundLogic.GetResultCode() == S.EloRatingGameResult.Win && cutsceneController != null)
             {
                 if(CurrentLevel.Def.Id == "test1")
-                    _commandProcessor.ExecuteCommand(new CommandSetNewPlayerMetaTutorialStepPassed { flag = S.MetaTutorialNewPlayersFlags.EquipFacemask}, null);
+                    _commandProcessor.ExecuteCommand(new S.CommandSetNewPlayerMetaTutorialStepPassed { flag = S.MetaTutorialNewPlayersFlags.EquipFacemask}, null);
                 if (CurrentLevel.Def.Id == "test2")
-                    _commandProcessor.ExecuteCommand(new CommandSetNewPlayerMetaTutorialStepPassed {flag = S.MetaTutorialNewPlayersFlags.EquipEpee}, null);
+                    _commandProcessor.ExecuteCommand(new S.CommandSetNewPlayerMetaTutorialStepPassed {flag = S.MetaTutorialNewPlayersFlags.EquipEpee}, null);
                 if (CurrentLevel.Def.Id == "test3")
-                    _commandProcessor.ExecuteCommand(new CommandSetNewPlayerMetaTutorialStepPassed {flag = S.MetaTutorialNewPlayersFlags.EquipClassicSabre}, null);
+                    _commandProcessor.ExecuteCommand(new S.CommandSetNewPlayerMetaTutorialStepPassed {flag = S.MetaTutorialNewPlayersFlags.EquipClassicSabre}, null);
                 if (CurrentLevel.Def.Id == "test4")
-                    _commandProcessor.ExecuteCommand(new CommandSetNewPlayerMetaTutorialStepPassed {flag = S.MetaTutorialNewPlayersFlags.ChooseStyle}, null);
+                    _commandProcessor.ExecuteCommand(new S.CommandSetNewPlayerMetaTutorialStepPassed {flag = S.MetaTutorialNewPlayersFlags.ChooseStyle}, null);
                 cutsceneController.Play();
             }
 
@@ -742,7 +742,7 @@ namespace Fencing
             CurrentGameMode = GameMode.BasicTutorial;
 
             SetBattleMode(S.CampaignEventType.TutorialFirstBattle);
-            _opponent.SetGender(S.PlayerChar.Mm);
+            _opponent.SetGender(S.PlayerChar.Male);
             _opponent.ViewModel.Name = AINames.Localize(CurrentLevel.Def.SportsmanName, _sharedLogicCore.Context.PlayerIdentity.HomeCountry);
             _opponent.SetBehaviourById(CurrentLevel.Def.AiBehaviourPreset);
             _opponent.GetComponent<SportsmanCustomizationAI>().UpdateView(true);
@@ -758,7 +758,7 @@ namespace Fencing
             CurrentLevelId = "tutorial_fight_combined";
             CurrentGameMode = GameMode.BasicTutorial;
             SetBattleMode(S.CampaignEventType.TutorialFightBasics);
-            _opponent.SetGender(S.PlayerChar.Mm);
+            _opponent.SetGender(S.PlayerChar.Male);
             _opponent.ViewModel.Name = AINames.Localize(CurrentLevel.Def.SportsmanName, _sharedLogicCore.Context.PlayerIdentity.HomeCountry);
             _opponent.SetBehaviourById(CurrentLevel.Def.AiBehaviourPreset);
             _opponent.GetComponent<SportsmanCustomizationAI>().UpdateView(true);
@@ -778,7 +778,7 @@ namespace Fencing
             CurrentLevelId = scene;
             CurrentGameMode = GameMode.FeatureTutorial;
             SetBattleMode(_sharedLogicCore.Defs.LevelDefs.First(x => x.Id == scene).EventType);
-            _opponent.SetGender(S.PlayerChar.Mm);
+            _opponent.SetGender(S.PlayerChar.Male);
             _opponent.ViewModel.Name = AINames.Localize(CurrentLevel.Def.SportsmanName, _sharedLogicCore.Context.PlayerIdentity.HomeCountry);
             _opponent.SetBehaviourById(CurrentLevel.Def.AiBehaviourPreset);
             _opponent.GetComponent<SportsmanCustomizationAI>().UpdateView(true);
@@ -799,7 +799,7 @@ namespace Fencing
             CurrentLevelId = scene;
             CurrentGameMode = GameMode.LearnAction;
             SetBattleMode(_sharedLogicCore.Defs.LevelDefs.First(x => x.Id == scene).EventType);
-            _opponent.SetGender(S.PlayerChar.Mm);
+            _opponent.SetGender(S.PlayerChar.Male);
             _opponent.ViewModel.Name = AINames.Localize(CurrentLevel.Def.SportsmanName, _sharedLogicCore.Context.PlayerIdentity.HomeCountry);
             _opponent.SetBehaviourById(CurrentLevel.Def.AiBehaviourPreset);
             _opponent.GetComponent<SportsmanCustomizationAI>().UpdateView(true);
@@ -812,7 +812,7 @@ namespace Fencing
         public void StartFakePvP()
         {
             SetBattleMode(S.CampaignEventType.Standard);
-            _opponent.SetGender(S.PlayerChar.Mm);
+            _opponent.SetGender(S.PlayerChar.Male);
             _opponent.ViewModel.Name = CurrentLevel.Def.SportsmanName;
             _opponent.SetBehaviourById(CurrentLevel.Def.AiBehaviourPreset);
             _opponent.GetComponent<SportsmanCustomizationAI>().UpdateView(true);
@@ -1008,7 +1008,7 @@ namespace Fencing
             OnFirstBattleTutorialDone();
             _gui.Show<MainMenuScreen>(GuiScreenType.SemiModalNotCloseable);
 
-            _commandProcessor.ExecuteCommand(new CommandTutorInfoPassed {Flag = S.TutorialFlags.OldMenuTutorialDone}, null);
+            _commandProcessor.ExecuteCommand(new S.CommandTutorInfoPassed {Flag = S.TutorialFlags.OldMenuTutorialDone}, null);
         }
 
         private void OnApplicationPause(bool pauseStatus)

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using LordaraLib.UI;
+using PestelLib.UI;
 using UnityDI;
 using UnityEngine;
 

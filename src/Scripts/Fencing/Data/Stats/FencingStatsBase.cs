@@ -2,7 +2,7 @@ using UnityDI;
 using PestelLib.SharedLogic;
 using PestelLib.Utils;
 using System.Collections.Generic;
-using S = CommonMessages;
+using S;
 using FacebookIntegration;
 using PestelLib.SharedLogic.Modules;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using Mycom.Tracker.Unity;
 using System.Collections.Generic;
-using S = CommonMessages;
+using S;
 using PestelLib.Localization;
 using PestelLib.SharedLogic.Defs;
 

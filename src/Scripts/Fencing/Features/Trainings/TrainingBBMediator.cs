@@ -5,7 +5,7 @@ using PestelLib.UI;
 using UnityDI;
 using UnityEngine;
 using System;
-using CommonMessages;
+using S;
 
 namespace Fencing
 {
@@ -27,7 +27,7 @@ namespace Fencing
 
         private TrainingData _currentTrainingData;
 
-        public void SetActionToTrain(CommonMessages.BattleActionType _actionType)
+        public void SetActionToTrain(S.BattleActionType _actionType)
         {
             _currentTrainingData = new TrainingData(_actionType);
         }

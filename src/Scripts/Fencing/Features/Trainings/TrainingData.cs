@@ -1,5 +1,5 @@
 using UnityDI;
-using CommonMessages;
+using S;
 using System;
 using UnityEngine;
 

@@ -6,7 +6,7 @@ namespace Fencing
     public class TrainingInput : MonoBehaviour, IPlayerInput
     {
         #region IPlayerInput implementation
-        public event Action<CommonMessages.BattleActionSlot> ActionSelected;
+        public event Action<S.BattleActionSlot> ActionSelected;
 
         public event Action<bool> OnBackwardPressed;
 
@@ -20,16 +20,16 @@ namespace Fencing
             {
                 if (UnityEngine.Random.Range(0f, 1f) > 0.5f)
                 {
-                    ActionSelected(CommonMessages.BattleActionSlot.ATTACK_PRIMARY);
+                    ActionSelected(S.BattleActionSlot.ATTACK_PRIMARY);
                 }
                 else
                 {
-                    ActionSelected(CommonMessages.BattleActionSlot.ATTACK_SECONDARY);
+                    ActionSelected(S.BattleActionSlot.ATTACK_SECONDARY);
                 }
             }
             else
             {
-                ActionSelected(CommonMessages.BattleActionSlot.BLOCK);
+                ActionSelected(S.BattleActionSlot.BLOCK);
             }
         }
 

@@ -4,7 +4,7 @@ using PestelLib.SharedLogic;
 using PestelLib.SharedLogicClient;
 using PestelLib.UI;
 using PestelLib.Utils;
-using S = CommonMessages;
+using S;
 using UnityDI;
 using UnityEngine;
 

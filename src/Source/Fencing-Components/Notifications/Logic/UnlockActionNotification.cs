@@ -12,7 +12,7 @@ namespace Fencing
         private string _slot;
         private string _name;
 
-        public UnlockActionNotification(Defs.BattleActionDef action)
+        public UnlockActionNotification(PestelLib.SharedLogic.Defs.BattleActionDef action)
         {
             ContainerHolder.Container.BuildUp(this);
             switch (action.Slot)
@@ -50,7 +50,7 @@ namespace Fencing
         {
             base.OnButtonA();
             _opponentCustomization.gameObject.ChangeLayersRecursively("Hidden");
-            _gui.Show<StylesGroupsScreen>(GuiScreenType.SCREEN);
+            _gui.Show<StylesGroupsScreen>(PestelLib.UI.GuiScreenType.Screen);
         }
 
         public override object Serialize() => new S.NotificationContainer

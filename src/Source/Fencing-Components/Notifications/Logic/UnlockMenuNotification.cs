@@ -28,7 +28,7 @@ namespace Fencing
 
             var msgWnd = _msgWindow.GetComponent<MessageBoxRevenueScreen>();
             var menuBtn = DefinitionsComponent.Defs.MenuButtons.FirstOrDefault(x => x.Id == _menuId);
-            var rev = new Defs.RevenueDef
+            var rev = new PestelLib.SharedLogic.Defs.RevenueDef
             {
                 Icon = menuBtn.Icon,
                 Description = Description,

@@ -7,7 +7,7 @@ namespace Fencing
     {
         private string _styleId;
 
-        public UnlockStyleNotification(Defs.StyleDef style)
+        public UnlockStyleNotification(PestelLib.SharedLogic.Defs.StyleDef style)
         {
             _styleId = style.Id;
         }

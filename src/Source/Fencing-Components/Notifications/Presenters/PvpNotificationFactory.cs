@@ -10,7 +10,7 @@ namespace Fencing
     public class PvpNotificationFactory : IDisposable
     {
         [Dependency] private SharedLogicCore _sharedLogicCore;
-        [Dependency] private Defs.Definitions _definitions;
+        [Dependency] private PestelLib.SharedLogic.Defs.Definitions _definitions;
         [Dependency] private IFencingStats _fencingStats;
         
         private PestelLib.NotificationSystem.NotificationManager _notificationManager;
@@ -40,7 +40,7 @@ namespace Fencing
             if (string.IsNullOrEmpty(rev.LockerId) && string.IsNullOrEmpty(rev.PropertyId))
             {
                 _notificationManager.AddNotification(new PvpPrizeNotification(tournamentStepId));
-                _fencingStats.LogGetPrize(RevenueType.TournamentStep, rev);
+                _fencingStats.LogGetPrize(S.RevenueType.TournamentStep, rev);
             }
         }
     }

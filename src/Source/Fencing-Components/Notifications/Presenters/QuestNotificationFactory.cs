@@ -18,7 +18,7 @@ namespace Fencing
         [Dependency] private UpdateProvider _updateProvider;
 
         private NotificationManager _notificationManager;
-        private Queue<Defs.QuestDef> _achievementNotificationQueue = new Queue<Defs.QuestDef>();
+        private Queue<PestelLib.SharedLogic.Defs.QuestDef> _achievementNotificationQueue = new Queue<PestelLib.SharedLogic.Defs.QuestDef>();
 
         public QuestNotificationFactory(NotificationManager notificationManager)
         {
@@ -46,7 +46,7 @@ namespace Fencing
             _sharedLogicCore.Context.QuestModule.OnQuestCompletedIncrement -= OnQuestCompletedIncrement;
         }
 
-        public void OnQuestCompleted(Defs.QuestDef questDef)
+        public void OnQuestCompleted(PestelLib.SharedLogic.Defs.QuestDef questDef)
         {
             if (questDef.QuestType == S.QuestType.EventReach)
             {
@@ -75,7 +75,7 @@ namespace Fencing
             }
         }
 
-        private void QueueAchievementNotification(Defs.QuestDef questDef)
+        private void QueueAchievementNotification(PestelLib.SharedLogic.Defs.QuestDef questDef)
         {
             _achievementNotificationQueue.Enqueue(questDef);
             if (_achievementNotificationQueue.Count == 1)
@@ -97,9 +97,9 @@ namespace Fencing
             }
         }
 
-        private void ShowAchievementNotification(Defs.QuestDef questDef)
+        private void ShowAchievementNotification(PestelLib.SharedLogic.Defs.QuestDef questDef)
         {
-            var wnd = _gui.Show<AchievementsPopUp>(GuiScreenType.WINDOW);
+            var wnd = _gui.Show<AchievementsPopUp>(GuiScreenType.Window);
             wnd.Init(questDef);
             wnd.OnClose += OnAchievementNotificationClosed;
         }

@@ -17,7 +17,7 @@ using UnityEngine.UI;
 
 namespace Fencing
 {
-    public class PvpScreen : MonoBehaviour, IScreen, UI.Sources.IReturnable
+    public class PvpScreen : MonoBehaviour, IScreen, global::UI.Sources.IReturnable
     {
         public PvpContext ViewModel { get; private set; }
         [Dependency]
@@ -330,7 +330,7 @@ namespace Fencing
                     _questTimerCoroutine = StartCoroutine(QuestTimerPerSecond());
                     _fencingNotificationManager.ShowNotifications();
                     break;
-                case ScreenEvent.Hidden:
+                case ScreenEvent.Hide:
                     if (_tournamentTimerCoroutine != null)
                     {
                         StopCoroutine(_tournamentTimerCoroutine);

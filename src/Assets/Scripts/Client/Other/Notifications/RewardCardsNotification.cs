@@ -7,8 +7,8 @@ using PestelLib.UI;
 using S;
 using UI;
 using UnityDI;
-using ItemCardState = PestelLib.SharedLogic.Entity.ItemCardState;
-using MoneyCard = PestelLib.SharedLogic.Entity.MoneyCard;
+using ItemCardState = S.ItemCardState;
+using MoneyCard = S.MoneyCard;
 
 namespace Fencing
 {
@@ -68,7 +68,7 @@ namespace Fencing
                     softson = new S.MoneyCard()
                     {
                         value = card.Soft.value,
-                        moneyType = MoneyType.Soft
+                        moneyType = MoneyType.SoftMoney
                     };
                 }
 
@@ -77,7 +77,7 @@ namespace Fencing
                     hardson = new S.MoneyCard()
                     {
                         value = card.Hard.value,
-                        moneyType = MoneyType.Hard
+                        moneyType = MoneyType.HardMoney
                     };
                 }
 

@@ -19,7 +19,7 @@ namespace Fencing
     #pragma warning disable 0067
     #pragma warning disable 0414
 
-    public class CampaignMMXScreen : MonoBehaviour, IScreen, UI.Sources.IReturnable
+    public class CampaignMMXScreen : MonoBehaviour, IScreen, global::UI.Sources.IReturnable
     {
         private const int RightPosition = 550;
 

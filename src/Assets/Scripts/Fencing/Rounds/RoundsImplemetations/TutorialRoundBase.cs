@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Fencing.BattleActionLogic;
-using Fencing.Camera;
 using JetBrains.Annotations;
 using PestelLib.Localization;
 using PestelLib.SharedLogicClient;

@@ -222,7 +222,7 @@ namespace Fencing
 			_viewModel.IsManager = messageEvent.SenderType == MessageEventSenderType.Manager;
 			_viewModel.IsTrainer = messageEvent.SenderType == MessageEventSenderType.Trainer;
 
-			_viewModel.IsMaleFencer = _player.GetGender() == PlayerChar.male;
+			_viewModel.IsMaleFencer = _player.GetGender() == PlayerChar.Male;
 
 			_onTapAnywhere = tapAciton;
 
@@ -250,14 +250,14 @@ namespace Fencing
 
 		public void OnScreenEvent(ScreenEvent evt)
 		{
-			if (evt == ScreenEvent.Opened)
+			if (evt == ScreenEvent.Show)
 			{
 				ContainerHolder.Container.BuildUp(typeof(MessageBoxEventScreen), this);
 				_customManMessanger.Initialize();
 				_customWomanMessanger.Initialize();
 			}
 
-			if (evt == ScreenEvent.ClosedAnimOver)
+			if (evt == ScreenEvent.Hide)
 			{
 				_eventSystem.enabled = true;
 			}
@@ -265,7 +265,7 @@ namespace Fencing
 
 		private object FormatVariable(MessageEventFormatVariableType variableType, CampaignLevelDef triggerLevelDef)
 		{
-			bool isMainHero = _player.GetGender() == PlayerChar.male;
+			bool isMainHero = _player.GetGender() == PlayerChar.Male;
 			switch(variableType)
 			{
 			case MessageEventFormatVariableType.None:
@@ -277,7 +277,7 @@ namespace Fencing
 				{
 					return string.Empty;
 				}
-				var name = _player.GetGender() == PlayerChar.male ? triggerLevelDef.NameMan : triggerLevelDef.NameWoman;
+				var name = _player.GetGender() == PlayerChar.Male ? triggerLevelDef.NameMan : triggerLevelDef.NameWoman;
 				name = AINames.FirstCityConvert(name, _sharedLogicCore.Context.PlayerIdentity.HomeCountry, isMainHero);
 				return name;
 			case MessageEventFormatVariableType.CityCaptureEvent:

@@ -87,7 +87,7 @@ namespace Fencing
 		
 		public static MessageBoxRevenueScreen ShowRevenueMessageBoxScreen(string prefab = "RewardSplashScreen")
 		{
-			var screen = ContainerHolder.Container.Resolve<Gui>().Show<MessageBoxRevenueScreen>(prefab, GuiScreenType.Popup);
+			var screen = ContainerHolder.Container.Resolve<PestelLib.UI.Gui>().Show<MessageBoxRevenueScreen>(prefab, PestelLib.UI.GuiScreenType.Popup);
 			return screen;
 		}
 

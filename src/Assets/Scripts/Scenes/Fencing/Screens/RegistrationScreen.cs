@@ -286,13 +286,13 @@ namespace Fencing
     [BindableMethod]
     public void SetMaleGender()
     {
-      SetGenderInternal (PlayerChar.male);
+      SetGenderInternal (PlayerChar.Male);
     }
     
     [BindableMethod]
     public void SetFemaleGender()
     {
-      SetGenderInternal (PlayerChar.female);
+      SetGenderInternal (PlayerChar.Female);
     }
 
     private void OnFadeComplete()

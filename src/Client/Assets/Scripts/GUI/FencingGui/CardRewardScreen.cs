@@ -197,7 +197,7 @@ namespace Fencing
         {
             switch (_sharedLogicCore.Context.TutorialModule.ConcentrationTutorialState)
             {
-                case S.ConcentrationTutorialPassedState.PASSED:
+                case S.ConcentrationTutorialPassedState.Passed:
                     break;
                 case S.ConcentrationTutorialPassedState.FIRST_TIME:
                     NewPlayerMetaTutorialStart();

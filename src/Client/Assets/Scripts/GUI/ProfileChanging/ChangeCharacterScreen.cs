@@ -24,8 +24,8 @@ namespace Fencing
 		{
 			ContainerHolder.Container.BuildUp(this);
 			_viewModel = new ChangeCharacterContext(this);
-			_viewModel.Objects.Add(new ObjectContext { Name = _localization.Get("reg_male"), Description = _localization.Get("reg_male"), Model = "sportsman_01_body", Activated = true, Id = S.PlayerChar.MALE });
-			_viewModel.Objects.Add(new ObjectContext { Name = _localization.Get("reg_female"),  Description = _localization.Get("reg_female"), Model = "sportsmans_girlfriend", Activated = false, Id = S.PlayerChar.FEMALE });
+			_viewModel.Objects.Add(new ObjectContext { Name = _localization.Get("reg_male"), Description = _localization.Get("reg_male"), Model = "sportsman_01_body", Activated = true, Id = S.PlayerChar.Male });
+			_viewModel.Objects.Add(new ObjectContext { Name = _localization.Get("reg_female"),  Description = _localization.Get("reg_female"), Model = "sportsmans_girlfriend", Activated = false, Id = S.PlayerChar.Female });
 
 			UpdateSelectedCharacter();
 			

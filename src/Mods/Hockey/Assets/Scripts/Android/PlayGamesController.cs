@@ -1,9 +1,9 @@
 using System;
 using JetBrains.Annotations;
 using Lordara.BackendServer.Infrastructure;
-using LordaraLib.ServerClientUtils;
-using LordaraLib.SharedLogicClient;
-using LordaraLib.UI;
+using PestelLib.ServerClientUtils;
+using PestelLib.SharedLogicClient;
+using PestelLib.UI;
 using UnityEngine;
 using UnityDI;
 
@@ -98,7 +98,7 @@ namespace PlayGamesIntegration
                 _errorMessageBox = null;
             }
 
-            var resp = LordaraLib.ServerShared.CommonSerializer.Deserialize<S.SetPlayGamesIdResponse>(container.Data);
+            var resp = PestelLib.ServerShared.CommonSerializer.Deserialize<S.SetPlayGamesIdResponse>(container.Data);
 
             if (resp.Success)
                 OnLoginResult(true);

@@ -53,7 +53,7 @@ namespace Fencing
             _cameraStack.Push(_cam);
             SetHudEnabled(false);
             StopSoundsOnReplay();
-            _gui.Show<ReplayScreen>(GuiScreenType.SCREEN);
+            _gui.Show<ReplayScreen>(GuiScreenType.Screen);
         }
 
         private void SetHudEnabled(bool en)

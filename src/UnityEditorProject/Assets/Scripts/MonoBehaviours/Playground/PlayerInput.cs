@@ -51,7 +51,7 @@ namespace Fencing
             }
             else if (UnityEngine.Input.GetButtonDown(_fire3Button))
             {
-                ActionSelected(S.BattleActionSlot.Fint);
+                ActionSelected(S.BattleActionSlot.Fient);
             }
 
             if (UnityEngine.Input.GetAxisRaw(_horizontalAxis) < -0.2f && !_backwardPressed)

@@ -276,7 +276,7 @@ namespace Fencing
                     opponentBanner = opponentName.CountryId;
                     countryId = opponentBanner;
                     
-                    var isMan = _sharedLogicCore.Context.Queries.Gender == S.PlayerChar.Man;
+                    var isMan = _sharedLogicCore.Context.Queries.Gender == S.PlayerChar.Male;
                     _opponent.ViewModel.Name = isMan ? opponentName.ManName : opponentName.WomanName;
                 }
                 bannerId = string.IsNullOrEmpty(opponentBanner) ? countryId : opponentBanner;

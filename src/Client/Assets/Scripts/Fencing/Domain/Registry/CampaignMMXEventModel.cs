@@ -6,7 +6,6 @@ using Coach;
 using DG.Tweening;
 using FacebookIntegration;
 using Fencing.ActionService;
-using I2.Loc;
 using PestelLib.ClientConfig;
 using PestelLib.Localization;
 using PestelLib.Log;
@@ -183,7 +182,7 @@ namespace Fencing
         public void UpdateAvailabiltyStatus()
         {
             _viewModel.Locked = (_state.EventState == S.EventState.Locked);
-            _viewModel.Passed = (_state.EventState == S.EventState.Complete);
+            _viewModel.Passed = (_state.EventState == S.EventState.Completed);
             _viewModel.Opened = (_state.EventState == S.EventState.Available);
             _viewModel.Rotation = 0;
         }
@@ -191,7 +190,7 @@ namespace Fencing
         private List<DropedCardSlotContext> LoadDropedCardViews(CampaignLevelState state)
         {
             var cardCardView = new List<DropedCardSlotContext>();
-            var drop = state.EventState == S.EventState.Complete ? state.Def.OtherWinCardDrop : state.Def.FirstWinCardDrop;
+            var drop = state.EventState == S.EventState.Completed ? state.Def.OtherWinCardDrop : state.Def.FirstWinCardDrop;
 
             if (!String.IsNullOrEmpty(drop))
             {

@@ -18,7 +18,7 @@ namespace Fencing
         public int NumberLevel { get; private set; }
         public MoveStaticsContainer MoveStaticsContainer { get; private set; }
         public bool IsPassedEvent => EventState == EventState.Passed;
-        public bool IsWin => GameResult == EloRatingGameResult.win;
+        public bool IsWin => GameResult == EloRatingGameResult.Win;
         public bool IsPvpSection => CampaignSection == CampaignSection.PvpBonusSection;
 
         public float GetDistanceTraveled =>  MoveStaticsContainer.ResultDistanceTraveled;

@@ -184,7 +184,7 @@ namespace Fencing
         public void DebugWin()
         {
             Resume();
-            _gameMediator.RoundLogic.DbgFinishBattle(S.EloRatingGameResult.Victory);
+            _gameMediator.RoundLogic.DbgFinishBattle(S.EloRatingGameResult.Win);
         }
 
         public void Init(string caption, string description)

@@ -1,0 +1,7 @@
+namespace Fencing.ActionQueue
+{
+    public interface ITimeScalable
+    {
+        float TimeScale { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Fencing
+{
+    public enum ArenaBackgroundCharacterState
+    {
+        Idle,
+        Moving,
+        Attacking,
+        Blocking
+    }
+}

@@ -1,0 +1,8 @@
+namespace Fencing
+{
+    public enum ArenaStartPosSportsman
+    {
+        Player,
+        Opponent
+    }
+}

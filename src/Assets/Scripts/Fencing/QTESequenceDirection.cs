@@ -1,0 +1,8 @@
+namespace Fencing
+{
+    public enum QTESequenceDirection
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,10 @@
+namespace Fencing
+{
+    public enum QTESequenceElementState
+    {
+        Await,
+        Active,
+        Success,
+        Failed
+    }
+}

@@ -1,0 +1,8 @@
+namespace Fencing
+{
+    public enum QTESequenceElementType
+    {
+        Attack,
+        Defence
+    }
+}

@@ -1,0 +1,11 @@
+namespace Fencing
+{
+    public enum InputEventType
+    {
+        OnForwardPressed,
+        OnForwardReleased,
+        OnBackwardPressed,
+        OnBackwardReleased,
+        Action
+    }
+}

@@ -1,0 +1,10 @@
+namespace Fencing
+{
+    public enum HitResult
+    {
+        HIT,
+        MISS,
+        BLOCKED,
+        FAKE_MISS
+    }
+}

@@ -1,0 +1,9 @@
+// Which favourite the profile screen shows: the most used style or weapon.
+namespace Fencing
+{
+    public enum FavoriteType
+    {
+        Styles,
+        Weapon
+    }
+}

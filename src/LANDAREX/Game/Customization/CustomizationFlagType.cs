@@ -1,0 +1,10 @@
+namespace Fencing
+{
+    public enum CustomizationFlagType
+    {
+        Left,
+        Right,
+        PlayerFlagOverride,
+        OpponentFlagOverride
+    }
+}

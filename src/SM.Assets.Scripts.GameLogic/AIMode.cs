@@ -1,0 +1,9 @@
+namespace Fencing
+{
+    public enum AIMode
+    {
+        Off,
+        Normal,
+        Hard
+    }
+}

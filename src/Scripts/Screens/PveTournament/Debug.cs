@@ -1,0 +1,36 @@
+// The game's own log front (Fencing.Debug): hands messages on to the engine log.
+namespace Fencing
+{
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            UnityEngine.Debug.Log(message);
+        }
+
+        public static void Log(object message, UnityEngine.Object context)
+        {
+            UnityEngine.Debug.Log(message, context);
+        }
+
+        public static void LogWarning(object message)
+        {
+            UnityEngine.Debug.LogWarning(message);
+        }
+
+        public static void LogWarning(object message, UnityEngine.Object context)
+        {
+            UnityEngine.Debug.LogWarning(message, context);
+        }
+
+        public static void LogError(object message)
+        {
+            UnityEngine.Debug.LogError(message);
+        }
+
+        public static void LogError(object message, UnityEngine.Object context)
+        {
+            UnityEngine.Debug.LogError(message, context);
+        }
+    }
+}

@@ -1,0 +1,148 @@
+// Stand-in for the Facebook SDK (Facebook.Unity.FB): initializes, but nobody is ever logged in; a login ends cancelled, calls end with an error.
+using System;
+using System.Collections.Generic;
+
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+
+    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+    public enum HttpMethod
+    {
+        GET,
+        POST,
+        DELETE
+    }
+
+    public interface IResult
+    {
+        string Error { get; }
+        IDictionary<string, object> ResultDictionary { get; }
+        string RawResult { get; }
+        bool Cancelled { get; }
+    }
+
+    public interface IGraphResult : IResult
+    {
+    }
+
+    public interface ILoginResult : IResult
+    {
+        AccessToken AccessToken { get; }
+    }
+
+    public interface IAppRequestResult : IResult
+    {
+        string RequestID { get; }
+        IEnumerable<string> To { get; }
+    }
+
+    public interface IShareResult : IResult
+    {
+        string PostId { get; }
+    }
+
+    public class AccessToken
+    {
+        public static AccessToken CurrentAccessToken
+        {
+            get { return null; }
+        }
+
+        public string TokenString { get; private set; }
+        public string UserId { get; private set; }
+    }
+
+    public static class FB
+    {
+        private const string NotLoggedIn = "Not logged in to Facebook";
+
+        public static bool IsInitialized { get; private set; }
+
+        public static bool IsLoggedIn
+        {
+            get { return false; }
+        }
+
+        public static void Init(InitDelegate onInitComplete = null)
+        {
+            IsInitialized = true;
+            if (onInitComplete != null)
+            {
+                onInitComplete();
+            }
+        }
+
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            if (callback != null)
+            {
+                callback(new Result(null, true));
+            }
+        }
+
+        public static void LogOut()
+        {
+        }
+
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null,
+            IDictionary<string, string> formData = null)
+        {
+            if (callback != null)
+            {
+                callback(new Result(NotLoggedIn, false));
+            }
+        }
+
+        public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null,
+            IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
+            FacebookDelegate<IAppRequestResult> callback = null)
+        {
+            if (callback != null)
+            {
+                callback(new Result(NotLoggedIn, false));
+            }
+        }
+
+        public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "",
+            Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+        {
+            if (callback != null)
+            {
+                callback(new Result(NotLoggedIn, false));
+            }
+        }
+
+        // The one answer of this SDK: an error or a cancel, with no data.
+        private class Result : ILoginResult, IGraphResult, IAppRequestResult, IShareResult
+        {
+            public Result(string error, bool cancelled)
+            {
+                Error = error;
+                Cancelled = cancelled;
+                RawResult = string.Empty;
+                ResultDictionary = new Dictionary<string, object>();
+                To = new string[0];
+            }
+
+            public string Error { get; private set; }
+            public IDictionary<string, object> ResultDictionary { get; private set; }
+            public string RawResult { get; private set; }
+            public bool Cancelled { get; private set; }
+            public AccessToken AccessToken
+            {
+                get { return null; }
+            }
+            public string RequestID
+            {
+                get { return null; }
+            }
+            public IEnumerable<string> To { get; private set; }
+            public string PostId
+            {
+                get { return null; }
+            }
+        }
+    }
+}

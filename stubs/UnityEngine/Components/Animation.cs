@@ -1,0 +1,350 @@
+// Stand-in for the Unity engine (animation): Animation, Animator, clips, controllers and state machine behaviours; nothing moves, each keeps what is set and the state last played.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AnimationEvent
+    {
+        public string functionName;
+        public float time;
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length;
+        public float frameRate = 30f;
+        public AnimationEvent[] events = new AnimationEvent[0];
+
+        public void SampleAnimation(GameObject go, float time)
+        {
+        }
+    }
+
+    public class AnimationState
+    {
+        public string name;
+        public AnimationClip clip;
+        public float length;
+        public float speed = 1f;
+        public float time;
+    }
+
+    // The legacy animation component: a play lasts the clip's length in game time.
+    public class Animation : Behaviour
+    {
+        private readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
+        private AnimationClip _playing;
+        private float _playStart;
+
+        public AnimationClip clip;
+        public bool playAutomatically = true;
+
+        public bool isPlaying
+        {
+            get { return _playing != null && Time.time < _playStart + _playing.length; }
+        }
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                AnimationState state;
+                if (!_states.TryGetValue(name, out state))
+                {
+                    AnimationClip c = clip != null && clip.name == name ? clip : null;
+                    state = new AnimationState();
+                    state.name = name;
+                    state.clip = c;
+                    state.length = c != null ? c.length : 0f;
+                    _states[name] = state;
+                }
+                return state;
+            }
+        }
+
+        public bool Play()
+        {
+            if (clip == null)
+            {
+                return false;
+            }
+            _playing = clip;
+            _playStart = Time.time;
+            return true;
+        }
+
+        public bool Play(string animation)
+        {
+            AnimationState state = this[animation];
+            _playing = state.clip != null ? state.clip : clip;
+            _playStart = Time.time;
+            return _playing != null;
+        }
+
+        public void Stop()
+        {
+            _playing = null;
+        }
+
+        public void Rewind()
+        {
+            _playStart = Time.time;
+        }
+
+        public void Sample()
+        {
+        }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips = new AnimationClip[0];
+    }
+
+    // Overrides clips of a controller by the name of the original clip.
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+        private readonly Dictionary<string, AnimationClip> _overrides = new Dictionary<string, AnimationClip>();
+
+        public RuntimeAnimatorController runtimeAnimatorController;
+
+        public AnimationClip this[string name]
+        {
+            get
+            {
+                AnimationClip c;
+                if (_overrides.TryGetValue(name, out c))
+                {
+                    return c;
+                }
+                if (runtimeAnimatorController != null)
+                {
+                    foreach (AnimationClip original in runtimeAnimatorController.animationClips)
+                    {
+                        if (original != null && original.name == name)
+                        {
+                            return original;
+                        }
+                    }
+                }
+                return null;
+            }
+            set { _overrides[name] = value; }
+        }
+
+        public AnimationClip this[AnimationClip clip]
+        {
+            get { return clip != null ? this[clip.name] : null; }
+            set
+            {
+                if (clip != null)
+                {
+                    _overrides[clip.name] = value;
+                }
+            }
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal int _fullPathHash;
+        internal int _shortNameHash;
+        internal float _normalizedTime;
+        internal float _length;
+        internal float _speed;
+
+        public int fullPathHash
+        {
+            get { return _fullPathHash; }
+        }
+
+        public int shortNameHash
+        {
+            get { return _shortNameHash; }
+        }
+
+        public float normalizedTime
+        {
+            get { return _normalizedTime; }
+        }
+
+        public float length
+        {
+            get { return _length; }
+        }
+
+        public float speed
+        {
+            get { return _speed; }
+        }
+
+        public bool IsName(string name)
+        {
+            int hash = Animator.StringToHash(name);
+            return hash == _shortNameHash || hash == _fullPathHash;
+        }
+    }
+
+    public struct AnimatorClipInfo
+    {
+        internal AnimationClip _clip;
+        internal float _weight;
+
+        public AnimationClip clip
+        {
+            get { return _clip; }
+        }
+
+        public float weight
+        {
+            get { return _weight; }
+        }
+    }
+
+    // Keeps its parameters and, per layer, the state last played or cross-faded; no transitions run.
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
+        private readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
+        private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
+        private readonly HashSet<int> _triggers = new HashSet<int>();
+        private readonly Dictionary<int, int> _layerStates = new Dictionary<int, int>();
+        private readonly Dictionary<int, float> _layerTimes = new Dictionary<int, float>();
+        private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
+        private readonly HashSet<int> _knownStates = new HashSet<int>();
+
+        public float speed = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController;
+        public Vector3 deltaPosition;
+        public Vector3 velocity;
+        public Vector3 rootPosition;
+
+        // A CRC-32 of the name, as a stable id for a state or parameter.
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFFu;
+            foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name ?? ""))
+            {
+                crc ^= b;
+                for (int i = 0; i < 8; i++)
+                {
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+                }
+            }
+            return (int)~crc;
+        }
+
+        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
+        public void SetFloat(int id, float value) { _floats[id] = value; }
+        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+        public float GetFloat(int id) { float v; return _floats.TryGetValue(id, out v) ? v : 0f; }
+
+        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+        public void SetInteger(int id, int value) { _ints[id] = value; }
+        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+        public int GetInteger(int id) { int v; return _ints.TryGetValue(id, out v) ? v : 0; }
+
+        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+        public void SetBool(int id, bool value) { _bools[id] = value; }
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+        public bool GetBool(int id) { bool v; return _bools.TryGetValue(id, out v) && v; }
+
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id) { _triggers.Add(id); }
+        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+        public void ResetTrigger(int id) { _triggers.Remove(id); }
+
+        // Whether a trigger is set and not reset (for tests; a controller would consume it).
+        public bool IsTriggerSet(string name)
+        {
+            return _triggers.Contains(StringToHash(name));
+        }
+
+        public void SetLayerWeight(int layerIndex, float weight) { _layerWeights[layerIndex] = weight; }
+        public float GetLayerWeight(int layerIndex) { float w; return _layerWeights.TryGetValue(layerIndex, out w) ? w : (layerIndex == 0 ? 1f : 0f); }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            Play(StringToHash(stateName), layer, normalizedTime);
+        }
+
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            int l = layer < 0 ? 0 : layer;
+            _knownStates.Add(stateNameHash);
+            _layerStates[l] = stateNameHash;
+            _layerTimes[l] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+        }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f)
+        {
+            Play(StringToHash(stateName), layer, normalizedTimeOffset);
+        }
+
+        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f)
+        {
+            Play(stateHashName, layer, normalizedTimeOffset);
+        }
+
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f, float normalizedTransitionTime = 0f)
+        {
+            Play(StringToHash(stateName), layer, 0f);
+        }
+
+        // The state last played or cross-faded on the layer (0 if none).
+        public int GetCurrentStateHash(int layerIndex)
+        {
+            int s;
+            return _layerStates.TryGetValue(layerIndex, out s) ? s : 0;
+        }
+
+        // Makes a state known to HasState, as the controller asset would.
+        public void AddState(string stateName)
+        {
+            _knownStates.Add(StringToHash(stateName));
+        }
+
+        public bool HasState(int layerIndex, int stateID)
+        {
+            return _knownStates.Contains(stateID);
+        }
+
+        public bool IsInTransition(int layerIndex)
+        {
+            return false;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            AnimatorStateInfo info = new AnimatorStateInfo();
+            int s = GetCurrentStateHash(layerIndex);
+            float t;
+            info._shortNameHash = s;
+            info._fullPathHash = s;
+            info._normalizedTime = _layerTimes.TryGetValue(layerIndex, out t) ? t : 0f;
+            info._speed = speed;
+            return info;
+        }
+
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            return new AnimatorClipInfo[0];
+        }
+    }
+
+    // Base of the behaviours that an animator controller's states call.
+    public abstract class StateMachineBehaviour : Object
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+        }
+
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+        }
+
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+        }
+    }
+}

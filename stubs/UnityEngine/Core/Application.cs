@@ -1,0 +1,222 @@
+// Stand-in for the Unity engine (UnityEngine.Application, SystemInfo, QualitySettings): this machine's facts, nothing mobile.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+        WebGLPlayer = 17
+    }
+
+    public enum SystemLanguage
+    {
+        English = 10,
+        French = 14,
+        German = 15,
+        Italian = 21,
+        Japanese = 22,
+        Korean = 23,
+        Portuguese = 28,
+        Russian = 30,
+        Spanish = 34,
+        Turkish = 37,
+        ChineseSimplified = 40,
+        ChineseTraditional = 41,
+        Unknown = 42
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2
+    }
+
+    public static class Application
+    {
+        private static string _persistentDataPath;
+        private static readonly List<string> _openedUrls = new List<string>();
+
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
+        public static bool isMobilePlatform
+        {
+            get { return false; }
+        }
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static RuntimePlatform platform
+        {
+            get
+            {
+                if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+                {
+                    return RuntimePlatform.WindowsPlayer;
+                }
+                return RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+            }
+        }
+
+        public static string identifier
+        {
+            get { return "com.fencing.game"; }
+        }
+
+        public static string version
+        {
+            get { return "1.0.0"; }
+        }
+
+        public static SystemLanguage systemLanguage
+        {
+            get { return SystemLanguage.English; }
+        }
+
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
+
+        public static int targetFrameRate { get; set; }
+
+        public static bool runInBackground { get; set; }
+
+        // The folder of this machine where the game keeps its files; FENCING_DATA_PATH overrides it.
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (_persistentDataPath == null)
+                {
+                    string path = Environment.GetEnvironmentVariable("FENCING_DATA_PATH");
+                    if (string.IsNullOrEmpty(path))
+                    {
+                        path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FencingGame");
+                    }
+                    Directory.CreateDirectory(path);
+                    _persistentDataPath = path;
+                }
+                return _persistentDataPath;
+            }
+        }
+
+        public static string dataPath
+        {
+            get
+            {
+                string resources = Resources.RootPath;
+                return string.IsNullOrEmpty(resources) ? persistentDataPath : Path.GetDirectoryName(resources);
+            }
+        }
+
+        public static string temporaryCachePath
+        {
+            get { return Path.Combine(persistentDataPath, "Cache"); }
+        }
+
+        public static bool QuitRequested { get; private set; }
+
+        public static IList<string> OpenedUrls
+        {
+            get { return _openedUrls.ToArray(); }
+        }
+
+        public static void OpenURL(string url)
+        {
+            _openedUrls.Add(url);
+            Debug.Log("Application.OpenURL: " + url);
+        }
+
+        public static void Quit()
+        {
+            QuitRequested = true;
+            Debug.Log("Application.Quit");
+        }
+    }
+
+    public static class SystemInfo
+    {
+        public static int systemMemorySize
+        {
+            get { return 4096; }
+        }
+
+        public static string deviceUniqueIdentifier
+        {
+            get { return "stand-in-device"; }
+        }
+
+        public static string deviceModel
+        {
+            get { return "PC"; }
+        }
+
+        public static string operatingSystem
+        {
+            get { return RuntimeInformation.OSDescription; }
+        }
+    }
+
+    public enum ShadowQuality
+    {
+        Disable = 0,
+        HardOnly = 1,
+        All = 2
+    }
+
+    public enum ShadowResolution
+    {
+        Low = 0,
+        Medium = 1,
+        High = 2,
+        VeryHigh = 3
+    }
+
+    public static class QualitySettings
+    {
+        private static readonly string[] _names = { "Low", "Medium", "High" };
+        private static int _level = 2;
+
+        public static string[] names
+        {
+            get { return (string[])_names.Clone(); }
+        }
+
+        public static int vSyncCount { get; set; }
+        public static ShadowQuality shadows { get; set; }
+        public static ShadowResolution shadowResolution { get; set; }
+
+        public static int GetQualityLevel()
+        {
+            return _level;
+        }
+
+        public static void SetQualityLevel(int index)
+        {
+            _level = Mathf.Clamp(index, 0, _names.Length - 1);
+        }
+
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+        {
+            SetQualityLevel(index);
+        }
+    }
+}

@@ -1,0 +1,412 @@
+// Stand-in for the Unity engine (UnityEngine.SceneManagement, AsyncOperation): no scene data; loads complete on the next frame and raise their events.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        private bool _isDone;
+
+        public bool isDone
+        {
+            get { return _isDone; }
+        }
+
+        public float progress
+        {
+            get { return _isDone ? 1f : (allowSceneActivation ? 0f : 0.9f); }
+        }
+
+        public bool allowSceneActivation { get; set; } = true;
+
+        public int priority { get; set; }
+
+        public event Action<AsyncOperation> completed;
+
+        internal void Complete()
+        {
+            if (_isDone)
+            {
+                return;
+            }
+            _isDone = true;
+            Action<AsyncOperation> handler = completed;
+            if (handler != null)
+            {
+                handler(this);
+            }
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single = 0,
+        Additive = 1
+    }
+
+    public struct Scene
+    {
+        internal int Handle;
+
+        public string name
+        {
+            get { return SceneManager.NameOf(Handle); }
+        }
+
+        public string path
+        {
+            get { return "Assets/Scenes/" + name + ".unity"; }
+        }
+
+        public int buildIndex
+        {
+            get { return SceneManager.BuildIndexOf(Handle); }
+        }
+
+        public bool isLoaded
+        {
+            get { return SceneManager.IsLoaded(Handle); }
+        }
+
+        public int handle
+        {
+            get { return Handle; }
+        }
+
+        public bool IsValid()
+        {
+            return Handle != 0;
+        }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            return IsValid() && Handle == SceneManager.GetActiveScene().Handle ? SceneManager.RootObjects() : new GameObject[0];
+        }
+
+        public static bool operator ==(Scene a, Scene b) { return a.Handle == b.Handle; }
+        public static bool operator !=(Scene a, Scene b) { return a.Handle != b.Handle; }
+        public override bool Equals(object other) { return other is Scene && ((Scene)other).Handle == Handle; }
+        public override int GetHashCode() { return Handle; }
+    }
+
+    public static class SceneManager
+    {
+        private sealed class SceneInfo
+        {
+            public int Handle;
+            public string Name;
+            public int BuildIndex;
+            public bool Loaded;
+        }
+
+        private sealed class PendingLoad
+        {
+            public SceneInfo Scene;
+            public LoadSceneMode Mode;
+            public AsyncOperation Operation;
+            public bool Unload;
+        }
+
+        private static readonly List<SceneInfo> _scenes = new List<SceneInfo>();
+        private static readonly List<PendingLoad> _pending = new List<PendingLoad>();
+        private static int _nextHandle;
+        private static SceneInfo _active;
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
+
+        // Scene names by build index, for loads by index; the host may fill it.
+        public static readonly List<string> BuildScenes = new List<string>();
+
+        public static int sceneCount
+        {
+            get { return Loaded().Count; }
+        }
+
+        static SceneManager()
+        {
+            ResetScenes();
+        }
+
+        internal static void ResetScenes()
+        {
+            _scenes.Clear();
+            _pending.Clear();
+            _active = Add("Start", 0);
+            _active.Loaded = true;
+        }
+
+        private static SceneInfo Add(string name, int buildIndex)
+        {
+            SceneInfo info = new SceneInfo();
+            info.Handle = ++_nextHandle;
+            info.Name = name;
+            info.BuildIndex = buildIndex;
+            _scenes.Add(info);
+            return info;
+        }
+
+        private static Scene Wrap(SceneInfo info)
+        {
+            Scene s = new Scene();
+            s.Handle = info == null ? 0 : info.Handle;
+            return s;
+        }
+
+        private static SceneInfo Find(int handle)
+        {
+            return _scenes.Find(s => s.Handle == handle);
+        }
+
+        private static List<SceneInfo> Loaded()
+        {
+            return _scenes.FindAll(s => s.Loaded);
+        }
+
+        internal static string NameOf(int handle)
+        {
+            SceneInfo info = Find(handle);
+            return info == null ? null : info.Name;
+        }
+
+        internal static int BuildIndexOf(int handle)
+        {
+            SceneInfo info = Find(handle);
+            return info == null ? -1 : info.BuildIndex;
+        }
+
+        internal static bool IsLoaded(int handle)
+        {
+            SceneInfo info = Find(handle);
+            return info != null && info.Loaded;
+        }
+
+        internal static GameObject[] RootObjects()
+        {
+            List<GameObject> roots = new List<GameObject>();
+            foreach (GameObject go in EngineLoop.SceneObjects())
+            {
+                if ((object)go.transform.parent == null && !go._isAsset)
+                {
+                    roots.Add(go);
+                }
+            }
+            return roots.ToArray();
+        }
+
+        private static int IndexOfName(string name)
+        {
+            int index = BuildScenes.IndexOf(name);
+            return index;
+        }
+
+        private static string NameOfIndex(int index)
+        {
+            return index >= 0 && index < BuildScenes.Count ? BuildScenes[index] : "Scene" + index;
+        }
+
+        public static Scene GetActiveScene()
+        {
+            return Wrap(_active);
+        }
+
+        public static bool SetActiveScene(Scene scene)
+        {
+            SceneInfo info = Find(scene.Handle);
+            if (info == null || !info.Loaded)
+            {
+                return false;
+            }
+            SetActive(info);
+            return true;
+        }
+
+        private static void SetActive(SceneInfo info)
+        {
+            if (info == _active)
+            {
+                return;
+            }
+            Scene previous = Wrap(_active);
+            _active = info;
+            UnityAction<Scene, Scene> handler = activeSceneChanged;
+            if (handler != null)
+            {
+                handler(previous, Wrap(info));
+            }
+        }
+
+        public static Scene GetSceneByName(string name)
+        {
+            return Wrap(Loaded().Find(s => s.Name == name));
+        }
+
+        public static Scene GetSceneAt(int index)
+        {
+            List<SceneInfo> loaded = Loaded();
+            return Wrap(index >= 0 && index < loaded.Count ? loaded[index] : null);
+        }
+
+        public static void LoadScene(string sceneName)
+        {
+            LoadScene(sceneName, LoadSceneMode.Single);
+        }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            Queue(sceneName, IndexOfName(sceneName), mode);
+        }
+
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            LoadScene(sceneBuildIndex, LoadSceneMode.Single);
+        }
+
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
+        {
+            Queue(NameOfIndex(sceneBuildIndex), sceneBuildIndex, mode);
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            return Queue(sceneName, IndexOfName(sceneName), mode);
+        }
+
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
+        {
+            return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
+        }
+
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
+        {
+            return Queue(NameOfIndex(sceneBuildIndex), sceneBuildIndex, mode);
+        }
+
+        private static AsyncOperation Queue(string name, int buildIndex, LoadSceneMode mode)
+        {
+            PendingLoad load = new PendingLoad();
+            load.Scene = Add(name, buildIndex);
+            load.Mode = mode;
+            load.Operation = new AsyncOperation();
+            _pending.Add(load);
+            return load.Operation;
+        }
+
+        public static bool UnloadScene(string sceneName)
+        {
+            SceneInfo info = Loaded().Find(s => s.Name == sceneName);
+            if (info == null)
+            {
+                return false;
+            }
+            Unload(info, true);
+            return true;
+        }
+
+        public static bool UnloadScene(Scene scene)
+        {
+            SceneInfo info = Find(scene.Handle);
+            if (info == null || !info.Loaded)
+            {
+                return false;
+            }
+            Unload(info, true);
+            return true;
+        }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            AsyncOperation operation = new AsyncOperation();
+            SceneInfo info = Loaded().Find(s => s.Name == sceneName);
+            if (info != null)
+            {
+                PendingLoad load = new PendingLoad();
+                load.Scene = info;
+                load.Operation = operation;
+                load.Unload = true;
+                _pending.Add(load);
+            }
+            else
+            {
+                operation.Complete();
+            }
+            return operation;
+        }
+
+        private static void Unload(SceneInfo info, bool switchActive)
+        {
+            info.Loaded = false;
+            if (switchActive && info == _active)
+            {
+                List<SceneInfo> loaded = Loaded();
+                if (loaded.Count > 0)
+                {
+                    SetActive(loaded[0]);
+                }
+            }
+            UnityAction<Scene> handler = sceneUnloaded;
+            if (handler != null)
+            {
+                handler(Wrap(info));
+            }
+        }
+
+        // Called by the frame loop: completes the loads queued before this frame.
+        internal static void ProcessPending()
+        {
+            if (_pending.Count == 0)
+            {
+                return;
+            }
+            PendingLoad[] loads = _pending.ToArray();
+            _pending.Clear();
+            foreach (PendingLoad load in loads)
+            {
+                if (load.Unload)
+                {
+                    if (load.Scene.Loaded)
+                    {
+                        Unload(load.Scene, true);
+                    }
+                    load.Operation.Complete();
+                    continue;
+                }
+                if (!load.Operation.allowSceneActivation)
+                {
+                    _pending.Add(load);
+                    continue;
+                }
+                if (load.Mode == LoadSceneMode.Single)
+                {
+                    foreach (SceneInfo other in Loaded())
+                    {
+                        Unload(other, false);
+                    }
+                }
+                load.Scene.Loaded = true;
+                if (load.Mode == LoadSceneMode.Single)
+                {
+                    SetActive(load.Scene);
+                }
+                Time.LevelLoadTime = Time.time;
+                UnityAction<Scene, LoadSceneMode> handler = sceneLoaded;
+                if (handler != null)
+                {
+                    handler(Wrap(load.Scene), load.Mode);
+                }
+                load.Operation.Complete();
+            }
+        }
+    }
+}

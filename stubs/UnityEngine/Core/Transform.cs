@@ -1,0 +1,677 @@
+// Stand-in for the Unity engine (UnityEngine.Transform, RectTransform): the hierarchy with real position/rotation/scale math.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space
+    {
+        World = 0,
+        Self = 1
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform _parent;
+        internal readonly List<Transform> _children = new List<Transform>();
+        internal Vector3 _localPosition;
+        internal Quaternion _localRotation = Quaternion.identity;
+        internal Vector3 _localScale = Vector3.one;
+
+        internal Transform()
+        {
+        }
+
+        public bool hasChanged { get; set; }
+
+        internal virtual void CopyLocalValues(Transform other)
+        {
+            _localPosition = other._localPosition;
+            _localRotation = other._localRotation;
+            _localScale = other._localScale;
+        }
+
+        internal void CopyFrom(Transform other)
+        {
+            CopyLocalValues(other);
+            _parent = other._parent;
+            _children.AddRange(other._children);
+            foreach (Transform child in _children)
+            {
+                child._parent = this;
+            }
+            if ((object)_parent != null)
+            {
+                _parent._children[_parent._children.IndexOf(other)] = this;
+            }
+        }
+
+        public Transform parent
+        {
+            get { return _parent; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root
+        {
+            get
+            {
+                Transform t = this;
+                while ((object)t._parent != null)
+                {
+                    t = t._parent;
+                }
+                return t;
+            }
+        }
+
+        public int childCount
+        {
+            get { return _children.Count; }
+        }
+
+        public Vector3 localPosition
+        {
+            get { return _localPosition; }
+            set { _localPosition = value; hasChanged = true; }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return _localRotation; }
+            set { _localRotation = value; hasChanged = true; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return _localScale; }
+            set { _localScale = value; hasChanged = true; }
+        }
+
+        public Vector3 position
+        {
+            get { return (object)_parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
+            set { localPosition = (object)_parent == null ? value : _parent.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return (object)_parent == null ? _localRotation : _parent.rotation * _localRotation; }
+            set { localRotation = (object)_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return _localRotation.eulerAngles; }
+            set { localRotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 lossyScale
+        {
+            get { return (object)_parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
+        }
+
+        public Vector3 right
+        {
+            get { return rotation * Vector3.right; }
+            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
+        }
+
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        }
+
+        public Vector3 forward
+        {
+            get { return rotation * Vector3.forward; }
+            set { rotation = Quaternion.LookRotation(value); }
+        }
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                Matrix4x4 local = Matrix4x4.TRS(_localPosition, _localRotation, _localScale);
+                return (object)_parent == null ? local : _parent.localToWorldMatrix * local;
+            }
+        }
+
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get { return localToWorldMatrix.inverse; }
+        }
+
+        public void SetParent(Transform p)
+        {
+            SetParent(p, true);
+        }
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (ReferenceEquals(p, _parent))
+            {
+                return;
+            }
+            for (Transform t = p; (object)t != null; t = t._parent)
+            {
+                if (ReferenceEquals(t, this))
+                {
+                    Debug.LogError("Cannot make a transform a child of itself.");
+                    return;
+                }
+            }
+            RectTransform rectTransform = this as RectTransform;
+            Vector2 anchored = (object)rectTransform != null ? rectTransform.anchoredPosition : Vector2.zero;
+            Vector3 worldPosition = position;
+            Quaternion worldRotation = rotation;
+            Vector3 worldScale = lossyScale;
+            if ((object)_parent != null)
+            {
+                _parent._children.Remove(this);
+            }
+            _parent = p;
+            if ((object)p != null)
+            {
+                p._children.Add(this);
+                if (p.gameObject._isAsset != gameObject._isAsset)
+                {
+                    SetAssetFlag(p.gameObject._isAsset);
+                }
+            }
+            if (worldPositionStays)
+            {
+                position = worldPosition;
+                rotation = worldRotation;
+                Vector3 parentScale = (object)p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(Div(worldScale.x, parentScale.x), Div(worldScale.y, parentScale.y), Div(worldScale.z, parentScale.z));
+            }
+            else if ((object)rectTransform != null)
+            {
+                rectTransform.anchoredPosition = anchored;
+            }
+            hasChanged = true;
+            EngineLoop.RefreshActive(gameObject);
+        }
+
+        private void SetAssetFlag(bool isAsset)
+        {
+            gameObject._isAsset = isAsset;
+            foreach (Transform child in _children)
+            {
+                child.SetAssetFlag(isAsset);
+            }
+        }
+
+        private static float Div(float a, float b)
+        {
+            return b == 0f ? a : a / b;
+        }
+
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
+        {
+            this.position = position;
+            this.rotation = rotation;
+        }
+
+        public Transform GetChild(int index)
+        {
+            if (index < 0 || index >= _children.Count)
+            {
+                throw new UnityException("Transform child out of bounds");
+            }
+            return _children[index];
+        }
+
+        public int GetSiblingIndex()
+        {
+            return (object)_parent == null ? EngineLoop.RootIndex(this) : _parent._children.IndexOf(this);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            if ((object)_parent == null)
+            {
+                return;
+            }
+            List<Transform> list = _parent._children;
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+        }
+
+        public void SetAsFirstSibling()
+        {
+            SetSiblingIndex(0);
+        }
+
+        public void SetAsLastSibling()
+        {
+            SetSiblingIndex(int.MaxValue);
+        }
+
+        public void DetachChildren()
+        {
+            foreach (Transform child in _children.ToArray())
+            {
+                child.SetParent(null, true);
+            }
+        }
+
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; (object)t != null; t = t._parent)
+            {
+                if (ReferenceEquals(t, parent))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public Transform Find(string n)
+        {
+            if (n == null)
+            {
+                return null;
+            }
+            Transform current = this;
+            foreach (string part in n.Split('/'))
+            {
+                if (part.Length == 0)
+                {
+                    continue;
+                }
+                Transform next = null;
+                foreach (Transform child in current._children)
+                {
+                    if (child.name == part)
+                    {
+                        next = child;
+                        break;
+                    }
+                }
+                if ((object)next == null)
+                {
+                    return null;
+                }
+                current = next;
+            }
+            return current;
+        }
+
+        public Transform FindChild(string n)
+        {
+            return Find(n);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _children.ToArray().GetEnumerator();
+        }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 r = _localPosition + _localRotation * Vector3.Scale(_localScale, p);
+            return (object)_parent == null ? r : _parent.TransformPoint(r);
+        }
+
+        public Vector3 TransformPoint(float x, float y, float z)
+        {
+            return TransformPoint(new Vector3(x, y, z));
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 local = (object)_parent == null ? p : _parent.InverseTransformPoint(p);
+            local = Quaternion.Inverse(_localRotation) * (local - _localPosition);
+            return new Vector3(Div(local.x, _localScale.x), Div(local.y, _localScale.y), Div(local.z, _localScale.z));
+        }
+
+        public Vector3 InverseTransformPoint(float x, float y, float z)
+        {
+            return InverseTransformPoint(new Vector3(x, y, z));
+        }
+
+        public Vector3 TransformDirection(Vector3 direction)
+        {
+            return rotation * direction;
+        }
+
+        public Vector3 TransformDirection(float x, float y, float z)
+        {
+            return TransformDirection(new Vector3(x, y, z));
+        }
+
+        public Vector3 InverseTransformDirection(Vector3 direction)
+        {
+            return Quaternion.Inverse(rotation) * direction;
+        }
+
+        public Vector3 TransformVector(Vector3 vector)
+        {
+            Vector3 r = _localRotation * Vector3.Scale(_localScale, vector);
+            return (object)_parent == null ? r : _parent.TransformVector(r);
+        }
+
+        public Vector3 InverseTransformVector(Vector3 vector)
+        {
+            Vector3 local = (object)_parent == null ? vector : _parent.InverseTransformVector(vector);
+            local = Quaternion.Inverse(_localRotation) * local;
+            return new Vector3(Div(local.x, _localScale.x), Div(local.y, _localScale.y), Div(local.z, _localScale.z));
+        }
+
+        public void Translate(Vector3 translation)
+        {
+            Translate(translation, Space.Self);
+        }
+
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+        }
+
+        public void Translate(float x, float y, float z)
+        {
+            Translate(new Vector3(x, y, z), Space.Self);
+        }
+
+        public void Translate(float x, float y, float z, Space relativeTo)
+        {
+            Translate(new Vector3(x, y, z), relativeTo);
+        }
+
+        public void Translate(Vector3 translation, Transform relativeTo)
+        {
+            position += (object)relativeTo == null ? translation : relativeTo.TransformDirection(translation);
+        }
+
+        public void Rotate(Vector3 eulers)
+        {
+            Rotate(eulers, Space.Self);
+        }
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self)
+            {
+                localRotation = _localRotation * q;
+            }
+            else
+            {
+                rotation = q * rotation;
+            }
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle)
+        {
+            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
+        {
+            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
+        }
+
+        public void Rotate(Vector3 axis, float angle)
+        {
+            Rotate(axis, angle, Space.Self);
+        }
+
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            if (relativeTo == Space.Self)
+            {
+                localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
+            }
+            else
+            {
+                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+            }
+        }
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target)
+        {
+            LookAt(target.position, Vector3.up);
+        }
+
+        public void LookAt(Transform target, Vector3 worldUp)
+        {
+            LookAt(target.position, worldUp);
+        }
+
+        public void LookAt(Vector3 worldPosition)
+        {
+            LookAt(worldPosition, Vector3.up);
+        }
+
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 d = worldPosition - position;
+            if (d.sqrMagnitude > 0f)
+            {
+                rotation = Quaternion.LookRotation(d, worldUp);
+            }
+        }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
+        private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
+        private Vector2 _sizeDelta = new Vector2(100f, 100f);
+        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
+
+        public enum Edge
+        {
+            Left = 0,
+            Right = 1,
+            Top = 2,
+            Bottom = 3
+        }
+
+        public enum Axis
+        {
+            Horizontal = 0,
+            Vertical = 1
+        }
+
+        internal override void CopyLocalValues(Transform other)
+        {
+            base.CopyLocalValues(other);
+            RectTransform rt = other as RectTransform;
+            if ((object)rt != null)
+            {
+                _anchorMin = rt._anchorMin;
+                _anchorMax = rt._anchorMax;
+                _sizeDelta = rt._sizeDelta;
+                _pivot = rt._pivot;
+            }
+        }
+
+        private Rect ParentRect
+        {
+            get
+            {
+                RectTransform p = _parent as RectTransform;
+                if ((object)p != null)
+                {
+                    return p.rect;
+                }
+                return new Rect(-Screen.width / 2f, -Screen.height / 2f, Screen.width, Screen.height);
+            }
+        }
+
+        private Vector2 AnchorReference
+        {
+            get
+            {
+                Rect pr = ParentRect;
+                Vector2 a = new Vector2(_anchorMin.x + (_anchorMax.x - _anchorMin.x) * _pivot.x, _anchorMin.y + (_anchorMax.y - _anchorMin.y) * _pivot.y);
+                return new Vector2(pr.xMin + pr.width * a.x, pr.yMin + pr.height * a.y);
+            }
+        }
+
+        public Vector2 anchorMin
+        {
+            get { return _anchorMin; }
+            set { Vector2 ap = anchoredPosition; _anchorMin = value; anchoredPosition = ap; }
+        }
+
+        public Vector2 anchorMax
+        {
+            get { return _anchorMax; }
+            set { Vector2 ap = anchoredPosition; _anchorMax = value; anchoredPosition = ap; }
+        }
+
+        public Vector2 pivot
+        {
+            get { return _pivot; }
+            set { _pivot = value; }
+        }
+
+        public Vector2 sizeDelta
+        {
+            get { return _sizeDelta; }
+            set { _sizeDelta = value; }
+        }
+
+        public Vector2 anchoredPosition
+        {
+            get
+            {
+                Vector2 reference = AnchorReference;
+                return new Vector2(_localPosition.x - reference.x, _localPosition.y - reference.y);
+            }
+            set
+            {
+                Vector2 reference = AnchorReference;
+                localPosition = new Vector3(value.x + reference.x, value.y + reference.y, _localPosition.z);
+            }
+        }
+
+        public Vector3 anchoredPosition3D
+        {
+            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, _localPosition.z); }
+            set { anchoredPosition = value; _localPosition.z = value.z; }
+        }
+
+        public Rect rect
+        {
+            get
+            {
+                Rect pr = ParentRect;
+                Vector2 size = new Vector2(pr.width * (_anchorMax.x - _anchorMin.x) + _sizeDelta.x, pr.height * (_anchorMax.y - _anchorMin.y) + _sizeDelta.y);
+                return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        public Vector2 offsetMin
+        {
+            get { return anchoredPosition - Vector2.Scale(_sizeDelta, _pivot); }
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                _sizeDelta -= offset;
+                anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get { return anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot); }
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                _sizeDelta += offset;
+                anchoredPosition += Vector2.Scale(offset, _pivot);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            Rect pr = ParentRect;
+            if (axis == Axis.Horizontal)
+            {
+                _sizeDelta.x = size - pr.width * (_anchorMax.x - _anchorMin.x);
+            }
+            else
+            {
+                _sizeDelta.y = size - pr.height * (_anchorMax.y - _anchorMin.y);
+            }
+        }
+
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            bool horizontal = edge == Edge.Left || edge == Edge.Right;
+            bool fromMax = edge == Edge.Right || edge == Edge.Top;
+            float anchor = fromMax ? 1f : 0f;
+            Vector2 ap = anchoredPosition;
+            if (horizontal)
+            {
+                _anchorMin.x = anchor;
+                _anchorMax.x = anchor;
+                _sizeDelta.x = size;
+                ap.x = fromMax ? -inset - size * (1f - _pivot.x) : inset + size * _pivot.x;
+            }
+            else
+            {
+                _anchorMin.y = anchor;
+                _anchorMax.y = anchor;
+                _sizeDelta.y = size;
+                ap.y = fromMax ? -inset - size * (1f - _pivot.y) : inset + size * _pivot.y;
+            }
+            anchoredPosition = ap;
+        }
+
+        public void GetLocalCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
+            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
+            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
+            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
+        }
+
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            GetLocalCorners(fourCornersArray);
+            for (int i = 0; i < 4; i++)
+            {
+                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
+            }
+        }
+
+        public void ForceUpdateRectTransforms()
+        {
+        }
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException()
+        {
+        }
+
+        public UnityException(string message)
+            : base(message)
+        {
+        }
+    }
+}
