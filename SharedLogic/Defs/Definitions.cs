@@ -398,6 +398,11 @@ namespace PestelLib.SharedLogic.Defs
         public string Icon;
         public CardTagType Type;
         public List<string> ItemCardIds = new List<string>();
+        public float CommonDropFactor;
+        public float RareDropFactor;
+        public float LegendaryDropFactor;
+        public int MinMoneyDrop;
+        public int MaxMoneyDrop;
     }
 
     public class CardPackageDef

@@ -20,6 +20,7 @@ namespace S
     {
         public int FrameNum;
         public AnimationId AnimId;
+        public bool IsInTransition;
         public MoveFrameState State;
         public Vect3 AttackerPos;
         public Vect3 WeaponRootPos;

@@ -26,3 +26,17 @@ namespace PestelLib.SharedConfig
     {
     }
 }
+
+namespace SM.B2
+{
+    public static class B2Namespace
+    {
+    }
+}
+
+namespace SM.Gamepad
+{
+    public static class GamepadNamespace
+    {
+    }
+}

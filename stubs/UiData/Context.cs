@@ -158,6 +158,11 @@ namespace UiData
             }
         }
 
+        protected void SetSelectedQuietly(int index)
+        {
+            _selectedIndex = index;
+        }
+
         protected void ItemsChanged()
         {
             if (_selectedIndex >= ItemsCount)
@@ -204,6 +209,7 @@ namespace UiData
         public T SelectedItem
         {
             get { return HasSelection ? _items[SelectedIndex] : default(T); }
+            set { SelectItem(_items.IndexOf(value)); }
         }
 
         public T GetItem(int index)
@@ -239,10 +245,39 @@ namespace UiData
             }
         }
 
+        // Removes the item at index; the selection follows its item.
+        public void Remove(int index)
+        {
+            var selected = SelectedIndex;
+            _items.RemoveAt(index);
+            if (selected > index)
+            {
+                SetSelectedQuietly(selected - 1);
+            }
+            else if (selected == index)
+            {
+                SelectItem(-1);
+            }
+            ItemsChanged();
+        }
+
         public void Clear()
         {
             _items.Clear();
             ItemsChanged();
+        }
+
+        // The selected item stays selected at its new place.
+        public void Sort(IComparer<T> comparer)
+        {
+            var selected = SelectedItem;
+            var hadSelection = HasSelection;
+            _items.Sort(comparer);
+            ItemsChanged();
+            if (hadSelection)
+            {
+                SelectItem(_items.IndexOf(selected));
+            }
         }
 
         public IEnumerator<T> GetEnumerator()

@@ -1,4 +1,4 @@
-// Stand-in for the maker's UnityDI: [Dependency] marks a field or property that Container.BuildUp fills; an optional name picks a named registration.
+// Stand-in for the maker's UnityDI: [Dependency] marks a field or property that Container.BuildUp fills (an optional name picks a named registration); ContainerHolder, DI.
 using System;
 
 namespace UnityDI
@@ -21,5 +21,14 @@ namespace UnityDI
     public static class ContainerHolder
     {
         public static Container Container { get; set; }
+    }
+
+    // Shorthand for ContainerHolder.Container.BuildUp.
+    public static class DI
+    {
+        public static void BuildUp(object target)
+        {
+            ContainerHolder.Container.BuildUp(target);
+        }
     }
 }

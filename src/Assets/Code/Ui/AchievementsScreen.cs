@@ -1,6 +1,7 @@
 // The profile's achievements tab: every achievement quest with its progress and reward, the points earned and the rewards not taken yet.
 using System.Collections.Generic;
 using System.Linq;
+using FacebookIntegration;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;
 using PestelLib.UI;

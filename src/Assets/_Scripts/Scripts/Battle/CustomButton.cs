@@ -1,31 +1,48 @@
-// A battle input button: passes a tap on to the Button beside it while it and the button manager are enabled.
+// A battle input button: its Button takes taps only while this component and the button manager are enabled.
 using UnityDI;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Fencing
 {
-    public class CustomButton : MonoBehaviour, IPointerDownHandler
+    public class CustomButton : MonoBehaviour
     {
         [Dependency] private CustomButtonManager _buttonManager;
 
+        private Button _button;
+
         private void Awake()
         {
-            ContainerHolder.Container.BuildUp(this);
+            if (ContainerHolder.Container != null)
+            {
+                ContainerHolder.Container.BuildUp(this);
+            }
+            _button = GetComponent<Button>();
         }
 
-        public void OnPointerDown(PointerEventData eventData)
+        private void OnEnable()
         {
-            if (!enabled || (_buttonManager != null && !_buttonManager.IsEnabled))
-            {
-                return;
-            }
+            UpdateInteractable();
+        }
 
-            Button button = GetComponent<Button>();
-            if (button != null)
+        private void Update()
+        {
+            UpdateInteractable();
+        }
+
+        private void OnDisable()
+        {
+            if (_button != null)
             {
-                button.OnPointerClick(eventData);
+                _button.interactable = false;
+            }
+        }
+
+        private void UpdateInteractable()
+        {
+            if (_button != null)
+            {
+                _button.interactable = _buttonManager == null || _buttonManager.IsEnabled;
             }
         }
     }

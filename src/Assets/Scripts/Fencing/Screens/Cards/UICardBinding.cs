@@ -9,14 +9,6 @@ namespace Fencing
 
         public GameObject CardRoot { get; private set; }
 
-        private void Awake()
-        {
-            if (CardRoot == null)
-            {
-                Init();
-            }
-        }
-
         public void Init()
         {
             if (CardRoot != null)
