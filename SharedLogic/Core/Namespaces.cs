@@ -13,13 +13,6 @@ namespace GameDefinitions
     }
 }
 
-namespace PestelLib.SharedConfig
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace PestelLib.SharedLogic.Collections
 {
     internal static class NamespaceMarker

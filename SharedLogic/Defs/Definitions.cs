@@ -161,6 +161,8 @@ namespace PestelLib.SharedLogic.Defs
         public string Id;
         public string Name;
         public string GeoLocator;
+        public string CampaignBackgroundId;
+        public string AlternateViewId;
     }
 
     public class CityDef
@@ -475,7 +477,7 @@ namespace PestelLib.SharedLogic.Defs
         public int Real;
         public int TowerMoney;
         public int PRating;
-        public int Experience;
+        public int Exp;
         public int AchievementPoints;
         public string LockerId;
         public string PropertyId;

@@ -1,10 +1,64 @@
-// The game's shared logic: TutorialModule (its rules: the module issues).
+// The game's shared logic: the tutorial flags (tutorial steps, meta tutorial steps for new and old players, learned actions).
+using System;
+using S;
+
 namespace PestelLib.SharedLogic.Modules
 {
     public class TutorialModule : SharedLogicModule
     {
+        public Action<TutorialFlags> OnTutorialFlagSet = flag => { };
+
         public TutorialModule(SharedLogicCore core) : base(core)
         {
+        }
+
+        public ConcentrationTutorialPassedState ConcentrationTutorialState
+        {
+            get { return State.ConcentrationTutorialState; }
+        }
+
+        // The last meta tutorial step passed (the first step when none is).
+        public MetaTutorialNewPlayersFlags CurrentStepOfMetaNewPlayerTutorial
+        {
+            get
+            {
+                var flags = State.MetaTutorialNewPlayersFlags;
+                return flags.Count > 0 ? flags[flags.Count - 1] : default(MetaTutorialNewPlayersFlags);
+            }
+        }
+
+        public MetaTutorialOldPlayersFlags CurrentStepOfMetaOldPlayerTutorial
+        {
+            get
+            {
+                var flags = State.MetaTutorialOldPlayersFlags;
+                return flags.Count > 0 ? flags[flags.Count - 1] : default(MetaTutorialOldPlayersFlags);
+            }
+        }
+
+        public bool IsStepPassed(TutorialFlags flag)
+        {
+            return State.TutorialFlags.Contains(flag);
+        }
+
+        public bool IsMetaTutorialStepPassed(MetaTutorialNewPlayersFlags flag)
+        {
+            return State.MetaTutorialNewPlayersFlags.Contains(flag);
+        }
+
+        public bool IsMetaTutorialStepPassed(MetaTutorialOldPlayersFlags flag)
+        {
+            return State.MetaTutorialOldPlayersFlags.Contains(flag);
+        }
+
+        public bool IsActionLearned(TutorialActionFlags flag)
+        {
+            return State.LearnedActions.Contains(flag);
+        }
+
+        public bool IsActionLearned(BattleActionType action)
+        {
+            return State.LearnedBattleActions.Contains(action) || State.OpenedActions.Exists(x => x.Type == action);
         }
     }
 }

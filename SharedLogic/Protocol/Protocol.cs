@@ -81,6 +81,7 @@ namespace S
 
     public class SetPlayGamesIdResponse
     {
+        public bool Success;
         public int NewPlayerId;
     }
 

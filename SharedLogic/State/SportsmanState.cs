@@ -14,6 +14,7 @@ namespace S
         public string Name;
         public string FacebookId;
         public string PlayGamesId;
+        public string Banner;
         public string Country;
         public string HomeCountry;
         public PlayerChar Character;
@@ -59,6 +60,7 @@ namespace S
         // tutorial
         public List<TutorialFlags> TutorialFlags = new List<TutorialFlags>();
         public List<TutorialActionFlags> LearnedActions = new List<TutorialActionFlags>();
+        public List<BattleActionType> LearnedBattleActions = new List<BattleActionType>();
         public List<MetaTutorialNewPlayersFlags> MetaTutorialNewPlayersFlags = new List<MetaTutorialNewPlayersFlags>();
         public List<MetaTutorialOldPlayersFlags> MetaTutorialOldPlayersFlags = new List<MetaTutorialOldPlayersFlags>();
         public ConcentrationTutorialPassedState ConcentrationTutorialState;

@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UiData;
 using UnityDI;
+using PestelLib.ServerShared;
+using PestelLib.FencingSerialization;
 using UnityEngine;
 
 namespace Fencing

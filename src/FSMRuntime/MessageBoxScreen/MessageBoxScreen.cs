@@ -111,7 +111,7 @@ namespace Fencing
         }
         
         public void Setup(string caption, string description, string buttonALabel, string buttonBLabel,
-            Action buttonAAction, Action buttonBAction, Action tapAnywhereAction)
+            Action buttonAAction, Action buttonBAction, Action tapAnywhereAction = null)
         {
             ContainerHolder.Container.BuildUp(this);
             viewModel.Caption = Localization.Get(caption);
@@ -217,8 +217,8 @@ namespace Fencing
             return msgBox;
         }
 
-        public static MessageBoxScreen Show(string caption, string description, string buttonALabel, string buttonBLabel,
-            Action buttonAAction, Action buttonBAction, Action tapAnywhereAction, string prefab = "MessageBoxScreen")
+        public static MessageBoxScreen Show(string caption, string description, string buttonALabel = null, string buttonBLabel = null,
+            Action buttonAAction = null, Action buttonBAction = null, Action tapAnywhereAction = null, string prefab = "MessageBoxScreen")
         {
             if (prefab == "MessageBoxScreen" 
                 && ContainerHolder.Container.Resolve<LocalizationData>().Get(description).Length > 80)
@@ -255,14 +255,14 @@ namespace Fencing
             return msgBox;
         }
 
-        public static MessageBoxScreen ShowError(string caption, string description, string buttonALabel, string buttonBLabel, Action buttonAAction, Action buttonBAction, Action tapAnywhereAction, string prefab = "MessageBoxScreen")
+        public static MessageBoxScreen ShowError(string caption, string description, string buttonALabel = null, string buttonBLabel = null, Action buttonAAction = null, Action buttonBAction = null, Action tapAnywhereAction = null, string prefab = "MessageBoxScreen")
         {
             var msgBox = Show(caption, description, buttonALabel, buttonBLabel, buttonAAction, buttonBAction, tapAnywhereAction, prefab);
             msgBox.IsAutoHide = false;
             return msgBox;
         }
         
-        public static MessageBoxScreen ShowPurchaseConform(bool success, Action buttonAActionSuccess, Action buttonBActionSuccess, Action buttonAActionFail, Action buttonBActionFail, Action tapAnyWhereAction=null, string prefab = "MessageBoxScreen")
+        public static MessageBoxScreen ShowPurchaseConform(bool success, Action buttonAActionSuccess, Action buttonBActionSuccess, Action buttonAActionFail, Action buttonBActionFail = null, Action tapAnyWhereAction=null, string prefab = "MessageBoxScreen")
         {
             var _gui = ContainerHolder.Container.Resolve<Gui>();
             var msgBox = Show("MessageBoxScreen");

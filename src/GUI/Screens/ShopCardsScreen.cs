@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
+using Boo.Lang;
 using DarkTonic.MasterAudio;
 using JetBrains.Annotations;
 using PestelLib.Localization;

@@ -419,7 +419,7 @@ namespace Fencing
                                    "reg_male", "reg_female",
                                    () => SetGender(PlayerChar.Male),
                                    () => SetGender(PlayerChar.Female),
-                                   ownerName: "CharacterMessageBox");
+                                   prefab: "CharacterMessageBox");
         }
 
         [BindableMethod]

@@ -16,8 +16,8 @@ namespace Fencing
         protected override void SetData()
         {
             var missionName = DefinitionsComponent.Defs.ClubMission.First( x => x.Id == _missionId).Name;
-            _caption = "club_mission_revenue_caption";
-            _description = missionName;
+            _headerText = "club_mission_revenue_caption";
+            _bodyText = missionName;
             _buttonA = "unlock_no";
             _buttonB = "unlock_yes";
         }

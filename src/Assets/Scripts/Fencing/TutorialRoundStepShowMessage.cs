@@ -20,7 +20,7 @@ namespace Fencing
 
 		private Timer _currentTimer;
 
-		public TutorialRoundStepShowMessage(TutorialRoundBase owner, S.BattleActionSlot[] allowedSlots, bool isMovementRestricted) :
+		public TutorialRoundStepShowMessage(TutorialRoundBase owner, S.BattleActionSlot[] allowedSlots = null, bool isMovementRestricted = true, bool shouldTakeFocused = true) :
 			base(owner, 1, allowedSlots, isMovementRestricted)
 		{
 			ContainerHolder.Container.BuildUp(this);

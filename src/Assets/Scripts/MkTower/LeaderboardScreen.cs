@@ -18,6 +18,7 @@ using PestelLib.Utils;
 using UiData;
 using UnityDI;
 using UnityEngine;
+using PestelLib.ServerClientUtils;
 using UnityEngine.UI;
 
 namespace Fencing

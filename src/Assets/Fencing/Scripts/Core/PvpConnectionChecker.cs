@@ -57,9 +57,9 @@ namespace Fencing
                 MessageBoxScreen.Show(
                     caption: "pvp_fight_connection_failed_caption",
                     description: "pvp_fight_connection_failed_description",
-                    okLabel: "unlock_yes",
-                    cancelLabel: null,
-                    onOk: () =>
+                    buttonALabel: "unlock_yes",
+                    buttonBLabel: null,
+                    buttonAAction: () =>
                     {
                         _gameBbMediator.CleanUpAndExitFromBattle();
                         _blockScreenVisible = false;

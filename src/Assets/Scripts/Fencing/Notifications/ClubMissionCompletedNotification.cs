@@ -26,7 +26,7 @@ namespace Fencing
 
         protected override void SetupMessageBoxScreen(MessageBoxScreen msgBox, Action onExecuted)
         {
-            msgBox.Setup(_caption, string.Empty, null, null, null, () =>
+            msgBox.Setup(_headerText, string.Empty, null, null, null, () =>
             {
                 TimeSwitcher.SetTimescale(TimeSwitcher.TimeType.Global, 1);
                 onExecuted.Invoke();
@@ -36,7 +36,7 @@ namespace Fencing
                 onExecuted.Invoke();
             });
 
-            msgBox.SetComplexDescription(_description, new object[] { string.Format(LocalizationData.Get(_missionName)) });
+            msgBox.SetComplexDescription(_bodyText, new object[] { string.Format(LocalizationData.Get(_missionName)) });
         }
 
         protected override MessageBoxScreen CreateMessageBoxScreen()
@@ -46,8 +46,8 @@ namespace Fencing
 
         protected override void SetData()
         {
-            _caption = "club_mission_revenue_caption";
-            _description = _result ? "club_mission_notification" : "club_mission_revenue_fail";
+            _headerText = "club_mission_revenue_caption";
+            _bodyText = _result ? "club_mission_notification" : "club_mission_revenue_fail";
         }
 
         public override void Execute(Action onExecuted)

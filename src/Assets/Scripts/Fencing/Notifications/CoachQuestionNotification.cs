@@ -33,7 +33,7 @@ namespace Fencing
 
         protected override void SetupMessageBoxScreen(MessageBoxScreen msgBox, Action onExecuted)
         {
-            msgBox.Setup(_caption, _description, _buttonA, _buttonB,
+            msgBox.Setup(_headerText, _bodyText, _buttonA, _buttonB,
                 () =>
                 {
                     OnButtonA();

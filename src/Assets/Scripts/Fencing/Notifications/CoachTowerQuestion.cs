@@ -10,8 +10,8 @@ namespace Fencing
         {
             var messageEvent = DefinitionsComponent.Defs.MessageEventsById["tutorial_tower"];
 
-            _caption = messageEvent.CaptionId;
-            _description = messageEvent.DescriptionId;
+            _headerText = messageEvent.CaptionId;
+            _bodyText = messageEvent.DescriptionId;
             _buttonA = "in_tower";
             _buttonB = "pause_continue";
         }

@@ -10,8 +10,8 @@ namespace Fencing
         {
             var messageEvent = DefinitionsComponent.Defs.MessageEventsById["tutorial_old_players_2_1"];
 
-            _caption = messageEvent.CaptionId;
-            _description = messageEvent.DescriptionId;
+            _headerText = messageEvent.CaptionId;
+            _bodyText = messageEvent.DescriptionId;
             _buttonA = "get_present";
             _buttonB = string.Empty;
         }

@@ -31,7 +31,7 @@ namespace Fencing
         private ArenaBackgroundFightCharacter _character1;
         private ArenaBackgroundFightCharacter _character2;
 
-        public TutorialRoundStepWaitFight(TutorialRoundBase owner, float waitTime, S.BattleActionSlot[] allowedSlots, bool isMovementRestricted) : base(owner, 1, allowedSlots, isMovementRestricted)
+        public TutorialRoundStepWaitFight(TutorialRoundBase owner, float waitTime, S.BattleActionSlot[] allowedSlots = null, bool isMovementRestricted = true) : base(owner, 1, allowedSlots, isMovementRestricted)
         {
             ContainerHolder.Container.BuildUp(this);
             _waitTime = waitTime;

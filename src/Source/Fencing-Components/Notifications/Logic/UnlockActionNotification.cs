@@ -40,8 +40,8 @@ namespace Fencing
 
         protected override void SetData()
         {
-            Caption = LocalizationData.Get("unlock_caption");
-            Description = string.Format(LocalizationData.Get("unlock_new_move"), LocalizationData.Get(_name));
+            _headerText = LocalizationData.Get("unlock_caption");
+            _bodyText = string.Format(LocalizationData.Get("unlock_new_move"), LocalizationData.Get(_name));
             _buttonA = LocalizationData.Get("unlock_no");
             _buttonB = LocalizationData.Get("unlock_yes");
         }

@@ -16,8 +16,8 @@ namespace Fencing
         protected override void SetData()
         {
             var menuBtn = DefinitionsComponent.Defs.MenuButtons.First(x => x.Id == _menuId);
-            Caption = menuBtn.Id + "_shortcut";
-            Description = menuBtn.Description;
+            _headerText = menuBtn.Id + "_shortcut";
+            _bodyText = menuBtn.Description;
             _buttonA = "unlock_no";
             _buttonB = "unlock_yes";
         }
@@ -31,7 +31,7 @@ namespace Fencing
             var rev = new PestelLib.SharedLogic.Defs.RevenueDef
             {
                 Icon = menuBtn.Icon,
-                Description = Description,
+                Description = _bodyText,
                 LockerId = menuBtn.LockerId
             };
             msgWnd.SetRevenue(rev);

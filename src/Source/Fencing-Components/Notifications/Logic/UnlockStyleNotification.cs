@@ -21,8 +21,8 @@ namespace Fencing
         {
             var styleDescription = DefinitionsComponent.Defs.Styles.First(x => x.Id == _styleId).Description;
 
-            Caption = LocalizationData.Get("unlock_style_caption");
-            Description = string.Format(LocalizationData.Get(styleDescription + "_unlocked"));
+            _headerText = LocalizationData.Get("unlock_style_caption");
+            _bodyText = string.Format(LocalizationData.Get(styleDescription + "_unlocked"));
             _buttonA = LocalizationData.Get("unlock_no");
             _buttonB = LocalizationData.Get("unlock_yes");
         }

@@ -11,13 +11,13 @@ namespace Fencing
 		private readonly string _bAction;
 		private readonly MessageEventSenderType _sender;
 
-		public MessageBoxNotification(string caption, string description, string aAction, string bAction, MessageEventSenderType sender)
+		public MessageBoxNotification(string caption, string description, string aAction = null, string bAction = null, MessageEventSenderType eventSenderType = default(MessageEventSenderType))
 		{
 			_caption = caption;
 			_description = description;
 			_aAction = aAction;
 			_bAction = bAction;
-			_sender = sender;
+			_sender = eventSenderType;
 		}
 
 		protected override void SetData()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fencing.Animation.LowLevel;
 
 namespace Fencing
 {

@@ -147,7 +147,7 @@ namespace Fencing
 
 		protected override void CreateContext()
 		{
-			bdw = _viewModel = new MessageBoxEventContext(this);
+			viewModel = _viewModel = new MessageBoxEventContext(this);
 		}
 
 		public override void OnPointerDown(PointerEventData eventData)

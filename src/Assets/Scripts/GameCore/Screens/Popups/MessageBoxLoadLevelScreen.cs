@@ -52,7 +52,7 @@ namespace Fencing
 
 		protected override void CreateContext()
 		{	
-			bdw = new MessageBoxLoadLevelContext(this); 
+			viewModel = new MessageBoxLoadLevelContext(this); 
 			ContainerHolder.Container.BuildUp(this);
 		}
 
@@ -82,7 +82,7 @@ namespace Fencing
 			_isLoadingNow = true;
 			_gameMediator.OnLoadingScreenOpen += OnLevelLoaded;
 
-			((MessageBoxLoadLevelContext)bdw).IsLoading = true;
+			((MessageBoxLoadLevelContext)viewModel).IsLoading = true;
 			StartCoroutine(DoLoadLevel(levelLoadFunc));
 		}
 

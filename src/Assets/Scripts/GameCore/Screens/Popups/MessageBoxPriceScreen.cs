@@ -13,12 +13,12 @@ namespace Fencing
 	{
 		protected override void CreateContext()
 		{	
-			bdw = new MessageBoxPriceContext(this);
+			viewModel = new MessageBoxPriceContext(this);
 		}
 
 		public void SetPrice(int price, int moneyType)
 		{
-			var vm = (MessageBoxPriceContext)bdw;
+			var vm = (MessageBoxPriceContext)viewModel;
 			vm.MoneyType = moneyType;
 			vm.Price = price;
 		}

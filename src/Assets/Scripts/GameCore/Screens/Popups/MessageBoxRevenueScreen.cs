@@ -55,7 +55,7 @@ namespace Fencing
 
 		protected override void CreateContext()
 		{
-			bdw = new MessageBoxRevenueContext(this);
+			viewModel = new MessageBoxRevenueContext(this);
 		}
 
 		public void SetRevenue(RevenueDef revenueDef)
@@ -65,7 +65,7 @@ namespace Fencing
 				BuildDependencies();
 			}
 
-			var vm = (MessageBoxRevenueContext)bdw;
+			var vm = (MessageBoxRevenueContext)viewModel;
 
 			vm.IsLocker = false;
 			vm.SkipDisabled = revenueDef.LockerId == "sword" || revenueDef.LockerId == "cross_helm";
@@ -115,7 +115,7 @@ namespace Fencing
 		[BindableMethod]
 		public void ShareOnFB()
 		{
-			var prize = ((MessageBoxRevenueContext)bdw).Revenue.Description;
+			var prize = ((MessageBoxRevenueContext)viewModel).Revenue.Description;
 
 			_facebookLogin.Share(_localizationData.Get("share_prize_cap"),
 								 string.Format(_localizationData.Get("share_prize_desc"), _localizationData.Get(prize)),

@@ -12,8 +12,8 @@ namespace Fencing
         {
             var messageEvent = DefinitionsComponent.Defs.MessageEventsById["tutorial_club"];
 
-            _caption = messageEvent.CaptionId;
-            _description = messageEvent.DescriptionId;
+            _headerText = messageEvent.CaptionId;
+            _bodyText = messageEvent.DescriptionId;
             _buttonA = "in_club";
             _buttonB = "pause_continue";
         }

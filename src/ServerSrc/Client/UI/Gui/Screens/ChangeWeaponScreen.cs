@@ -11,6 +11,7 @@ using SM.Gamepad;
 using UiData;
 using UnityDI;
 using UnityEngine;
+using PestelLib.SharedLogicClient;
 using Object = UnityEngine.Object;
 
 namespace Fencing
