@@ -124,6 +124,8 @@ namespace PestelLib.SharedLogic.Defs
         public int RefillCost;
         public int MaxEnergy;
         public int EnergyRestoreSeconds;
+        public int EnergyAdRestoreSeconds;
+        public string CompensationRevenueId;
         public int ShopRefreshSeconds;
         public int ShopRefreshPrice;
         public int TowerFloors = 12;
@@ -133,6 +135,15 @@ namespace PestelLib.SharedLogic.Defs
         public int TowerHitPoints;
         public int TowerBlockPoints;
         public float TowerLevelBonus;
+        public int PvpQuestsCount = 3;
+        public int PvpLoseRating = 5;
+        public int EloTournamentSeconds = 86400;
+        public int EloTournamentPlayers = 8;
+        public int EloTournamentFights = 3;
+        public int EloStartRating = 1000;
+        public int EloK = 32;
+        public int RerollQuestsPrice;
+        public float ClubFriendChance = 0.1f;
     }
 
     public class NewPlayerDef
@@ -186,6 +197,7 @@ namespace PestelLib.SharedLogic.Defs
         public string Id;
         public string Name;
         public string Description;
+        public string QuestId;
         public string Icon;
         public StyleSchoolType SchoolGroupId;
         public BattleActionType Attack;
@@ -202,6 +214,7 @@ namespace PestelLib.SharedLogic.Defs
         public string Id;
         public string Name;
         public string Description;
+        public string PropertyId;
         public BattleActionType Type;
         public BattleActionSlot Slot;
         public BattleActionSubset Subset;
@@ -289,6 +302,7 @@ namespace PestelLib.SharedLogic.Defs
         public CampaignTier Tier;
         public string Name;
         public string CountryId;
+        public string Icon;
         public string BlockerId;
         public string CampaignBackgroundId;
         public bool Hidden;
@@ -308,7 +322,7 @@ namespace PestelLib.SharedLogic.Defs
         public int Stage;
         public int Level;
         public CampaignEventType EventType;
-        public CampaignSection Section;
+        public CampaignSection CampaignSection;
         public string AiBehaviourPreset;
         public string OppCustomization;
         public int MinRating;
@@ -320,6 +334,19 @@ namespace PestelLib.SharedLogic.Defs
         public float AdditionAttack;
         public float AdditionProtection;
         public float AdditionEnergy;
+        public string Description;
+        public string DisplayName;
+        public int EnergyCost;
+        public string EventName;
+        public string FirstWinCardDrop;
+        public string OtherWinCardDrop;
+        public bool IsBreakAvailiable;
+        public bool IsEvent;
+        public bool IsTutorial;
+        public string OppBanner;
+        public string PlrCustomization;
+        public string SportsmanName;
+        public string UnityScene;
 
         public bool IsMultiStaged(Definitions defs)
         {
@@ -400,9 +427,9 @@ namespace PestelLib.SharedLogic.Defs
         public string Icon;
         public CardTagType Type;
         public List<string> ItemCardIds = new List<string>();
-        public float CommonDropFactor;
-        public float RareDropFactor;
-        public float LegendaryDropFactor;
+        public int CommonDropFactor;
+        public int RareDropFactor;
+        public int LegendaryDropFactor;
         public int MinMoneyDrop;
         public int MaxMoneyDrop;
     }
@@ -435,6 +462,8 @@ namespace PestelLib.SharedLogic.Defs
         public int Quantity;
         public int Price;
         public MoneyType MoneyType;
+        public int RequiredTier;
+        public string TagId;
     }
 
     public class BankCardsDef
@@ -465,6 +494,27 @@ namespace PestelLib.SharedLogic.Defs
         public int RequiredLevel;
         public string RevenueId;
         public long Duration;
+        public QuestEvent Event;
+        public BattleActionType ActionType;
+    }
+
+    // What counts towards a quest (see QuestModule).
+    public enum QuestEvent
+    {
+        None,
+        Win,
+        Battle,
+        BattleAction,
+        Block,
+        NonStopAttack,
+        SuperFastAttack,
+        UseFocus,
+        CollectEquip,
+        UpgradeEquip,
+        MaxUpgradeEquip,
+        ClubFriends,
+        TowerWin,
+        ClubMission
     }
 
     public class RevenueDef
@@ -495,6 +545,8 @@ namespace PestelLib.SharedLogic.Defs
     {
         public string Id;
         public string LockerId;
+        public string Description;
+        public string Icon;
         public bool HasNotification;
     }
 
@@ -593,6 +645,7 @@ namespace PestelLib.SharedLogic.Defs
         public string Id;
         public string Name;
         public string Model;
+        public int Order;
         public string LockerId;
         public string PropertyId;
     }
@@ -610,6 +663,7 @@ namespace PestelLib.SharedLogic.Defs
         public string Id;
         public string Name;
         public string Icon;
+        public string LockerId;
         public bool CacheOnStart;
         public bool SelectionBlocked;
     }
@@ -619,6 +673,7 @@ namespace PestelLib.SharedLogic.Defs
         public string Id;
         public PlayerChar Gender;
         public string LockerId;
+        public string Texture;
     }
 
     public class CustomizationColorDef

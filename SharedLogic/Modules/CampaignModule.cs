@@ -14,6 +14,13 @@ namespace PestelLib.SharedLogic.Modules
 
         public CampaignModule(SharedLogicCore core) : base(core)
         {
+            Register<CommandMessageEventReceived>(MessageEventReceived);
+            Register<CommandClearOldLevelId>(c => State.Levels.ForEach(x => x.OldId = null));
+            Register<CommandNewLevelAnimationPassed>(NewLevelAnimationPassed);
+            Register<CommandSetTierUnlockSequence>(c => State.IsUnlockTierSequenceActive = c.IsSequenceActive);
+            Register<CommandSetEventTypePlayed>(SetEventTypePlayed);
+            Register<CommandResetCampaignStep>(ResetCampaignStep);
+            Register<CommandUnlockAll>(UnlockAll);
         }
 
         public bool IsNewEventUnlocked { get; protected set; }
@@ -68,10 +75,11 @@ namespace PestelLib.SharedLogic.Modules
             return current;
         }
 
-        public CampaignTier GetCurrentTier()
+        // The current tier's number (the client shows it as the player's level; 0 when there is none).
+        public int GetCurrentTier()
         {
             var tier = GetCurrentTierDef();
-            return tier != null ? tier.Tier : CampaignTier.None;
+            return (int) (tier != null ? tier.Tier : CampaignTier.None);
         }
 
         public CampaignTierDef GetTierDefByTier(CampaignTier tier)
@@ -131,6 +139,177 @@ namespace PestelLib.SharedLogic.Modules
                 }
             }
             return events.Count > 0;
+        }
+
+        // A campaign battle's result (the client sends it as CommandPvpProcessResults, whose rule hands the campaign levels
+        // here): a win passes the level, gives its revenue, opens the levels after it and the lockers up to the furthest
+        // level open; then the post-battle messages are raised. Levels outside the campaign are left alone.
+        public void ProcessBattleResult(string levelId, EloRatingGameResult result)
+        {
+            CampaignLevelDef def;
+            if (levelId == null || !Defs.LevelDefsById.TryGetValue(levelId, out def) || !IsCampaignSection(def.CampaignSection))
+            {
+                return;
+            }
+            if (result == EloRatingGameResult.Win)
+            {
+                var state = GetOrAddLevelState(levelId);
+                state.Wins++;
+                state.EventState = EventState.Passed;
+                state.RevenueReceived = true;
+                var revenue = Defs.Revenues.Find(x => x.Id == def.RevenueId);
+                var unlocks = revenue != null && Core.Context.LockerModule.IsLocked(revenue.LockerId);
+                Core.Context.MoneyModule.GiveRevenue(revenue);
+                if (unlocks)
+                {
+                    OnLockerUnlocked(revenue.LockerId);
+                }
+                OpenLevelsAfter(def);
+            }
+            EventPostBattleMessage(result);
+        }
+
+        // The levels a won level opens: its UnlockLevelId, else the campaign levels numbered next.
+        private void OpenLevelsAfter(CampaignLevelDef won)
+        {
+            var tierBefore = GetCurrentTier();
+            foreach (var next in Defs.LevelDefs)
+            {
+                var opens = string.IsNullOrEmpty(won.UnlockLevelId)
+                    ? IsCampaignSection(next.CampaignSection) && next.Level == won.Level + 1
+                    : next.Id == won.UnlockLevelId;
+                var state = GetOrAddLevelState(next.Id);
+                if (!opens || state.EventState != EventState.Locked)
+                {
+                    continue;
+                }
+                state.EventState = EventState.Opened;
+                state.OldId = won.Id;
+                IsNewEventUnlocked = true;
+                OnUnlockCampaignEvent(next.Id);
+            }
+            UnlockLockersUpTo(FurthestOpenLevel());
+            if (GetCurrentTier() != tierBefore)
+            {
+                State.IsUnlockTierSequenceActive = true;
+            }
+        }
+
+        private int FurthestOpenLevel()
+        {
+            var furthest = 0;
+            foreach (var state in State.Levels)
+            {
+                CampaignLevelDef def;
+                if (state.EventState != EventState.Locked && Defs.LevelDefsById.TryGetValue(state.Id, out def) && IsCampaignSection(def.CampaignSection))
+                {
+                    furthest = Math.Max(furthest, def.Level);
+                }
+            }
+            return furthest;
+        }
+
+        private void UnlockLockersUpTo(int level)
+        {
+            foreach (var locker in Defs.LockerDefs)
+            {
+                if (locker.Level <= level && Core.Context.LockerModule.Unlock(locker.Id))
+                {
+                    OnLockerUnlocked(locker.Id);
+                }
+            }
+        }
+
+        private LevelState GetOrAddLevelState(string levelId)
+        {
+            var state = State.Levels.Find(x => x.Id == levelId);
+            if (state == null)
+            {
+                state = new LevelState { Id = levelId, EventState = EventState.Locked };
+                State.Levels.Add(state);
+            }
+            return state;
+        }
+
+        private static bool IsCampaignSection(CampaignSection section)
+        {
+            return section == CampaignSection.Campaign || section == CampaignSection.Tutorial
+                   || section == CampaignSection.Event || section == CampaignSection.Ladder;
+        }
+
+        private void MessageEventReceived(CommandMessageEventReceived command)
+        {
+            if (!string.IsNullOrEmpty(command.MessageEventId) && !State.ReceivedMessageEvents.Contains(command.MessageEventId))
+            {
+                State.ReceivedMessageEvents.Add(command.MessageEventId);
+            }
+        }
+
+        private void NewLevelAnimationPassed(CommandNewLevelAnimationPassed command)
+        {
+            IsNewEventUnlocked = false;
+            State.NewLevelAnimationPassed = true;
+        }
+
+        // The event type of the level named, else the one given.
+        private void SetEventTypePlayed(CommandSetEventTypePlayed command)
+        {
+            CampaignLevelDef def;
+            var type = !string.IsNullOrEmpty(command.CurrentLevel) && Defs.LevelDefsById.TryGetValue(command.CurrentLevel, out def)
+                ? def.EventType
+                : command.EventType;
+            if (!State.PlayedEventTypes.Contains(type))
+            {
+                State.PlayedEventTypes.Add(type);
+            }
+        }
+
+        // A ladder step fought in stages starts again: its first stage open, the others locked.
+        private void ResetCampaignStep(CommandResetCampaignStep command)
+        {
+            foreach (var def in Defs.LevelDefs)
+            {
+                if (def.Tier != command.Tier || def.LadderStep != command.Step || def.Stage == 0)
+                {
+                    continue;
+                }
+                var state = GetOrAddLevelState(def.Id);
+                state.EventState = def.Stage == 1 ? EventState.Opened : EventState.Locked;
+                state.Stage = 0;
+                state.Wins = 0;
+            }
+        }
+
+        // Debug: money and experience; a battle result when one is given; with unlockAll every campaign level passed,
+        // every locker open.
+        private void UnlockAll(CommandUnlockAll command)
+        {
+            var money = Core.Context.MoneyModule;
+            money.Add(MoneyType.Ingame, command.ingameAmount);
+            money.Add(MoneyType.Real, command.realAmount);
+            State.Experience += Math.Max(0, command.expAmount);
+            if (command.CommandPvpProcessResults != null)
+            {
+                ProcessBattleResult(command.CommandPvpProcessResults.CurrentLevel, command.CommandPvpProcessResults.Result);
+            }
+            if (!command.unlockAll)
+            {
+                return;
+            }
+            foreach (var def in Defs.LevelDefs)
+            {
+                if (IsCampaignSection(def.CampaignSection))
+                {
+                    GetOrAddLevelState(def.Id).EventState = EventState.Passed;
+                }
+            }
+            foreach (var locker in Defs.LockerDefs)
+            {
+                if (Core.Context.LockerModule.Unlock(locker.Id))
+                {
+                    OnLockerUnlocked(locker.Id);
+                }
+            }
         }
 
         // An "event reach" quest is completed when its level is.

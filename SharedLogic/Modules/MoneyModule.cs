@@ -1,5 +1,8 @@
-// The game's shared logic: the player's money (game money, real money, tower money).
+// The game's shared logic: the player's money (game money, real money, tower money). The one place money changes:
+// a spending that the player can't pay changes nothing and returns false. MoneyType.Ingame/SoftMoney is game money,
+// Real/HardMoney real money, Internal tower money.
 using System;
+using PestelLib.SharedLogic.Defs;
 using S;
 
 namespace PestelLib.SharedLogic.Modules
@@ -14,6 +17,7 @@ namespace PestelLib.SharedLogic.Modules
 
         public MoneyModule(SharedLogicCore core) : base(core)
         {
+            Register<CommandBuyMoney>(BuyMoney);
         }
 
         public int Ingame
@@ -29,6 +33,143 @@ namespace PestelLib.SharedLogic.Modules
         public int TowerMoney
         {
             get { return State.TowerMoney; }
+        }
+
+        public int Get(MoneyType type)
+        {
+            switch (Normalize(type))
+            {
+                case MoneyType.Ingame:
+                    return State.Ingame;
+                case MoneyType.Real:
+                    return State.Real;
+                default:
+                    return State.TowerMoney;
+            }
+        }
+
+        public bool CanSpend(MoneyType type, int amount)
+        {
+            return amount <= 0 || Get(type) >= amount;
+        }
+
+        // Takes the amount; false (and nothing changes) when the player has less.
+        public bool Spend(MoneyType type, int amount)
+        {
+            if (amount <= 0)
+            {
+                return true;
+            }
+            if (!CanSpend(type, amount))
+            {
+                Log("Not enough " + Normalize(type) + ": " + Get(type) + " < " + amount);
+                return false;
+            }
+            Change(type, -amount);
+            OnLogSpentMoney(Normalize(type), amount);
+            return true;
+        }
+
+        // Takes the three prices at once, or nothing when any of them can't be paid.
+        public bool Spend(int ingame, int real, int tower)
+        {
+            if (!CanSpend(MoneyType.Ingame, ingame) || !CanSpend(MoneyType.Real, real) || !CanSpend(MoneyType.Internal, tower))
+            {
+                Log("Not enough money for " + ingame + "/" + real + "/" + tower);
+                return false;
+            }
+            Spend(MoneyType.Ingame, ingame);
+            Spend(MoneyType.Real, real);
+            Spend(MoneyType.Internal, tower);
+            return true;
+        }
+
+        public void Add(MoneyType type, int amount)
+        {
+            if (amount <= 0)
+            {
+                return;
+            }
+            if (Normalize(type) == MoneyType.Ingame)
+            {
+                State.TotalMoneyEarned += amount;
+            }
+            Change(type, amount);
+        }
+
+        // Gives a revenue: its money and experience, the locker it opens and the property it gives.
+        public void GiveRevenue(RevenueDef revenue)
+        {
+            if (revenue == null)
+            {
+                return;
+            }
+            Add(MoneyType.Ingame, revenue.Ingame);
+            Add(MoneyType.Real, revenue.Real);
+            Add(MoneyType.Internal, revenue.TowerMoney);
+            State.Experience += Math.Max(0, revenue.Exp);
+            if (!string.IsNullOrEmpty(revenue.LockerId))
+            {
+                Core.Context.LockerModule.Unlock(revenue.LockerId);
+            }
+            if (!string.IsNullOrEmpty(revenue.PropertyId))
+            {
+                Core.Context.PropertyModule.GiveProperty(revenue.PropertyId);
+            }
+        }
+
+        // A bank card: a game money pack is paid with real money (its price); a real money pack is paid in the store.
+        private void BuyMoney(CommandBuyMoney command)
+        {
+            var def = Defs.BankCards.Find(x => x.Id == command.PacketId);
+            if (def == null)
+            {
+                Log("CommandBuyMoney: no bank card " + command.PacketId);
+                return;
+            }
+            var type = Normalize(def.MoneyType);
+            var price = (int) Math.Ceiling(def.Price);
+            if (type == MoneyType.Ingame && !Spend(MoneyType.Real, price))
+            {
+                return;
+            }
+            Add(type, def.Amount);
+            OnBuyMoneyPackage(type, price);
+        }
+
+        private void Change(MoneyType type, int delta)
+        {
+            switch (Normalize(type))
+            {
+                case MoneyType.Ingame:
+                    State.Ingame += delta;
+                    OnIngameChanged();
+                    break;
+                case MoneyType.Real:
+                    State.Real += delta;
+                    OnRealChanged();
+                    break;
+                default:
+                    State.TowerMoney += delta;
+                    OnTowerMoneyChanged();
+                    break;
+            }
+        }
+
+        private static MoneyType Normalize(MoneyType type)
+        {
+            switch (type)
+            {
+                case MoneyType.Ingame:
+                case MoneyType.SoftMoney:
+                    return MoneyType.Ingame;
+                case MoneyType.Real:
+                case MoneyType.HardMoney:
+                case MoneyType.Ruble:
+                    return MoneyType.Real;
+                default:
+                    return MoneyType.Internal;
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 // The game's shared logic: the tutorial flags (tutorial steps, meta tutorial steps for new and old players, learned actions).
 using System;
+using System.Collections.Generic;
 using S;
 
 namespace PestelLib.SharedLogic.Modules
@@ -10,6 +11,10 @@ namespace PestelLib.SharedLogic.Modules
 
         public TutorialModule(SharedLogicCore core) : base(core)
         {
+            Register<CommandTutorInfoPassed>(c => SetFlag(c.Flag));
+            Register<CommandActionLearned>(c => AddOnce(State.LearnedActions, c.Flag));
+            Register<CommandSetNewPlayerMetaTutorialStepPassed>(SetNewPlayerStepPassed);
+            Register<CommandSetOldPlayerMetaTutorialStepPassed>(c => AddOnce(State.MetaTutorialOldPlayersFlags, c.flag));
         }
 
         public ConcentrationTutorialPassedState ConcentrationTutorialState
@@ -34,6 +39,35 @@ namespace PestelLib.SharedLogic.Modules
                 var flags = State.MetaTutorialOldPlayersFlags;
                 return flags.Count > 0 ? flags[flags.Count - 1] : default(MetaTutorialOldPlayersFlags);
             }
+        }
+
+        // Sets a tutorial flag once and tells the listeners.
+        public void SetFlag(TutorialFlags flag)
+        {
+            if (AddOnce(State.TutorialFlags, flag) && OnTutorialFlagSet != null)
+            {
+                OnTutorialFlagSet(flag);
+            }
+        }
+
+        // The new players' meta tutorial ends with NewPlayersTutorialPassed: the concentration tutorial is passed then.
+        private void SetNewPlayerStepPassed(CommandSetNewPlayerMetaTutorialStepPassed command)
+        {
+            AddOnce(State.MetaTutorialNewPlayersFlags, command.flag);
+            if (command.flag == MetaTutorialNewPlayersFlags.NewPlayersTutorialPassed)
+            {
+                State.ConcentrationTutorialState = ConcentrationTutorialPassedState.Passed;
+            }
+        }
+
+        private static bool AddOnce<T>(List<T> list, T value)
+        {
+            if (list.Contains(value))
+            {
+                return false;
+            }
+            list.Add(value);
+            return true;
         }
 
         public bool IsStepPassed(TutorialFlags flag)

@@ -9,6 +9,7 @@ namespace S
         public int CommandSerialNumber;
         public int Version;
         public long CreationTimestamp;
+        public int RandomSeed;
 
         // identity
         public string Name;
@@ -29,6 +30,7 @@ namespace S
         public int Energy;
         public long EnergyTimestamp;
         public bool HasSpentEnergy;
+        public long EnergyAdTimestamp;
 
         // item cards
         public List<ItemCardState> OwnedCards = new List<ItemCardState>();
@@ -85,6 +87,7 @@ namespace S
         public int Wins;
         public int Losses;
         public int TotalMoneyEarned;
+        public PlayerStatistics Statistics = new PlayerStatistics();
 
         // notifications waiting for the client
         public List<NotificationContainer> Notifications = new List<NotificationContainer>();
@@ -139,6 +142,7 @@ namespace S
     {
         public string Id;
         public int Completed;
+        public bool IsCompleted;
         public bool RevenueUsed;
         public long Timestamp;
     }
@@ -153,6 +157,24 @@ namespace S
         public long TournamentTimestamp;
         public List<string> ReceivedPrizes = new List<string>();
         public string FacebookOpponentId;
+        public int PlayedGames;
+        public List<PvpTournamentPlayer> TournamentPlayers = new List<PvpTournamentPlayer>();
+        public List<int> TournamentOpponents = new List<int>();
+        public int FightsRemain;
+        public long EloTournamentTimestamp;
+    }
+
+    public class PvpTournamentPlayer
+    {
+        public int UserId;
+        public string Name;
+        public PvpRating Rating = new PvpRating();
+    }
+
+    public class PvpRating
+    {
+        public int Rating;
+        public int PlayedGames;
     }
 
     public class PvpOpponent
@@ -166,6 +188,8 @@ namespace S
         public bool WasStarted;
         public long Timestamp;
         public bool Result;
+        public bool IsCompleted;
+        public bool RevenueGiven;
         public List<string> Friends = new List<string>();
     }
 
@@ -180,6 +204,7 @@ namespace S
         public int TotalWins;
         public int Points;
         public bool Completed;
+        public int AgainStep;
         public List<TowerStep> Steps = new List<TowerStep>();
     }
 

@@ -2,12 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using CameraTools;
 using DarkTonic.MasterAudio;
-using Fencing.MetaPanel;
 using Fencing.Popups;
 using Fencing.UI.Cards;
-using Fencing.UI.Controls.ActionLog;
-using Fencing.UI.EventBox;
-using Fencing.UI.Popups;
 using Newtonsoft.Json;
 using PestelLib.ServerShared;
 using PestelLib.SharedLogic;
@@ -16,8 +12,6 @@ using PestelLib.SharedLogic.Entity;
 using PestelLib.SharedLogic.Modules;
 using PestelLib.SharedLogicClient;
 using PestelLib.UI;
-using Security;
-using UI.Common;
 using UI.Sources;
 using UnityDI;
 using UnityEngine;
@@ -26,7 +20,6 @@ using UnityEngine.UI;
 using S;
 using PestelLib.SharedLogic.Utils;
 using UiData;
-using UiData.Messaging;
 
 namespace Fencing
 {

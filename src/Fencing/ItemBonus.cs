@@ -1,7 +1,6 @@
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;
 using PestelLib.SharedLogic.Entity;
-using PestelLib.SharedLogic.ItemCardEffects;
 using PestelLib.SharedLogic.Utils;
 using PestelLib.SharedLogicClient;
 using S;

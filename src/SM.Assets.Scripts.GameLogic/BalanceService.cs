@@ -1,6 +1,5 @@
 using System;
 using PestelLib.SharedLogic;
-using SM.Assets.Scripts.GameLogic.Entity;
 using SM.Core;
 using UnityDI;
 using UnityEngine;

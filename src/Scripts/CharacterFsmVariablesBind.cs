@@ -1,4 +1,3 @@
-using Fencing.AI;
 using UnityDI;
 using UnityEngine;
 

@@ -74,6 +74,8 @@ namespace DG.Tweening
             return Start(new TweenerCore<Quaternion>(getter, setter, endValue, duration, Quaternion.SlerpUnclamped));
         }
 
+        public static Tweener To(DOGetter<Quaternion> getter, DOSetter<Quaternion> setter, Vector3 endValue, float duration) { return To(getter, setter, Quaternion.Euler(endValue), duration); }
+
         public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
         {
             return Start(new TweenerCore<Color>(getter, setter, endValue, duration, Color.LerpUnclamped));

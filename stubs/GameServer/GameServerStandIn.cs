@@ -73,11 +73,3 @@ namespace GameServer
         }
     }
 }
-
-namespace Lordara.BackendServer.Infrastructure
-{
-    // The game server's namespace, imported by some of the game's files; nothing in it is used.
-    internal static class GameServerNamespaceMarker
-    {
-    }
-}

@@ -1,4 +1,5 @@
-// Stand-in for the maker's framework (PestelLib.Utils): small helpers for random numbers, enums, layers, clamping and cached prefs.
+// Stand-in for the maker's framework (PestelLib.Utils): small helpers for random numbers, enums, layers, hierarchy search,
+// lists, clamping, cached prefs and assertions.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -29,12 +30,12 @@ namespace PestelLib.Utils
 
     public static class LayerUtils
     {
-        public static void ChangeLayersRecursively(GameObject gameObject, string layerName)
+        public static void ChangeLayersRecursively(this GameObject gameObject, string layerName)
         {
             ChangeLayersRecursively(gameObject, LayerMask.NameToLayer(layerName));
         }
 
-        public static void ChangeLayersRecursively(GameObject gameObject, int layer)
+        public static void ChangeLayersRecursively(this GameObject gameObject, int layer)
         {
             if (gameObject != null)
             {
@@ -42,7 +43,12 @@ namespace PestelLib.Utils
             }
         }
 
-        public static void ChangeLayersRecursively(Transform transform, int layer)
+        public static void ChangeLayersRecursively(this Transform transform, string layerName)
+        {
+            ChangeLayersRecursively(transform, LayerMask.NameToLayer(layerName));
+        }
+
+        public static void ChangeLayersRecursively(this Transform transform, int layer)
         {
             if (transform == null)
             {
@@ -53,6 +59,56 @@ namespace PestelLib.Utils
             {
                 ChangeLayersRecursively(transform.GetChild(i), layer);
             }
+        }
+    }
+
+    public static class HierarchyUtils
+    {
+        // The first descendant (depth first) with the given name, or null.
+        public static Transform FindInChildren(this Transform transform, string name)
+        {
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                Transform child = transform.GetChild(i);
+                if (child.name == name)
+                {
+                    return child;
+                }
+                Transform found = FindInChildren(child, name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        public static GameObject FindInChildren(this GameObject gameObject, string name)
+        {
+            Transform found = FindInChildren(gameObject.transform, name);
+            return found != null ? found.gameObject : null;
+        }
+    }
+
+    public static class ListUtils
+    {
+        // A random element of the list (the default value when it is empty).
+        public static T RandomElement<T>(this List<T> list)
+        {
+            if (list == null || list.Count == 0)
+            {
+                return default(T);
+            }
+            return list[RandomUtils.GetRandomNumber(0, list.Count)];
+        }
+    }
+
+    public static class Assert
+    {
+        // Stops the current call with an assertion failure carrying the message.
+        public static void Throw(string message)
+        {
+            throw new InvalidOperationException(message);
         }
     }
 

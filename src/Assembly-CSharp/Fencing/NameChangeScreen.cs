@@ -1,5 +1,4 @@
 using System;
-using CommonMessages;
 using Fencing;
 using PestelLib.Localization;
 using PestelLib.SharedLogicClient;

@@ -1,5 +1,4 @@
 using System;
-using UI.Scripts;
 using UnityDI;
 using UnityEngine;
 

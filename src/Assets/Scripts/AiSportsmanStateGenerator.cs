@@ -5,9 +5,6 @@ using JetBrains.Annotations;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;
 using S;
-using S.Commands;
-using S.FencingCommands;
-using Utils;
 
 namespace Fencing
 {

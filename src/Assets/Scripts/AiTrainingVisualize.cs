@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using S;
-using S.Provider;
 using UnityDI;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -6,7 +6,6 @@ using UnityDI;
 using S;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogicClient;
-using Assets.Scripts.Utils.Extensions;
 using PestelLib.ClientConfig;
 using PestelLib.UI;
 

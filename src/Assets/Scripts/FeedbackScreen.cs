@@ -7,7 +7,6 @@ using UiData;
 using UnityDI;
 using PestelLib.ServerClientUtils;
 using S;
-using PestelLib.ServiceSerialization;
 
 
 namespace Fencing

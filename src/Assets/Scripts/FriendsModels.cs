@@ -323,7 +323,7 @@ namespace Fencing
 
         private SportsmanState _sportsmanState;
 
-        public FriendModel(string uid, string name, SportsmanState state)
+        public FriendModel(string uid, string name, SportsmanState state = null)
         {
             ContainerHolder.Container.BuildUp(this);
             Uid = uid;

@@ -1,10 +1,8 @@
-using BB;
 using DG.Tweening;
 using PestelLib.SharedLogic.Defs;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Sources.Raycast;
 
 namespace Fencing
 {

@@ -2,7 +2,6 @@ namespace Fencing
 {
     using System;
     using System.Collections;
-    using Utils;
     using DarkTonic.MasterAudio;
     using PestelLib.Localization;
     using PestelLib.SharedLogic.Defs;

@@ -61,6 +61,8 @@ namespace Fencing
     {
         Tower = 1,
         Mk = 2,
+        Next = 3,
+        Close = 4,
     }
     
     public enum BackgroundType

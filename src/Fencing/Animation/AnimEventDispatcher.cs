@@ -1,5 +1,4 @@
 using System;
-using PestelLib.MecanimExtensions;
 using UnityDI;
 using UnityEngine;
 using Assets.Scripts.Fencing.Animation;

@@ -14,7 +14,6 @@ using UI.Sources;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Utils;
 using Object = UnityEngine.Object;
 namespace Fencing{
 

@@ -3,7 +3,6 @@ using DarkTonic.MasterAudio;
 using FacebookIntegration;
 using GooglePlayGames;
 using JetBrains.Annotations;
-using Nalu;
 using PestelLib.Localization;
 using PestelLib.QualitySwitcher;
 using PestelLib.ServerClientUtils;
@@ -17,7 +16,6 @@ using UnityDI;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI ;
-using Utils;
 
 namespace Fencing
 {

@@ -6,7 +6,6 @@ using JetBrains.Annotations;
 using PestelLib.Localization;
 using PestelLib.ServerClientUtils;
 using PestelLib.SharedLogic;
-using PestelLib.SharedLogic.Collections;
 using PestelLib.SharedLogic.Entity;
 using PestelLib.SharedLogic.Utils;
 using PestelLib.SharedLogicClient;
@@ -14,13 +13,10 @@ using PestelLib.UI;
 using S;
 using Fencing.Popups;
 using Fencing.UI.Cards;
-using Fencing.UI.Tutorial;
-using Nalu;
 using UiData;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Utils;
 
 namespace Fencing
 {

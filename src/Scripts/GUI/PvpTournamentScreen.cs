@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using PestelLib.SharedLogic;
-using PestelLib.SharedLogic.Logic;
 using PestelLib.SharedLogicClient;
 using PestelLib.ClientConfig;
 using PestelLib.UI;

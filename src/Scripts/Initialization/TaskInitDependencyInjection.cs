@@ -1,10 +1,8 @@
-using AudioController;
 using FacebookIntegration;
 using PestelLib.ClientConfig;
 using PestelLib.Log;
 using PestelLib.Localization;
 using PestelLib.MecanimTransitionStorage;
-using PestelLib.MecanimExtensions;
 using PestelLib.Replay;
 using PestelLib.ServerClientUtils;
 using PestelLib.SharedLogic;

@@ -7,7 +7,6 @@ using PestelLib.Localization;
 using PestelLib.MecanimTransitionStorage;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;
-using PestelLib.SharedLogic.StatCalculation;
 using PestelLib.TaskQueueLib;
 using PestelLib.Utils;
 using S;

@@ -16,8 +16,6 @@ using ValbeVo;
 using JetBrains.Annotations;
 using UnityDI;
 using UnityEngine;
-using UserProfile;
-using Utils;
 using PestelLib.Localization;
 
 using PlayerChar = S.PlayerChar;

@@ -1,8 +1,6 @@
 using PestelLib.UI;
 using UnityEngine;
 using UiData;
-using UserProfile;
-using Utils;
 
 namespace Fencing
 {

@@ -1,6 +1,5 @@
 using DarkTonic.MasterAudio;
 using DG.Tweening;
-using Fencing.Ftue;
 using PestelLib.Localization;
 using PestelLib.ObjectsPool;
 using PestelLib.QualitySwitcher;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Fencing.Ftue;
 using PestelLib.SharedLogic;
 using PestelLib.TaskQueueLib;
 using PestelLib.UI;

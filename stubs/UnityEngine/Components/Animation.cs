@@ -236,6 +236,7 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { _floats[id] = value; }
+        public void SetFloat(string name, float value, float dampTime, float deltaTime) { float c = GetFloat(name); SetFloat(name, dampTime > 0f ? c + (value - c) * Mathf.Min(1f, deltaTime / dampTime) : value); }
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { float v; return _floats.TryGetValue(id, out v) ? v : 0f; }
 

@@ -442,7 +442,7 @@ namespace UnityEngine
             }
         }
 
-        public void Clear()
+        public void Clear(bool withChildren = true)
         {
         }
 

@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using DarkTonic.MasterAudio;
-using GoodScripts.GUI;
-using GoodScripts.UI;
 using PestelLib.SharedLogic.Defs;
 using UiData;
-using UiScriptData.Operations;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;

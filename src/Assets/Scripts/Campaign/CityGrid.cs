@@ -8,7 +8,6 @@ using PestelLib.Utils;
 using S;
 using UnityDI;
 using UnityEngine;
-using Utils;
 
 namespace Fencing
 {
@@ -371,7 +370,7 @@ namespace Fencing
             }
         }
 
-        public void SetVisible(bool isCityVisible, bool isCameraEnabled)
+        public void SetVisible(bool isCityVisible, bool isCameraEnabled = false)
         {
             _camera.gameObject.SetActive(_map.IsShown() || isCameraEnabled);
             _citiesRoot.gameObject.SetActive(isCityVisible);

@@ -7,8 +7,6 @@ using PestelLib.SharedLogic.Defs;
 using PestelLib.UI;
 using UnityDI;
 using UnityEngine;
-using Views.Screens.Bank.Common;
-using Views.Screens.Events.Messages;
 
 namespace Fencing
 {

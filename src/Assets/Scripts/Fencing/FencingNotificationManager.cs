@@ -31,6 +31,11 @@ namespace Fencing
         private TowerNotificationFactory _towerNotificationFactory;
         private CardsRewardNotificationFactory _cardsRewardNotificationFactory;
 
+        // Raised when a run of notifications ends: nothing is left to show.
+        public event System.Action ShowingNotificationsCompleted = () => { };
+
+        private int _showDepth;
+
         public bool ReadyToShowNotifications
         {
             get
@@ -84,7 +89,13 @@ namespace Fencing
                 return;
             if (_initializer.InitCompleted)
             {
+                _showDepth++;
                 base.ShowNotifications();
+                _showDepth--;
+                if (_showDepth == 0 && !IsShowingNotifications)
+                {
+                    ShowingNotificationsCompleted();
+                }
             }
         }
 

@@ -8,7 +8,6 @@ using PestelLib.UI;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Utils;
 using PestelLib.SharedLogic;
 using Object = UnityEngine.Object;
 

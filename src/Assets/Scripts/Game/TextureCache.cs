@@ -11,7 +11,7 @@ namespace Fencing
 	        get { return SystemInfo.systemMemorySize < 700; }
 	    }
 
-		public static Texture2D LoadTextureFromCache(string folder, string flagId, int width, int height, TextureFormat textureFormat)
+		public static Texture2D LoadTextureFromCache(string folder, string flagId, int width, int height, TextureFormat textureFormat = TextureFormat.RGB565)
 		{
 			if (string.IsNullOrEmpty(flagId))
 				return null;

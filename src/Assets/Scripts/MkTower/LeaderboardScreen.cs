@@ -5,7 +5,6 @@ using System.Linq;
 using DG.Tweening;
 using JetBrains.Annotations;
 using PestelLib.Localization;
-using PestelLib.SharedConfig;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;
 using PestelLib.SharedLogic.Entity;

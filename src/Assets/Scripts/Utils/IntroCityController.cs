@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using S;
 using DarkTonic.MasterAudio;
-using SM.B2;
-using Lordara.BackendServer.Infrastructure;
 using PestelLib.Localization;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;

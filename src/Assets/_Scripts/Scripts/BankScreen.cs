@@ -1,5 +1,4 @@
 using System;
-using BB;
 using Billing;
 using DG.Tweening;
 using PestelLib.Localization;

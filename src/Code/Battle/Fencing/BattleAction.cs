@@ -45,6 +45,12 @@ namespace Fencing
             get { return Def != null ? Def.Name : Type.ToString(); }
         }
 
+        // Makes this action the owner's active one in its slot.
+        public void SetAsActive()
+        {
+            Owner.MakeActionActive(Type);
+        }
+
         public void UpdateCooldown(float ratio)
         {
             ViewModel.CooldownRatio = ratio;

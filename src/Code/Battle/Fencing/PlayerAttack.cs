@@ -1,6 +1,4 @@
-using CommonMessages;
 using PestelLib.Log.Sources;
-using PestelLib.MecanimExtensions;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Utils;
 using PestelLib.SharedLogicClient;

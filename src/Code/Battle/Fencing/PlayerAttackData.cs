@@ -1,5 +1,4 @@
 using S;
-using PestelLib.MecanimExtensions;
 using UnityEngine;
 
 namespace Fencing {

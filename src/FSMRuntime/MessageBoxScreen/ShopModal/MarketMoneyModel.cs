@@ -1,5 +1,4 @@
 using Billing;
-using PestelLib.SharedLogicClient.Utils;
 
 namespace Fencing.Shop
 {

@@ -38,7 +38,7 @@ namespace Fencing
             GameBbMediator.OnBattleCleanedUp += ResetCustomization;
         }
         
-        public override void UpdateView(bool checkForSponsor)
+        public override void UpdateView(bool checkForSponsor = false)
         {
             var currentLevelDef = GameBbMediator.CurrentLevel?.Def;
             var isSponsoredTournament = !string.IsNullOrEmpty(currentLevelDef?.PlrCustomization);

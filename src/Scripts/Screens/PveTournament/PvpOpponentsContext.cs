@@ -6,7 +6,6 @@ using PestelLib.SharedLogic.Utils;
 using PestelLib.SharedLogicClient;
 using PestelLib.UI;
 using PestelLib.Utils;
-using PropertyBinding;
 using S;
 using UiData;
 using UnityDI;

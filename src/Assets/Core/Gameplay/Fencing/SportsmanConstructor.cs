@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PestelLib.MecanimExtensions;
 using PestelLib.SharedLogic.Defs;
 using PestelLib.Utils;
 using S;

@@ -1,4 +1,3 @@
-using PestelLib.MecanimExtensions;
 using PestelLib.SharedLogic.Defs;
 using UnityEngine;
 using UnityDI;

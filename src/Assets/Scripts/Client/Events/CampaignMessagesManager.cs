@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using S;
 using PestelLib.SharedLogicClient;
 using PestelLib.Utils;
-using Views.Screens.Bank.Common;
 using Fencing;
 using PestelLib.NotificationSystem;
 using PestelLib.SharedLogic;
@@ -160,6 +159,11 @@ namespace Fencing
                 return true;
             }
             return false;
+        }
+
+        public void ShowEquipmentUpgradeWarning(System.Action onClosed, string descriptionId)
+        {
+            MessageBoxScreen.Show("common_warning", descriptionId, "common_yes", null, onClosed, null, onClosed);
         }
     }
 }

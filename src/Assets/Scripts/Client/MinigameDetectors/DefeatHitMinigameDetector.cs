@@ -6,7 +6,6 @@ using PestelLib.SharedLogicClient;
 using PestelLib.UI;
 using UnityDI;
 using UnityEngine;
-using Views.Screens.Battle.Screens;
 
 namespace Fencing
 {

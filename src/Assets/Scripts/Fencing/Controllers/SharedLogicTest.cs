@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using S;
 using Newtonsoft.Json;
-using Lordara.BackendServer.Infrastructure;
 using PestelLib.ClientConfig;
 using PestelLib.FencingSerialization;
 using PestelLib.ServerClientUtils;

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using DependencyInjection;
 using JetBrains.Annotations;
 using PestelLib.Utils;
 using UI.Sources;
-using UI.UI_Core;
-using UI.UI_Core.Actors;
 using UnityDI;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;

@@ -1,5 +1,4 @@
 using System;
-using CommonMessages;
 using PestelLib.ServerClientUtils;
 using PestelLib.ServerShared;
 using PestelLib.SharedLogic;

@@ -1,4 +1,3 @@
-using PestelLib.SharedConfig;
 using S;
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using PestelLib.SharedConfig;
 using UiData;
 
 namespace Fencing

@@ -84,8 +84,8 @@ namespace Fencing
             _character1.Update();
             _character2.Update();
             
-            if (_character1.State == ArenaBackgroundFightCharacter.EState.Idle &&
-                _character2.State == ArenaBackgroundFightCharacter.EState.Idle)
+            if (_character1.State == ArenaBackgroundCharacterState.Idle &&
+                _character2.State == ArenaBackgroundCharacterState.Idle)
             {
                 _nextAutoAttackTimeLeft = 0;
             }

@@ -1,10 +1,8 @@
 using DarkTonic.MasterAudio;
 using PestelLib.UI;
-using PestelLib.UtilsLib;
 using S;
 using System;
 using System.Collections;
-using UI.Model;
 using UnityDI;
 using UnityEngine;
 

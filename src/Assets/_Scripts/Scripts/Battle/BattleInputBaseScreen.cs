@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using BB;
 using PestelLib.UI;
-using UI.Sources.Raycast;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using BB;
 using UnityDI;
 
 

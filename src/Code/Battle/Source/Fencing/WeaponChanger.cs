@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PestelLib.SharedLogic;
-using PestelLib.SharedLogic.Core;
 using PestelLib.SharedLogic.Defs;
 using PestelLib.Utils;
 using Newtonsoft.Json;

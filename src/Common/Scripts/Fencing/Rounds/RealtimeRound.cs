@@ -1,7 +1,6 @@
 using System;
 using PestelLib.SharedLogic.Utils;
 using PestelLib.UI;
-using PestelLib.Utils.ClientConfig;
 using S;
 using UnityDI;
 using UnityEngine;

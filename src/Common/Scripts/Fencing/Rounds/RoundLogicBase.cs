@@ -5,7 +5,6 @@ using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;
 using PestelLib.SharedLogicBase;
 using PestelLib.SharedLogicClient;
-using PestelLib.SharedLogicClient.SharedLogicExtensions;
 using S;
 using SM.Core;
 using UnityDI;

@@ -1,7 +1,5 @@
 using PestelLib.Log;
 using PestelLib.UI;
-using PestelLib.Utils.ClientConfig;
-using PestelLib.Utils.Scripts.MecanimTransitionStorage;
 using S;
 using UnityDI;
 using UnityEngine;

@@ -2,13 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CampaignMmx.Application;
-using Fencing.BattleNetwork;
-using Fencing.BattleNetwork.Sound;
 using Fencing.UI.Screens.BattleResultScreen;
-using Games.Pestel.ClassicFencing.Data;
 using DarkTonic.MasterAudio;
-using Fencing.UI.Screens.DialogCoach;
 using PestelLib.FencingSerialization;
 using PestelLib.Localization;
 using PestelLib.Log.Sources;
@@ -17,12 +12,10 @@ using PestelLib.ClientConfig;
 using PestelLib.QualitySwitcher;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;
-using PestelLib.SharedLogic.Serialization;
 using PestelLib.SharedLogic.Utils;
 using PestelLib.SharedLogicBase;
 using PestelLib.SharedLogicClient;
 using PestelLib.UI;
-using SharedLogic.SportsmanLogic;
 using UI.Sources;
 using UiData;
 using UnityDI;
@@ -31,8 +24,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UserProfile;
-using Utils;
 using Outline = UnityEngine.UI.Outline;
 
 namespace Fencing
@@ -162,7 +153,7 @@ namespace Fencing
             {
                 return _fsm.enabled && (
                            _fsm.Fsm.state == GameBBMediatorFSM.FsmState.Menu
-                           || _fsm.Fsm.state == GameBBMediatorFSM.FsmState.BootLogo
+                           || _fsm.Fsm.state == GameBBMediatorFSM.FsmState.Initialize
                            || _fsm.Fsm.state == GameBBMediatorFSM.FsmState.InitMainMenu
                            || _fsm.Fsm.state == GameBBMediatorFSM.FsmState.CleanUpBattle
                        );
@@ -176,6 +167,7 @@ namespace Fencing
         public bool IsRoundMaxPoints => RoundLogic.MaxHits <= RoundLogic.MaxPoints;
 
         public S.CampaignEventType BattleMode { get; private set; }
+        public bool IsEventType(S.CampaignEventType eventType) => BattleMode == eventType;
         public int CurrentOpponentUid { get; set; }
         public GameMode CurrentGameMode { get; set; }
         public string StandarLevelId { get; set; }

@@ -1,7 +1,6 @@
 using UiData;
 using Fencing.UI.Cards;
 using PestelLib.ClientConfig;
-using Utils;
 
 namespace Fencing
 {

@@ -1,4 +1,3 @@
-using Fencing.UI.Improvements;
 using PestelLib.ClientConfig;
 using PestelLib.SharedLogic.Defs;
 using Fencing.UI;

@@ -20,6 +20,19 @@ namespace Fencing
         [Dependency] private Gui _gui = null;
         [Dependency] private SharedLogicCore _sharedLogicCore = null;
         [Dependency] private CommandProcessor _commandProcessor = null;
+        [Dependency] private DefinitionsComponent _definitions = null;
+
+        // The battle actions' definitions, looked up by type.
+        public DefinitionsComponent ActionsDatabase
+        {
+            get { return _definitions; }
+        }
+
+        // The tutorial round being fought, if any.
+        public TutorialRoundBase Battle1X1Tutorial
+        {
+            get { return _gameMediator.RoundLogic as TutorialRoundBase; }
+        }
 
         private void Awake()
         {
@@ -128,6 +141,23 @@ namespace Fencing
                 TimeSwitcher.SetTimescale(TimeSwitcher.TimeType.UI, 1f);
             }));
             _commandProcessor.ExecuteCommand(new S.CommandTutorInfoPassed { Flag = _battleHints[battleType] });
+        }
+
+        // Shows a hint about a battle action, holding the time while it is up when the data asks for it.
+        public void ShowInfo(TutorialData data)
+        {
+            if (data.PauseTime)
+            {
+                TimeSwitcher.SetTimescale(TimeSwitcher.TimeType.UI, 0f);
+            }
+
+            ShowInfoWindow(null, data.DescriptionKey, "tutorial_temp_in_fight_caption", () =>
+            {
+                if (data.PauseTime)
+                {
+                    TimeSwitcher.SetTimescale(TimeSwitcher.TimeType.UI, 1f);
+                }
+            });
         }
 
         public bool ShowRoundInfo(Action onComplete = null)

@@ -2,7 +2,6 @@ using PestelLib.Localization;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;
 using PestelLib.SharedLogic.Entities;
-using PestelLib.SharedLogic.Model;
 using PestelLib.SharedLogicClient;
 using PestelLib.UI;
 using UiData;

@@ -36,7 +36,7 @@ namespace Fencing
 		
 		protected override MessageBoxScreen CreateMessageBoxScreen()
 		{
-			return MessageBoxScreen.ShowMkTowerEvent(ButtonType.Next, BackgroundType.CloseTower);
+			return MessageBoxScreen.ShowMkTowerEvent(ButtonType.Next, BackgroundType.Closed);
 		}
 	}
 }

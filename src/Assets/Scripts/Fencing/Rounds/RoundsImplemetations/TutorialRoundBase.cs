@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Fencing.BattleActionLogic;
 using JetBrains.Annotations;
 using PestelLib.Localization;
 using PestelLib.SharedLogicClient;
@@ -185,6 +184,12 @@ namespace Fencing
 		}
 
 		public virtual void OnStepRepeatsChanged(int repeat)
+		{
+			//empty
+		}
+
+		// The player picked an action slot on the tutorial input screen.
+		public virtual void OnSelectSlot(BattleActionSlot slot)
 		{
 			//empty
 		}

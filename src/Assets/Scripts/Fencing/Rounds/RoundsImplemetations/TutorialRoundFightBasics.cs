@@ -1,4 +1,3 @@
-using Fencing.BattleActionLogic;
 using PestelLib.SharedLogic.Defs;
 using UnityDI;
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using PestelLib.SharedLogic.Resources;
 using PestelLib.Utils;
 using JetBrains.Annotations;
 using PestelLib.SharedLogic.Defs;

@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using PestelLib.SharedLogic.Resources;
 using UnityDI;
 
 namespace Fencing

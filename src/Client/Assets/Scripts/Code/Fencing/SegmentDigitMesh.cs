@@ -20,7 +20,7 @@ namespace Fencing
         }
 
 
-        public void SetValue(int value, int offset)
+        public void SetValue(int value, int offset = 0)
         {
             Vector2[] uVs = _mesh.mesh.uv;
             int index = 0;

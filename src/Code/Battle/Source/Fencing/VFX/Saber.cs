@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using PestelLib.SharedLogic.Core;
 using UnityDI;
 using UnityEngine;
 

@@ -56,7 +56,7 @@ namespace Fencing
                 bool hasTrail = constructor.GetComponent<Sportsman>().IsTrailEnabled &&
                                 configurableVFX.HasConfiguration(ConfigurableVFX.ConfigurationType.Trail);
                 configurableVFX.Initialize(
-                    hasTrail ? ConfigurableVFX.ConfigurationType.Trail : ConfigurableVFX.ConfigurationType.Simple);
+                    hasTrail ? ConfigurableVFX.ConfigurationType.Trail : ConfigurableVFX.ConfigurationType.Normal);
             }
 
             instance.Play();

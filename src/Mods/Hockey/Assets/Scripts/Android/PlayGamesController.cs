@@ -1,6 +1,5 @@
 using System;
 using JetBrains.Annotations;
-using Lordara.BackendServer.Infrastructure;
 using PestelLib.ServerClientUtils;
 using PestelLib.SharedLogicClient;
 using PestelLib.UI;

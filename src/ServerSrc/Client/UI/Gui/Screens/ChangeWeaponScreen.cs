@@ -7,7 +7,6 @@ using PestelLib.SharedLogic.Defs;
 using PestelLib.SharedLogic.Modules;
 using PestelLib.UI;
 using S;
-using SM.Gamepad;
 using UiData;
 using UnityDI;
 using UnityEngine;

@@ -10,7 +10,7 @@ namespace Fencing
             var opponent = sportsman.Opponent;
             var movingGuy = sportsman;
             float attackMinusProtection = opponent.CardEffectsContainer.Attack - movingGuy.CardEffectsContainer.Protection;
-            var convertedToCooldown = SM.Core.Mathf.Clamp(attackMinusProtection * sharedLogicCore.ConstantSettings.AttackProtectionToCooldownCoef / 100f, 0f, float.MaxValue);
+            var convertedToCooldown = UnityEngine.Mathf.Clamp(attackMinusProtection * sharedLogicCore.ConstantSettings.AttackProtectionToCooldownCoef / 100f, 0f, float.MaxValue);
             float modifiedSideStepCooldown = convertedToCooldown * sideStepDef.Cooldown;
             return modifiedSideStepCooldown;
         }

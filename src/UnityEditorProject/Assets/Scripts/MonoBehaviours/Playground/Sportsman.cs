@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PestelLib.Debug;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogic.Defs;
 using PestelLib.SharedLogic.Entity;
@@ -135,6 +134,9 @@ namespace Fencing
         }
 
         public bool IsTrailEnabled => IsMainPlayer;
+
+        // Start-up order of the sportsman (the ones TaskMakePlayers creates take -1).
+        public int Priority { get; set; }
 
         public int Hits
         {

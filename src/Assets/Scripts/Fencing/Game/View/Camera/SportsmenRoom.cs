@@ -149,7 +149,7 @@ namespace Fencing
             }
         }
 
-        public void SetupScene(bool resetFlags, bool resetSportsmenPoses = true)
+        public void SetupScene(bool resetFlags = true, bool resetSportsmenPoses = true)
         {
             PreviewRoom.SetActive(true);
             SetupPlayer(resetSportsmenPoses);

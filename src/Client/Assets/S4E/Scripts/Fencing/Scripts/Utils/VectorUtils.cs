@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Fencing
 {
-	public class VectorUtils
+	public static class VectorUtils
 	{
 		public static S.Vect3 ToProtobufV3(Vector3 v3)
 		{
@@ -15,7 +15,7 @@ namespace Fencing
 
 		}
 
-		public static Vector3 ToUnityV3(S.Vect3 v3)
+		public static Vector3 ToUnityV3(this S.Vect3 v3)
 		{
 		    return new Vector3
 		    {
