@@ -155,7 +155,7 @@ namespace PestelLib.SharedLogic.Modules
             {
                 var state = GetOrAddLevelState(levelId);
                 state.Wins++;
-                state.EventState = EventState.Passed;
+                state.EventState = EventState.Completed;
                 state.RevenueReceived = true;
                 var revenue = Defs.Revenues.Find(x => x.Id == def.RevenueId);
                 var unlocks = revenue != null && Core.Context.LockerModule.IsLocked(revenue.LockerId);
@@ -183,7 +183,7 @@ namespace PestelLib.SharedLogic.Modules
                 {
                     continue;
                 }
-                state.EventState = EventState.Opened;
+                state.EventState = EventState.Available;
                 state.OldId = won.Id;
                 IsNewEventUnlocked = true;
                 OnUnlockCampaignEvent(next.Id);
@@ -274,7 +274,7 @@ namespace PestelLib.SharedLogic.Modules
                     continue;
                 }
                 var state = GetOrAddLevelState(def.Id);
-                state.EventState = def.Stage == 1 ? EventState.Opened : EventState.Locked;
+                state.EventState = def.Stage == 1 ? EventState.Available : EventState.Locked;
                 state.Stage = 0;
                 state.Wins = 0;
             }
@@ -285,8 +285,8 @@ namespace PestelLib.SharedLogic.Modules
         private void UnlockAll(CommandUnlockAll command)
         {
             var money = Core.Context.MoneyModule;
-            money.Add(MoneyType.Ingame, command.ingameAmount);
-            money.Add(MoneyType.Real, command.realAmount);
+            money.Add(MoneyType.SoftMoney, command.ingameAmount);
+            money.Add(MoneyType.HardMoney, command.realAmount);
             State.Experience += Math.Max(0, command.expAmount);
             if (command.CommandPvpProcessResults != null)
             {
@@ -300,7 +300,7 @@ namespace PestelLib.SharedLogic.Modules
             {
                 if (IsCampaignSection(def.CampaignSection))
                 {
-                    GetOrAddLevelState(def.Id).EventState = EventState.Passed;
+                    GetOrAddLevelState(def.Id).EventState = EventState.Completed;
                 }
             }
             foreach (var locker in Defs.LockerDefs)

@@ -77,11 +77,11 @@ namespace PestelLib.SharedLogic.Modules
             }
             if (drop.Ingame > 0)
             {
-                cards.Add(new Card(null, null, new MoneyCard { moneyType = MoneyType.Ingame, value = drop.Ingame }));
+                cards.Add(new Card(null, null, new MoneyCard { moneyType = MoneyType.SoftMoney, value = drop.Ingame }));
             }
             if (drop.Real > 0)
             {
-                cards.Add(new Card(null, new MoneyCard { moneyType = MoneyType.Real, value = drop.Real }));
+                cards.Add(new Card(null, new MoneyCard { moneyType = MoneyType.HardMoney, value = drop.Real }));
             }
             return cards;
         }
@@ -91,9 +91,9 @@ namespace PestelLib.SharedLogic.Modules
             switch (tag.Type)
             {
                 case CardTagType.GameMoney:
-                    return new Card(null, null, new MoneyCard { moneyType = MoneyType.Ingame, value = StateRandom.Range(State, tag.MinMoneyDrop, tag.MaxMoneyDrop) });
+                    return new Card(null, null, new MoneyCard { moneyType = MoneyType.SoftMoney, value = StateRandom.Range(State, tag.MinMoneyDrop, tag.MaxMoneyDrop) });
                 case CardTagType.RealMoney:
-                    return new Card(null, new MoneyCard { moneyType = MoneyType.Real, value = StateRandom.Range(State, tag.MinMoneyDrop, tag.MaxMoneyDrop) });
+                    return new Card(null, new MoneyCard { moneyType = MoneyType.HardMoney, value = StateRandom.Range(State, tag.MinMoneyDrop, tag.MaxMoneyDrop) });
                 case CardTagType.Card:
                     var id = PickTagCard(tag);
                     return id != null ? new Card(Core, id, quantity) : null;

@@ -129,7 +129,7 @@ namespace PestelLib.SharedLogic.Modules
         // A full tank for RefillCost real money; a full tank is not bought again, and a refill that can't be paid changes nothing.
         private void BuyFull(DateTime now)
         {
-            if (IsFullEnergy(now) || !Core.Context.MoneyModule.Spend(MoneyType.Real, Defs.ConstantSettings.RefillCost))
+            if (IsFullEnergy(now) || !Core.Context.MoneyModule.Spend(MoneyType.HardMoney, Defs.ConstantSettings.RefillCost))
             {
                 return;
             }

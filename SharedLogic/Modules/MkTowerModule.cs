@@ -240,7 +240,7 @@ namespace PestelLib.SharedLogic.Modules
             var tower = CurrentTowerState;
             var prices = Defs.TowerAgainRoundPriceDefs;
             var price = prices.Find(x => x.Current == tower.AgainStep);
-            if (price != null && price.Next != AdvertisementPrice && !Core.Context.MoneyModule.Spend(MoneyType.Real, price.Price))
+            if (price != null && price.Next != AdvertisementPrice && !Core.Context.MoneyModule.Spend(MoneyType.HardMoney, price.Price))
             {
                 Log("CommandAgainTowerRoundUse: not enough money");
                 return;

@@ -1,5 +1,5 @@
 // The game's shared logic: the player's money (game money, real money, tower money). The one place money changes:
-// a spending that the player can't pay changes nothing and returns false. MoneyType.Ingame/SoftMoney is game money,
+// a spending that the player can't pay changes nothing and returns false. MoneyType.SoftMoney/SoftMoney is game money,
 // Real/HardMoney real money, Internal tower money.
 using System;
 using PestelLib.SharedLogic.Defs;
@@ -37,11 +37,11 @@ namespace PestelLib.SharedLogic.Modules
 
         public int Get(MoneyType type)
         {
-            switch (Normalize(type))
+            switch (type)
             {
-                case MoneyType.Ingame:
+                case MoneyType.SoftMoney:
                     return State.Ingame;
-                case MoneyType.Real:
+                case MoneyType.HardMoney:
                     return State.Real;
                 default:
                     return State.TowerMoney;
@@ -62,24 +62,24 @@ namespace PestelLib.SharedLogic.Modules
             }
             if (!CanSpend(type, amount))
             {
-                Log("Not enough " + Normalize(type) + ": " + Get(type) + " < " + amount);
+                Log("Not enough " + type + ": " + Get(type) + " < " + amount);
                 return false;
             }
             Change(type, -amount);
-            OnLogSpentMoney(Normalize(type), amount);
+            OnLogSpentMoney(type, amount);
             return true;
         }
 
         // Takes the three prices at once, or nothing when any of them can't be paid.
         public bool Spend(int ingame, int real, int tower)
         {
-            if (!CanSpend(MoneyType.Ingame, ingame) || !CanSpend(MoneyType.Real, real) || !CanSpend(MoneyType.Internal, tower))
+            if (!CanSpend(MoneyType.SoftMoney, ingame) || !CanSpend(MoneyType.HardMoney, real) || !CanSpend(MoneyType.Internal, tower))
             {
                 Log("Not enough money for " + ingame + "/" + real + "/" + tower);
                 return false;
             }
-            Spend(MoneyType.Ingame, ingame);
-            Spend(MoneyType.Real, real);
+            Spend(MoneyType.SoftMoney, ingame);
+            Spend(MoneyType.HardMoney, real);
             Spend(MoneyType.Internal, tower);
             return true;
         }
@@ -90,7 +90,7 @@ namespace PestelLib.SharedLogic.Modules
             {
                 return;
             }
-            if (Normalize(type) == MoneyType.Ingame)
+            if (type == MoneyType.SoftMoney)
             {
                 State.TotalMoneyEarned += amount;
             }
@@ -104,8 +104,8 @@ namespace PestelLib.SharedLogic.Modules
             {
                 return;
             }
-            Add(MoneyType.Ingame, revenue.Ingame);
-            Add(MoneyType.Real, revenue.Real);
+            Add(MoneyType.SoftMoney, revenue.Ingame);
+            Add(MoneyType.HardMoney, revenue.Real);
             Add(MoneyType.Internal, revenue.TowerMoney);
             State.Experience += Math.Max(0, revenue.Exp);
             if (!string.IsNullOrEmpty(revenue.LockerId))
@@ -127,9 +127,9 @@ namespace PestelLib.SharedLogic.Modules
                 Log("CommandBuyMoney: no bank card " + command.PacketId);
                 return;
             }
-            var type = Normalize(def.MoneyType);
+            var type = def.MoneyType;
             var price = (int) Math.Ceiling(def.Price);
-            if (type == MoneyType.Ingame && !Spend(MoneyType.Real, price))
+            if (type == MoneyType.SoftMoney && !Spend(MoneyType.HardMoney, price))
             {
                 return;
             }
@@ -139,13 +139,13 @@ namespace PestelLib.SharedLogic.Modules
 
         private void Change(MoneyType type, int delta)
         {
-            switch (Normalize(type))
+            switch (type)
             {
-                case MoneyType.Ingame:
+                case MoneyType.SoftMoney:
                     State.Ingame += delta;
                     OnIngameChanged();
                     break;
-                case MoneyType.Real:
+                case MoneyType.HardMoney:
                     State.Real += delta;
                     OnRealChanged();
                     break;
@@ -153,22 +153,6 @@ namespace PestelLib.SharedLogic.Modules
                     State.TowerMoney += delta;
                     OnTowerMoneyChanged();
                     break;
-            }
-        }
-
-        private static MoneyType Normalize(MoneyType type)
-        {
-            switch (type)
-            {
-                case MoneyType.Ingame:
-                case MoneyType.SoftMoney:
-                    return MoneyType.Ingame;
-                case MoneyType.Real:
-                case MoneyType.HardMoney:
-                case MoneyType.Ruble:
-                    return MoneyType.Real;
-                default:
-                    return MoneyType.Internal;
             }
         }
     }

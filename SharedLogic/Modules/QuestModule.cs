@@ -159,7 +159,7 @@ namespace PestelLib.SharedLogic.Modules
 
         private void Reroll()
         {
-            if (!Core.Context.MoneyModule.Spend(MoneyType.Real, Defs.ConstantSettings.RerollQuestsPrice))
+            if (!Core.Context.MoneyModule.Spend(MoneyType.HardMoney, Defs.ConstantSettings.RerollQuestsPrice))
             {
                 Log("CommandRerollQuests: not enough money");
                 return;

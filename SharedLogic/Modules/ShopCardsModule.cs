@@ -93,7 +93,7 @@ namespace PestelLib.SharedLogic.Modules
 
         private void RefreshForMoney(CommandRefreshShopCardsForMoney command)
         {
-            if (!Core.Context.MoneyModule.Spend(MoneyType.Real, RefreshPrice))
+            if (!Core.Context.MoneyModule.Spend(MoneyType.HardMoney, RefreshPrice))
             {
                 Log("CommandRefreshShopCardsForMoney: not enough money");
                 return;

@@ -71,7 +71,7 @@ namespace S
                 state.Levels.Add(new LevelState
                 {
                     Id = defs.LevelDefs[i].Id,
-                    EventState = i == 0 ? EventState.Opened : EventState.Locked
+                    EventState = i == 0 ? EventState.Available : EventState.Locked
                 });
             }
 

@@ -290,11 +290,8 @@ namespace S
     {
         Locked,
         Available,
-        Opened,
         Current,
         Fight,
-        Passed,
-        Win,
         Completed
     }
 
@@ -438,12 +435,9 @@ namespace S
 
     public enum MoneyType
     {
-        Ingame,
-        Real,
         SoftMoney,
         HardMoney,
-        Internal,
-        Ruble
+        Internal
     }
 
     public enum MoveFrameState

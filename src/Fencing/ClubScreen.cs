@@ -310,7 +310,7 @@ namespace Fencing
         {
             _sharedLogicCore.Context.CampaignModule.ExecuteForEachLevelState(
                 state =>
-                    state.EventState == EventState.Passed &&
+                    state.EventState == EventState.Completed &&
                     _sharedLogicCore.Defs.LevelDefsById[state.Id].EventType == CampaignEventType.ClubLittle,
                 state =>
                 {

@@ -36,7 +36,7 @@ namespace GameServer
             }
             if (request.SetPlayGamesIdRequest != null)
             {
-                return CommonSerializer.Serialize(new SetPlayGamesIdResponse { NewPlayerId = playerId });
+                return CommonSerializer.Serialize(new SetPlayGamesIdResponse { Success = true, NewPlayerId = playerId });
             }
             if (request.MkTowerRequest != null)
             {

@@ -1,4 +1,5 @@
-// Stand-in for Google Play Games (GooglePlayGames.PlayGamesPlatform): activates as the social platform, but nobody is ever signed in.
+// Stand-in for Google Play Games (GooglePlayGames.PlayGamesPlatform): activates as the social platform; Authenticate signs in
+// this machine's player (the start's game-services task needs it), SignOut signs out.
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -9,6 +10,7 @@ namespace GooglePlayGames
     {
         private static PlayGamesPlatform _instance;
         private readonly Local _local = new Local();
+        private bool _authenticated;
 
         public static PlayGamesPlatform Instance
         {
@@ -35,24 +37,26 @@ namespace GooglePlayGames
 
         public bool IsAuthenticated()
         {
-            return false;
+            return _authenticated;
         }
 
         public void Authenticate(Action<bool, string> callback, bool silent)
         {
+            _authenticated = true;
             if (callback != null)
             {
-                callback(false, "Not signed in to Google Play Games");
+                callback(true, "Signed in to Google Play Games");
             }
         }
 
         public void SignOut()
         {
+            _authenticated = false;
         }
 
         public string GetUserId()
         {
-            return "0";
+            return _authenticated ? "local-player" : "0";
         }
 
         public void LoadAchievements(Action<IAchievement[]> callback)

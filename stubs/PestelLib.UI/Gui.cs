@@ -19,6 +19,10 @@ namespace PestelLib.UI
         private readonly List<Component> _dialogs = new List<Component>();
         private Component _focusScreen;
 
+        // Newly made screens and the frame they were made in: their Show is raised once they have started
+        // (their Start ran and that frame ended), since the screens finish their set-up in Start.
+        private readonly Dictionary<Component, int> _madeFrames = new Dictionary<Component, int>();
+
         public event Action<Component, Component> OnChangeScreen = (oldScreen, newScreen) => { };
         public event Action<GameObject, ScreenEvent> OnScreenEvent = (screen, screenEvent) => { };
 
@@ -215,7 +219,24 @@ namespace PestelLib.UI
             }
             screen.name = prefabName;
             _screens.Add(screen);
+            _madeFrames[screen] = Time.frameCount;
             return screen;
+        }
+
+        private void Update()
+        {
+            foreach (var made in new List<KeyValuePair<Component, int>>(_madeFrames))
+            {
+                if (made.Key == null || !_visible.Contains(made.Key))
+                {
+                    _madeFrames.Remove(made.Key);
+                }
+                else if (Time.frameCount >= made.Value + 2)
+                {
+                    _madeFrames.Remove(made.Key);
+                    Raise(made.Key, ScreenEvent.Show);
+                }
+            }
         }
 
         private void HideScreen(Component screen)
@@ -261,12 +282,18 @@ namespace PestelLib.UI
             {
                 _visible.Add(screen);
                 screen.gameObject.SetActive(true);
-                Raise(screen, ScreenEvent.Show);
+                if (!_madeFrames.ContainsKey(screen))
+                {
+                    Raise(screen, ScreenEvent.Show);
+                }
             }
             else
             {
                 _visible.Remove(screen);
-                Raise(screen, ScreenEvent.Hide);
+                if (!_madeFrames.Remove(screen))
+                {
+                    Raise(screen, ScreenEvent.Hide);
+                }
                 if (screen != null)
                 {
                     screen.gameObject.SetActive(false);

@@ -120,10 +120,16 @@ namespace PestelLib.Utils
         }
     }
 
-    // PlayerPrefs integers, read once and kept.
+    // PlayerPrefs integers, read once and kept; SetInt writes through.
     public static class PlayerPrefsCached
     {
         private static readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
+
+        public static void SetInt(string key, int value)
+        {
+            _ints[key] = value;
+            PlayerPrefs.SetInt(key, value);
+        }
 
         public static int GetInt(string key, int defaultValue)
         {

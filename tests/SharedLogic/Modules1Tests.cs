@@ -220,8 +220,8 @@ namespace Tests
                 CommandPvpProcessResults = new CommandPvpProcessResults { Result = EloRatingGameResult.Win, CurrentLevel = "stage_1_city1_1" }
             });
 
-            Assert.Equal(EventState.Passed, campaign.GetLevelState("stage_1_city1_1").EventState);
-            Assert.Equal(EventState.Opened, campaign.GetLevelState("stage_1_city1_2").EventState);
+            Assert.Equal(EventState.Completed, campaign.GetLevelState("stage_1_city1_1").EventState);
+            Assert.Equal(EventState.Available, campaign.GetLevelState("stage_1_city1_2").EventState);
             Assert.Equal("stage_1_city1_1", campaign.GetLevelState("stage_1_city1_2").OldId);
             Assert.Equal("stage_1_city1_2", opened);
             Assert.True(campaign.IsNewEventUnlocked);

@@ -341,7 +341,7 @@ namespace Fencing
                 _fencingNotificationManager.AddNotification(new CoachPvpQuestion(S.CoachQestionType.Tournament));
             }
 
-            if (_sharedLogicCore.Context.CampaignModule.GetLevelState("ladder1_group").EventState == S.EventState.Win &&
+            if (_sharedLogicCore.Context.CampaignModule.GetLevelState("ladder1_group").EventState == S.EventState.Completed &&
                 !_sharedLogicCore.Context.CampaignModule.IsMessageEventReceived("tutorial_tower"))
             {
                 _commandProcessor.ExecuteCommand(new S.CommandMessageEventReceived() { MessageEventId = "tutorial_tower" });

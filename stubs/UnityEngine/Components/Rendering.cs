@@ -73,6 +73,11 @@ namespace UnityEngine
 
         public Shader shader;
 
+        // A blank material, as a placeholder asset.
+        private Material()
+        {
+        }
+
         public Material(Shader shader)
         {
             this.shader = shader;
@@ -170,6 +175,11 @@ namespace UnityEngine
         [SerializeField] private byte[] _data = new byte[0];
 
         public TextureFormat format = TextureFormat.RGBA32;
+
+        // A blank texture, as a placeholder asset.
+        private Texture2D()
+        {
+        }
 
         public Texture2D(int width, int height)
         {

@@ -118,6 +118,12 @@ namespace UnityEngine
             }
         }
 
+        // Forgets the folder, so the next read takes FENCING_DATA_PATH again (as a new run would).
+        internal static void ResetDataPath()
+        {
+            _persistentDataPath = null;
+        }
+
         public static string dataPath
         {
             get

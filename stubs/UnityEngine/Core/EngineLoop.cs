@@ -70,6 +70,7 @@ namespace UnityEngine
             _invokes.Clear();
             _destroys.Clear();
             Time.ResetClock();
+            Application.ResetDataPath();
             PlayerPrefs.ClearMemory();
             Resources.ClearCache();
             UnityEngine.SceneManagement.SceneManager.ResetScenes();

@@ -1,12 +1,92 @@
 // Stand-in for the Unity engine (prefab and scene data): blank placeholder objects for what the source doesn't hold.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
     public static class Placeholder
     {
         private const BindingFlags FieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        private const int MaxDepth = 3;
+
+        // The host's table of what the source doesn't hold of a prefab or scene object: for a component type (or a GameObject
+        // prefab's name), the components on its object (child null) and its named children ("a/b" for a grandchild) with
+        // their components. A serialized field takes the child named as the field when the make-up gives one.
+        private static readonly Dictionary<object, Dictionary<string, Type[]>> _makeUp = new Dictionary<object, Dictionary<string, Type[]>>();
+
+        public static void Compose(Type type, string child, params Type[] components)
+        {
+            Compose((object)type, child, components);
+        }
+
+        public static void Compose(string prefabName, string child, params Type[] components)
+        {
+            Compose((object)prefabName, child, components);
+        }
+
+        private static void Compose(object key, string child, Type[] components)
+        {
+            Dictionary<string, Type[]> parts;
+            if (!_makeUp.TryGetValue(key, out parts))
+            {
+                parts = new Dictionary<string, Type[]>();
+                _makeUp[key] = parts;
+            }
+            parts[child ?? string.Empty] = components;
+        }
+
+        // Adds the component (unless there) with the make-up the table gives its type.
+        public static Component AddComposed(GameObject go, Type type)
+        {
+            Component component = go.GetComponent(type) ?? go.AddComponent(type);
+            Compose(go, type);
+            return component;
+        }
+
+        private static void Compose(GameObject go, object key)
+        {
+            Dictionary<string, Type[]> parts;
+            if (!_makeUp.TryGetValue(key, out parts))
+            {
+                return;
+            }
+            foreach (KeyValuePair<string, Type[]> part in parts)
+            {
+                GameObject target = go;
+                foreach (string name in part.Key.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Transform found = target.transform.Find(name);
+                    if (found == null)
+                    {
+                        GameObject child = CreateObject(name);
+                        child.transform.SetParent(target.transform, false);
+                        target = child;
+                    }
+                    else
+                    {
+                        target = found.gameObject;
+                    }
+                }
+                foreach (Type t in part.Value)
+                {
+                    AddComposed(target, t);
+                }
+            }
+        }
+
+        // Fills the fields of every component the object and its children carry so far.
+        public static void FillAll(GameObject go)
+        {
+            foreach (Component component in go.GetComponentsInChildren<Component>(true))
+            {
+                if (!(component is Transform))
+                {
+                    FillFields(component);
+                }
+            }
+        }
 
         public static GameObject CreateObject(string name)
         {
@@ -26,8 +106,8 @@ namespace UnityEngine
             try
             {
                 go = CreateObject(name);
-                component = go.GetComponent(type) ?? go.AddComponent(type);
-                FillFields(component);
+                component = AddComposed(go, type);
+                FillAll(go);
             }
             finally
             {
@@ -46,8 +126,13 @@ namespace UnityEngine
                 GameObject go = CreateObject(name);
                 if (componentType != null && componentType != typeof(GameObject))
                 {
-                    FillFields(go.GetComponent(componentType) ?? go.AddComponent(componentType));
+                    AddComposed(go, componentType);
                 }
+                else
+                {
+                    Compose(go, name);
+                }
+                FillAll(go);
                 return go;
             }
             finally
@@ -56,7 +141,22 @@ namespace UnityEngine
             }
         }
 
-        private static void FillFields(Component component)
+        // The art a prefab's serialized fields would hold: a blank asset of the field's type.
+        private static readonly Type[] ArtTypes =
+        {
+            typeof(Material), typeof(Texture), typeof(Mesh), typeof(Shader), typeof(AnimationClip),
+            typeof(RuntimeAnimatorController), typeof(AudioClip)
+        };
+
+        public static void FillFields(Component component)
+        {
+            FillFields(component, 0);
+        }
+
+        // Fills the component's null serialized fields: a Component with its own object's component of that type, else (as a
+        // GameObject) with a blank child named as the field, whose fields are filled in turn a few levels down, as a prefab
+        // would hold them; art with a blank asset.
+        private static void FillFields(Component component, int depth)
         {
             Transform root = component.transform;
             for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
@@ -65,7 +165,8 @@ namespace UnityEngine
                 {
                     Type ft = f.FieldType;
                     bool isObject = ft == typeof(GameObject);
-                    if (!isObject && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft.IsInterface))
+                    bool isArt = IsArt(ft);
+                    if (!isObject && !isArt && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft.IsInterface))
                     {
                         continue;
                     }
@@ -73,22 +174,65 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    GameObject child = CreateObject(f.Name);
+                    if (isArt)
+                    {
+                        f.SetValue(component, CreateBlankAsset(ft, f.Name));
+                        continue;
+                    }
+                    Component own = isObject || typeof(Transform).IsAssignableFrom(ft) ? null : component.GetComponent(ft);
+                    if (own != null)
+                    {
+                        f.SetValue(component, own);
+                        continue;
+                    }
+                    Transform named = root.Find(f.Name);
+                    GameObject child = named != null ? named.gameObject : CreateObject(f.Name);
                     child.transform.SetParent(root, false);
                     if (isObject)
                     {
                         f.SetValue(component, child);
+                        continue;
                     }
-                    else if (typeof(Transform).IsAssignableFrom(ft))
+                    Component value = typeof(Transform).IsAssignableFrom(ft) ? child.AddComponent(ft) : AddComposed(child, ft);
+                    f.SetValue(component, value);
+                    if (depth < MaxDepth && !(value is Transform))
                     {
-                        f.SetValue(component, child.AddComponent(ft));
-                    }
-                    else
-                    {
-                        f.SetValue(component, child.GetComponent(ft) ?? child.AddComponent(ft));
+                        FillFields(value, depth + 1);
                     }
                 }
             }
+        }
+
+        private static bool IsArt(Type type)
+        {
+            foreach (Type art in ArtTypes)
+            {
+                if (art.IsAssignableFrom(type))
+                {
+                    return !type.IsAbstract;
+                }
+            }
+            return false;
+        }
+
+        // A blank asset object (not a component) of the type, made as the engine would load it.
+        internal static Object CreateBlankAsset(Type type, string name)
+        {
+            Object blank;
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                blank = ScriptableObject.CreateInstance(type);
+            }
+            else if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                blank = (Object)Activator.CreateInstance(type, true);
+            }
+            else
+            {
+                blank = (Object)RuntimeHelpers.GetUninitializedObject(type);
+            }
+            blank.name = name;
+            return blank;
         }
     }
 }

@@ -42,9 +42,10 @@ namespace UnityEngine
             }
         }
 
+        // Forgets what is in memory: the next read loads the file again (as a new run would).
         internal static void ClearMemory()
         {
-            _values = new Dictionary<string, object>();
+            _values = null;
         }
 
         public static void SetInt(string key, int value) { Values[key] = (long)value; }

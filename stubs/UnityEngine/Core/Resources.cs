@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 
 namespace UnityEngine
@@ -191,21 +190,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            Object blank;
-            if (typeof(ScriptableObject).IsAssignableFrom(type))
-            {
-                blank = ScriptableObject.CreateInstance(type);
-            }
-            else if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-            {
-                blank = (Object)Activator.CreateInstance(type, true);
-            }
-            else
-            {
-                blank = (Object)RuntimeHelpers.GetUninitializedObject(type);
-            }
-            blank.name = name;
-            return blank;
+            return Placeholder.CreateBlankAsset(type, name);
         }
 
         public static T[] LoadAll<T>(string path) where T : Object

@@ -361,13 +361,13 @@ namespace Fencing
                     _sharedLogicCore.Context.MkTowerModule.TowerCompleted -= TowerCompleted;
                     _elevatorController.Deinit();
                     _updateTokens = false;
-                    _fencingNotificationManager.ShowingNotificationsCompleted += ShowingNotificationsCompleted;
+                    _fencingNotificationManager.ShowingNotificationsCompleted -= ShowingNotificationsCompleted;
                     break;
                 case ScreenEvent.Hide:
                     StopCoroutine(UpdateTockensCount());
                     _sharedLogicCore.Context.MkTowerModule.TowerCompleted -= TowerCompleted;
                     _updateTokens = false;
-                    _fencingNotificationManager.ShowingNotificationsCompleted += ShowingNotificationsCompleted;
+                    _fencingNotificationManager.ShowingNotificationsCompleted -= ShowingNotificationsCompleted;
                     break;
             }
         }

@@ -1,59 +1,64 @@
 using System.Collections;
+using Fencing;
 using UnityEngine;
 
 namespace UnityDI
 {
-    // Base of the scene behaviours that take [Dependency] members: once the game's container exists
-    // (ContainerHolder.Container), fills them, calls SafeStart once, then SafeUpdate every frame while enabled.
+    // Base of the scene behaviours that take [Dependency] members. During the start, TaskCallInit hands each active one
+    // OnInitDone (IInitable, in Priority order) once the container, the player state and the players exist: it fills them
+    // and calls SafeStart once. One enabled later (or missed by TaskCallInit) does so itself, a frame after it is enabled
+    // and the start's init is done (GameInitState.InitComplete). Then SafeUpdate runs every frame while enabled.
     // It keeps to OnEnable and a coroutine, so subclasses stay free to write their own Awake/Start/Update.
-    public abstract class InitableMonoBehaviour : MonoBehaviour
+    public abstract class InitableMonoBehaviour : MonoBehaviour, IInitable
     {
-        private bool _builtUp;
         private int _runId;
 
         public bool Initialized { get; private set; }
 
+        public int Priority { get; set; }
+
         protected virtual void OnEnable()
         {
-            TryBuildUp();
             StartCoroutine(Run(++_runId));
         }
 
-        private void TryBuildUp()
+        public void OnInitDone()
         {
-            if (_builtUp || ContainerHolder.Container == null)
+            if (!Initialized && isActiveAndEnabled)
             {
-                return;
+                Init();
             }
+        }
 
-            _builtUp = true;
+        private void Init()
+        {
+            Initialized = true;
             ContainerHolder.Container.BuildUp(this);
+            SafeStart();
         }
 
         private IEnumerator Run(int runId)
         {
             yield return null;
 
-            while (ContainerHolder.Container == null)
+            while (!Initialized && !GameInitState.InitComplete)
             {
                 yield return null;
             }
 
-            TryBuildUp();
-
             if (!Initialized)
             {
-                SafeStart();
-                Initialized = true;
+                Init();
+                yield return null;
             }
 
             while (runId == _runId)
             {
-                yield return null;
-                if (runId == _runId && enabled)
+                if (enabled)
                 {
                     SafeUpdate();
                 }
+                yield return null;
             }
         }
 

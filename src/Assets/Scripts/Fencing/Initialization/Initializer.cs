@@ -102,7 +102,7 @@ namespace Fencing
         {
             Debug.LogError("Initialization failed: " + exception.Message);
 
-            var messageBox = MessageBoxScreen.ShowError("system_error_caption");
+            var messageBox = MessageBoxScreen.ShowError("system_error_caption", string.Empty);
             messageBox.SetComplexDescription("system_error_init", exception.Message);
         }
 

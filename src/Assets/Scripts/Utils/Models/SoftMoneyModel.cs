@@ -40,9 +40,9 @@ namespace Fencing.Shop
     {
       switch (def.MoneyType)
       {
-        case S.MoneyType.Ingame:
+        case S.MoneyType.SoftMoney:
           return _sharedLogicCore.Context.MoneyModule.Real >= def.Price;
-        case S.MoneyType.Real:
+        case S.MoneyType.HardMoney:
           return false;
         case S.MoneyType.Internal:
           return false;

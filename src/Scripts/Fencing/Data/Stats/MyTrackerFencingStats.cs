@@ -158,7 +158,7 @@ namespace Fencing
 
         public override void LogSpentMoney(S.MoneyType moneyType, int price)
         {
-            if (moneyType == S.MoneyType.Ingame)
+            if (moneyType == S.MoneyType.SoftMoney)
             {
                 Log("AmountOfSpentIngame", new Dictionary<string, string>()
                 {

@@ -417,7 +417,7 @@ namespace Fencing
             for (var i = 0; i < events.Count; i++)
             {
                 var eventContext = events.GetItem(i);
-                if (eventContext.EventState == EventState.Passed && !eventContext.IsLadder)
+                if (eventContext.EventState == EventState.Completed && !eventContext.IsLadder)
                 {
                     selectedMmxTier.PassedEvents++;
                 }
@@ -445,7 +445,7 @@ namespace Fencing
 
                 var blockerLevelState = campaignModule.GetLevelState(def.BlockerId);
 
-                var blocked = !string.IsNullOrEmpty(def.BlockerId) && blockerLevelState != null && blockerLevelState.EventState != EventState.Passed;
+                var blocked = !string.IsNullOrEmpty(def.BlockerId) && blockerLevelState != null && blockerLevelState.EventState != EventState.Completed;
 
                 var tier = new CampaignMMXTier
                            {
@@ -505,7 +505,7 @@ namespace Fencing
                         if (isEvent)
                         {
                             _tiers[state.Def.Tier].AllEventsNumber++;
-                            if (state.EventState == EventState.Passed)
+                            if (state.EventState == EventState.Completed)
                             {
                                 _tiers[state.Def.Tier].PassedEvents++;
                             }
@@ -525,7 +525,7 @@ namespace Fencing
             var mmxTier = _tiers[tier];
 
             mmxTier.Locked = !string.IsNullOrEmpty(mmxTier.Def.BlockerId) &&
-                             _levelStates.First(x => x.Id == mmxTier.Def.BlockerId).EventState != EventState.Passed;
+                             _levelStates.First(x => x.Id == mmxTier.Def.BlockerId).EventState != EventState.Completed;
 
             var currentEventsOnScreenCount = 0;
             foreach (var state in _levelStates)
@@ -777,7 +777,7 @@ namespace Fencing
                 _fencingNotificationManager.AddNotification(new CoachPvpQuestion(CoachQestionType.PvpQuestionOne));
             }
 
-            if (_sharedLogicCore.Context.CampaignModule.GetLevelState("ladder1_group").EventState == EventState.Passed &&
+            if (_sharedLogicCore.Context.CampaignModule.GetLevelState("ladder1_group").EventState == EventState.Completed &&
                 !_sharedLogicCore.Context.CampaignModule.IsMessageEventReceived("tutorial_tower"))
             {
                 _commandProcessor.ExecuteCommand(new CommandMessageEventReceived
@@ -845,7 +845,7 @@ namespace Fencing
             var idTier = Mathf.Min(_viewModel.SelectedTierIndex + 1, _viewModel.Tiers.Count - 1);
             var nextTier = _viewModel.Tiers.GetItem(idTier);
 
-            var blocked = _levelStates.All(state => state.Def.Tier != nextTier.Def.Tier || state.EventState == EventState.Opened);
+            var blocked = _levelStates.All(state => state.Def.Tier != nextTier.Def.Tier || state.EventState == EventState.Available);
 
             if (blocked)
             {

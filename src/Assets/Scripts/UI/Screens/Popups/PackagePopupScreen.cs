@@ -130,7 +130,7 @@ namespace Fencing
       _viewModel.Price = _packageDef.Price;
       _viewModel.Description = _packageDef.Description;
       _viewModel.Image = _packageDef.Image;
-      _viewModel.IsHard = _packageDef.MoneyType == S.MoneyType.Real;
+      _viewModel.IsHard = _packageDef.MoneyType == S.MoneyType.HardMoney;
     }
 
     [BindableMethod]

@@ -98,7 +98,7 @@ namespace Fencing.Shop
       ViewModel = new PackageContext(this)
       {
         Image = _def.Image,
-        IsHard = _def.MoneyType == S.MoneyType.Real,
+        IsHard = _def.MoneyType == S.MoneyType.HardMoney,
         Name = _def.Name,
         Price = _def.Price,
       };
@@ -123,9 +123,9 @@ namespace Fencing.Shop
     {
       switch (def.MoneyType)
       {
-        case S.MoneyType.Ingame:
+        case S.MoneyType.SoftMoney:
           return _sharedLogicCore.Context.MoneyModule.Ingame >= def.Price;
-        case S.MoneyType.Real:
+        case S.MoneyType.HardMoney:
           return _sharedLogicCore.Context.MoneyModule.Real >= def.Price;
         case S.MoneyType.Internal:
           return false;

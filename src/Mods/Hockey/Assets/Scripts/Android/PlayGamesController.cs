@@ -22,6 +22,12 @@ namespace PlayGamesIntegration
         private System.Action<bool> OnLoginResult = (bool success) =>
         {
         };
+
+        private void Awake()
+        {
+            ContainerHolder.Container.BuildUp(this);
+        }
+
         public void Login(Action<bool> onLoginResult, bool silent = false)
         {
             GooglePlayGames.PlayGamesPlatform.Activate();

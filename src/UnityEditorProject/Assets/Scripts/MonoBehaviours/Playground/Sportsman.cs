@@ -135,9 +135,6 @@ namespace Fencing
 
         public bool IsTrailEnabled => IsMainPlayer;
 
-        // Start-up order of the sportsman (the ones TaskMakePlayers creates take -1).
-        public int Priority { get; set; }
-
         public int Hits
         {
             get { return _hits; }

@@ -144,7 +144,7 @@ namespace Fencing.UI.Cards
                 MoneyValue = moneyCard.value,
 
                 ShowCopies = false,
-                IsHard = moneyCard.moneyType == MoneyType.Ruble,
+                IsHard = moneyCard.moneyType == MoneyType.HardMoney,
             };
         }
 

@@ -17,7 +17,7 @@ namespace Fencing
         public CampaignSection CampaignSection { get; private set; }
         public int NumberLevel { get; private set; }
         public MoveStaticsContainer MoveStaticsContainer { get; private set; }
-        public bool IsPassedEvent => EventState == EventState.Passed;
+        public bool IsPassedEvent => EventState == EventState.Completed;
         public bool IsWin => GameResult == EloRatingGameResult.Win;
         public bool IsPvpSection => CampaignSection == CampaignSection.PvpBonusSection;
 

@@ -1,0 +1,160 @@
+using System;
+using System.Text.RegularExpressions;
+using Fencing;
+using PestelLib.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Player
+{
+    // The host's (Unity's) part of the start: the start scene as blank placeholder objects (the Initializer and the objects
+    // the start-up tasks look up by tag, src/Scripts/Initialization/TaskInitDependencyInjection.cs, less the sportsmen that
+    // TaskMakePlayers makes), the make-up of scene objects and prefabs that the code asks for, the frames, and the user's
+    // one tap (the privacy policy's accept).
+    public static class StartScene
+    {
+        private const int SettleFrames = 30;
+        private const string PolicyBoxName = "MessageBoxScreenPrivatePolicy";
+
+        private static Action<string, LogType> _watch;
+
+        // The task that failed (from the game's own "<task>_fail" event), or null.
+        public static string FailedTask { get; private set; }
+
+        public static string FailureMessage { get; private set; }
+
+        // Whether the host tapped the privacy policy's accept (a first run).
+        public static bool PolicyAccepted { get; private set; }
+
+        // What the code asks of an object's make-up beyond its component (GetComponent, transform.Find...): component type
+        // or prefab name → child (null: its own object; "a/b": a grandchild) → components.
+        private static void ComposePrefabs()
+        {
+            Placeholder.Compose(typeof(CutsceneController), "AnimEvents", typeof(CutsceneAnimEventProcessor));
+            Placeholder.Compose(typeof(GameBBMediator), null, typeof(GameBBMediatorFSMHolder));
+            Placeholder.Compose(typeof(RegistrationScreen), null, typeof(Animator));
+            Placeholder.Compose(typeof(CamAnim), null, typeof(Camera));
+            Placeholder.Compose(typeof(ShopCardsScreen), null, typeof(CanvasRaycaster));
+            Placeholder.Compose(typeof(ShopCardsScreen), "_detailedCardInfoPrefab", typeof(Fencing.Popups.DetailedCardInfoPopup));
+            Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab", typeof(Animator));
+            Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/PlayerSlot", typeof(ObjectPreview));
+            Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/OpponentSlot");
+            Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
+                typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput));
+        }
+
+        public static Initializer Build()
+        {
+            ComposePrefabs();
+            WatchLog();
+            var scene = new[]
+            {
+                Add("EventSystem", "EventSystem", typeof(EventSystem)),
+                Add("ArenaEffectsController", "ArenaEffectsController", typeof(ArenaEffectsController)),
+                Add("ArenaStartPosController", "ArenaStartPosController", typeof(ArenaStartPosController)),
+                Add("BattleEffectsController", "BattleEffectsController", typeof(BattleEffectsController)),
+                Add("CutsceneController", "CutsceneController", typeof(CutsceneController)),
+                Add("FightingCameraSelector", "FightingCameraSelector", typeof(FightingCameraSelector)),
+                Add("ArenaTrackPreset", "ArenaTrackPreset", typeof(ArenaTrackPreset)),
+                Add("BlurOptimized", "BlurOptimized", typeof(BlurOptimized)),
+                Add("Flags", "Flags", typeof(CustomizationFlags)),
+                Add("HudLabels", "HudLabels"),
+                Add("Main Camera", "MainCamera", typeof(Camera), typeof(DynamicCamera)),
+                Add("IntroCamera", "IntroCamera", typeof(IntroCamera)),
+                Add("Arena", "Arena"),
+                Add("Initializer", "Initializer", typeof(Initializer))
+            };
+            foreach (var go in scene)
+            {
+                Placeholder.FillAll(go);
+            }
+            foreach (var go in scene)
+            {
+                go.SetActive(true);
+            }
+            return scene[scene.Length - 1].GetComponent<Initializer>();
+        }
+
+        private static GameObject Add(string name, string tag, params Type[] components)
+        {
+            var go = Placeholder.CreateObject(name);
+            go.SetActive(false);
+            go.tag = tag;
+            foreach (var type in components)
+            {
+                Placeholder.AddComposed(go, type);
+            }
+            return go;
+        }
+
+        // The game's own analytics event "<task>_fail" names the failed task; Initializer logs "Initialization failed: ...".
+        private static void WatchLog()
+        {
+            FailedTask = null;
+            FailureMessage = null;
+            PolicyAccepted = false;
+            if (_watch != null)
+            {
+                UnityEngine.Debug.LogWritten -= _watch;
+            }
+            _watch = (text, type) =>
+            {
+                var fail = Regex.Match(text, @"^Flurry: (\w+)_fail$");
+                if (fail.Success)
+                {
+                    FailedTask = fail.Groups[1].Value;
+                }
+                else if (text.StartsWith("Initialization failed: ", StringComparison.Ordinal))
+                {
+                    FailureMessage = text.Substring("Initialization failed: ".Length);
+                }
+            };
+            UnityEngine.Debug.LogWritten += _watch;
+        }
+
+        // Runs frames until the start-up queue completes or fails, tapping the privacy policy's accept once its box has
+        // settled on top; then lets the screens settle. True when the start completed.
+        public static bool Run(Initializer initializer, int maxFrames)
+        {
+            Func<bool> ended = () => initializer.InitCompleted || FailureMessage != null;
+            EngineLoop.RunUntil(() => ended() || PolicyBox != null, maxFrames);
+            if (!ended() && PolicyBox != null)
+            {
+                EngineLoop.RunFrames(SettleFrames);
+                var box = PolicyBox;
+                if (box != null)
+                {
+                    Console.WriteLine("Host: the user taps the privacy policy's accept button (" + box.name + ".OnPressA).");
+                    box.OnPressA();
+                    PolicyAccepted = true;
+                }
+                EngineLoop.RunUntil(ended, maxFrames);
+            }
+            EngineLoop.RunFrames(SettleFrames);
+            return initializer.InitCompleted;
+        }
+
+        private static MessageBoxScreen PolicyBox
+        {
+            get
+            {
+                var box = TopScreen as MessageBoxScreen;
+                return box != null && box.name == PolicyBoxName ? box : null;
+            }
+        }
+
+        // The dialog on top, else the screen on top of the back stack.
+        public static Component TopScreen
+        {
+            get
+            {
+                var gui = UnityEngine.Object.FindObjectOfType<Gui>();
+                if (gui == null)
+                {
+                    return null;
+                }
+                return gui.TopDialog != null ? gui.TopDialog : gui.TopScreen;
+            }
+        }
+    }
+}
