@@ -1,0 +1,86 @@
+// A run of the game for the tests: the host's start scene (player/StartScene.cs) through the game's own start-up code,
+// on a data folder of its own, with the engine, the container and the start's flags as at launch.
+using System;
+using System.IO;
+using Fencing;
+using PestelLib.SharedLogic;
+using PestelLib.SharedLogicClient;
+using Player;
+using S;
+using UnityDI;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // The game keeps its state in statics (engine, container, Gui): its tests run one at a time.
+    [CollectionDefinition("Game", DisableParallelization = true)]
+    public class GameCollection
+    {
+    }
+
+    public sealed class GameSession : IDisposable
+    {
+        public readonly string DataPath = Path.Combine(Path.GetTempPath(), "fencing-test-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            if (Directory.Exists(DataPath))
+            {
+                Directory.Delete(DataPath, true);
+            }
+        }
+
+        // Clears what a process would not have at launch; the data folder stays.
+        public void NewRun()
+        {
+            Environment.SetEnvironmentVariable("FENCING_DATA_PATH", DataPath);
+            EngineLoop.Reset();
+            ContainerHolder.Container = null;
+            GameInitState.InitComplete = false;
+            GameInitState.UIPreloadedFinish = false;
+            UnityEngine.Debug.WriteToConsole = false;
+        }
+
+        public bool Start()
+        {
+            NewRun();
+            return StartScene.Run(StartScene.Build(), 3000);
+        }
+
+        // A returning player's start: the first run, then the flag the intro fight sets at its end, then a second run.
+        public MainMenuScreen StartAtMainMenu()
+        {
+            Assert.True(Start());
+            Execute(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
+            Assert.True(Start());
+            return Assert.IsType<MainMenuScreen>(StartScene.TopScreen);
+        }
+
+        public SharedLogicCore Core
+        {
+            get { return Resolve<SharedLogicCore>(); }
+        }
+
+        public T Resolve<T>()
+        {
+            return ContainerHolder.Container.Resolve<T>();
+        }
+
+        public void Execute(object command)
+        {
+            Resolve<CommandProcessor>().ExecuteCommand(command);
+        }
+
+        public Component TopScreen
+        {
+            get { return StartScene.TopScreen; }
+        }
+
+        public void Frames(int count)
+        {
+            EngineLoop.RunFrames(count);
+        }
+    }
+}
