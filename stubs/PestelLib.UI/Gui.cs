@@ -162,8 +162,18 @@ namespace PestelLib.UI
             }
         }
 
+        // The type a screen's prefab gives it when the caller asks for DEFAULT (prefabs are not in the source).
+        private static readonly Dictionary<string, GuiScreenType> PrefabScreenTypes = new Dictionary<string, GuiScreenType>
+        {
+            { "PackagePopupScreen", GuiScreenType.Popup }
+        };
+
         private Component Show(Type type, string prefabName, GuiScreenType screenType)
         {
+            if (screenType == GuiScreenType.DEFAULT && PrefabScreenTypes.ContainsKey(prefabName))
+            {
+                screenType = PrefabScreenTypes[prefabName];
+            }
             var screen = Find(type, prefabName) ?? Make(type, prefabName);
             var oldTop = TopScreen;
             _screenTypes[screen] = screenType;
