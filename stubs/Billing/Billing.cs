@@ -60,8 +60,10 @@ namespace Billing
         // Only for tests: completes a pending purchase as if the store had been paid. False when none is pending.
         public static bool CompletePurchaseForTest(string sku)
         {
-            foreach (var billing in _instances.ToArray())
+            // The newest store first: the one the running game holds.
+            for (var i = _instances.Count - 1; i >= 0; i--)
             {
+                var billing = _instances[i];
                 if (billing._pending.Remove(sku))
                 {
                     if (billing.OnPurchaseComplete != null)
