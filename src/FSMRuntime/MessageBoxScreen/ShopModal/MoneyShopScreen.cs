@@ -27,6 +27,9 @@ namespace Fencing.Shop
         [Dependency] 
         private IFencingStats _fencingStats;
 
+        [Dependency]
+        private PestelLib.SharedLogicClient.CommandProcessor _commandProcessor;
+
         private MessageBoxScreen _purchaseBlockScreen;
 
         private MoneyShopContext _viewModel;
@@ -91,7 +94,10 @@ namespace Fencing.Shop
             var product = _billing.GetProducts().FirstOrDefault(x => x.sku == s);
             var def = _sharedLogicCore.Defs.BankCards.FirstOrDefault(x => x.Id == s);
             if(def != null && product != null)
+            {
+                _commandProcessor.ExecuteCommand(new CommandBuyMoney { PacketId = def.Id });
                 _fencingStats.OnLogPayment(def.Name, def.Id, 1,double.Parse(product.price_amount_micros, NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo), product.price_currency_code, product.sku);
+            }
         }
 
         private void Update()
