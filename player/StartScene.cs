@@ -41,6 +41,7 @@ namespace Player
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/OpponentSlot");
             Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
                 typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput));
+            Placeholder.Compose(typeof(MainMenuScreen), "PlayerStats", typeof(PlayerStatsSpawner));
         }
 
         public static Initializer Build()

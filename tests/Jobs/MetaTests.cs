@@ -1,0 +1,78 @@
+// The meta jobs from the main menu: the club's missions, quests and achievements, daily rewards, profile and settings.
+using System;
+using System.Linq;
+using System.Reflection;
+using Fencing;
+using S;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    [Collection("Game")]
+    public class MetaTests : IDisposable
+    {
+        private readonly GameSession _game = new GameSession();
+
+        public void Dispose()
+        {
+            _game.Dispose();
+        }
+
+        // The screen's own view model, as its bindings see it.
+        private static T ViewModel<T>(object screen)
+        {
+            var field = screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(x => x.FieldType == typeof(T));
+            return (T)field.GetValue(screen);
+        }
+
+        [Fact]
+        public void ClubMissionStartsWithAMarkedFriendAndRuns()
+        {
+            var menu = _game.StartAtMainMenu();
+            _game.Execute(new CommandPvpProcessResults { CurrentLevel = "club_little_1", Result = EloRatingGameResult.Win });
+            _game.Frames(130);
+
+            menu.ToClub();
+            _game.Frames(2);
+            var club = Assert.IsType<ClubScreen>(_game.TopScreen);
+            var viewModel = ViewModel<ClubContext>(club);
+            var friend = (FriendModel)Assert.Single(viewModel.Friends).Model;
+            friend.SwitchMarked();
+            _game.Frames(20);
+            var mission = (ClubMissionModel)viewModel.Slots.First().Mission.Model;
+            mission.StartMission();
+            _game.Frames(20);
+
+            var state = _game.Core.Context.ClubModule.GetMissionsClone().Single(x => x.Id == mission.Id);
+            Assert.True(state.WasStarted);
+            Assert.Equal(new[] { "club_little_1" }, state.Friends);
+            Assert.True(viewModel.Slots.First().Mission.WasStarted);
+            Assert.False(viewModel.Slots.First().Mission.Finished);
+        }
+
+        [Fact]
+        public void AchievementRevenueIsTakenOnceFromTheAchievementsTab()
+        {
+            var menu = _game.StartAtMainMenu();
+            _game.Execute(new CommandPvpProcessResults { CurrentLevel = "stage_1_city1_1", Result = EloRatingGameResult.Win });
+            _game.Frames(130);
+            var money = _game.Core.Context.MoneyModule;
+            var ingame = money.Ingame;
+            var real = money.Real;
+
+            menu.Achievements();
+            _game.Frames(5);
+            var tab = _game.Resolve<PestelLib.UI.Gui>().Get<AchievementsScreen>();
+            Assert.True(tab.gameObject.activeInHierarchy);
+            var quest = ViewModel<AchievementsContext>(tab).Quests.Single(x => x.Id == "ach_first_win");
+            Assert.True(quest.RevenueReady);
+            ((QuestModel)quest.Model).GetRevenue();
+            ((QuestModel)quest.Model).GetRevenue();
+
+            Assert.Equal(ingame + 50, money.Ingame);
+            Assert.Equal(real + 1, money.Real);
+            Assert.True(_game.Core.Context.Queries.QuestStates.Single(x => x.Id == "ach_first_win").RevenueUsed);
+            Assert.False(_game.Core.Context.QuestModule.HasUnusedAchievements);
+        }
+    }
+}
