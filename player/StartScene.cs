@@ -42,6 +42,7 @@ namespace Player
             Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
                 typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput));
             Placeholder.Compose(typeof(MainMenuScreen), "PlayerStats", typeof(PlayerStatsSpawner));
+            Placeholder.Compose("RewardSplashScreen", null, typeof(MessageBoxRevenueScreen));
         }
 
         public static Initializer Build()

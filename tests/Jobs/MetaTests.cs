@@ -74,5 +74,30 @@ namespace Tests.Jobs
             Assert.True(_game.Core.Context.Queries.QuestStates.Single(x => x.Id == "ach_first_win").RevenueUsed);
             Assert.False(_game.Core.Context.QuestModule.HasUnusedAchievements);
         }
+
+        // Nothing in the game's code opens the daily rewards screen: the test opens it over the main menu, as a popup.
+        [Fact]
+        public void DailyRewardIsGivenOnceADayFromItsScreen()
+        {
+            _game.StartAtMainMenu();
+            var gui = _game.Resolve<PestelLib.UI.Gui>();
+            var money = _game.Core.Context.MoneyModule;
+            var ingame = money.Ingame;
+
+            var screen = gui.Show<DailyRewardsScreen>(PestelLib.UI.GuiScreenType.Popup);
+            _game.Frames(2);
+            Assert.Equal(1, ViewModel<DailyRewardContext>(screen).CurrentDay);
+            screen.GetReward();
+            _game.Frames(2);
+
+            Assert.Equal(ingame + 50, money.Ingame);
+            Assert.IsType<MessageBoxRevenueScreen>(gui.Get<MessageBoxRevenueScreen>("RewardSplashScreen"));
+
+            screen = gui.Show<DailyRewardsScreen>(PestelLib.UI.GuiScreenType.Popup);
+            _game.Frames(2);
+            screen.GetReward();
+            Assert.Equal(ingame + 50, money.Ingame);
+            Assert.Equal(1, _game.Core.Context.DailyRewardsModule.GetCurrentDay());
+        }
     }
 }

@@ -126,7 +126,7 @@ namespace UnityEngine
                 GameObject go = CreateObject(name);
                 if (componentType != null && componentType != typeof(GameObject))
                 {
-                    AddComposed(go, componentType);
+                    AddComposed(go, OwnType(name, componentType));
                 }
                 else
                 {
@@ -139,6 +139,25 @@ namespace UnityEngine
             {
                 EngineLoop.CreatingAssets = creating;
             }
+        }
+
+        // A prefab whose make-up names its own component as a kind of the asked type (a MessageBoxScreen prefab holding a
+        // MessageBoxRevenueScreen) is made with that component.
+        private static Type OwnType(string name, Type asked)
+        {
+            Dictionary<string, Type[]> parts;
+            Type[] own;
+            if (_makeUp.TryGetValue(name, out parts) && parts.TryGetValue(string.Empty, out own))
+            {
+                foreach (Type t in own)
+                {
+                    if (asked.IsAssignableFrom(t))
+                    {
+                        return t;
+                    }
+                }
+            }
+            return asked;
         }
 
         // The art a prefab's serialized fields would hold: a blank asset of the field's type.
