@@ -25,6 +25,11 @@ namespace Tests.Jobs
             return (T)field.GetValue(screen);
         }
 
+        private static T Field<T>(object screen, string name)
+        {
+            return (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+        }
+
         [Fact]
         public void ClubMissionStartsWithAMarkedFriendAndRuns()
         {
@@ -98,6 +103,79 @@ namespace Tests.Jobs
             screen.GetReward();
             Assert.Equal(ingame + 50, money.Ingame);
             Assert.Equal(1, _game.Core.Context.DailyRewardsModule.GetCurrentDay());
+        }
+
+        [Fact]
+        public void PlayerRenamesFromTheSettings()
+        {
+            var menu = _game.StartAtMainMenu();
+            var gui = _game.Resolve<PestelLib.UI.Gui>();
+
+            menu.Settings();
+            _game.Frames(2);
+            var settings = Assert.IsType<SettingsScreen>(_game.TopScreen);
+            settings.RenameCharacter();
+            _game.Frames(2);
+            var nameChange = gui.Get<NameChangeScreen>();
+            ViewModel<NameChangeContext>(nameChange).Name = "  Zorro   de  la Vega ";
+            nameChange.Apply();
+            _game.Frames(2);
+
+            Assert.Equal("Zorro de la Vega", _game.Core.Context.PlayerIdentity.PlayerName);
+            Assert.Equal("Zorro de la Vega", ViewModel<SettingsContext>(settings).Name);
+            Assert.Null(gui.Get<NameChangeScreen>());
+        }
+
+        [Fact]
+        public void ProfileRefusesABadWordForAName()
+        {
+            var menu = _game.StartAtMainMenu();
+            var gui = _game.Resolve<PestelLib.UI.Gui>();
+            var name = _game.Core.Context.PlayerIdentity.PlayerName;
+
+            menu.Achievements();
+            _game.Frames(5);
+            var tabs = gui.Get<ProfileTabsScreen>();
+            tabs.ShowProfile();
+            _game.Frames(2);
+            var profile = gui.Get<ProfileScreen>();
+            Assert.Equal("weapon_foil_05", ViewModel<ProfileScreenContext>(profile).FavoriteWeapon);
+            profile.RenameCharacter();
+            _game.Frames(2);
+            var nameChange = gui.Get<NameChangeScreen>();
+            ViewModel<NameChangeContext>(nameChange).Name = "Big Bastard";
+            nameChange.Apply();
+            _game.Frames(2);
+
+            Assert.Equal(name, _game.Core.Context.PlayerIdentity.PlayerName);
+            Assert.NotNull(gui.Get<NameChangeScreen>());
+            Assert.IsType<MessageBoxScreen>(gui.TopDialog);
+        }
+
+        [Fact]
+        public void SettingsSetTheSoundBusesAndTheLanguage()
+        {
+            var menu = _game.StartAtMainMenu();
+            var gui = _game.Resolve<PestelLib.UI.Gui>();
+
+            menu.Settings();
+            _game.Frames(2);
+            var settings = Assert.IsType<SettingsScreen>(_game.TopScreen);
+            Assert.Equal("en_US", ViewModel<SettingsContext>(settings).CurrentLanguage.Locale);
+            Field<UnityEngine.UI.Slider>(settings, "_soundSlider").value = 0f;
+            Field<UnityEngine.UI.Slider>(settings, "_musicSlider").value = 0.5f;
+            settings.PickLanguage();
+            _game.Frames(2);
+            var picker = gui.Get<LanguagePickerScreen>();
+            ViewModel<LanguagePickerContext>(picker).Languages.SelectItem(1);
+            picker.Apply();
+            _game.Frames(2);
+
+            Assert.Equal(0f, DarkTonic.MasterAudio.MasterAudio.GetBusVolume(new DarkTonic.MasterAudio.MasterAudioGroup { busName = "UI" }));
+            Assert.Equal(0.5f, DarkTonic.MasterAudio.MasterAudio.GetBusVolume(new DarkTonic.MasterAudio.MasterAudioGroup { busName = "Music" }));
+            Assert.Equal("ru_RU", _game.Resolve<PestelLib.Localization.LocalizationData>().CurrentLocale);
+            Assert.Equal("ru_RU", ViewModel<SettingsContext>(settings).CurrentLanguage.Locale);
+            Assert.Null(gui.Get<LanguagePickerScreen>());
         }
     }
 }
