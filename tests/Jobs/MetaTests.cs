@@ -30,29 +30,58 @@ namespace Tests.Jobs
             return (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
         }
 
-        [Fact]
-        public void ClubMissionStartsWithAMarkedFriendAndRuns()
+        // A won club level (its battle result) gives the club its AI friend; then the main menu's club button.
+        private ClubContext OpenClubWithAFriend()
         {
             var menu = _game.StartAtMainMenu();
             _game.Execute(new CommandPvpProcessResults { CurrentLevel = "club_little_1", Result = EloRatingGameResult.Win });
             _game.Frames(130);
-
             menu.ToClub();
             _game.Frames(2);
-            var club = Assert.IsType<ClubScreen>(_game.TopScreen);
-            var viewModel = ViewModel<ClubContext>(club);
-            var friend = (FriendModel)Assert.Single(viewModel.Friends).Model;
+            return ViewModel<ClubContext>(Assert.IsType<ClubScreen>(_game.TopScreen));
+        }
+
+        [Fact]
+        public void ClubMissionStartsWithAMarkedFriendAndRuns()
+        {
+            var club = OpenClubWithAFriend();
+            var friend = (FriendModel)Assert.Single(club.Friends).Model;
             friend.SwitchMarked();
             _game.Frames(20);
-            var mission = (ClubMissionModel)viewModel.Slots.First().Mission.Model;
+            var mission = (ClubMissionModel)club.Slots.First().Mission.Model;
             mission.StartMission();
             _game.Frames(20);
 
             var state = _game.Core.Context.ClubModule.GetMissionsClone().Single(x => x.Id == mission.Id);
             Assert.True(state.WasStarted);
             Assert.Equal(new[] { "club_little_1" }, state.Friends);
-            Assert.True(viewModel.Slots.First().Mission.WasStarted);
-            Assert.False(viewModel.Slots.First().Mission.Finished);
+            Assert.True(club.Slots.First().Mission.WasStarted);
+            Assert.False(club.Slots.First().Mission.Finished);
+            Assert.True(Assert.Single(club.Friends).Occupied);
+        }
+
+        // The mission's hour can't pass in a test: its completion before the time is refused, and no friend, no start.
+        [Fact]
+        public void ClubMissionNeedsAFriendAndItsTime()
+        {
+            var club = OpenClubWithAFriend();
+            var mission = (ClubMissionModel)club.Slots.First().Mission.Model;
+            mission.StartMission();
+            _game.Frames(2);
+            Assert.False(_game.Core.Context.ClubModule.GetMissionsClone().Single().WasStarted);
+            var coach = Assert.IsType<MessageBoxEventScreen>(_game.Resolve<PestelLib.UI.Gui>().TopDialog);
+            var texts = _game.Resolve<PestelLib.Localization.LocalizationData>();
+            Assert.Equal(texts.Get("club_mission_not_enough_friends_caption"), coach.GetViewModel.Caption);
+
+            ((FriendModel)club.Friends.First().Model).SwitchMarked();
+            _game.Frames(20);
+            mission.StartMission();
+            var completed = 0;
+            _game.Core.Context.ClubModule.OnMissionCompleted += id => completed++;
+            _game.Execute(new CommandClubCompleteMission { MissionId = mission.Id });
+
+            Assert.Equal(0, completed);
+            Assert.False(_game.Core.Context.ClubModule.GetMissionsClone().Single().IsCompleted);
         }
 
         [Fact]
