@@ -125,7 +125,7 @@ namespace Tests.Jobs
             _game.Frames(2);
 
             Assert.Equal(ingame + 50, money.Ingame);
-            Assert.IsType<MessageBoxRevenueScreen>(gui.Get<MessageBoxRevenueScreen>("RewardSplashScreen"));
+            Assert.IsType<MessageBoxRevenueScreen>(gui.TopDialog);
 
             screen = gui.Show<DailyRewardsScreen>(PestelLib.UI.GuiScreenType.Popup);
             _game.Frames(2);
