@@ -155,19 +155,18 @@ namespace Tests.Jobs
             Assert.Null(gui.Get<NameChangeScreen>());
         }
 
+        // The profile from the player stats bar over the main menu (a first visit: its coach hint, CommandResetShowed).
         [Fact]
         public void ProfileRefusesABadWordForAName()
         {
-            var menu = _game.StartAtMainMenu();
+            _game.StartAtMainMenu();
             var gui = _game.Resolve<PestelLib.UI.Gui>();
             var name = _game.Core.Context.PlayerIdentity.PlayerName;
 
-            menu.Achievements();
+            gui.Get<PlayerStatsScreen>().OpenProfile();
             _game.Frames(5);
-            var tabs = gui.Get<ProfileTabsScreen>();
-            tabs.ShowProfile();
-            _game.Frames(2);
             var profile = gui.Get<ProfileScreen>();
+            Assert.True(profile.gameObject.activeInHierarchy);
             Assert.Equal("weapon_foil_05", ViewModel<ProfileScreenContext>(profile).FavoriteWeapon);
             profile.RenameCharacter();
             _game.Frames(2);
