@@ -1,0 +1,209 @@
+// The meta jobs from the main menu: the club's missions, quests and achievements, daily rewards, profile and settings.
+using System;
+using System.Linq;
+using System.Reflection;
+using Fencing;
+using S;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    [Collection("Game")]
+    public class MetaTests : IDisposable
+    {
+        private readonly GameSession _game = new GameSession();
+
+        public void Dispose()
+        {
+            _game.Dispose();
+        }
+
+        // The screen's own view model, as its bindings see it.
+        private static T ViewModel<T>(object screen)
+        {
+            var field = screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(x => x.FieldType == typeof(T));
+            return (T)field.GetValue(screen);
+        }
+
+        private static T Field<T>(object screen, string name)
+        {
+            return (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+        }
+
+        // A won club level (its battle result) gives the club its AI friend; then the main menu's club button.
+        private ClubContext OpenClubWithAFriend()
+        {
+            var menu = _game.StartAtMainMenu();
+            _game.Execute(new CommandPvpProcessResults { CurrentLevel = "club_little_1", Result = EloRatingGameResult.Win });
+            _game.Frames(130);
+            menu.ToClub();
+            _game.Frames(2);
+            return ViewModel<ClubContext>(Assert.IsType<ClubScreen>(_game.TopScreen));
+        }
+
+        [Fact]
+        public void ClubMissionStartsWithAMarkedFriendAndRuns()
+        {
+            var club = OpenClubWithAFriend();
+            var friend = (FriendModel)Assert.Single(club.Friends).Model;
+            friend.SwitchMarked();
+            _game.Frames(20);
+            var mission = (ClubMissionModel)club.Slots.First().Mission.Model;
+            mission.StartMission();
+            _game.Frames(20);
+
+            var state = _game.Core.Context.ClubModule.GetMissionsClone().Single(x => x.Id == mission.Id);
+            Assert.True(state.WasStarted);
+            Assert.Equal(new[] { "club_little_1" }, state.Friends);
+            Assert.True(club.Slots.First().Mission.WasStarted);
+            Assert.False(club.Slots.First().Mission.Finished);
+            Assert.True(Assert.Single(club.Friends).Occupied);
+        }
+
+        // The mission's hour can't pass in a test: its completion before the time is refused, and no friend, no start.
+        [Fact]
+        public void ClubMissionNeedsAFriendAndItsTime()
+        {
+            var club = OpenClubWithAFriend();
+            var mission = (ClubMissionModel)club.Slots.First().Mission.Model;
+            mission.StartMission();
+            _game.Frames(2);
+            Assert.False(_game.Core.Context.ClubModule.GetMissionsClone().Single().WasStarted);
+            var coach = Assert.IsType<MessageBoxEventScreen>(_game.Resolve<PestelLib.UI.Gui>().TopDialog);
+            var texts = _game.Resolve<PestelLib.Localization.LocalizationData>();
+            Assert.Equal(texts.Get("club_mission_not_enough_friends_caption"), coach.GetViewModel.Caption);
+
+            ((FriendModel)club.Friends.First().Model).SwitchMarked();
+            _game.Frames(20);
+            mission.StartMission();
+            var completed = 0;
+            _game.Core.Context.ClubModule.OnMissionCompleted += id => completed++;
+            _game.Execute(new CommandClubCompleteMission { MissionId = mission.Id });
+
+            Assert.Equal(0, completed);
+            Assert.False(_game.Core.Context.ClubModule.GetMissionsClone().Single().IsCompleted);
+        }
+
+        [Fact]
+        public void AchievementRevenueIsTakenOnceFromTheAchievementsTab()
+        {
+            var menu = _game.StartAtMainMenu();
+            _game.Execute(new CommandPvpProcessResults { CurrentLevel = "stage_1_city1_1", Result = EloRatingGameResult.Win });
+            _game.Frames(130);
+            var money = _game.Core.Context.MoneyModule;
+            var ingame = money.Ingame;
+            var real = money.Real;
+
+            menu.Achievements();
+            _game.Frames(5);
+            var tab = _game.Resolve<PestelLib.UI.Gui>().Get<AchievementsScreen>();
+            Assert.True(tab.gameObject.activeInHierarchy);
+            var quest = ViewModel<AchievementsContext>(tab).Quests.Single(x => x.Id == "ach_first_win");
+            Assert.True(quest.RevenueReady);
+            ((QuestModel)quest.Model).GetRevenue();
+            ((QuestModel)quest.Model).GetRevenue();
+
+            Assert.Equal(ingame + 50, money.Ingame);
+            Assert.Equal(real + 1, money.Real);
+            Assert.True(_game.Core.Context.Queries.QuestStates.Single(x => x.Id == "ach_first_win").RevenueUsed);
+            Assert.False(_game.Core.Context.QuestModule.HasUnusedAchievements);
+        }
+
+        // Nothing in the game's code opens the daily rewards screen: the test opens it over the main menu, as a popup.
+        [Fact]
+        public void DailyRewardIsGivenOnceADayFromItsScreen()
+        {
+            _game.StartAtMainMenu();
+            var gui = _game.Resolve<PestelLib.UI.Gui>();
+            var money = _game.Core.Context.MoneyModule;
+            var ingame = money.Ingame;
+
+            var screen = gui.Show<DailyRewardsScreen>(PestelLib.UI.GuiScreenType.Popup);
+            _game.Frames(2);
+            Assert.Equal(1, ViewModel<DailyRewardContext>(screen).CurrentDay);
+            screen.GetReward();
+            _game.Frames(2);
+
+            Assert.Equal(ingame + 50, money.Ingame);
+            Assert.IsType<MessageBoxRevenueScreen>(gui.TopDialog);
+
+            screen = gui.Show<DailyRewardsScreen>(PestelLib.UI.GuiScreenType.Popup);
+            _game.Frames(2);
+            screen.GetReward();
+            Assert.Equal(ingame + 50, money.Ingame);
+            Assert.Equal(1, _game.Core.Context.DailyRewardsModule.GetCurrentDay());
+        }
+
+        [Fact]
+        public void PlayerRenamesFromTheSettings()
+        {
+            var menu = _game.StartAtMainMenu();
+            var gui = _game.Resolve<PestelLib.UI.Gui>();
+
+            menu.Settings();
+            _game.Frames(2);
+            var settings = Assert.IsType<SettingsScreen>(_game.TopScreen);
+            settings.RenameCharacter();
+            _game.Frames(2);
+            var nameChange = gui.Get<NameChangeScreen>();
+            ViewModel<NameChangeContext>(nameChange).Name = "  Zorro   de  la Vega ";
+            nameChange.Apply();
+            _game.Frames(2);
+
+            Assert.Equal("Zorro de la Vega", _game.Core.Context.PlayerIdentity.PlayerName);
+            Assert.Equal("Zorro de la Vega", ViewModel<SettingsContext>(settings).Name);
+            Assert.Null(gui.Get<NameChangeScreen>());
+        }
+
+        // The profile from the player stats bar over the main menu (a first visit: its coach hint, CommandResetShowed).
+        [Fact]
+        public void ProfileRefusesABadWordForAName()
+        {
+            _game.StartAtMainMenu();
+            var gui = _game.Resolve<PestelLib.UI.Gui>();
+            var name = _game.Core.Context.PlayerIdentity.PlayerName;
+
+            gui.Get<PlayerStatsScreen>().OpenProfile();
+            _game.Frames(5);
+            var profile = gui.Get<ProfileScreen>();
+            Assert.True(profile.gameObject.activeInHierarchy);
+            Assert.Equal("weapon_foil_05", ViewModel<ProfileScreenContext>(profile).FavoriteWeapon);
+            profile.RenameCharacter();
+            _game.Frames(2);
+            var nameChange = gui.Get<NameChangeScreen>();
+            ViewModel<NameChangeContext>(nameChange).Name = "Big Bastard";
+            nameChange.Apply();
+            _game.Frames(2);
+
+            Assert.Equal(name, _game.Core.Context.PlayerIdentity.PlayerName);
+            Assert.NotNull(gui.Get<NameChangeScreen>());
+            Assert.IsType<MessageBoxScreen>(gui.TopDialog);
+        }
+
+        [Fact]
+        public void SettingsSetTheSoundBusesAndTheLanguage()
+        {
+            var menu = _game.StartAtMainMenu();
+            var gui = _game.Resolve<PestelLib.UI.Gui>();
+
+            menu.Settings();
+            _game.Frames(2);
+            var settings = Assert.IsType<SettingsScreen>(_game.TopScreen);
+            Assert.Equal("en_US", ViewModel<SettingsContext>(settings).CurrentLanguage.Locale);
+            Field<UnityEngine.UI.Slider>(settings, "_soundSlider").value = 0f;
+            Field<UnityEngine.UI.Slider>(settings, "_musicSlider").value = 0.5f;
+            settings.PickLanguage();
+            _game.Frames(2);
+            var picker = gui.Get<LanguagePickerScreen>();
+            ViewModel<LanguagePickerContext>(picker).Languages.SelectItem(1);
+            picker.Apply();
+            _game.Frames(2);
+
+            Assert.Equal(0f, DarkTonic.MasterAudio.MasterAudio.GetBusVolume(new DarkTonic.MasterAudio.MasterAudioGroup { busName = "UI" }));
+            Assert.Equal(0.5f, DarkTonic.MasterAudio.MasterAudio.GetBusVolume(new DarkTonic.MasterAudio.MasterAudioGroup { busName = "Music" }));
+            Assert.Equal("ru_RU", _game.Resolve<PestelLib.Localization.LocalizationData>().CurrentLocale);
+            Assert.Equal("ru_RU", ViewModel<SettingsContext>(settings).CurrentLanguage.Locale);
+            Assert.Null(gui.Get<LanguagePickerScreen>());
+        }
+    }
+}
