@@ -82,6 +82,8 @@ namespace Fencing
 				case S.CampaignEventType.ConcentrationTutorial:
 				case S.CampaignEventType.ActionScrollsTutorial:
 				case S.CampaignEventType.TrainingCatch:
+				case S.CampaignEventType.TutorialFirstBattle:
+				case S.CampaignEventType.TutorialFightBasics:
 					InputScreen = _tutorialScreen;
 					break;
 			}

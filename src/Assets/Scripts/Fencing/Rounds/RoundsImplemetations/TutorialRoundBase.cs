@@ -129,6 +129,7 @@ namespace Fencing
         {
             base.StartRound();
 
+            ProcessInputScreen((BattleInputTutorialScreen)Gui.Get<BattleInputContainerScreen>().InputScreen);
             CurrentStep.Activate();
         }
 
