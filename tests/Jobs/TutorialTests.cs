@@ -40,12 +40,17 @@ namespace Tests.Jobs
             Assert.Equal(0f, Time.timeScale);
             Assert.False(_game.Core.Context.TutorialModule.IsStepPassed(TutorialFlags.OldMenuTutorialDone));
 
+            // The tap ends the intro; the fight-basics tutorial follows, its coach's message first, then the attack step.
             message.Continue();
-            _game.Frames(300);
+            message = RunUntilOnTop<MessageBoxEventScreen>(600);
+            Assert.Equal("tutorial_fight_combined", Mediator.CurrentLevelId);
+            var round = Assert.IsType<TutorialRoundFightBasics>(Mediator.RoundLogic);
+
+            message.Continue();
+            _game.Frames(30);
 
             Assert.Equal(1f, Time.timeScale);
-            Assert.Equal("tutorial_fight_combined", Mediator.CurrentLevelId);
-            Assert.Equal(CampaignEventType.TutorialFightBasics, Mediator.BattleMode);
+            Assert.True(round.GetCurrentType(typeof(TutorialRoundStepTryAttackAction)));
         }
     }
 }

@@ -27,9 +27,10 @@ namespace Fencing
             get { return _isZoomed; }
         }
 
+        // A model already held (the room is set up again after each battle) stays as it is.
         public void AddModel(Transform model)
         {
-            if (model == null)
+            if (model == null || _models.Contains(model))
             {
                 return;
             }
