@@ -66,12 +66,13 @@ namespace S
                 state.SlotStates.Add(new SlotState { Type = slot });
             }
 
+            // Open at the start: the first level and the campaign's first event.
             for (var i = 0; i < defs.LevelDefs.Count; i++)
             {
                 state.Levels.Add(new LevelState
                 {
                     Id = defs.LevelDefs[i].Id,
-                    EventState = i == 0 ? EventState.Available : EventState.Locked
+                    EventState = i == 0 || defs.LevelDefs[i].IsEvent && defs.LevelDefs[i].Level == 1 ? EventState.Available : EventState.Locked
                 });
             }
 

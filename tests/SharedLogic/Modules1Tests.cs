@@ -247,7 +247,7 @@ namespace Tests
             core.Process(new CommandSetEventTypePlayed { EventType = CampaignEventType.Mega });
 
             Assert.True(core.Context.CampaignModule.IsMessageEventReceived("tutorial_tower"));
-            Assert.True(core.Context.Queries.IsEventTypePlayed(CampaignEventType.Campaign));
+            Assert.True(core.Context.Queries.IsEventTypePlayed(CampaignEventType.Standard));
             Assert.True(core.Context.Queries.IsEventTypePlayed(CampaignEventType.Mega));
         }
 
