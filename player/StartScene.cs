@@ -36,6 +36,7 @@ namespace Player
             Placeholder.Compose(typeof(CutsceneController), "AnimEvents", typeof(CutsceneAnimEventProcessor));
             Placeholder.Compose(typeof(GameBBMediator), null, typeof(GameBBMediatorFSMHolder));
             Placeholder.Compose(typeof(RegistrationScreen), null, typeof(Animator));
+            Placeholder.Compose(typeof(StartBattleScreen), null, typeof(Animation));
             Placeholder.Compose(typeof(CamAnim), null, typeof(Camera));
             Placeholder.Compose(typeof(ShopCardsScreen), null, typeof(CanvasRaycaster));
             Placeholder.Compose(typeof(ShopCardsScreen), "_detailedCardInfoPrefab", typeof(Fencing.Popups.DetailedCardInfoPopup));

@@ -1,10 +1,12 @@
-// The campaign (job): from the main menu to the campaign map and its first open level (MainMenuScreen.ToCampaign,
-// CampaignMMXScreen, CampaignMMXEventModel).
+// The campaign (job): from the main menu to the campaign map (MainMenuScreen.ToCampaign, CampaignMMXScreen), its first open
+// level (CampaignMMXEventModel.StartFight), the fight (GameBBMediator and its FSM, StandardRound, the sportsmen), the result
+// screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map.
 using System;
 using System.Linq;
 using Fencing;
+using Fencing.UI.Screens.BattleResultScreen;
+using PestelLib.UI;
 using S;
-using UiData;
 using Xunit;
 
 namespace Tests.Jobs
@@ -12,6 +14,9 @@ namespace Tests.Jobs
     [Collection("Game")]
     public class CampaignTests : IDisposable
     {
+        private const int FrameRate = 30;
+        private const string FirstLevel = "stage_1_city1_1";
+
         private readonly GameSession _game = new GameSession();
 
         public void Dispose()
@@ -19,26 +24,50 @@ namespace Tests.Jobs
             _game.Dispose();
         }
 
-        [Fact]
-        public void MainMenuOpensTheMapWithTheFirstLevelOpenAndItsTapSelectsIt()
+        // Main menu → map → the first open level's tap and its fight button; the fight is loaded and its round started.
+        private CampaignMMXEventModel OpenFirstLevel()
         {
             var menu = _game.StartAtMainMenu();
-
             menu.ToCampaign();
             _game.Frames(60);
 
             var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             var onScreen = map.GetCurrentTierViewModel().EventsOnScreen.Items.ToList();
             var first = onScreen.First(e => !e.Locked && !e.Passed);
-            Assert.Equal("stage_1_city1_1", first.Id);
-            Assert.Equal(EventState.Available, first.EventState);
+            Assert.Equal(FirstLevel, first.Id);
             Assert.All(onScreen.Skip(1), e => Assert.True(e.Locked));
+            var level = (CampaignMMXEventModel) first.Model;
+            level.OnSelect();
+            _game.Frames(60);
+            Assert.True(first.Selected);
+            return level;
+        }
 
-            ((CampaignMMXEventModel) first.Model).OnSelect();
+        [Fact]
+        public void FightLeftToRunOutIsADrawThatLeavesTheLevelOpenAndGoesBackToTheMap()
+        {
+            var level = OpenFirstLevel();
+            var ingame = _game.Core.Context.MoneyModule.Ingame;
+
+            level.StartFight();
+            _game.Frames(10 * FrameRate);
+            var mediator = _game.Resolve<GameBBMediator>();
+            Assert.True(mediator.IsInFight);
+            Assert.IsType<StandardRound>(mediator.RoundLogic);
+            Assert.Equal(FirstLevel, mediator.CurrentLevelId);
+
+            _game.Frames(90 * FrameRate);
+
+            var result = Assert.IsType<BattleResultScreen>(_game.TopScreen);
+            Assert.Equal(EloRatingGameResult.Draw, result.Result);
+            Assert.Equal(EventState.Available, _game.Core.Context.CampaignModule.GetLevelState(FirstLevel).EventState);
+            Assert.Equal(ingame, _game.Core.Context.MoneyModule.Ingame);
+
+            result.Continue();
             _game.Frames(60);
 
-            Assert.True(first.Selected);
-            Assert.True(map.GetComponent<UIRootContext>().FindProperty<bool>("HasSelectedEvent", null).GetValue());
+            Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            Assert.True(mediator.IsInMenu);
         }
     }
 }

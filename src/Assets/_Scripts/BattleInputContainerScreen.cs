@@ -60,6 +60,7 @@ namespace Fencing
 				case S.CampaignEventType.ArenaBoss:
 				case S.CampaignEventType.BossAdventure:
 				case S.CampaignEventType.ShowFight:
+				case S.CampaignEventType.Standard:
 					InputScreen = _standardInput;
 					break;
 				case S.CampaignEventType.Single:
