@@ -43,6 +43,29 @@ namespace Tests.Jobs
             return level;
         }
 
+        // The fight's buttons are the standard input screen's; the user's attack tap starts the player's attack (its first slot).
+        // No hit can land here: the sportsmen move and strike by their animations (root motion, animation events, the saber's
+        // raycasts against the hit boxes), which the engine stand-in doesn't play.
+        [Fact]
+        public void FirstLevelFightTakesTheUsersAttackTap()
+        {
+            var level = OpenFirstLevel();
+
+            level.StartFight();
+            _game.Frames(10 * FrameRate);
+            var mediator = _game.Resolve<GameBBMediator>();
+            Assert.True(mediator.IsInFight);
+            var input = Assert.IsType<BattleInputStandardScreen>(_game.Resolve<Gui>().Get<BattleInputContainerScreen>().InputScreen);
+
+            input.ClickRight(true);
+            input.ClickAction(0);
+            _game.Frames(5);
+
+            var attack = mediator.Player.GetComponent<PlayerAttack>().CurrentAction;
+            Assert.NotNull(attack);
+            Assert.Equal(mediator.Player.GetSlotAction(BattleActionSlot.Attack).Type, attack.Type);
+        }
+
         [Fact]
         public void FightLeftToRunOutIsADrawThatLeavesTheLevelOpenAndGoesBackToTheMap()
         {
