@@ -89,8 +89,9 @@ namespace Tests.Jobs
             result.Continue();
             _game.Frames(60);
 
-            Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             Assert.True(mediator.IsInMenu);
+            Assert.Equal(FirstLevel, map.GetCurrentTierViewModel().EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Id);
         }
     }
 }
