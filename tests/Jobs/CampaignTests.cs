@@ -43,27 +43,64 @@ namespace Tests.Jobs
             return level;
         }
 
-        // The fight's buttons are the standard input screen's; the user's attack tap starts the player's attack (its first slot).
-        // No hit can land here: the sportsmen move and strike by their animations (root motion, animation events, the saber's
-        // raycasts against the hit boxes), which the engine stand-in doesn't play.
+        // The user's path through a won fight. One step is the test's: the engine stand-in plays no animations, and the
+        // sportsmen move and strike by theirs (root motion, animation events, the saber's raycasts against the hit boxes), so no
+        // hit can land; the test reports each of the player's hits to the round as PlayerAttack.OnIntersect does through
+        // StandardRound.OnPlayerDealsDamage (RoundLogic.AddPlayerHit). Everything else is the game's own path.
         [Fact]
-        public void FirstLevelFightTakesTheUsersAttackTap()
+        public void FirstLevelWonIsCompletedGivesItsRevenueAndOpensTheNextOnTheMap()
         {
             var level = OpenFirstLevel();
+            var core = _game.Core;
+            var revenue = core.Context.CampaignModule.GetRevenue(EloRatingGameResult.Win, FirstLevel);
+            var ingame = core.Context.MoneyModule.Ingame;
+            var experience = core.State.Experience;
 
             level.StartFight();
             _game.Frames(10 * FrameRate);
             var mediator = _game.Resolve<GameBBMediator>();
             Assert.True(mediator.IsInFight);
+            Assert.IsType<StandardRound>(mediator.RoundLogic);
             var input = Assert.IsType<BattleInputStandardScreen>(_game.Resolve<Gui>().Get<BattleInputContainerScreen>().InputScreen);
 
             input.ClickRight(true);
             input.ClickAction(0);
             _game.Frames(5);
+            var attack = mediator.Player.GetSlotAction(BattleActionSlot.Attack);
+            Assert.Equal(attack.Type, mediator.Player.GetComponent<PlayerAttack>().CurrentAction.Type);
 
-            var attack = mediator.Player.GetComponent<PlayerAttack>().CurrentAction;
-            Assert.NotNull(attack);
-            Assert.Equal(mediator.Player.GetSlotAction(BattleActionSlot.Attack).Type, attack.Type);
+            var fsm = mediator.GetComponent<GameBBMediatorFSMHolder>().Fsm;
+            for (var i = 0; i < 90 && fsm.state != GameBBMediatorFSM.FsmState.BattleResult; i++)
+            {
+                if (mediator.IsInFight)
+                {
+                    mediator.RoundLogic.AddPlayerHit(attack);
+                }
+                _game.Frames(FrameRate);
+            }
+            Assert.Equal(GameBBMediatorFSM.FsmState.BattleResult, fsm.state);
+
+            // The win's cutscene: a tap skips it to the result (the achievement for a first win closes by itself).
+            UnityEngine.Input.SetMouseButton(0, true);
+            _game.Frames(1);
+            UnityEngine.Input.SetMouseButton(0, false);
+            _game.Frames(5 * FrameRate);
+
+            var result = Assert.IsType<BattleResultScreen>(_game.TopScreen);
+            Assert.Equal(EloRatingGameResult.Win, result.Result);
+            var campaign = core.Context.CampaignModule;
+            Assert.Equal(EventState.Completed, campaign.GetLevelState(FirstLevel).EventState);
+            Assert.Equal(EventState.Available, campaign.GetLevelState("stage_1_city1_2").EventState);
+            Assert.Equal(experience + revenue.Exp, core.State.Experience);
+            Assert.True(core.Context.MoneyModule.Ingame >= ingame + revenue.Ingame);
+
+            result.Continue();
+            _game.Frames(10 * FrameRate);
+
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var onScreen = map.GetCurrentTierViewModel().EventsOnScreen.Items.ToList();
+            Assert.True(onScreen.Single(e => e.Id == FirstLevel).Passed);
+            Assert.Equal("stage_1_city1_2", onScreen.First(e => !e.Locked && !e.Passed).Id);
         }
 
         [Fact]
