@@ -24,7 +24,7 @@ namespace Tests.Jobs
             _game.Dispose();
         }
 
-        // Main menu → map → the first open level's tap and its fight button; the fight is loaded and its round started.
+        // Main menu → the campaign button → the map, whose first open level is the only one open; the tap on it selects it.
         private CampaignMMXEventModel OpenFirstLevel()
         {
             var menu = _game.StartAtMainMenu();
