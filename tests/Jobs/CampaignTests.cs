@@ -1,0 +1,134 @@
+// The campaign (job): from the main menu to the campaign map (MainMenuScreen.ToCampaign, CampaignMMXScreen), its first open
+// level (CampaignMMXEventModel.StartFight), the fight (GameBBMediator and its FSM, StandardRound, the sportsmen), the result
+// screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map.
+using System;
+using System.Linq;
+using Fencing;
+using Fencing.UI.Screens.BattleResultScreen;
+using PestelLib.UI;
+using S;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    [Collection("Game")]
+    public class CampaignTests : IDisposable
+    {
+        private const int FrameRate = 30;
+        private const string FirstLevel = "stage_1_city1_1";
+
+        private readonly GameSession _game = new GameSession();
+
+        public void Dispose()
+        {
+            _game.Dispose();
+        }
+
+        // Main menu → the campaign button → the map, whose first open level is the only one open; the tap on it selects it.
+        private CampaignMMXEventModel OpenFirstLevel()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.ToCampaign();
+            _game.Frames(60);
+
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var onScreen = map.GetCurrentTierViewModel().EventsOnScreen.Items.ToList();
+            var first = onScreen.First(e => !e.Locked && !e.Passed);
+            Assert.Equal(FirstLevel, first.Id);
+            Assert.All(onScreen.Skip(1), e => Assert.True(e.Locked));
+            var level = (CampaignMMXEventModel) first.Model;
+            level.OnSelect();
+            _game.Frames(60);
+            Assert.True(first.Selected);
+            return level;
+        }
+
+        // The user's path through a won fight. One step is the test's: the engine stand-in plays no animations, and the
+        // sportsmen move and strike by theirs (root motion, animation events, the saber's raycasts against the hit boxes), so no
+        // hit can land; the test reports each of the player's hits to the round as PlayerAttack.OnIntersect does through
+        // StandardRound.OnPlayerDealsDamage (RoundLogic.AddPlayerHit). Everything else is the game's own path.
+        [Fact]
+        public void FirstLevelWonIsCompletedGivesItsRevenueAndOpensTheNextOnTheMap()
+        {
+            var level = OpenFirstLevel();
+            var core = _game.Core;
+            var revenue = core.Context.CampaignModule.GetRevenue(EloRatingGameResult.Win, FirstLevel);
+            var ingame = core.Context.MoneyModule.Ingame;
+            var experience = core.State.Experience;
+
+            level.StartFight();
+            _game.Frames(10 * FrameRate);
+            var mediator = _game.Resolve<GameBBMediator>();
+            Assert.True(mediator.IsInFight);
+            Assert.IsType<StandardRound>(mediator.RoundLogic);
+            var input = Assert.IsType<BattleInputStandardScreen>(_game.Resolve<Gui>().Get<BattleInputContainerScreen>().InputScreen);
+
+            input.ClickRight(true);
+            input.ClickAction(0);
+            _game.Frames(5);
+            var attack = mediator.Player.GetSlotAction(BattleActionSlot.Attack);
+            Assert.Equal(attack.Type, mediator.Player.GetComponent<PlayerAttack>().CurrentAction.Type);
+
+            var fsm = mediator.GetComponent<GameBBMediatorFSMHolder>().Fsm;
+            for (var i = 0; i < 90 && fsm.state != GameBBMediatorFSM.FsmState.BattleResult; i++)
+            {
+                if (mediator.IsInFight)
+                {
+                    mediator.RoundLogic.AddPlayerHit(attack);
+                }
+                _game.Frames(FrameRate);
+            }
+            Assert.Equal(GameBBMediatorFSM.FsmState.BattleResult, fsm.state);
+
+            // The win's cutscene: a tap skips it to the result (the achievement for a first win closes by itself).
+            UnityEngine.Input.SetMouseButton(0, true);
+            _game.Frames(1);
+            UnityEngine.Input.SetMouseButton(0, false);
+            _game.Frames(5 * FrameRate);
+
+            var result = Assert.IsType<BattleResultScreen>(_game.TopScreen);
+            Assert.Equal(EloRatingGameResult.Win, result.Result);
+            var campaign = core.Context.CampaignModule;
+            Assert.Equal(EventState.Completed, campaign.GetLevelState(FirstLevel).EventState);
+            Assert.Equal(EventState.Available, campaign.GetLevelState("stage_1_city1_2").EventState);
+            Assert.Equal(experience + revenue.Exp, core.State.Experience);
+            Assert.True(core.Context.MoneyModule.Ingame >= ingame + revenue.Ingame);
+
+            result.Continue();
+            _game.Frames(10 * FrameRate);
+
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var onScreen = map.GetCurrentTierViewModel().EventsOnScreen.Items.ToList();
+            Assert.True(onScreen.Single(e => e.Id == FirstLevel).Passed);
+            Assert.Equal("stage_1_city1_2", onScreen.First(e => !e.Locked && !e.Passed).Id);
+        }
+
+        [Fact]
+        public void FightLeftToRunOutIsADrawThatLeavesTheLevelOpenAndGoesBackToTheMap()
+        {
+            var level = OpenFirstLevel();
+            var ingame = _game.Core.Context.MoneyModule.Ingame;
+
+            level.StartFight();
+            _game.Frames(10 * FrameRate);
+            var mediator = _game.Resolve<GameBBMediator>();
+            Assert.True(mediator.IsInFight);
+            Assert.IsType<StandardRound>(mediator.RoundLogic);
+            Assert.Equal(FirstLevel, mediator.CurrentLevelId);
+
+            _game.Frames(90 * FrameRate);
+
+            var result = Assert.IsType<BattleResultScreen>(_game.TopScreen);
+            Assert.Equal(EloRatingGameResult.Draw, result.Result);
+            Assert.Equal(EventState.Available, _game.Core.Context.CampaignModule.GetLevelState(FirstLevel).EventState);
+            Assert.Equal(ingame, _game.Core.Context.MoneyModule.Ingame);
+
+            result.Continue();
+            _game.Frames(60);
+
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            Assert.True(mediator.IsInMenu);
+            Assert.Equal(FirstLevel, map.GetCurrentTierViewModel().EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Id);
+        }
+    }
+}
