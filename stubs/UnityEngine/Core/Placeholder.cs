@@ -153,7 +153,7 @@ namespace UnityEngine
             FillFields(component, 0);
         }
 
-        // Fills the component's null serialized fields: a Component with its own object's component of that type, else (as a
+        // Fills the component's null serialized fields: a Component with its own object's (or, a game type, an ancestor's) component of that type, else (as a
         // GameObject) with a blank child named as the field, whose fields are filled in turn a few levels down, as a prefab
         // would hold them; art with a blank asset.
         private static void FillFields(Component component, int depth)
@@ -179,7 +179,7 @@ namespace UnityEngine
                         f.SetValue(component, CreateBlankAsset(ft, f.Name));
                         continue;
                     }
-                    Component own = isObject || typeof(Transform).IsAssignableFrom(ft) ? null : component.GetComponent(ft);
+                    Component own = isObject || typeof(Transform).IsAssignableFrom(ft) ? null : component.GetComponent(ft) ?? Ancestor(root, ft);
                     if (own != null)
                     {
                         f.SetValue(component, own);
@@ -201,6 +201,24 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        // A game component that an ancestor carries (a view's reference back to its screen): the prefab doesn't nest itself.
+        private static Component Ancestor(Transform root, Type type)
+        {
+            if (type.Assembly == typeof(Placeholder).Assembly)
+            {
+                return null;
+            }
+            for (Transform t = root.parent; t != null; t = t.parent)
+            {
+                Component found = t.GetComponent(type);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
         }
 
         private static bool IsArt(Type type)

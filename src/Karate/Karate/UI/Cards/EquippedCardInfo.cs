@@ -75,7 +75,7 @@ namespace Fencing
                     return GetCard(BodyIndex, array);
                 case S.ItemCardType.Legs:
                     return GetCard(LegsIndex, array);
-                case S.ItemCardType.Flag:
+                case S.ItemCardType.Banner:
                     return GetCard(FlagIndex, array);
                 case S.ItemCardType.Weapon:
                     return GetCard(WeaponIndex, array);
@@ -125,7 +125,7 @@ namespace Fencing
                 case S.ItemCardType.Legs:
                     array[LegsIndex] = card;
                     break;
-                case S.ItemCardType.Flag:
+                case S.ItemCardType.Banner:
                     array[FlagIndex] = card;
                     break;
                 case S.ItemCardType.Weapon:

@@ -35,7 +35,7 @@ namespace Fencing
         public List<T> Prespawn<T>() where T : Component
         {
             var spawned = new List<T>();
-            while (!IsFull && _spawned.Count < _prespawnCount)
+            while (!IsFull && _spawned.Count < _prespawnCount && _itemPrefab != null)
             {
                 spawned.Add(SpawnNext<T>());
             }
