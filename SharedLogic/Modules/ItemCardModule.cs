@@ -121,7 +121,7 @@ namespace PestelLib.SharedLogic.Modules
 
         public string GetEquippedCardIdByType(ItemCardType type)
         {
-            var card = State.EquippedCards.Find(x => CardUtils.ItemCardTypeById(Core, x.Id) == type);
+            var card = State.EquippedCards.Find(x => CardsEffectsFactory.SlotOf(CardUtils.ItemCardTypeById(Core, x.Id)) == CardsEffectsFactory.SlotOf(type));
             return card != null ? card.Id : null;
         }
 

@@ -57,5 +57,49 @@ namespace Tests.Jobs
             Assert.True(cards.CardEffects.Power > powerBefore);
             Assert.Equal(cards.CardEffects.Power, view.PlayerFullPower);
         }
-    }
+    
+        // The weapon screen lists the weapons; a weapon bought as a property the player can't pay for shows the message and
+        // changes nothing (the new player owns no blade card, so no weapon shows as equipped: see the report).
+        [Fact]
+        public void WeaponScreenRefusesASabreThePlayerCantPayFor()
+        {
+            var menu = _game.StartAtMainMenu();
+            var money = _game.Core.Context.MoneyModule;
+            var ingame = money.Ingame;
+
+            menu.ChangeWeapon();
+            _game.Frames(10);
+            var screen = Assert.IsType<ChangeWeaponScreen>(_game.TopScreen);
+            Assert.Equal(new[] { "weapon_epee", "weapon_sabre" }, screen.ViewModel.Objects.Select(w => w.Name));
+            screen.NextPage();
+            screen.NextPage();
+            var sabre = screen.ViewModel.Objects.SelectedItem;
+            ((PropertyModel)((IModelReference)sabre.Property).Model).Buy();
+            _game.Frames(5);
+
+            Assert.IsType<MessageBoxScreen>(_game.TopScreen);
+            Assert.False(_game.Core.Context.PropertyModule.IsPropertyOwned("prop_sabre"));
+            Assert.Equal(ingame, money.Ingame);
+            Assert.False(sabre.Equipped);
+        }
+
+        [Fact]
+        public void ExploreStyles()
+        {
+            var menu = _game.StartAtMainMenu();
+            var mark = UnityEngine.Debug.Lines.Count;
+            menu.GoToStyleGroupScreen();
+            _game.Frames(20);
+            Console.WriteLine("TOP " + _game.TopScreen + " stack " + string.Join(",", UnityEngine.Object.FindObjectsOfType<StylesGroupsScreen>().Select(x => x.name + x.gameObject.activeInHierarchy)));
+            foreach (var l in UnityEngine.Debug.Lines.Skip(mark)) Console.WriteLine("L " + l);
+            mark = UnityEngine.Debug.Lines.Count;
+            _game.Dispose();
+            var menu2 = _game.StartAtMainMenu();
+            mark = UnityEngine.Debug.Lines.Count;
+            menu2.SetupRepertuar();
+            _game.Frames(40);
+            Console.WriteLine("TOP2 " + _game.TopScreen);
+            foreach (var l in UnityEngine.Debug.Lines.Skip(mark)) Console.WriteLine("L " + l);
+        }
+}
 }
