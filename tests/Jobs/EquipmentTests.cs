@@ -83,23 +83,26 @@ namespace Tests.Jobs
             Assert.False(sabre.Equipped);
         }
 
+        // The style screen shows the owned style (classic) and the others not owned; choosing a style not owned (italian, no
+        // property to buy it with in the data) leaves the current style.
         [Fact]
-        public void ExploreStyles()
+        public void StyleScreenKeepsTheStyleWhenAStyleNotOwnedIsChosen()
         {
             var menu = _game.StartAtMainMenu();
-            var mark = UnityEngine.Debug.Lines.Count;
+            var styles = _game.Core.Context.StyleModule;
+
             menu.GoToStyleGroupScreen();
             _game.Frames(20);
-            Console.WriteLine("TOP " + _game.TopScreen + " stack " + string.Join(",", UnityEngine.Object.FindObjectsOfType<StylesGroupsScreen>().Select(x => x.name + x.gameObject.activeInHierarchy)));
-            foreach (var l in UnityEngine.Debug.Lines.Skip(mark)) Console.WriteLine("L " + l);
-            mark = UnityEngine.Debug.Lines.Count;
-            _game.Dispose();
-            var menu2 = _game.StartAtMainMenu();
-            mark = UnityEngine.Debug.Lines.Count;
-            menu2.SetupRepertuar();
-            _game.Frames(40);
-            Console.WriteLine("TOP2 " + _game.TopScreen);
-            foreach (var l in UnityEngine.Debug.Lines.Skip(mark)) Console.WriteLine("L " + l);
+            var screen = UnityEngine.Object.FindObjectOfType<StylesGroupsScreen>();
+            Assert.True(screen.gameObject.activeInHierarchy);
+            var groups = ViewModel<StylesGroupsContext>(screen).StyleGroups;
+            Assert.True(groups.First(g => g.Id == "classic").Owned);
+            var italian = groups.First(g => g.Id == "italian");
+            Assert.False(italian.Owned);
+            italian.Style.SetActive();
+            _game.Frames(2);
+
+            Assert.Equal("classic", styles.CurrentStyleId);
         }
 }
 }
