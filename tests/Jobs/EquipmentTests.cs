@@ -29,6 +29,8 @@ namespace Tests.Jobs
             return (T)data.GetValue(screen.GetComponent<UIRootContext>());
         }
 
+        // A card bought in the card shop, chosen in its slot on the customization screen and equipped: the slot holds it, the
+        // player's effects take it and the screen shows the new power.
         [Fact]
         public void EquipsABoughtCardOnTheCustomizationScreen()
         {
@@ -57,9 +59,9 @@ namespace Tests.Jobs
             Assert.True(cards.CardEffects.Power > powerBefore);
             Assert.Equal(cards.CardEffects.Power, view.PlayerFullPower);
         }
-    
+
         // The weapon screen lists the weapons; a weapon bought as a property the player can't pay for shows the message and
-        // changes nothing (the new player owns no blade card, so no weapon shows as equipped: see the report).
+        // changes nothing (the new player owns no blade card: no weapon shows as equipped).
         [Fact]
         public void WeaponScreenRefusesASabreThePlayerCantPayFor()
         {
@@ -83,26 +85,34 @@ namespace Tests.Jobs
             Assert.False(sabre.Equipped);
         }
 
-        // The style screen shows the owned style (classic) and the others not owned; choosing a style not owned (italian, no
-        // property to buy it with in the data) leaves the current style.
+        // A style opens with its locker (as the player's level opens it); on the style screen the user chooses it and it becomes
+        // the current style; a style still locked (russian) can't be chosen.
         [Fact]
-        public void StyleScreenKeepsTheStyleWhenAStyleNotOwnedIsChosen()
+        public void ChoosesAnOpenedStyleOnTheStyleScreen()
         {
             var menu = _game.StartAtMainMenu();
             var styles = _game.Core.Context.StyleModule;
+            _game.Execute(new CommandUnlockLocker { LockerId = "style_italian_locker" });
 
             menu.GoToStyleGroupScreen();
             _game.Frames(20);
             var screen = UnityEngine.Object.FindObjectOfType<StylesGroupsScreen>();
             Assert.True(screen.gameObject.activeInHierarchy);
             var groups = ViewModel<StylesGroupsContext>(screen).StyleGroups;
-            Assert.True(groups.First(g => g.Id == "classic").Owned);
+            var russian = groups.First(g => g.Id == "russian");
             var italian = groups.First(g => g.Id == "italian");
-            Assert.False(italian.Owned);
+            Assert.False(russian.Owned);
+            Assert.True(italian.Owned);
+            groups.SelectItem(groups.IndexOf(russian));
+            russian.Style.SetActive();
+            Assert.Equal("classic", styles.CurrentStyleId);
+            groups.SelectItem(groups.IndexOf(italian));
             italian.Style.SetActive();
             _game.Frames(2);
 
-            Assert.Equal("classic", styles.CurrentStyleId);
+            Assert.Equal("italian", styles.CurrentStyleId);
+            Assert.True(italian.Style.Activated);
+            Assert.False(groups.First(g => g.Id == "classic").Style.Activated);
         }
-}
+    }
 }
