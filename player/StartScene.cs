@@ -44,7 +44,6 @@ namespace Player
             Placeholder.Compose(typeof(MainMenuScreen), null, typeof(Animator));
             Placeholder.Compose(typeof(CustomizationScreen), null, typeof(Animator), typeof(CanvasRaycaster), typeof(UiData.UIRootContext));
             Placeholder.Compose(typeof(CardsViewWidthConverter), null, typeof(UnityEngine.UI.GridLayoutGroup));
-            Placeholder.Compose(typeof(CardsViewWidthConverter), "_rootContainer", typeof(RootContainer));
             // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
         }
