@@ -48,6 +48,11 @@ namespace Player
                 typeof(PlayerInputInitializer));
             Placeholder.Compose(typeof(MainMenuScreen), "PlayerStats", typeof(PlayerStatsSpawner));
             Placeholder.Compose("RewardSplashScreen", null, typeof(MessageBoxRevenueScreen));
+            Placeholder.Compose(typeof(MainMenuScreen), null, typeof(Animator));
+            Placeholder.Compose(typeof(CustomizationScreen), null, typeof(Animator), typeof(CanvasRaycaster), typeof(UiData.UIRootContext));
+            Placeholder.Compose(typeof(CardsViewWidthConverter), null, typeof(UnityEngine.UI.GridLayoutGroup));
+            // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
+            Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
             ComposeCharacters();
         }
 
