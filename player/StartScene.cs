@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Fencing;
 using PestelLib.UI;
+using S;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -40,7 +42,47 @@ namespace Player
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/PlayerSlot", typeof(ObjectPreview));
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/OpponentSlot");
             Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
-                typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput));
+                typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput), typeof(SportsmanVFXController));
+            ComposeCharacters();
+            Placeholder.Compose(typeof(MainMenuScreen), null, typeof(Animator));
+            // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
+            Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
+        }
+
+        // The sportsman's body models (Resources/Characters/<name>, SportsmanConstructor.InstantiateCharacter): the prefab's map
+        // of gender to model and the model's parts the code finds by name.
+        private static void ComposeCharacters()
+        {
+            var map = new List<SportsmanConstructor.PlayerCharToModel>();
+            foreach (var gender in new[] { PlayerChar.Male, PlayerChar.Female })
+            {
+                var model = "Sportsman" + gender;
+                map.Add(new SportsmanConstructor.PlayerCharToModel { PrefabName = model, CharType = gender });
+                Placeholder.Compose(model, null, typeof(Animator), typeof(AnimEventDispatcher), typeof(AnimEventProcessor),
+                    typeof(AnimEventSoundDispatcher), typeof(AnimatorAligner), typeof(WeaponChanger));
+                ComposeWeaponBones(model);
+                Placeholder.Compose(model, "sportsman_model", typeof(SkinnedMeshRenderer));
+                Placeholder.Compose(model, "MaleChestCollision", typeof(MeshCollider));
+                Placeholder.Compose(model, "HeadCollision", typeof(MeshCollider));
+                Placeholder.Compose(model, "HelmetFlares");
+                Placeholder.Compose(model, "Cylinder001");
+                Placeholder.Compose(model, "WEAPON_SPARKS_LOC");
+                Placeholder.Compose(model, "WireLoc");
+                Placeholder.Compose(model, "SM_Chest_M");
+            }
+            Placeholder.SetData(typeof(SportsmanConstructor), "_characterPrefabsMap", map);
+            ComposeWeaponBones("item_weapon_basic");
+            ComposeWeaponBones("item_weapon_rare");
+        }
+
+        // The bones WeaponChanger.SetWeapon binds between a model and its weapon (Resources/WeaponsIngame/<item id>).
+        private static void ComposeWeaponBones(string prefab)
+        {
+            Placeholder.Compose(prefab, "SM_gun");
+            for (int i = 1; i < 8; i++)
+            {
+                Placeholder.Compose(prefab, "SM_gun/SM_gun" + i);
+            }
         }
 
         public static Initializer Build()

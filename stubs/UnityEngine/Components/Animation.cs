@@ -201,9 +201,22 @@ namespace UnityEngine
         }
     }
 
-    // Keeps its parameters and, per layer, the state last played or cross-faded; no transitions run.
+    // Keeps its parameters and, per layer, the state last played or cross-faded; no transitions run. A state played whose
+    // clip (the controller's, else the host's clip of that state name) has events sends them to the object at their time.
     public class Animator : Behaviour
     {
+        private sealed class PendingEvent
+        {
+            public Animator Animator;
+            public int Layer;
+            public int State;
+            public float Due;
+            public string FunctionName;
+        }
+
+        private static readonly Dictionary<int, AnimationClip> _hostClips = new Dictionary<int, AnimationClip>();
+        private static readonly List<PendingEvent> _pending = new List<PendingEvent>();
+
         private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
         private readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
@@ -275,6 +288,67 @@ namespace UnityEngine
             _knownStates.Add(stateNameHash);
             _layerStates[l] = stateNameHash;
             _layerTimes[l] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            ScheduleEvents(l, stateNameHash);
+        }
+
+        // The host's clip for a state name that the prefabs' controllers hold (the source has no controller assets).
+        public static void AddHostClip(string stateName, float length, params string[] eventFunctions)
+        {
+            AnimationClip clip = new AnimationClip();
+            clip.name = stateName;
+            clip.length = length;
+            clip.events = new AnimationEvent[eventFunctions.Length];
+            for (int i = 0; i < eventFunctions.Length; i++)
+            {
+                clip.events[i] = new AnimationEvent { functionName = eventFunctions[i], time = length };
+            }
+            _hostClips[StringToHash(stateName)] = clip;
+        }
+
+        private void ScheduleEvents(int layer, int stateHash)
+        {
+            AnimationClip clip = null;
+            if (runtimeAnimatorController != null)
+            {
+                foreach (AnimationClip c in runtimeAnimatorController.animationClips)
+                {
+                    if (c != null && StringToHash(c.name) == stateHash)
+                    {
+                        clip = c;
+                    }
+                }
+            }
+            if (clip == null && !_hostClips.TryGetValue(stateHash, out clip))
+            {
+                return;
+            }
+            foreach (AnimationEvent e in clip.events)
+            {
+                _pending.Add(new PendingEvent { Animator = this, Layer = layer, State = stateHash, Due = Time.time + e.time / Mathf.Max(speed, 0.0001f), FunctionName = e.functionName });
+            }
+        }
+
+        // Called by the frame loop after Update: sends the events due of the states still playing.
+        internal static void RunEvents()
+        {
+            foreach (PendingEvent e in _pending.ToArray())
+            {
+                if (Time.time < e.Due)
+                {
+                    continue;
+                }
+                _pending.Remove(e);
+                if (e.Animator != null && e.Animator.isActiveAndEnabled && e.Animator.GetCurrentStateHash(e.Layer) == e.State)
+                {
+                    e.Animator.gameObject.SendMessage(e.FunctionName, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
+
+        internal static void ClearEvents()
+        {
+            _pending.Clear();
+            _hostClips.Clear();
         }
 
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f)

@@ -76,6 +76,7 @@ namespace UnityEngine
             UnityEngine.SceneManagement.SceneManager.ResetScenes();
             Input.ResetInput();
             Debug.ClearLines();
+            Animator.ClearEvents();
         }
 
         private static void RunFrame()
@@ -88,6 +89,7 @@ namespace UnityEngine
             RunStarts();
             RunFixedUpdates();
             RunMessage("Update");
+            Animator.RunEvents();
             RunInvokes();
             RunCoroutines(false);
             RunMessage("LateUpdate");

@@ -16,6 +16,21 @@ namespace UnityEngine
         // their components. A serialized field takes the child named as the field when the make-up gives one.
         private static readonly Dictionary<object, Dictionary<string, Type[]>> _makeUp = new Dictionary<object, Dictionary<string, Type[]>>();
 
+        // The prefab's serialized values that the source doesn't hold (e.g. a list of prefab names): for a component type, the
+        // field's value set when a placeholder of it is filled.
+        private static readonly Dictionary<Type, Dictionary<string, object>> _data = new Dictionary<Type, Dictionary<string, object>>();
+
+        public static void SetData(Type type, string field, object value)
+        {
+            Dictionary<string, object> fields;
+            if (!_data.TryGetValue(type, out fields))
+            {
+                fields = new Dictionary<string, object>();
+                _data[type] = fields;
+            }
+            fields[field] = value;
+        }
+
         public static void Compose(Type type, string child, params Type[] components)
         {
             Compose((object)type, child, components);
@@ -161,8 +176,15 @@ namespace UnityEngine
             Transform root = component.transform;
             for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
+                Dictionary<string, object> data;
+                _data.TryGetValue(t, out data);
                 foreach (FieldInfo f in t.GetFields(FieldFlags))
                 {
+                    if (data != null && data.ContainsKey(f.Name))
+                    {
+                        f.SetValue(component, data[f.Name]);
+                        continue;
+                    }
                     Type ft = f.FieldType;
                     bool isObject = ft == typeof(GameObject);
                     bool isArt = IsArt(ft);

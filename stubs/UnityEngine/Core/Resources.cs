@@ -170,7 +170,8 @@ namespace UnityEngine
                 }
                 if (type == typeof(TextAsset))
                 {
-                    return null;
+                    // A GIF kept as bytes (e.g. "Flags/Flags/<id>.gif") is art: a blank 1x1 GIF; missing data stays null.
+                    return IsGif(path) ? new TextAsset(BlankGif) { name = name } : null;
                 }
                 type = typeof(GameObject);
             }
@@ -191,6 +192,13 @@ namespace UnityEngine
                 return null;
             }
             return Placeholder.CreateBlankAsset(type, name);
+        }
+
+        private static readonly byte[] BlankGif = { (byte)'G', (byte)'I', (byte)'F', (byte)'8', (byte)'9', (byte)'a', 1, 0, 1, 0, 0, 0, 0, 0x3B };
+
+        private static bool IsGif(string path)
+        {
+            return (path ?? string.Empty).EndsWith(".gif", StringComparison.OrdinalIgnoreCase);
         }
 
         public static T[] LoadAll<T>(string path) where T : Object

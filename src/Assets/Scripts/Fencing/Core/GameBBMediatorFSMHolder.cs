@@ -32,6 +32,13 @@ namespace Fencing
 		{
 			Fsm = new GameBBMediatorFSM();
 			Fsm.OnEnterState += OnEnterState;
+			_gameBbMediator.ToBattle += () => Fsm.ProcessEvent(GameBBMediatorFSM.FsmEvent.ToBattle);
+			_gameBbMediator.BattlePrepared += () => Fsm.ProcessEvent(GameBBMediatorFSM.FsmEvent.BattlePrepared);
+			_gameBbMediator.RoundPrepared += () => Fsm.ProcessEvent(GameBBMediatorFSM.FsmEvent.RoundPrepared);
+			_gameBbMediator.EndOfRound += () => Fsm.ProcessEvent(GameBBMediatorFSM.FsmEvent.EndOfRound);
+			_gameBbMediator.ExitBattle += () => Fsm.ProcessEvent(GameBBMediatorFSM.FsmEvent.ExitBattle);
+			_gameBbMediator.RestartBattle += () => Fsm.ProcessEvent(GameBBMediatorFSM.FsmEvent.RestartBattle);
+			_gameBbMediator.OnBattleCleanedUp += () => Fsm.ProcessEvent(GameBBMediatorFSM.FsmEvent.OnBattleCleanedUp);
 
 			_stateActions[GameBBMediatorFSM.FsmState.Initialize] = new IStateAction[]
 			{
