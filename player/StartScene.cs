@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Fencing;
 using PestelLib.UI;
@@ -42,9 +43,10 @@ namespace Player
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/PlayerSlot", typeof(ObjectPreview));
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/OpponentSlot");
             Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
-                typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput), typeof(SportsmanVFXController));
+                typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput), typeof(SportsmanVFXController), typeof(PlayerBackJump));
             ComposeCharacters();
             Placeholder.Compose(typeof(MainMenuScreen), null, typeof(Animator));
+            Placeholder.Compose(typeof(StartBattleScreen), null, typeof(Animation));
             // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
         }
@@ -106,6 +108,7 @@ namespace Player
                 Add("Arena", "Arena"),
                 Add("Initializer", "Initializer", typeof(Initializer))
             };
+            AddStartPositions(scene[2]);
             foreach (var go in scene)
             {
                 Placeholder.FillAll(go);
@@ -115,6 +118,18 @@ namespace Player
                 go.SetActive(true);
             }
             return scene[scene.Length - 1].GetComponent<Initializer>();
+        }
+
+        // The arena's start positions (scene data, ArenaStartPosController): one for each sportsman on the default track.
+        private static void AddStartPositions(GameObject arena)
+        {
+            foreach (var sportsman in new[] { ArenaStartPosSportsman.Player, ArenaStartPosSportsman.Opponent })
+            {
+                var position = Placeholder.CreateObject("StartPos" + sportsman);
+                position.transform.SetParent(arena.transform, false);
+                var startPos = position.AddComponent<ArenaStartPos>();
+                typeof(ArenaStartPos).GetField("_sportsman", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(startPos, sportsman);
+            }
         }
 
         private static GameObject Add(string name, string tag, params Type[] components)

@@ -60,6 +60,8 @@ namespace Fencing
 				case S.CampaignEventType.ArenaBoss:
 				case S.CampaignEventType.BossAdventure:
 				case S.CampaignEventType.ShowFight:
+				case S.CampaignEventType.Standard:
+				case S.CampaignEventType.Pvp:
 					InputScreen = _standardInput;
 					break;
 				case S.CampaignEventType.Single:

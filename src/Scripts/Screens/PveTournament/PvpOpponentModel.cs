@@ -175,7 +175,7 @@ namespace Fencing
             _windowContext.Loading = true;
             _gameBbMediator.CurrentLevelId = LevelId;
             _gameBbMediator.CurrentGameMode = GameMode.PvpFacebook;
-            _gameBbMediator.SetBattleMode(CampaignEventType.None);
+            _gameBbMediator.SetBattleMode(CampaignEventType.Pvp);
             _facebookFriendProfileHolder.State = _sportsmanState;
             _opponent.SetGender(_sportsmanState.Character);
             _opponent.ViewModel.Name = ViewModel.Name;
