@@ -45,8 +45,9 @@ namespace Player
             Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
                 typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput), typeof(SportsmanVFXController), typeof(PlayerBackJump));
             ComposeCharacters();
-            Placeholder.Compose(typeof(MainMenuScreen), null, typeof(Animator));
+            Placeholder.Compose(typeof(MainMenuScreen), null, typeof(Animator), typeof(CanvasGroup));
             Placeholder.Compose(typeof(StartBattleScreen), null, typeof(Animation));
+            Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
             // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
         }

@@ -1,6 +1,6 @@
 // Stand-in for the game server (not rebuilt): answers each S.Request in process, plainly. The init request gets back the
 // state it was sent (a new default state when none was sent); opponents, friends and leaderboards it can't know come back
-// empty; everything else (command batches, feedback, resets...) is accepted.
+// empty, the MK tower's period is over; everything else (command batches, feedback, resets...) is accepted.
 using System;
 using PestelLib.ServerShared;
 using PestelLib.SharedLogic.Defs;
@@ -13,6 +13,9 @@ namespace GameServer
     {
         // The id a new player gets when the request carries none.
         public const int NewPlayerId = 1;
+
+        // The end of the MK tower's period, which only the server keeps: none (the tower is over) unless a test opens one.
+        public static DateTime TowerEndDate { get; set; }
 
         public static Response Handle(Request request, out DataCollection data)
         {
@@ -40,7 +43,7 @@ namespace GameServer
             }
             if (request.MkTowerRequest != null)
             {
-                return CommonSerializer.Serialize(new MkTowerResponse());
+                return CommonSerializer.Serialize(new MkTowerResponse { EndDate = TowerEndDate.Ticks });
             }
             if (request.GetProfileByFacebookIdRequest != null)
             {

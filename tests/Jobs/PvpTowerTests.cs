@@ -1,7 +1,9 @@
 // PvP and the MK tower (job): from the main menu to a PvP opponent, the fight and its reward (MainMenuScreen.PvpTournament,
-// PvpScreen, PvpOpponentsScreen, PvpOpponentModel.Fight, GameBBMediator, RewardPVPScreen).
+// PvpScreen, PvpOpponentsScreen, PvpOpponentModel.Fight, GameBBMediator, RewardPVPScreen); to the tower, a run's fight and
+// its points (MainMenuScreen.LeaderboardScreen, MkTowerManager, LeaderboardScreen, MkTowerRewardScreen).
 using System;
 using Fencing;
+using GameServer;
 using PestelLib.ClientConfig;
 using PestelLib.UI;
 using S;
@@ -17,7 +19,19 @@ namespace Tests.Jobs
 
         public void Dispose()
         {
+            GameServerStandIn.TowerEndDate = default(DateTime);
             _game.Dispose();
+        }
+
+        // The fight's end with the player as winner, by the round's own method (the pause screen's debug win), then the
+        // user's tap through the victory cutscene.
+        private void WinTheFight()
+        {
+            var mediator = _game.Resolve<GameBBMediator>();
+            Assert.True(mediator.IsInFight);
+            mediator.RoundLogic.DbgFinishBattle(EloRatingGameResult.Win);
+            _game.Frames(150);
+            Tap();
         }
 
         private void Tap()
@@ -57,12 +71,7 @@ namespace Tests.Jobs
             var mediator = _game.Resolve<GameBBMediator>();
             Assert.Equal(GameMode.PvpFacebook, mediator.CurrentGameMode);
             Assert.Equal("facebook_pvp_1", mediator.CurrentLevelId);
-            Assert.True(mediator.IsInFight);
-
-            // The fight's end with the player as winner, by the round's own method (the pause screen's debug win).
-            mediator.RoundLogic.DbgFinishBattle(EloRatingGameResult.Win);
-            _game.Frames(150);
-            Tap(); // through the victory cutscene
+            WinTheFight();
             var reward = _game.Resolve<Gui>().Get<RewardPVPScreen>();
             Assert.Equal("result_victory", reward.ViewModel.WinOrLose);
             reward.Continue();
@@ -71,6 +80,50 @@ namespace Tests.Jobs
             Assert.IsType<PvpScreen>(_game.TopScreen);
             Assert.Equal(10, pvp.ViewModel.Rating); // the PvP level's revenue, pvp_win_friend
             Assert.Equal(10, _game.Core.Context.PvpModule.CurrentTournamentPRating);
+        }
+
+        [Fact]
+        public void ATowerWinInAnOpenPeriodSpendsAnEnergyTokenAndAddsTheFightsPointsToTheRun()
+        {
+            GameServerStandIn.TowerEndDate = DateTime.UtcNow.AddDays(7);
+            var menu = _game.StartAtMainMenu();
+            var tower = _game.Core.Context.MkTowerModule;
+            var energy = _game.Core.Context.EnergyModule;
+            Assert.True(tower.IsStarted); // CommandStartTower, by MkTowerManager on the server's open period
+
+            menu.LeaderboardScreen();
+            _game.Frames(90);
+            var screen = Assert.IsType<LeaderboardScreen>(_game.TopScreen);
+            Assert.Equal(2, screen.ViewModel.MkTowerState.MkTowerModes.Count);
+            Assert.Equal(MkTowerMode.Normal, screen.ViewModel.MkTowerState.MkTowerModes.GetItem(0).MkTowerMode);
+            Assert.Equal(energy.MaxEnergy, energy.Amount(DateTime.UtcNow));
+
+            screen.ProceedMkTowerContest();
+            _game.Frames(300);
+            Assert.Equal(energy.MaxEnergy - 1, energy.Amount(DateTime.UtcNow));
+            Assert.Equal("tower_1", _game.Resolve<GameBBMediator>().CurrentLevelId);
+            WinTheFight();
+
+            var reward = Assert.IsType<MkTowerRewardScreen>(_game.TopScreen);
+            Assert.Equal(160, reward.GetComponent<UiData.UIRootContext>().FindProperty<int>("TotalPoints", null).GetValue());
+            reward.Continue();
+            _game.Frames(30);
+            Assert.Equal(1, tower.TotalWins);
+            Assert.Equal(160, tower.MkPoints); // a win 100, flawless 50, one hit 10 (MkTowerUtils) on the ground floor
+        }
+
+        [Fact]
+        public void ARunLeftOpenWhenTheServerSaysThePeriodIsOverIsEndedAndTheTowerClosedMessageQueued()
+        {
+            Assert.True(_game.Start());
+            _game.Execute(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
+            _game.Execute(new CommandStartTower());
+
+            Assert.True(_game.Start());
+
+            Assert.False(_game.Core.Context.MkTowerModule.IsStarted); // MkTowerManager: CommandEndTower, TowerCompleted
+            Assert.Contains(_game.Core.Context.NotificationModule.GetNotifications(),
+                n => n.CommandMkTowerNotification != null && n.CommandMkTowerNotification.TowerMessage == TowerMessage.TowerClosedId);
         }
     }
 }
