@@ -86,6 +86,15 @@ namespace Fencing
 				case S.CampaignEventType.TrainingCatch:
 				case S.CampaignEventType.TutorialFirstBattle:
 				case S.CampaignEventType.TutorialFightBasics:
+				case S.CampaignEventType.TutorialJab:
+				case S.CampaignEventType.TutorialLunge:
+				case S.CampaignEventType.TutorialParry:
+				case S.CampaignEventType.TutorialRiposte:
+				case S.CampaignEventType.TutorialBeat:
+				case S.CampaignEventType.TutorialFeint:
+				case S.CampaignEventType.TutorialVolt:
+				case S.CampaignEventType.TutorialCounterTemp:
+				case S.CampaignEventType.TutorialDeublet:
 					InputScreen = _tutorialScreen;
 					break;
 			}
