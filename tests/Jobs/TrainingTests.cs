@@ -1,0 +1,108 @@
+// Style training (job): from the main menu to the style screen (MainMenuScreen.GoToStyleGroupScreen, StylesGroupsScreen), an
+// action of the current style trained (TrainAction → BattleActionContext.Train → GameBBMediator.StartMoveTutorial), the move's
+// tutorial fight (TutorialRoundFeint and its step) to its end, the action recorded learned and back on the style screen.
+using System;
+using System.Linq;
+using System.Reflection;
+using Fencing;
+using PestelLib.UI;
+using S;
+using UiData;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    [Collection("Game")]
+    public class TrainingTests : IDisposable
+    {
+        private const int FrameRate = 30;
+
+        private readonly GameSession _game = new GameSession();
+
+        public void Dispose()
+        {
+            _game.Dispose();
+        }
+
+        private static T ViewModel<T>(Component screen)
+        {
+            var data = typeof(UIDataContext).GetProperty("DataObject", BindingFlags.Instance | BindingFlags.NonPublic);
+            return (T)data.GetValue(screen.GetComponent<UIRootContext>());
+        }
+
+        // The user's path through a training. The feint tutorial's step asks for slot Attack2 and hits of type FeintAttack, which
+        // the style's actions (Definitions.json: Feint in slot Special) don't have, so its buttons stay disabled and no hit can
+        // count: the fight runs out its time, and a move tutorial ends learned whatever its outcome
+        // (TutorialActionRoundBase.BattleFinished). Everything is the game's own path.
+        [Fact]
+        public void TrainsTheFeintOfTheCurrentStyleOnTheStyleScreen()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.GoToStyleGroupScreen();
+            _game.Frames(20);
+            // The style screen's coach message for a returning player: a tap closes it.
+            Assert.IsType<MessageBoxEventScreen>(_game.TopScreen).Continue();
+            _game.Frames(5);
+
+            var screen = Assert.IsType<StylesGroupsScreen>(_game.TopScreen);
+            var view = ViewModel<StylesGroupsContext>(screen);
+            var classic = view.StyleGroups.First(g => g.Id == "classic");
+            view.StyleGroups.SelectItem(view.StyleGroups.IndexOf(classic));
+            screen.SwitchInfo();
+            classic.Style.SwitchTraing();
+            var actions = classic.Style.Actions;
+            var feint = actions.Items.First(a => a.Type == BattleActionType.Feint);
+            actions.SelectItem(actions.IndexOf(feint));
+            screen.TrainAction();
+            _game.Frames(10 * FrameRate);
+
+            var mediator = _game.Resolve<GameBBMediator>();
+            Assert.True(mediator.IsInFight);
+            Assert.Equal("tutorial_feint", mediator.CurrentLevelId);
+            Assert.Equal(GameMode.LearnAction, mediator.CurrentGameMode);
+            var round = Assert.IsType<TutorialRoundFeint>(mediator.RoundLogic);
+            Assert.True(round.GetCurrentType(typeof(TutorialRoundStepTryAttackAction)));
+            Assert.IsType<BattleInputTutorialScreen>(_game.Resolve<Gui>().Get<BattleInputContainerScreen>().InputScreen);
+            Assert.Equal(BattleActionType.Feint, mediator.Player.GetSlotAction(BattleActionSlot.Special).Type);
+            Assert.False(_game.Core.Context.TutorialModule.IsActionLearned(TutorialActionFlags.BaseAttackFeint));
+
+            for (var i = 0; i < 150 && !mediator.IsInMenu; i++)
+            {
+                _game.Frames(FrameRate);
+            }
+
+            Assert.True(mediator.IsInMenu);
+            Assert.True(_game.Core.Context.TutorialModule.IsActionLearned(TutorialActionFlags.BaseAttackFeint));
+            Assert.Same(screen, _game.TopScreen);
+            Assert.True(view.InfoVisible);
+            Assert.True(feint.IsLearned);
+        }
+
+        // An action with no move tutorial (the italian style's lunge): the coach says so and no fight starts.
+        [Fact]
+        public void AnActionWithoutATutorialStartsNoTraining()
+        {
+            var menu = _game.StartAtMainMenu();
+            _game.Execute(new CommandUnlockLocker { LockerId = "style_italian_locker" });
+            menu.GoToStyleGroupScreen();
+            _game.Frames(20);
+            Assert.IsType<MessageBoxEventScreen>(_game.TopScreen).Continue();
+            _game.Frames(5);
+
+            var screen = Assert.IsType<StylesGroupsScreen>(_game.TopScreen);
+            var view = ViewModel<StylesGroupsContext>(screen);
+            var italian = view.StyleGroups.First(g => g.Id == "italian");
+            view.StyleGroups.SelectItem(view.StyleGroups.IndexOf(italian));
+            italian.Style.SwitchTraing();
+            Assert.Equal(BattleActionType.Lunge, italian.Style.Actions.SelectedItem.Type);
+            Assert.False(italian.Style.Actions.SelectedItem.IsLearned);
+            screen.TrainAction();
+            _game.Frames(2 * FrameRate);
+
+            var message = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            Assert.Equal("no_tutorial_for_move_available", ViewModel<MessageBoxContext>(message).Description);
+            Assert.True(_game.Resolve<GameBBMediator>().IsInMenu);
+        }
+    }
+}
