@@ -76,6 +76,7 @@ namespace Tests.Jobs
             Assert.True(_game.Core.Context.TutorialModule.IsActionLearned(TutorialActionFlags.BaseAttackFeint));
             Assert.Same(screen, _game.TopScreen);
             Assert.True(view.InfoVisible);
+            Assert.False(view.IsLoading);
             Assert.True(feint.IsLearned);
         }
 
