@@ -63,9 +63,18 @@ namespace Tests.Jobs
             Assert.Equal(GameMode.LearnAction, mediator.CurrentGameMode);
             var round = Assert.IsType<TutorialRoundFeint>(mediator.RoundLogic);
             Assert.True(round.GetCurrentType(typeof(TutorialRoundStepTryAttackAction)));
-            Assert.IsType<BattleInputTutorialScreen>(_game.Resolve<Gui>().Get<BattleInputContainerScreen>().InputScreen);
+            var input = Assert.IsType<BattleInputTutorialScreen>(_game.Resolve<Gui>().Get<BattleInputContainerScreen>().InputScreen);
             Assert.Equal(BattleActionType.Feint, mediator.Player.GetSlotAction(BattleActionSlot.Special).Type);
             Assert.False(_game.Core.Context.TutorialModule.IsActionLearned(TutorialActionFlags.BaseAttackFeint));
+
+            // The pause button of a training shows the step's hint; a tap closes it.
+            input.ClickPause();
+            _game.Frames(5);
+            var hint = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            Assert.Equal("tutorial_feint_hint_step_2", ViewModel<MessageBoxContext>(hint).Description);
+            hint.Continue();
+            _game.Frames(5);
+            Assert.True(mediator.IsInFight);
 
             for (var i = 0; i < 150 && !mediator.IsInMenu; i++)
             {
