@@ -54,6 +54,11 @@ namespace Player
             // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
+            // The notifications' default preset: the pending notifications show over the main menu (its Show calls
+            // FencingNotificationManager.ShowNotifications); no custom presets.
+            Placeholder.SetData(typeof(NotificationSettings), "_defaultPreset",
+                new NotificationPreset { Screens = new List<string> { "MainMenuScreen" } });
+            Placeholder.SetData(typeof(NotificationSettings), "_customPresets", new List<NotificationPreset>());
             ComposeCharacters();
         }
 

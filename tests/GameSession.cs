@@ -55,7 +55,23 @@ namespace Tests
             Assert.True(Start());
             Execute(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
             Assert.True(Start());
+            DismissNotifications();
             return Assert.IsType<MainMenuScreen>(StartScene.TopScreen);
+        }
+
+        // The user taps away the game's pending notifications that the screen on top shows, one after the other.
+        public void DismissNotifications()
+        {
+            var notifications = Resolve<FencingNotificationManager>();
+            for (var i = 0; i < 20 && notifications.IsShowingNotifications; i++)
+            {
+                var box = StartScene.TopScreen as MessageBoxEventScreen;
+                if (box != null)
+                {
+                    box.Continue();
+                }
+                Frames(30);
+            }
         }
 
         public SharedLogicCore Core
