@@ -7,6 +7,7 @@ using PestelLib.UI;
 using S;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 
 namespace Player
 {
@@ -107,8 +108,6 @@ namespace Player
                 Add("EventSystem", "EventSystem", typeof(EventSystem)),
                 Add("ArenaEffectsController", "ArenaEffectsController", typeof(ArenaEffectsController)),
                 Add("ArenaStartPosController", "ArenaStartPosController", typeof(ArenaStartPosController)),
-                Add("BattleEffectsController", "BattleEffectsController", typeof(BattleEffectsController)),
-                Add("CutsceneController", "CutsceneController", typeof(CutsceneController)),
                 Add("FightingCameraSelector", "FightingCameraSelector", typeof(FightingCameraSelector)),
                 Add("ArenaTrackPreset", "ArenaTrackPreset", typeof(ArenaTrackPreset)),
                 Add("BlurOptimized", "BlurOptimized", typeof(BlurOptimized)),
@@ -116,11 +115,12 @@ namespace Player
                 Add("HudLabels", "HudLabels"),
                 Add("Main Camera", "MainCamera", typeof(Camera), typeof(DynamicCamera)),
                 Add("IntroCamera", "IntroCamera", typeof(IntroCamera)),
-                Add("Arena", "Arena"),
                 Add("Initializer", "Initializer", typeof(Initializer))
             };
             AddStartPos(scene[2], ArenaStartPosSportsman.Player, -1.5f);
             AddStartPos(scene[2], ArenaStartPosSportsman.Opponent, 1.5f);
+            SceneManager.sceneLoaded -= MakeArena;
+            SceneManager.sceneLoaded += MakeArena;
             foreach (var go in scene)
             {
                 Placeholder.FillAll(go);
@@ -130,6 +130,21 @@ namespace Player
                 go.SetActive(true);
             }
             return scene[scene.Length - 1].GetComponent<Initializer>();
+        }
+
+        // A fight's level scene (SceneLoader loads it before each fight; the mediator destroys its "Arena" root after): the arena
+        // objects whose Start takes the sportsmen that TaskMakePlayers made.
+        private static void MakeArena(Scene scene, LoadSceneMode mode)
+        {
+            var arena = Add("Arena", "Arena");
+            Add("BattleEffectsController", "BattleEffectsController", typeof(BattleEffectsController)).transform.SetParent(arena.transform, false);
+            Add("CutsceneController", "CutsceneController", typeof(CutsceneController)).transform.SetParent(arena.transform, false);
+            Placeholder.FillAll(arena);
+            foreach (Transform child in arena.transform)
+            {
+                child.gameObject.SetActive(true);
+            }
+            arena.SetActive(true);
         }
 
         // The arena's start positions (ArenaStartPosController takes its children's ArenaStartPos): the default track's, one a side.
