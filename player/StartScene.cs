@@ -107,7 +107,6 @@ namespace Player
             {
                 Add("EventSystem", "EventSystem", typeof(EventSystem)),
                 Add("ArenaEffectsController", "ArenaEffectsController", typeof(ArenaEffectsController)),
-                Add("ArenaStartPosController", "ArenaStartPosController", typeof(ArenaStartPosController)),
                 Add("FightingCameraSelector", "FightingCameraSelector", typeof(FightingCameraSelector)),
                 Add("ArenaTrackPreset", "ArenaTrackPreset", typeof(ArenaTrackPreset)),
                 Add("BlurOptimized", "BlurOptimized", typeof(BlurOptimized)),
@@ -117,8 +116,6 @@ namespace Player
                 Add("IntroCamera", "IntroCamera", typeof(IntroCamera)),
                 Add("Initializer", "Initializer", typeof(Initializer))
             };
-            AddStartPos(scene[2], ArenaStartPosSportsman.Player, -1.5f);
-            AddStartPos(scene[2], ArenaStartPosSportsman.Opponent, 1.5f);
             SceneManager.sceneLoaded -= MakeArena;
             SceneManager.sceneLoaded += MakeArena;
             foreach (var go in scene)
@@ -139,6 +136,10 @@ namespace Player
             var arena = Add("Arena", "Arena");
             Add("BattleEffectsController", "BattleEffectsController", typeof(BattleEffectsController)).transform.SetParent(arena.transform, false);
             Add("CutsceneController", "CutsceneController", typeof(CutsceneController)).transform.SetParent(arena.transform, false);
+            var startPoses = Add("ArenaStartPosController", "ArenaStartPosController", typeof(ArenaStartPosController));
+            startPoses.transform.SetParent(arena.transform, false);
+            AddStartPos(startPoses, ArenaStartPosSportsman.Player, -1.5f);
+            AddStartPos(startPoses, ArenaStartPosSportsman.Opponent, 1.5f);
             Placeholder.FillAll(arena);
             foreach (Transform child in arena.transform)
             {
