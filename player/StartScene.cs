@@ -55,6 +55,11 @@ namespace Player
             // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
+            // The fight's input screens: the container activates the one the battle mode takes (OnEnable) and hides it (OnDisable).
+            Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_standardInput", typeof(BattleInputStandardScreen));
+            Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_sabreInput", typeof(BattleInputSabreScreen));
+            Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_slideTapInput", typeof(BattleInputTapSlideScreen));
+            Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_tutorialScreen", typeof(BattleInputTutorialScreen));
             // The notifications' default preset: the pending notifications show over the main menu (its Show calls
             // FencingNotificationManager.ShowNotifications); no custom presets.
             Placeholder.SetData(typeof(NotificationSettings), "_defaultPreset",

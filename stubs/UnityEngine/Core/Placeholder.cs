@@ -16,6 +16,10 @@ namespace UnityEngine
         // their components. A serialized field takes the child named as the field when the make-up gives one.
         private static readonly Dictionary<object, Dictionary<string, Type[]>> _makeUp = new Dictionary<object, Dictionary<string, Type[]>>();
 
+        // The named children that the prefab holds inactive (a part its code activates when needed): for a component type, the
+        // child names.
+        private static readonly HashSet<string> _inactive = new HashSet<string>();
+
         // The prefab's serialized values that the source doesn't hold (e.g. a list of prefab names): for a component type, the
         // field's value set when a placeholder of it is filled.
         private static readonly Dictionary<Type, Dictionary<string, object>> _data = new Dictionary<Type, Dictionary<string, object>>();
@@ -50,6 +54,13 @@ namespace UnityEngine
                 _makeUp[key] = parts;
             }
             parts[child ?? string.Empty] = components;
+        }
+
+        // The child of the make-up is held inactive in the prefab.
+        public static void ComposeInactive(Type type, string child, params Type[] components)
+        {
+            Compose((object)type, child, components);
+            _inactive.Add(type.FullName + "|" + child);
         }
 
         // Adds the component (unless there) with the make-up the table gives its type.
@@ -87,6 +98,10 @@ namespace UnityEngine
                 foreach (Type t in part.Value)
                 {
                     AddComposed(target, t);
+                }
+                if (key is Type && _inactive.Contains(((Type)key).FullName + "|" + part.Key))
+                {
+                    target.SetActive(false);
                 }
             }
         }
