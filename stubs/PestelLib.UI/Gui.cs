@@ -36,7 +36,8 @@ namespace PestelLib.UI
             get { return Canvas(ref _playerStatCanvas, "PlayerStatCanvas"); }
         }
 
-        // The screen on top of the back stack (visible), or null.
+        // The screen on top of the back stack (visible), or null. A GameScreen (a fight's loading screen) leaves the back stack
+        // when the next screen shows over it.
         public Component TopScreen
         {
             get { return _stack.Count > 0 ? _stack[_stack.Count - 1] : null; }
@@ -196,7 +197,7 @@ namespace PestelLib.UI
                 else if (oldTop != null)
                 {
                     SetVisible(oldTop, false);
-                    if (screenType == GuiScreenType.ClosePrevious)
+                    if (screenType == GuiScreenType.ClosePrevious || _screenTypes[oldTop] == GuiScreenType.GameScreen)
                     {
                         _stack.Remove(oldTop);
                     }

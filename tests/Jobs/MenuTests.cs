@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using Fencing;
+using Fencing.UI.Screens.BattleResultScreen;
 using Xunit;
 
 namespace Tests.Jobs
@@ -32,6 +33,30 @@ namespace Tests.Jobs
             Assert.Same(menu, _game.TopScreen);
             Assert.True(menu.gameObject.activeSelf);
             Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
+        }
+
+        // After a fight the map is the only screen left (the fight's loading screen doesn't stay in the back stack): its back
+        // button shows the main menu anew.
+        [Fact]
+        public void MapBackAfterAFightReturnsToTheMainMenu()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.ToCampaign();
+            _game.Frames(60);
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var level = (CampaignMMXEventModel)map.GetCurrentTierViewModel().EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Model;
+            level.OnSelect();
+            _game.Frames(60);
+            level.StartFight();
+            _game.Frames(100 * 30);
+            Assert.IsType<BattleResultScreen>(_game.TopScreen).Continue();
+            _game.Frames(60);
+
+            Assert.Same(map, _game.TopScreen);
+            map.GoBack();
+            _game.Frames(60);
+
+            Assert.Same(menu, _game.TopScreen);
         }
     }
 }
