@@ -35,6 +35,23 @@ namespace Tests.Jobs
             Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
         }
 
+        // The game's pending notifications show over the main menu (NotificationSettings' default preset), one a tap.
+        [Fact]
+        public void PendingNotificationShowsOverTheMainMenuUntilTapped()
+        {
+            Assert.True(_game.Start());
+            _game.Execute(new S.CommandTutorInfoPassed { Flag = S.TutorialFlags.OldMenuTutorialDone });
+            Assert.True(_game.Start());
+
+            var box = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            Assert.True(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);
+            box.Continue();
+            _game.Frames(30);
+
+            Assert.IsType<MainMenuScreen>(_game.TopScreen);
+            Assert.False(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);
+        }
+
         // After a fight the map is the only screen left (the fight's loading screen doesn't stay in the back stack): its back
         // button shows the main menu anew.
         [Fact]
