@@ -7,6 +7,7 @@ using PestelLib.UI;
 using S;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 
 namespace Player
 {
@@ -44,7 +45,7 @@ namespace Player
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/PlayerSlot", typeof(ObjectPreview));
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/OpponentSlot");
             Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
-                typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput), typeof(SportsmanVFXController), typeof(PlayerBackJump), typeof(AILogicHolder),
+                typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput), typeof(SportsmanVFXController), typeof(PlayerBackJump),
                 typeof(PlayerInputInitializer));
             Placeholder.Compose(typeof(MainMenuScreen), "PlayerStats", typeof(PlayerStatsSpawner));
             Placeholder.Compose("RewardSplashScreen", null, typeof(MessageBoxRevenueScreen));
@@ -54,6 +55,16 @@ namespace Player
             // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
+            // The fight's input screens: the container activates the one the battle mode takes (OnEnable) and hides it (OnDisable).
+            Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_standardInput", typeof(BattleInputStandardScreen));
+            Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_sabreInput", typeof(BattleInputSabreScreen));
+            Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_slideTapInput", typeof(BattleInputTapSlideScreen));
+            Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_tutorialScreen", typeof(BattleInputTutorialScreen));
+            // The notifications' default preset: the pending notifications show over the main menu (its Show calls
+            // FencingNotificationManager.ShowNotifications); no custom presets.
+            Placeholder.SetData(typeof(NotificationSettings), "_defaultPreset",
+                new NotificationPreset { Screens = new List<string> { "MainMenuScreen" } });
+            Placeholder.SetData(typeof(NotificationSettings), "_customPresets", new List<NotificationPreset>());
             ComposeCharacters();
         }
 
@@ -101,9 +112,6 @@ namespace Player
             {
                 Add("EventSystem", "EventSystem", typeof(EventSystem)),
                 Add("ArenaEffectsController", "ArenaEffectsController", typeof(ArenaEffectsController)),
-                Add("ArenaStartPosController", "ArenaStartPosController", typeof(ArenaStartPosController)),
-                Add("BattleEffectsController", "BattleEffectsController", typeof(BattleEffectsController)),
-                Add("CutsceneController", "CutsceneController", typeof(CutsceneController)),
                 Add("FightingCameraSelector", "FightingCameraSelector", typeof(FightingCameraSelector)),
                 Add("ArenaTrackPreset", "ArenaTrackPreset", typeof(ArenaTrackPreset)),
                 Add("BlurOptimized", "BlurOptimized", typeof(BlurOptimized)),
@@ -111,11 +119,10 @@ namespace Player
                 Add("HudLabels", "HudLabels"),
                 Add("Main Camera", "MainCamera", typeof(Camera), typeof(DynamicCamera)),
                 Add("IntroCamera", "IntroCamera", typeof(IntroCamera)),
-                Add("Arena", "Arena"),
                 Add("Initializer", "Initializer", typeof(Initializer))
             };
-            AddStartPos(scene[2], ArenaStartPosSportsman.Player, -1.5f);
-            AddStartPos(scene[2], ArenaStartPosSportsman.Opponent, 1.5f);
+            SceneManager.sceneLoaded -= MakeArena;
+            SceneManager.sceneLoaded += MakeArena;
             foreach (var go in scene)
             {
                 Placeholder.FillAll(go);
@@ -125,6 +132,25 @@ namespace Player
                 go.SetActive(true);
             }
             return scene[scene.Length - 1].GetComponent<Initializer>();
+        }
+
+        // A fight's level scene (SceneLoader loads it before each fight; the mediator destroys its "Arena" root after): the arena
+        // objects whose Start takes the sportsmen that TaskMakePlayers made.
+        private static void MakeArena(Scene scene, LoadSceneMode mode)
+        {
+            var arena = Add("Arena", "Arena");
+            Add("BattleEffectsController", "BattleEffectsController", typeof(BattleEffectsController)).transform.SetParent(arena.transform, false);
+            Add("CutsceneController", "CutsceneController", typeof(CutsceneController)).transform.SetParent(arena.transform, false);
+            var startPoses = Add("ArenaStartPosController", "ArenaStartPosController", typeof(ArenaStartPosController));
+            startPoses.transform.SetParent(arena.transform, false);
+            AddStartPos(startPoses, ArenaStartPosSportsman.Player, -1.5f);
+            AddStartPos(startPoses, ArenaStartPosSportsman.Opponent, 1.5f);
+            Placeholder.FillAll(arena);
+            foreach (Transform child in arena.transform)
+            {
+                child.gameObject.SetActive(true);
+            }
+            arena.SetActive(true);
         }
 
         // The arena's start positions (ArenaStartPosController takes its children's ArenaStartPos): the default track's, one a side.

@@ -1,0 +1,79 @@
+// Back to the main menu (job): from the main menu to a screen and back (MainMenuScreen.Settings, SettingsScreen.GoBack,
+// Gui.GoBack, MainMenuScreen.OnEnable and its Show).
+using System;
+using System.Linq;
+using Fencing;
+using Fencing.UI.Screens.BattleResultScreen;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    [Collection("Game")]
+    public class MenuTests : IDisposable
+    {
+        private readonly GameSession _game = new GameSession();
+
+        public void Dispose()
+        {
+            _game.Dispose();
+        }
+
+        [Fact]
+        public void SettingsBackReturnsToTheMainMenu()
+        {
+            var menu = _game.StartAtMainMenu();
+            var logged = UnityEngine.Debug.Lines.Count;
+            menu.Settings();
+            _game.Frames(30);
+            var settings = Assert.IsType<SettingsScreen>(_game.TopScreen);
+
+            settings.GoBack();
+            _game.Frames(30);
+
+            Assert.Same(menu, _game.TopScreen);
+            Assert.True(menu.gameObject.activeSelf);
+            Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
+        }
+
+        // The game's pending notifications show over the main menu (NotificationSettings' default preset), one a tap.
+        [Fact]
+        public void PendingNotificationShowsOverTheMainMenuUntilTapped()
+        {
+            Assert.True(_game.Start());
+            _game.Execute(new S.CommandTutorInfoPassed { Flag = S.TutorialFlags.OldMenuTutorialDone });
+            Assert.True(_game.Start());
+
+            var box = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            Assert.True(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);
+            box.Continue();
+            _game.Frames(30);
+
+            Assert.IsType<MainMenuScreen>(_game.TopScreen);
+            Assert.False(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);
+        }
+
+        // After a fight the map is the only screen left (the fight's loading screen doesn't stay in the back stack): its back
+        // button shows the main menu anew.
+        [Fact]
+        public void MapBackAfterAFightReturnsToTheMainMenu()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.ToCampaign();
+            _game.Frames(60);
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var level = (CampaignMMXEventModel)map.GetCurrentTierViewModel().EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Model;
+            level.OnSelect();
+            _game.Frames(60);
+            level.StartFight();
+            _game.Frames(100 * 30);
+            Assert.IsType<BattleResultScreen>(_game.TopScreen).Continue();
+            _game.Frames(60);
+
+            Assert.Same(map, _game.TopScreen);
+            map.GoBack();
+            _game.Frames(60);
+
+            Assert.Same(menu, _game.TopScreen);
+        }
+    }
+}
