@@ -72,7 +72,7 @@ namespace Tests.Jobs
             menu.ChangeWeapon();
             _game.Frames(10);
             var screen = Assert.IsType<ChangeWeaponScreen>(_game.TopScreen);
-            Assert.Equal(new[] { "weapon_epee", "weapon_sabre" }, screen.ViewModel.Objects.Select(w => w.Name));
+            Assert.Equal(new[] { "weapon_epee", "weapon_sabre", "weapon_foil_05" }, screen.ViewModel.Objects.Select(w => w.Name));
             screen.NextPage();
             screen.NextPage();
             var sabre = screen.ViewModel.Objects.SelectedItem;
