@@ -2,11 +2,13 @@
 // on a data folder of its own, with the engine, the container and the start's flags as at launch.
 using System;
 using System.IO;
+using System.Reflection;
 using Fencing;
 using PestelLib.SharedLogic;
 using PestelLib.SharedLogicClient;
 using Player;
 using S;
+using UiData;
 using UnityDI;
 using UnityEngine;
 using Xunit;
@@ -92,6 +94,13 @@ namespace Tests
         public Component TopScreen
         {
             get { return StartScene.TopScreen; }
+        }
+
+        // What a screen's bindings see: the context its root holds.
+        public static T ViewModel<T>(Component screen)
+        {
+            var data = typeof(UIDataContext).GetProperty("DataObject", BindingFlags.Instance | BindingFlags.NonPublic);
+            return (T)data.GetValue(screen.GetComponent<UIRootContext>());
         }
 
         public void Frames(int count)

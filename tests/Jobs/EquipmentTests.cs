@@ -22,13 +22,6 @@ namespace Tests.Jobs
             _game.Dispose();
         }
 
-        // What the screen's bindings see: the context its root holds.
-        private static T ViewModel<T>(Component screen)
-        {
-            var data = typeof(UIDataContext).GetProperty("DataObject", BindingFlags.Instance | BindingFlags.NonPublic);
-            return (T)data.GetValue(screen.GetComponent<UIRootContext>());
-        }
-
         // A card bought in the card shop, chosen in its slot on the customization screen and equipped: the slot holds it, the
         // player's effects take it and the screen shows the new power.
         [Fact]
@@ -47,7 +40,7 @@ namespace Tests.Jobs
             menu.Customization();
             _game.Frames(30);
             var screen = Assert.IsType<CustomizationScreen>(_game.TopScreen);
-            var view = ViewModel<CustomizationContext>(screen);
+            var view = GameSession.ViewModel<CustomizationContext>(screen);
             var slot = view.Slots.First(s => s.CardType == type);
             view.Slots.SelectItem(view.Slots.IndexOf(slot));
             slot.Cards.SelectItem(slot.Cards.IndexOf(slot.Cards.First(c => c.SelectedCardModel.CardState.Id == bought)));
@@ -98,7 +91,7 @@ namespace Tests.Jobs
             _game.Frames(20);
             var screen = UnityEngine.Object.FindObjectOfType<StylesGroupsScreen>();
             Assert.True(screen.gameObject.activeInHierarchy);
-            var groups = ViewModel<StylesGroupsContext>(screen).StyleGroups;
+            var groups = GameSession.ViewModel<StylesGroupsContext>(screen).StyleGroups;
             var russian = groups.First(g => g.Id == "russian");
             var italian = groups.First(g => g.Id == "italian");
             Assert.False(russian.Owned);

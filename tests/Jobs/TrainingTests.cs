@@ -25,12 +25,6 @@ namespace Tests.Jobs
             _game.Dispose();
         }
 
-        private static T ViewModel<T>(Component screen)
-        {
-            var data = typeof(UIDataContext).GetProperty("DataObject", BindingFlags.Instance | BindingFlags.NonPublic);
-            return (T)data.GetValue(screen.GetComponent<UIRootContext>());
-        }
-
         // The user's path through a training. The feint tutorial's step asks for slot Attack2 and hits of type FeintAttack, which
         // the style's actions (Definitions.json: Feint in slot Special) don't have, so its buttons stay disabled and no hit can
         // count: the fight runs out its time, and a move tutorial ends learned whatever its outcome
@@ -46,7 +40,7 @@ namespace Tests.Jobs
             _game.Frames(5);
 
             var screen = Assert.IsType<StylesGroupsScreen>(_game.TopScreen);
-            var view = ViewModel<StylesGroupsContext>(screen);
+            var view = GameSession.ViewModel<StylesGroupsContext>(screen);
             var classic = view.StyleGroups.First(g => g.Id == "classic");
             view.StyleGroups.SelectItem(view.StyleGroups.IndexOf(classic));
             screen.SwitchInfo();
@@ -71,7 +65,7 @@ namespace Tests.Jobs
             input.ClickPause();
             _game.Frames(5);
             var hint = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
-            Assert.Equal("tutorial_feint_hint_step_2", ViewModel<MessageBoxContext>(hint).Description);
+            Assert.Equal("tutorial_feint_hint_step_2", GameSession.ViewModel<MessageBoxContext>(hint).Description);
             hint.Continue();
             _game.Frames(5);
             Assert.True(mediator.IsInFight);
@@ -101,7 +95,7 @@ namespace Tests.Jobs
             _game.Frames(5);
 
             var screen = Assert.IsType<StylesGroupsScreen>(_game.TopScreen);
-            var view = ViewModel<StylesGroupsContext>(screen);
+            var view = GameSession.ViewModel<StylesGroupsContext>(screen);
             var italian = view.StyleGroups.First(g => g.Id == "italian");
             view.StyleGroups.SelectItem(view.StyleGroups.IndexOf(italian));
             italian.Style.SwitchTraing();
@@ -111,7 +105,7 @@ namespace Tests.Jobs
             _game.Frames(2 * FrameRate);
 
             var message = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
-            Assert.Equal("no_tutorial_for_move_available", ViewModel<MessageBoxContext>(message).Description);
+            Assert.Equal("no_tutorial_for_move_available", GameSession.ViewModel<MessageBoxContext>(message).Description);
             Assert.True(_game.Resolve<GameBBMediator>().IsInMenu);
         }
     }
