@@ -45,7 +45,7 @@ namespace Player
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/OpponentSlot");
             Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
                 typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput), typeof(SportsmanVFXController), typeof(PlayerBackJump), typeof(AILogicHolder),
-                typeof(PlayerInputInitializer));
+                typeof(PlayerInputInitializer), typeof(CharacterFsmVariablesBind));
             Placeholder.Compose(typeof(MainMenuScreen), "PlayerStats", typeof(PlayerStatsSpawner));
             Placeholder.Compose("RewardSplashScreen", null, typeof(MessageBoxRevenueScreen));
             Placeholder.Compose(typeof(MainMenuScreen), null, typeof(Animator), typeof(CanvasGroup));
@@ -53,6 +53,15 @@ namespace Player
             Placeholder.Compose(typeof(CardsViewWidthConverter), null, typeof(UnityEngine.UI.GridLayoutGroup));
             // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
+            // The sportsman's controller, the action states CharacterFSMHolder plays (Fsm.BattleActionType, PlayerAttack.RunAction): an
+            // attack's clip strikes and completes, a parry's blocks and completes, the back jump's completes (PlayerBackJump).
+            foreach (var attack in new[] { "Jab", "Lunge", "Feint", "Beat", "CounterAttack", "Remise", "GoForAttack", "ItsAttack" })
+            {
+                Animator.AddHostClip(attack, 0.6f, "HitStart", "HitEnd", "AttackComplete");
+            }
+            Animator.AddHostClip("Doublet", 0.9f, "HitStart", "HitEnd", "HitStart", "HitEnd", "AttackComplete");
+            Animator.AddHostClip("Parry", 0.6f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
+            Animator.AddHostClip("JumpBack", 0.5f, "AttackComplete");
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
             ComposeCharacters();
         }

@@ -27,6 +27,10 @@ namespace Fencing
             _attack.OnDealDamage += AttackOnOnIntersectTarget;
             _opponentAttack = _sportsman.Opponent.GetComponent<PlayerAttack>();
             _opponentAttack.OnDealDamage += OnDamageReceived;
+            _attack.OnActionExecute += () => Fsm.ProcessEvent(CharacterFSM.FsmEvent.OnActionExecute);
+            _attack.OnActionRestart += () => Fsm.ProcessEvent(CharacterFSM.FsmEvent.OnActionRestart);
+            _attack.OnAbortAction += () => Fsm.ProcessEvent(CharacterFSM.FsmEvent.OnAbortAction);
+            _attack.BackJump.OnBackJump += () => Fsm.ProcessEvent(CharacterFSM.FsmEvent.OnBackJump);
         }
 
         private void OnDamageReceived(BattleAction ba, Collider hitBox)

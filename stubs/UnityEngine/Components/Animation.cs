@@ -291,7 +291,8 @@ namespace UnityEngine
             ScheduleEvents(l, stateNameHash);
         }
 
-        // The host's clip for a state name that the prefabs' controllers hold (the source has no controller assets).
+        // The host's clip for a state name that the prefabs' controllers hold (the source has no controller assets): its events
+        // in order, evenly spaced, the last at the clip's end.
         public static void AddHostClip(string stateName, float length, params string[] eventFunctions)
         {
             AnimationClip clip = new AnimationClip();
@@ -300,7 +301,7 @@ namespace UnityEngine
             clip.events = new AnimationEvent[eventFunctions.Length];
             for (int i = 0; i < eventFunctions.Length; i++)
             {
-                clip.events[i] = new AnimationEvent { functionName = eventFunctions[i], time = length };
+                clip.events[i] = new AnimationEvent { functionName = eventFunctions[i], time = length * (i + 1) / eventFunctions.Length };
             }
             _hostClips[StringToHash(stateName)] = clip;
         }

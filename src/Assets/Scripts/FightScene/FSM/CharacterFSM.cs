@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 // The fencer's animation state machine (a fast generated FSM, driven by CharacterFSMHolder): its variables are set
 // by the battle scripts, events come from them and from the holder's state actions; each state plays its animation.
@@ -88,8 +89,18 @@ public class CharacterFSM
         OnCustomizationLookUp,
         OnCustomizationLookHelmet,
         OnLoadingScreen,
-        OnEndLoadingAnim
+        OnEndLoadingAnim,
+        OnActionExecute,
+        OnActionRestart,
+        OnAbortAction,
+        OnBackJump
     }
+
+    // The VS screen's start and end states wait for nothing (their cross-fades don't wait): they finish once entered.
+    private static readonly HashSet<FsmState> FinishOnEnter = new HashSet<FsmState>
+    {
+        FsmState.LoadingScreenAnimMain, FsmState.LoadingScreenAnimMainEnd, FsmState.LoadingScreenAnimSecond, FsmState.LoadingScreenAnimSecondEnd
+    };
 
     public Action<FsmState> OnEnterState = delegate { };
     public Action<FsmState> OnExitState = delegate { };
@@ -111,6 +122,13 @@ public class CharacterFSM
                 return;
             case FsmEvent.OnCustomizationPreview:
                 SwitchToState(FsmState.Customization);
+                return;
+            case FsmEvent.OnActionExecute:
+            case FsmEvent.OnActionRestart:
+                SwitchToState(FsmState.Attack);
+                return;
+            case FsmEvent.OnBackJump:
+                SwitchToState(FsmState.JumpBack);
                 return;
         }
 
@@ -214,6 +232,7 @@ public class CharacterFSM
                 switch (evt)
                 {
                     case FsmEvent.OnActionEnd:
+                    case FsmEvent.OnAbortAction:
                         SwitchToState(FsmState.EndAttack);
                         break;
                 }
@@ -504,5 +523,9 @@ public class CharacterFSM
         OnExitState(state);
         state = newState;
         OnEnterState(state);
+        if (state == newState && FinishOnEnter.Contains(newState))
+        {
+            ProcessEvent(FsmEvent.FINISHED);
+        }
     }
 }
