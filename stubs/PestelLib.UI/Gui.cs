@@ -168,6 +168,19 @@ namespace PestelLib.UI
             { "PackagePopupScreen", GuiScreenType.Popup }
         };
 
+        // The layer a screen's prefab puts it on (default: the screens'): a screen shown hides or closes (ClosePrevious) only the
+        // top screen of its own layer, so the battle's HUD overlay and its input screen show together.
+        private static readonly Dictionary<string, string> PrefabLayers = new Dictionary<string, string>
+        {
+            { "HUDScreen", "Hud" }
+        };
+
+        private static string Layer(Component screen)
+        {
+            string layer;
+            return screen != null && PrefabLayers.TryGetValue(screen.name, out layer) ? layer : string.Empty;
+        }
+
         private Component Show(Type type, string prefabName, GuiScreenType screenType)
         {
             if (screenType == GuiScreenType.DEFAULT && PrefabScreenTypes.ContainsKey(prefabName))
@@ -176,6 +189,7 @@ namespace PestelLib.UI
             }
             var screen = Find(type, prefabName) ?? Make(type, prefabName);
             var oldTop = TopScreen;
+            var previous = _stack.FindLast(s => Layer(s) == Layer(screen));
             _screenTypes[screen] = screenType;
             _stack.Remove(screen);
             _dialogs.Remove(screen);
@@ -193,12 +207,12 @@ namespace PestelLib.UI
                     }
                     _stack.Clear();
                 }
-                else if (oldTop != null)
+                else if (previous != null)
                 {
-                    SetVisible(oldTop, false);
+                    SetVisible(previous, false);
                     if (screenType == GuiScreenType.ClosePrevious)
                     {
-                        _stack.Remove(oldTop);
+                        _stack.Remove(previous);
                     }
                 }
                 _stack.Add(screen);
