@@ -52,13 +52,14 @@ namespace S
         Special
     }
 
+    // The action buttons' slots are their indices (BattleInputTutorialScreen selects (int)slot: 0 attack, 1 special, 2 defence).
     public enum BattleActionSlot
     {
-        None,
-        Attack,
-        Defence,
-        Special,
-        Move,
+        None = -1,
+        Attack = 0,
+        Defence = 2,
+        Special = 1,
+        Move = 3,
         step,
         Attack1,
         Attack2,

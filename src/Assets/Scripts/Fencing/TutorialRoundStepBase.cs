@@ -413,7 +413,7 @@ namespace Fencing
 						InputScreen.SetSpecialButtonEnabled(true);
 
 						break;
-					case S.BattleActionSlot.Parry:
+					case S.BattleActionSlot.Defence:
 						InputScreen.SetParryButtonEnabled(true);
 
 						break;

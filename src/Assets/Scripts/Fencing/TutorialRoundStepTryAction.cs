@@ -105,7 +105,7 @@ namespace Fencing
 				case S.BattleActionSlot.Special:
 					InputScreen.FocusSpecialButton(isFocus);
 					break;
-				case S.BattleActionSlot.Parry:
+				case S.BattleActionSlot.Defence:
 					InputScreen.FocusParryButton(isFocus);
 					break;
 			}

@@ -206,7 +206,7 @@ namespace Fencing
         {
             if (slot == BattleActionSlot.Attack)
                 ExecuteAttack();
-            if (slot == BattleActionSlot.Parry)
+            if (slot == BattleActionSlot.Defence)
                 ExecuteParry();
         }
 

@@ -9,7 +9,7 @@ namespace Fencing
 				2,
 				new[]
 				{
-					S.BattleActionSlot.Attack2
+					S.BattleActionSlot.Special
 				},
 				true,
 				S.BattleActionType.Beat);

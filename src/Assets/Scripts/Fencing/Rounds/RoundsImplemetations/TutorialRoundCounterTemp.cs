@@ -9,7 +9,7 @@ namespace Fencing
 				2,
 				new[]
 				{
-                    GetSelectedStyle() == "attack" ? S.BattleActionSlot.Defense1 : S.BattleActionSlot.Attack1,
+                    GetSelectedStyle() == "attack" ? S.BattleActionSlot.Defence : S.BattleActionSlot.Attack,
 				},
 				true,
 				S.BattleActionType.BlockCouner);

@@ -9,14 +9,14 @@ namespace Fencing
 				2,
 				new[]
 				{
-					S.BattleActionSlot.Attack1
+					S.BattleActionSlot.Attack
 				},
 				false,
 				S.BattleActionType.AtkAction);
 			step.SetAiState(true, true);
 			step.SetLandmark(true);
 			step.SetupMovementPoint(1f, Opponent.transform);
-			step.SetActionButtonToFocus(S.BattleActionSlot.Attack1, false);
+			step.SetActionButtonToFocus(S.BattleActionSlot.Attack, false);
 			step.SetupObjective("tutorial_deal_hits_obj");
 			step.SetupNotification("tutorial_hint_caption", "tutorial_doublet_hint_step_2");
 			step.SetTweenIgnoreTimeScaleOnPause(false);

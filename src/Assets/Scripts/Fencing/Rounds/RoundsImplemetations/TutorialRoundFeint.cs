@@ -9,12 +9,12 @@ namespace Fencing
 				2,
 				new[]
 				{
-					S.BattleActionSlot.Attack2
+					S.BattleActionSlot.Special
 				},
 				false,
-				S.BattleActionType.FeintAttack);
+				S.BattleActionType.Feint);
 			step.SetAiState(true, true);
-			step.SetActionButtonToFocus(S.BattleActionSlot.Attack2, true);
+			step.SetActionButtonToFocus(S.BattleActionSlot.Special, true);
 			step.SetupObjective("tutorial_deal_hits_obj");
 			step.SetupNotification("tutorial_hint_caption", "tutorial_feint_hint_step_2");
 			step.SetRoundEnding();

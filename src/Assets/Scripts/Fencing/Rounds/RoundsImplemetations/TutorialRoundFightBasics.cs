@@ -33,13 +33,13 @@ namespace Fencing
 					2,
 					new[]
 					{
-						S.BattleActionSlot.Attack1
+						S.BattleActionSlot.Attack
 					},
 					false,
-					S.BattleActionType.AtkHit);
+					S.BattleActionType.Jab);
 				step.SetAiState(true, true);
 				step.FocusForwardButtonWithoutLandmark = true;
-                step.SetActionButtonToFocus(S.BattleActionSlot.Attack1, true);
+                step.SetActionButtonToFocus(S.BattleActionSlot.Attack, true);
                 step.SetAiPreset("tutorial_fight_basics_1");
 				step.SetupObjective("tutorial_fight_basics_attack_obj");
 				step.SetRoundEnding();
@@ -63,10 +63,10 @@ namespace Fencing
 					2,
 					new[]
 					{
-						S.BattleActionSlot.Defense1
+						S.BattleActionSlot.Defence
 					},
 					true,
-					S.BattleActionType.IndependedBlock);
+					S.BattleActionType.Parry);
 				step.SetAiState(true, true);
 				step.SetDelayBeforeFreeze(0.6f);
 				step.SetAiPreset("tutorial_fight_basics_2");
@@ -91,15 +91,15 @@ namespace Fencing
 					2,
 					new[]
 					{
-						S.BattleActionSlot.Defense1,
+						S.BattleActionSlot.Defence,
 					},
 					true,
-					S.BattleActionType.IndependedBlock);
+					S.BattleActionType.Parry);
 				step.AllowedFollowupSlots = new[]
 				{
-					S.BattleActionSlot.Attack1,
+					S.BattleActionSlot.Attack,
 				};
-				step.FolloupAction = S.BattleActionType.AtkHit;
+				step.FolloupAction = S.BattleActionType.Jab;
 				step.SetAiState(true, true);
 				step.SetDelayBeforeFreeze(0.6f);
 				step.SetAiPreset("tutorial_fight_basics_2");
@@ -125,10 +125,10 @@ namespace Fencing
                     2,
                     new[]
                     {
-                        S.BattleActionSlot.Attack2,
+                        S.BattleActionSlot.Special,
                     },
                     false,
-                    S.BattleActionType.ApprRun);
+                    S.BattleActionType.Lunge);
                 step.SetAiState(true, true);
                 step.SetAiPreset("tutorial_fight_basics_3");
                 step.SetLandmark(true);
@@ -136,7 +136,7 @@ namespace Fencing
                 step.SetupObjective("tutorial_fight_basics_special_obj");
                 step.SetRoundEnding();
                 step.SetExitFromBattleEnabled(false);
-                step.SetActionButtonToFocus(S.BattleActionSlot.Attack2, false);
+                step.SetActionButtonToFocus(S.BattleActionSlot.Special, false);
                 step.SetExitFromBattleEnabled(false);
                 step.SetTweenIgnoreTimeScaleOnPause(false);
 
@@ -157,9 +157,9 @@ namespace Fencing
 					5,
 					new[]
 					{
-						S.BattleActionSlot.Attack2,
-						S.BattleActionSlot.Attack1,
-						S.BattleActionSlot.Defense1,
+						S.BattleActionSlot.Special,
+						S.BattleActionSlot.Attack,
+						S.BattleActionSlot.Defence,
 					},
 					false);
 				step.SetAiState(true, true);

@@ -108,13 +108,13 @@ namespace Fencing
                 1,
                 new S.BattleActionSlot[]
                 {
-                    S.BattleActionSlot.Attack1,
+                    S.BattleActionSlot.Attack,
                 },
                 false,
                 attackStyleId.Attack,
                 true);
                 step.FocusForwardButtonWithoutLandmark = true;
-                step.SetActionButtonToFocus(S.BattleActionSlot.Attack1, true);
+                step.SetActionButtonToFocus(S.BattleActionSlot.Attack, true);
                 step.SetAiPreset("tutorial_focus_dummy");
                 step.SetAIFocus(true);
                 step.SetAIFocusValue(0.75f);
@@ -142,13 +142,13 @@ namespace Fencing
                     1,
                     new S.BattleActionSlot[]
                     {
-                        S.BattleActionSlot.Attack1
+                        S.BattleActionSlot.Attack
                     },
                     false,
                     attackStyleId.Attack,
                     false);
                 step.FocusForwardButtonWithoutLandmark = true;
-                step.SetActionButtonToFocus(S.BattleActionSlot.Attack1, true);
+                step.SetActionButtonToFocus(S.BattleActionSlot.Attack, true);
                 step.SetAiState(false, true);
                 step.SetDelayToForceNotificationWindow(NotificationMinDuration);
                 step.SetAiPreset("tutorial_focus_dummy");

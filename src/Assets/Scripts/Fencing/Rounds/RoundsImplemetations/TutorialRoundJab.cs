@@ -9,12 +9,12 @@ namespace Fencing
 					2,
 					new[]
 					{
-						S.BattleActionSlot.Attack1
+						S.BattleActionSlot.Attack
 					},
 					false,
-					S.BattleActionType.AtkHit);
+					S.BattleActionType.Jab);
 			step.SetAiState(true, true);
-			step.SetActionButtonToFocus(S.BattleActionSlot.Attack1, true);
+			step.SetActionButtonToFocus(S.BattleActionSlot.Attack, true);
 			step.SetAiPreset("tutorial_fight_basics_1");
 			step.SetupObjective("tutorial_deal_hits_obj");
 			step.SetupNotification("tutorial_hint_caption", "tutorial_fight_basics_attack");

@@ -9,10 +9,10 @@ namespace Fencing
 				2,
 				new[]
 				{
-					S.BattleActionSlot.Attack2
+					S.BattleActionSlot.Special
 				},
 				false,
-				S.BattleActionType.ApprRun);
+				S.BattleActionType.Lunge);
 			step.SetAiState(true, true);
 			step.SetAiPreset("tutorial_fight_basics_3");
 			step.SetLandmark(true);
@@ -21,7 +21,7 @@ namespace Fencing
 			step.SetupNotification("tutorial_hint_caption", "tutorial_fight_basics_special");
 			step.SetTweenIgnoreTimeScaleOnPause(false);
 			step.SetRoundEnding();
-			step.SetActionButtonToFocus(S.BattleActionSlot.Attack2, false);
+			step.SetActionButtonToFocus(S.BattleActionSlot.Special, false);
 
 			Steps.Add(step);
 		}

@@ -9,10 +9,10 @@ namespace Fencing
 					2,
 					new[]
 					{
-						S.BattleActionSlot.Defense1
+						S.BattleActionSlot.Defence
 					},
 					true,
-					S.BattleActionType.IndependedBlock);
+					S.BattleActionType.Parry);
 			step.SetAiState(true, true);
 			step.SetDelayBeforeFreeze(0.6f);
 			step.SetAiPreset("tutorial_fight_basics_2");

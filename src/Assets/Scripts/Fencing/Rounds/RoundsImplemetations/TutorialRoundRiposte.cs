@@ -9,7 +9,7 @@ namespace Fencing
 				2,
 				new[]
 				{
-					S.BattleActionSlot.Defense1
+					S.BattleActionSlot.Defence
 				},
 				true,
 				S.BattleActionType.NullBlockCounter);
