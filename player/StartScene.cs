@@ -57,10 +57,10 @@ namespace Player
             // attack's clip strikes and completes, a parry's blocks and completes, the back jump's completes (PlayerBackJump).
             foreach (var attack in new[] { "Jab", "Lunge", "Feint", "Beat", "CounterAttack", "Remise", "GoForAttack", "ItsAttack" })
             {
-                Animator.AddHostClip(attack, 0.6f, "HitStart", "HitEnd", "AttackComplete");
+                Animator.AddHostClip(attack, 1.2f, "HitStart", "HitEnd", "AttackComplete");
             }
-            Animator.AddHostClip("Doublet", 0.9f, "HitStart", "HitEnd", "HitStart", "HitEnd", "AttackComplete");
-            Animator.AddHostClip("Parry", 0.6f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
+            Animator.AddHostClip("Doublet", 1.5f, "HitStart", "HitEnd", "HitStart", "HitEnd", "AttackComplete");
+            Animator.AddHostClip("Parry", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
             Animator.AddHostClip("JumpBack", 0.5f, "AttackComplete");
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
             ComposeCharacters();

@@ -58,7 +58,8 @@ namespace PestelLib.DeadlyFastFSM.Actions
     }
 
     // Cross-fades the owner's animator to StateName ("A|B" picks one at random) on enter. With WaitUntilFinish, OnFinish is called
-    // once the state has played through (normalized time 1; without clip data a state lasts NominalLength seconds), else right away.
+    // once the state has played through (normalized time 1, or its clip's length; without clip data a state lasts NominalLength
+    // seconds), else right away.
     public class AnimatorCrossfade : IStateAction
     {
         public const float NominalLength = 1f;
@@ -119,7 +120,7 @@ namespace PestelLib.DeadlyFastFSM.Actions
             _elapsed += Time.deltaTime * _animator.speed;
             AnimatorStateInfo info = _animator.GetCurrentAnimatorStateInfo(0);
             bool played = info.shortNameHash == Animator.StringToHash(SelectedStateName) && info.normalizedTime >= 1f;
-            if (played || _elapsed >= NominalLength)
+            if (played || _elapsed >= (info.length > 0f ? info.length : NominalLength))
             {
                 _waiting = false;
                 if (OnFinish != null)

@@ -202,7 +202,8 @@ namespace UnityEngine
     }
 
     // Keeps its parameters and, per layer, the state last played or cross-faded; no transitions run. A state played whose
-    // clip (the controller's, else the host's clip of that state name) has events sends them to the object at their time.
+    // clip (the controller's, else the host's clip of that state name) has events sends them to the object at their time
+    // (held while the animator's speed is 0); its state info gives the clip's length.
     public class Animator : Behaviour
     {
         private sealed class PendingEvent
@@ -223,6 +224,7 @@ namespace UnityEngine
         private readonly HashSet<int> _triggers = new HashSet<int>();
         private readonly Dictionary<int, int> _layerStates = new Dictionary<int, int>();
         private readonly Dictionary<int, float> _layerTimes = new Dictionary<int, float>();
+        private readonly Dictionary<int, float> _layerLengths = new Dictionary<int, float>();
         private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
         private readonly HashSet<int> _knownStates = new HashSet<int>();
 
@@ -285,9 +287,11 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             int l = layer < 0 ? 0 : layer;
+            SendDueEvents(this, l);
             _knownStates.Add(stateNameHash);
             _layerStates[l] = stateNameHash;
             _layerTimes[l] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            _layerLengths.Remove(l);
             ScheduleEvents(l, stateNameHash);
         }
 
@@ -323,6 +327,7 @@ namespace UnityEngine
             {
                 return;
             }
+            _layerLengths[layer] = clip.length;
             foreach (AnimationEvent e in clip.events)
             {
                 _pending.Add(new PendingEvent { Animator = this, Layer = layer, State = stateHash, Due = Time.time + e.time / Mathf.Max(speed, 0.0001f), FunctionName = e.functionName });
@@ -332,8 +337,23 @@ namespace UnityEngine
         // Called by the frame loop after Update: sends the events due of the states still playing.
         internal static void RunEvents()
         {
+            SendDueEvents(null, -1);
+        }
+
+        // Sends the events due (of one animator's layer, before it leaves its state, or of all).
+        private static void SendDueEvents(Animator animator, int layer)
+        {
             foreach (PendingEvent e in _pending.ToArray())
             {
+                if (animator != null && (e.Animator != animator || e.Layer != layer))
+                {
+                    continue;
+                }
+                if (animator == null && e.Animator != null && e.Animator.speed <= 0f)
+                {
+                    e.Due += Time.deltaTime;
+                    continue;
+                }
                 if (Time.time < e.Due)
                 {
                     continue;
@@ -398,6 +418,7 @@ namespace UnityEngine
             info._shortNameHash = s;
             info._fullPathHash = s;
             info._normalizedTime = _layerTimes.TryGetValue(layerIndex, out t) ? t : 0f;
+            info._length = _layerLengths.TryGetValue(layerIndex, out t) ? t : 0f;
             info._speed = speed;
             return info;
         }
