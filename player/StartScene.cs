@@ -63,6 +63,8 @@ namespace Player
             Animator.AddHostClip("Parry", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
             Animator.AddHostClip("JumpBack", 0.5f, "AttackComplete");
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
+            Placeholder.Compose(typeof(BattleEffectsController), "_landmarkVfxPrefab", typeof(Landmark));
+            Placeholder.Compose(typeof(Landmark), "_arrows");
             ComposeCharacters();
         }
 

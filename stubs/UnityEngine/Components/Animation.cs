@@ -340,7 +340,7 @@ namespace UnityEngine
             SendDueEvents(null, -1);
         }
 
-        // Sends the events due (of one animator's layer, before it leaves its state, or of all).
+        // Sends the events due (of one animator's layer before it leaves its state: due within this frame; or of all).
         private static void SendDueEvents(Animator animator, int layer)
         {
             foreach (PendingEvent e in _pending.ToArray())
@@ -354,7 +354,7 @@ namespace UnityEngine
                     e.Due += Time.deltaTime;
                     continue;
                 }
-                if (Time.time < e.Due)
+                if (Time.time + (animator != null ? Time.deltaTime : 0f) < e.Due)
                 {
                     continue;
                 }
