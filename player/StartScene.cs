@@ -63,8 +63,9 @@ namespace Player
             Animator.AddHostClip("Parry", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
             Animator.AddHostClip("JumpBack", 0.5f, "AttackComplete");
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
-            Placeholder.Compose(typeof(BattleEffectsController), "_landmarkVfxPrefab", typeof(Landmark));
-            Placeholder.Compose(typeof(Landmark), "_arrows");
+            // The tutorial's landmark prefab (BattleEffectsController.ShowLandmark instantiates it): an asset, not a scene object.
+            Placeholder.Compose("LandmarkVfx", null, typeof(Landmark));
+            Placeholder.SetData(typeof(BattleEffectsController), "_landmarkVfxPrefab", Resources.Load<GameObject>("LandmarkVfx"));
             ComposeCharacters();
         }
 
