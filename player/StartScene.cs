@@ -55,7 +55,7 @@ namespace Player
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
             // The sportsman's controller, the action states CharacterFSMHolder plays (Fsm.BattleActionType, PlayerAttack.RunAction): an
             // attack's clip strikes and completes, a parry's blocks and completes, the back jump's completes (PlayerBackJump).
-            foreach (var attack in new[] { "Jab", "Lunge", "Feint", "Beat", "CounterAttack", "Remise", "GoForAttack", "ItsAttack" })
+            foreach (var attack in new[] { "Jab", "Lunge", "Feint", "Beat", "CounterAttack", "Remise", "GoForAttack", "ItsAttack", "ApprRun" })
             {
                 Animator.AddHostClip(attack, 1.2f, "HitStart", "HitEnd", "AttackComplete");
             }

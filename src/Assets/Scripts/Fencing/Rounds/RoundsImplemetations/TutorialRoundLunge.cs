@@ -12,7 +12,7 @@ namespace Fencing
 					S.BattleActionSlot.Special
 				},
 				false,
-				S.BattleActionType.Lunge);
+				S.BattleActionType.ApprRun);
 			step.SetAiState(true, true);
 			step.SetAiPreset("tutorial_fight_basics_3");
 			step.SetLandmark(true);
