@@ -46,7 +46,7 @@ namespace Player
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab/OpponentSlot");
             Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
                 typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput), typeof(SportsmanVFXController), typeof(PlayerBackJump),
-                typeof(PlayerInputInitializer));
+                typeof(PlayerInputInitializer), typeof(CharacterFsmVariablesBind));
             Placeholder.Compose(typeof(MainMenuScreen), "PlayerStats", typeof(PlayerStatsSpawner));
             Placeholder.Compose("RewardSplashScreen", null, typeof(MessageBoxRevenueScreen));
             Placeholder.Compose(typeof(MainMenuScreen), null, typeof(Animator), typeof(CanvasGroup));
@@ -54,6 +54,15 @@ namespace Player
             Placeholder.Compose(typeof(CardsViewWidthConverter), null, typeof(UnityEngine.UI.GridLayoutGroup));
             // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
+            // The sportsman's controller, the action states CharacterFSMHolder plays (Fsm.BattleActionType, PlayerAttack.RunAction): an
+            // attack's clip strikes and completes, a parry's blocks and completes, the back jump's completes (PlayerBackJump).
+            foreach (var attack in new[] { "Jab", "Lunge", "Feint", "Beat", "CounterAttack", "Remise", "GoForAttack", "ItsAttack", "ApprRun" })
+            {
+                Animator.AddHostClip(attack, 1.2f, "HitStart", "HitEnd", "AttackComplete");
+            }
+            Animator.AddHostClip("Doublet", 1.5f, "HitStart", "HitEnd", "HitStart", "HitEnd", "AttackComplete");
+            Animator.AddHostClip("Parry", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
+            Animator.AddHostClip("JumpBack", 0.5f, "AttackComplete");
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
             // The fight's input screens: the container activates the one the battle mode takes (OnEnable) and hides it (OnDisable).
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_standardInput", typeof(BattleInputStandardScreen));
@@ -65,6 +74,9 @@ namespace Player
             Placeholder.SetData(typeof(NotificationSettings), "_defaultPreset",
                 new NotificationPreset { Screens = new List<string> { "MainMenuScreen" } });
             Placeholder.SetData(typeof(NotificationSettings), "_customPresets", new List<NotificationPreset>());
+            // The tutorial's landmark prefab (BattleEffectsController.ShowLandmark instantiates it): an asset, not a scene object.
+            Placeholder.Compose("LandmarkVfx", null, typeof(Landmark));
+            Placeholder.SetData(typeof(BattleEffectsController), "_landmarkVfxPrefab", Resources.Load<GameObject>("LandmarkVfx"));
             ComposeCharacters();
         }
 

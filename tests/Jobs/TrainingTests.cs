@@ -25,14 +25,13 @@ namespace Tests.Jobs
             _game.Dispose();
         }
 
-        // The user's path through a training. The feint tutorial's step asks for slot Attack2 and hits of type FeintAttack, which
-        // the style's actions (Definitions.json: Feint in slot Special) don't have, so its buttons stay disabled and no hit can
-        // count: the fight runs out its time, and a move tutorial ends learned whatever its outcome
-        // (TutorialActionRoundBase.BattleFinished). Everything is the game's own path.
+        // The user's path through a training of the russian style's feint, left to run out its time: a move tutorial ends
+        // learned whatever its outcome (TutorialActionRoundBase.BattleFinished). Everything is the game's own path.
         [Fact]
-        public void TrainsTheFeintOfTheCurrentStyleOnTheStyleScreen()
+        public void TrainsTheFeintOfAStyleOnTheStyleScreen()
         {
             var menu = _game.StartAtMainMenu();
+            _game.Execute(new CommandUnlockLocker { LockerId = "style_russian_locker" });
             menu.GoToStyleGroupScreen();
             _game.Frames(20);
             // The style screen's coach message for a returning player: a tap closes it.
@@ -41,11 +40,11 @@ namespace Tests.Jobs
 
             var screen = Assert.IsType<StylesGroupsScreen>(_game.TopScreen);
             var view = GameSession.ViewModel<StylesGroupsContext>(screen);
-            var classic = view.StyleGroups.First(g => g.Id == "classic");
-            view.StyleGroups.SelectItem(view.StyleGroups.IndexOf(classic));
+            var russian = view.StyleGroups.First(g => g.Id == "russian");
+            view.StyleGroups.SelectItem(view.StyleGroups.IndexOf(russian));
             screen.SwitchInfo();
-            classic.Style.SwitchTraing();
-            var actions = classic.Style.Actions;
+            russian.Style.SwitchTraing();
+            var actions = russian.Style.Actions;
             var feint = actions.Items.First(a => a.Type == BattleActionType.Feint);
             actions.SelectItem(actions.IndexOf(feint));
             screen.TrainAction();
@@ -77,6 +76,9 @@ namespace Tests.Jobs
 
             Assert.True(mediator.IsInMenu);
             Assert.True(_game.Core.Context.TutorialModule.IsActionLearned(TutorialActionFlags.BaseAttackFeint));
+            // The style screen's coach message, shown again on the return: a tap closes it.
+            Assert.IsType<MessageBoxScreen>(_game.TopScreen).Close();
+            _game.Frames(5);
             Assert.Same(screen, _game.TopScreen);
             Assert.True(view.InfoVisible);
             Assert.False(view.IsLoading);

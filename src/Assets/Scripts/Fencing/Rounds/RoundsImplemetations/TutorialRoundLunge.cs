@@ -9,7 +9,7 @@ namespace Fencing
 				2,
 				new[]
 				{
-					S.BattleActionSlot.Attack2
+					S.BattleActionSlot.Special
 				},
 				false,
 				S.BattleActionType.ApprRun);
@@ -21,7 +21,7 @@ namespace Fencing
 			step.SetupNotification("tutorial_hint_caption", "tutorial_fight_basics_special");
 			step.SetTweenIgnoreTimeScaleOnPause(false);
 			step.SetRoundEnding();
-			step.SetActionButtonToFocus(S.BattleActionSlot.Attack2, false);
+			step.SetActionButtonToFocus(S.BattleActionSlot.Special, false);
 
 			Steps.Add(step);
 		}
