@@ -60,10 +60,10 @@ namespace Player
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_sabreInput", typeof(BattleInputSabreScreen));
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_slideTapInput", typeof(BattleInputTapSlideScreen));
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_tutorialScreen", typeof(BattleInputTutorialScreen));
-            // The notifications' default preset: the pending notifications show over the main menu (its Show calls
-            // FencingNotificationManager.ShowNotifications); no custom presets.
-            Placeholder.SetData(typeof(NotificationSettings), "_defaultPreset",
-                new NotificationPreset { Screens = new List<string> { "MainMenuScreen" } });
+            // The notifications' default preset: the pending notifications show over the screens that call
+            // FencingNotificationManager.ShowNotifications (main menu, club, PvP, card and package shops, MK tower); no custom presets.
+            Placeholder.SetData(typeof(NotificationSettings), "_defaultPreset", new NotificationPreset { Screens = new List<string>
+                { "MainMenuScreen", "ClubScreen", "PvpScreen", "ShopCardsScreen", "PackageShopScreen", "LeaderboardScreen" } });
             Placeholder.SetData(typeof(NotificationSettings), "_customPresets", new List<NotificationPreset>());
             ComposeCharacters();
         }

@@ -30,7 +30,8 @@ namespace Tests.Jobs
             return (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
         }
 
-        // A won club level (its battle result) gives the club its AI friend; then the main menu's club button.
+        // A won club level (its battle result) gives the club its AI friend; then the main menu's club button, and the
+        // notifications the club shows tapped away.
         private ClubContext OpenClubWithAFriend()
         {
             var menu = _game.StartAtMainMenu();
@@ -38,6 +39,10 @@ namespace Tests.Jobs
             _game.Frames(130);
             menu.ToClub();
             _game.Frames(2);
+            var cards = _game.TopScreen; // the win's reward cards show over the club (an internal screen): its Continue
+            Assert.Equal("CardRewardScreen", cards.GetType().Name);
+            cards.GetType().GetMethod("OnContinue").Invoke(cards, null);
+            _game.DismissNotifications();
             return ViewModel<ClubContext>(Assert.IsType<ClubScreen>(_game.TopScreen));
         }
 
