@@ -25,23 +25,31 @@ namespace Tests.Jobs
             _game.Dispose();
         }
 
+        // From the main menu to the style screen with the style opened by its locker and selected; the screen's coach message for a
+        // returning player is tapped away.
+        private StylesGroupsScreen OpenStyle(string style)
+        {
+            var menu = _game.StartAtMainMenu();
+            _game.Execute(new CommandUnlockLocker { LockerId = "style_" + style + "_locker" });
+            menu.GoToStyleGroupScreen();
+            _game.Frames(20);
+            Assert.IsType<MessageBoxEventScreen>(_game.TopScreen).Continue();
+            _game.Frames(5);
+
+            var screen = Assert.IsType<StylesGroupsScreen>(_game.TopScreen);
+            var groups = GameSession.ViewModel<StylesGroupsContext>(screen).StyleGroups;
+            groups.SelectItem(groups.IndexOf(groups.First(g => g.Id == style)));
+            return screen;
+        }
+
         // The user's path through a training of the russian style's feint, left to run out its time: a move tutorial ends
         // learned whatever its outcome (TutorialActionRoundBase.BattleFinished). Everything is the game's own path.
         [Fact]
         public void TrainsTheFeintOfAStyleOnTheStyleScreen()
         {
-            var menu = _game.StartAtMainMenu();
-            _game.Execute(new CommandUnlockLocker { LockerId = "style_russian_locker" });
-            menu.GoToStyleGroupScreen();
-            _game.Frames(20);
-            // The style screen's coach message for a returning player: a tap closes it.
-            Assert.IsType<MessageBoxEventScreen>(_game.TopScreen).Continue();
-            _game.Frames(5);
-
-            var screen = Assert.IsType<StylesGroupsScreen>(_game.TopScreen);
+            var screen = OpenStyle("russian");
             var view = GameSession.ViewModel<StylesGroupsContext>(screen);
-            var russian = view.StyleGroups.First(g => g.Id == "russian");
-            view.StyleGroups.SelectItem(view.StyleGroups.IndexOf(russian));
+            var russian = view.StyleGroups.SelectedItem;
             screen.SwitchInfo();
             russian.Style.SwitchTraing();
             var actions = russian.Style.Actions;
@@ -89,17 +97,9 @@ namespace Tests.Jobs
         [Fact]
         public void AnActionWithoutATutorialStartsNoTraining()
         {
-            var menu = _game.StartAtMainMenu();
-            _game.Execute(new CommandUnlockLocker { LockerId = "style_italian_locker" });
-            menu.GoToStyleGroupScreen();
-            _game.Frames(20);
-            Assert.IsType<MessageBoxEventScreen>(_game.TopScreen).Continue();
-            _game.Frames(5);
-
-            var screen = Assert.IsType<StylesGroupsScreen>(_game.TopScreen);
+            var screen = OpenStyle("italian");
             var view = GameSession.ViewModel<StylesGroupsContext>(screen);
-            var italian = view.StyleGroups.First(g => g.Id == "italian");
-            view.StyleGroups.SelectItem(view.StyleGroups.IndexOf(italian));
+            var italian = view.StyleGroups.SelectedItem;
             italian.Style.SwitchTraing();
             Assert.Equal(BattleActionType.Lunge, italian.Style.Actions.SelectedItem.Type);
             Assert.False(italian.Style.Actions.SelectedItem.IsLearned);
