@@ -10,9 +10,7 @@ namespace Facebook.Unity
 
     public enum HttpMethod
     {
-        GET,
-        POST,
-        DELETE
+        GET
     }
 
     public interface IResult
@@ -29,29 +27,15 @@ namespace Facebook.Unity
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public interface IAppRequestResult : IResult
     {
-        string RequestID { get; }
         IEnumerable<string> To { get; }
     }
 
     public interface IShareResult : IResult
     {
-        string PostId { get; }
-    }
-
-    public class AccessToken
-    {
-        public static AccessToken CurrentAccessToken
-        {
-            get { return null; }
-        }
-
-        public string TokenString { get; private set; }
-        public string UserId { get; private set; }
     }
 
     public static class FB
@@ -130,19 +114,7 @@ namespace Facebook.Unity
             public IDictionary<string, object> ResultDictionary { get; private set; }
             public string RawResult { get; private set; }
             public bool Cancelled { get; private set; }
-            public AccessToken AccessToken
-            {
-                get { return null; }
-            }
-            public string RequestID
-            {
-                get { return null; }
-            }
             public IEnumerable<string> To { get; private set; }
-            public string PostId
-            {
-                get { return null; }
-            }
         }
     }
 }
