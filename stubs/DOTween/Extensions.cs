@@ -45,7 +45,6 @@ namespace DG.Tweening
 
         public static T SetTarget<T>(this T t, object target) where T : Tween
         {
-            t.Target = target;
             return t;
         }
 
@@ -66,23 +65,23 @@ namespace DG.Tweening
     {
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return Targeted(DOTween.To(() => target.localScale, x => target.localScale = x, endValue, duration), target);
+            return DOTween.To(() => target.localScale, x => target.localScale = x, endValue, duration);
         }
 
         public static Tweener DOLocalRotateQuaternion(this Transform target, Quaternion endValue, float duration)
         {
-            return Targeted(DOTween.To(() => target.localRotation, x => target.localRotation = x, endValue, duration), target);
+            return DOTween.To(() => target.localRotation, x => target.localRotation = x, endValue, duration);
         }
 
         public static Tweener DOLookAt(this Transform target, Vector3 towards, float duration)
         {
             var endValue = Quaternion.LookRotation(towards - target.position);
-            return Targeted(DOTween.To(() => target.rotation, x => target.rotation = x, endValue, duration), target);
+            return DOTween.To(() => target.rotation, x => target.rotation = x, endValue, duration);
         }
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
         {
-            return Targeted(DOTween.To(() => target.color, x => target.color = x, endValue, duration), target);
+            return DOTween.To(() => target.color, x => target.color = x, endValue, duration);
         }
 
         // Reveals endValue over the time, the characters not yet reached keep the start text.
@@ -91,13 +90,7 @@ namespace DG.Tweening
         {
             var end = endValue ?? string.Empty;
             var tweener = new Core.TweenerCoreText(() => target.text, x => target.text = x, end, duration);
-            return Targeted(DOTween.Start(tweener), target);
-        }
-
-        private static Tweener Targeted(Tweener tweener, object target)
-        {
-            tweener.Target = target;
-            return tweener;
+            return DOTween.Start(tweener);
         }
     }
 }

@@ -16,7 +16,6 @@ namespace DG.Tweening
         internal Ease EaseType = DOTween.DefaultEase;
         internal bool AutoKill = DOTween.defaultAutoKill;
         internal bool IsIndependentUpdate = DOTween.defaultTimeScaleIndependent;
-        internal object Target;
         internal TweenCallback OnCompleteCallback;
         internal Sequence Owner;
 
