@@ -7,7 +7,6 @@ namespace SM.Core.Unity
 {
     public interface IDebugMenu
     {
-        bool IsOpen { get; set; }
     }
 
     public abstract class DebugMenuItem
@@ -32,30 +31,20 @@ namespace SM.Core.Unity
         }
     }
 
-    // An item that runs its action; its label can change (a function).
+    // An item whose label can change (a function).
     public class DebugMenuButton : DebugMenuItem
     {
         private readonly Func<string> _label;
-        private readonly Action _action;
 
-        public DebugMenuButton(IDebugMenu root, Func<string> label, Action action)
+        public DebugMenuButton(IDebugMenu root, Func<string> label)
             : base(root, null)
         {
             _label = label;
-            _action = action;
         }
 
         public override string Name
         {
             get { return _label(); }
-        }
-
-        public void Press()
-        {
-            if (_action != null)
-            {
-                _action();
-            }
         }
     }
 
@@ -80,15 +69,13 @@ namespace SM.Core.Unity
 
         public void Add(Func<string> label, Action action = null)
         {
-            Items.Add(new DebugMenuButton(Root, label, action));
+            Items.Add(new DebugMenuButton(Root, label));
         }
     }
 
     public abstract class DebugMenu<T> : MonoBehaviour, IDebugMenu where T : DebugMenu<T>
     {
         protected DebugSubMenu m_root;
-
-        public bool IsOpen { get; set; }
 
         protected virtual void Awake()
         {
@@ -111,7 +98,7 @@ namespace SM.Core.Unity
 
         protected void BuildExit()
         {
-            m_root.Add("Exit", () => IsOpen = false);
+            m_root.Add("Exit", null);
         }
 
         protected virtual void OnResolutionChange()
