@@ -6,7 +6,6 @@ namespace PestelLib.DeadlyFastFSM
 {
     public interface IDeadlyFastFsm
     {
-        void ProcessEvent(string evt);
     }
 
     public interface IStateAction

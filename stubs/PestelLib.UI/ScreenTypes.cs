@@ -79,6 +79,5 @@ namespace UI.Sources
 {
     public interface IReturnable
     {
-        void GoBack();
     }
 }

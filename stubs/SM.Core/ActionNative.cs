@@ -5,17 +5,6 @@ namespace SM.Core
 {
     public class ActionNative
     {
-        private readonly Action _action;
-
-        public ActionNative(Action action)
-        {
-            _action = action;
-        }
-
-        public void SafeInvoke()
-        {
-            _action.SafeInvoke();
-        }
     }
 
     public class ActionNative<T>
