@@ -17,9 +17,6 @@ namespace PestelLib.ClientConfig
             JsonConvert.PopulateObject(asset.text, this);
         }
 
-        // The game server's address (this machine).
-        public string ServerUrl { get; set; } = "http://localhost:8080/";
-
         public bool IsDebugUI { get; set; }
 
         public bool UseLocalState { get; set; }

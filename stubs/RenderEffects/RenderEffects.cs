@@ -13,10 +13,7 @@ public class ProFlare : MonoBehaviour
 
 public class ProFlareBatch : MonoBehaviour
 {
-    public Camera FlareCamera;
-
     public void SwitchCamera(Camera newCamera)
     {
-        FlareCamera = newCamera;
     }
 }

@@ -7,12 +7,10 @@ public static class UniGif
     public class GifTexture
     {
         public Texture2D texture2d;
-        public float delaySec;
 
-        public GifTexture(Texture2D texture2d, float delaySec)
+        public GifTexture(Texture2D texture2d)
         {
             this.texture2d = texture2d;
-            this.delaySec = delaySec;
         }
     }
 
@@ -32,6 +30,6 @@ public static class UniGif
         var texture = new Texture2D(width, height);
         texture.filterMode = filterMode;
         texture.wrapMode = wrapMode;
-        return new List<GifTexture> { new GifTexture(texture, 0f) };
+        return new List<GifTexture> { new GifTexture(texture) };
     }
 }
