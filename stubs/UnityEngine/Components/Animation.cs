@@ -25,7 +25,6 @@ namespace UnityEngine
         public string name;
         public AnimationClip clip;
         public float length;
-        public float speed = 1f;
         public float time;
     }
 
@@ -131,18 +130,6 @@ namespace UnityEngine
             }
             set { _overrides[name] = value; }
         }
-
-        public AnimationClip this[AnimationClip clip]
-        {
-            get { return clip != null ? this[clip.name] : null; }
-            set
-            {
-                if (clip != null)
-                {
-                    _overrides[clip.name] = value;
-                }
-            }
-        }
     }
 
     public struct AnimatorStateInfo
@@ -152,11 +139,6 @@ namespace UnityEngine
         internal float _normalizedTime;
         internal float _length;
         internal float _speed;
-
-        public int fullPathHash
-        {
-            get { return _fullPathHash; }
-        }
 
         public int shortNameHash
         {
@@ -171,11 +153,6 @@ namespace UnityEngine
         public float length
         {
             get { return _length; }
-        }
-
-        public float speed
-        {
-            get { return _speed; }
         }
 
         public bool IsName(string name)
@@ -257,8 +234,6 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { _ints[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { int v; return _ints.TryGetValue(id, out v) ? v : 0; }
 
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { _bools[id] = value; }
@@ -269,12 +244,6 @@ namespace UnityEngine
         public void SetTrigger(int id) { _triggers.Add(id); }
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { _triggers.Remove(id); }
-
-        // Whether a trigger is set and not reset (for tests; a controller would consume it).
-        public bool IsTriggerSet(string name)
-        {
-            return _triggers.Contains(StringToHash(name));
-        }
 
         public void SetLayerWeight(int layerIndex, float weight) { _layerWeights[layerIndex] = weight; }
         public float GetLayerWeight(int layerIndex) { float w; return _layerWeights.TryGetValue(layerIndex, out w) ? w : (layerIndex == 0 ? 1f : 0f); }
@@ -377,11 +346,6 @@ namespace UnityEngine
             Play(StringToHash(stateName), layer, normalizedTimeOffset);
         }
 
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f)
-        {
-            Play(stateHashName, layer, normalizedTimeOffset);
-        }
-
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f, float normalizedTransitionTime = 0f)
         {
             Play(StringToHash(stateName), layer, 0f);
@@ -392,12 +356,6 @@ namespace UnityEngine
         {
             int s;
             return _layerStates.TryGetValue(layerIndex, out s) ? s : 0;
-        }
-
-        // Makes a state known to HasState, as the controller asset would.
-        public void AddState(string stateName)
-        {
-            _knownStates.Add(StringToHash(stateName));
         }
 
         public bool HasState(int layerIndex, int stateID)
@@ -437,10 +395,6 @@ namespace UnityEngine
         }
 
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
     }

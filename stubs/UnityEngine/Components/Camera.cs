@@ -7,7 +7,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float depth;
         public int cullingMask = -1;
         public RenderTexture targetTexture;
 

@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
@@ -15,8 +14,5 @@ namespace UnityEngine
 
     public class MeshCollider : Collider
     {
-        public Mesh sharedMesh;
-        public bool convex;
     }
-
 }

@@ -98,12 +98,6 @@ namespace UnityEngine
             }
         }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public Texture mainTexture
         {
             get { return GetTexture("_MainTex"); }
@@ -125,9 +119,6 @@ namespace UnityEngine
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
         public float GetFloat(int id) { return Get(id, 0f); }
 
-        public void SetInt(string name, int value) { SetFloat(name, value); }
-        public void SetInt(int id, int value) { SetFloat(id, value); }
-
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public void SetColor(int id, Color value) { _props[id] = value; }
         public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
@@ -147,7 +138,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, object> _props = new Dictionary<int, object>();
 
-        public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
         public void SetFloat(int id, float value) { _props[id] = value; }
         public void Clear() { _props.Clear(); }
 
@@ -220,10 +210,6 @@ namespace UnityEngine
             return (byte[])_data.Clone();
         }
 
-        public void Apply()
-        {
-        }
-
         public void Apply(bool updateMipmaps)
         {
         }
@@ -247,18 +233,6 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 extents;
-
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            this.center = center;
-            extents = size * 0.5f;
-        }
-
-        public Vector3 size
-        {
-            get { return extents * 2f; }
-            set { extents = value * 0.5f; }
-        }
     }
 
     public class Mesh : Object
@@ -302,7 +276,6 @@ namespace UnityEngine
         private MaterialPropertyBlock _block;
 
         public bool enabled = true;
-        public Bounds bounds;
 
         public Material sharedMaterial
         {
@@ -373,7 +346,6 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh;
     }
 
     public class LineRenderer : Renderer
@@ -399,16 +371,10 @@ namespace UnityEngine
         private float _playStart;
 
         public float duration = 5f;
-        public bool loop;
 
         public int particleCount
         {
             get { return 0; }
-        }
-
-        public bool isPlaying
-        {
-            get { return _playing && (loop || Time.time < _playStart + duration); }
         }
 
         public void Play()

@@ -135,11 +135,6 @@ namespace UnityEngine
             return Active.CreateAchievement();
         }
 
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
-        {
-            Active.ReportProgress(achievementID, progress, callback);
-        }
-
         public static void ShowAchievementsUI()
         {
             Active.ShowAchievementsUI();

@@ -19,30 +19,6 @@ namespace UnityEngine
         WebGLPlayer = 17
     }
 
-    public enum SystemLanguage
-    {
-        English = 10,
-        French = 14,
-        German = 15,
-        Italian = 21,
-        Japanese = 22,
-        Korean = 23,
-        Portuguese = 28,
-        Russian = 30,
-        Spanish = 34,
-        Turkish = 37,
-        ChineseSimplified = 40,
-        ChineseTraditional = 41,
-        Unknown = 42
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
-    }
-
     public static class Application
     {
         private static string _persistentDataPath;
@@ -56,11 +32,6 @@ namespace UnityEngine
         public static bool isMobilePlatform
         {
             get { return false; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
         }
 
         public static RuntimePlatform platform
@@ -80,24 +51,7 @@ namespace UnityEngine
             get { return "com.fencing.game"; }
         }
 
-        public static string version
-        {
-            get { return "1.0.0"; }
-        }
-
-        public static SystemLanguage systemLanguage
-        {
-            get { return SystemLanguage.English; }
-        }
-
-        public static NetworkReachability internetReachability
-        {
-            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
-        }
-
         public static int targetFrameRate { get; set; }
-
-        public static bool runInBackground { get; set; }
 
         // The folder of this machine where the game keeps its files; FENCING_DATA_PATH overrides it.
         public static string persistentDataPath
@@ -133,17 +87,7 @@ namespace UnityEngine
             }
         }
 
-        public static string temporaryCachePath
-        {
-            get { return Path.Combine(persistentDataPath, "Cache"); }
-        }
-
         public static bool QuitRequested { get; private set; }
-
-        public static IList<string> OpenedUrls
-        {
-            get { return _openedUrls.ToArray(); }
-        }
 
         public static void OpenURL(string url)
         {
@@ -163,21 +107,6 @@ namespace UnityEngine
         public static int systemMemorySize
         {
             get { return 4096; }
-        }
-
-        public static string deviceUniqueIdentifier
-        {
-            get { return "stand-in-device"; }
-        }
-
-        public static string deviceModel
-        {
-            get { return "PC"; }
-        }
-
-        public static string operatingSystem
-        {
-            get { return RuntimeInformation.OSDescription; }
         }
     }
 
@@ -218,11 +147,6 @@ namespace UnityEngine
         public static void SetQualityLevel(int index)
         {
             _level = Mathf.Clamp(index, 0, _names.Length - 1);
-        }
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-        {
-            SetQualityLevel(index);
         }
     }
 }

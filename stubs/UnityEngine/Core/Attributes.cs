@@ -15,7 +15,6 @@ namespace UnityEngine
 
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
@@ -37,11 +36,6 @@ namespace UnityEngine
         public SpaceAttribute()
         {
             height = 8f;
-        }
-
-        public SpaceAttribute(float height)
-        {
-            this.height = height;
         }
     }
 
@@ -78,11 +72,6 @@ namespace UnityEngine
         {
             lines = 3;
         }
-
-        public MultilineAttribute(int lines)
-        {
-            this.lines = lines;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
@@ -95,12 +84,6 @@ namespace UnityEngine
         {
             minLines = 3;
             maxLines = 3;
-        }
-
-        public TextAreaAttribute(int minLines, int maxLines)
-        {
-            this.minLines = minLines;
-            this.maxLines = maxLines;
         }
     }
 
@@ -115,19 +98,6 @@ namespace UnityEngine
         {
             m_Type0 = requiredComponent;
         }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
@@ -138,14 +108,7 @@ namespace UnityEngine
             componentMenu = menuName;
         }
 
-        public AddComponentMenu(string menuName, int order)
-        {
-            componentMenu = menuName;
-            componentOrder = order;
-        }
-
         public string componentMenu { get; private set; }
-        public int componentOrder { get; private set; }
     }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
@@ -163,11 +126,6 @@ namespace UnityEngine
     public sealed class ExecuteInEditMode : Attribute
     {
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
-    }
 }
 
 namespace UnityEngine.Serialization
@@ -175,11 +133,5 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            this.oldName = oldName;
-        }
-
-        public string oldName { get; private set; }
     }
 }

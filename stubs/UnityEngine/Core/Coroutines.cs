@@ -39,10 +39,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -100,11 +96,6 @@ namespace UnityEngine
     {
         private readonly Func<bool> _predicate;
 
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
         public override bool keepWaiting
         {
             get { return !_predicate(); }
@@ -114,11 +105,6 @@ namespace UnityEngine
     public sealed class WaitWhile : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
 
         public override bool keepWaiting
         {

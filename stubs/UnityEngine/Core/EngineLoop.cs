@@ -144,17 +144,6 @@ namespace UnityEngine
             }
         }
 
-        public static void SendApplicationPause(bool paused)
-        {
-            foreach (MonoBehaviour mb in _behaviours.ToArray())
-            {
-                if (mb.isActiveAndEnabled)
-                {
-                    CallMessage(mb, "OnApplicationPause", paused);
-                }
-            }
-        }
-
         internal static IEnumerable<GameObject> SceneObjects()
         {
             return _objects.ToArray();
@@ -636,11 +625,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string methodName)
         {
             _invokes.RemoveAll(e => ReferenceEquals(e.Owner, owner) && (methodName == null || e.MethodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return _invokes.Exists(e => ReferenceEquals(e.Owner, owner) && (methodName == null || e.MethodName == methodName));
         }
 
         private static void RunInvokes()

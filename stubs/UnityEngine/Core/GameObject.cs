@@ -72,8 +72,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isStatic { get; set; }
-
         public string tag
         {
             get { return _tag; }
@@ -81,11 +79,6 @@ namespace UnityEngine
         }
 
         public int layer { get; set; }
-
-        public bool CompareTag(string tag)
-        {
-            return _tag == tag;
-        }
 
         public void SetActive(bool value)
         {
@@ -180,24 +173,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in _components)
-            {
-                if (c.GetType().Name == type && IsAlive(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> result = new List<T>();
@@ -217,19 +192,6 @@ namespace UnityEngine
             }
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> result = new List<Component>();
-            foreach (Component c in _components)
-            {
-                if (type.IsInstanceOfType(c) && IsAlive(c))
-                {
-                    result.Add(c);
-                }
-            }
-            return result.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -238,11 +200,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -278,11 +235,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
@@ -292,18 +244,6 @@ namespace UnityEngine
             {
                 results.Add((T)(object)c);
             }
-        }
-
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> found = new List<Component>();
-            CollectInChildren(type, includeInactive, found);
-            return found.ToArray();
         }
 
         private void CollectInChildren(Type type, bool includeInactive, List<Component> found)
@@ -346,34 +286,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> result = new List<T>();
-            for (Transform t = _transform; (object)t != null; t = t._parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    result.AddRange(t.gameObject.GetComponents<T>());
-                }
-            }
-            return result.ToArray();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, SendMessageOptions options)
         {
             SendMessage(methodName, null, options);
@@ -392,24 +304,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in _transform._children.ToArray())
-            {
-                child.gameObject.BroadcastMessage(methodName, parameter, options);
             }
         }
 

@@ -133,10 +133,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -145,10 +141,6 @@ namespace UnityEngine
         public bool enabled { get; set; }
         public float updateInterval { get; set; }
         public Vector3 rotationRate { get; set; }
-        public Vector3 rotationRateUnbiased { get; set; }
-        public Vector3 gravity { get; set; }
-        public Vector3 userAcceleration { get; set; }
-        public Quaternion attitude { get; set; }
     }
 
     public static class Input
@@ -165,8 +157,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
         public static Vector3 acceleration { get; set; }
-        public static bool multiTouchEnabled { get; set; }
-        public static bool touchSupported { get { return false; } }
 
         public static Gyroscope gyro
         {
@@ -176,21 +166,6 @@ namespace UnityEngine
         public static int touchCount
         {
             get { return _touches.Length; }
-        }
-
-        public static Touch[] touches
-        {
-            get { return (Touch[])_touches.Clone(); }
-        }
-
-        public static bool anyKey
-        {
-            get { return _held.Count > 0 || _buttons.Count > 0; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return _down.Count > 0 || _buttonsDown.Count > 0; }
         }
 
         public static Touch GetTouch(int index)
@@ -204,13 +179,9 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return _held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
         public static bool GetMouseButton(int button) { return _held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return _up.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetButton(string buttonName) { return _buttons.Contains(buttonName); }
         public static bool GetButtonDown(string buttonName) { return _buttonsDown.Contains(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return _buttonsUp.Contains(buttonName); }
 
         public static float GetAxis(string axisName)
         {
@@ -241,28 +212,6 @@ namespace UnityEngine
             SetKey(KeyCode.Mouse0 + button, pressed);
         }
 
-        public static void SetButton(string buttonName, bool pressed)
-        {
-            if (pressed && _buttons.Add(buttonName))
-            {
-                _buttonsDown.Add(buttonName);
-            }
-            else if (!pressed && _buttons.Remove(buttonName))
-            {
-                _buttonsUp.Add(buttonName);
-            }
-        }
-
-        public static void SetAxis(string axisName, float value)
-        {
-            _axes[axisName] = value;
-        }
-
-        public static void SetTouches(params Touch[] touches)
-        {
-            _touches = touches ?? new Touch[0];
-        }
-
         internal static void EndFrame()
         {
             _down.Clear();
@@ -284,28 +233,10 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation
-    {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
-        Landscape = 3
-    }
-
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
         public const int SystemSetting = -2;
-    }
-
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class Screen
@@ -322,44 +253,11 @@ namespace UnityEngine
             get { return 1080; }
         }
 
-        public static float dpi
-        {
-            get { return 96f; }
-        }
-
         public static Rect safeArea
         {
             get { return new Rect(0f, 0f, width, height); }
         }
 
-        public static Resolution currentResolution
-        {
-            get
-            {
-                Resolution r = new Resolution();
-                r.width = width;
-                r.height = height;
-                r.refreshRate = 60;
-                return r;
-            }
-        }
-
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; } = true;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            fullScreen = fullscreen;
-            Action handler = EventResolutionChange;
-            if (handler != null)
-            {
-                handler();
-            }
-        }
     }
 }

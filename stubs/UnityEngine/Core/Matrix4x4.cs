@@ -10,19 +10,6 @@ namespace UnityEngine
         public float m02, m12, m22, m32;
         public float m03, m13, m23, m33;
 
-        public static Matrix4x4 identity
-        {
-            get
-            {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = 1f;
-                m.m11 = 1f;
-                m.m22 = 1f;
-                m.m33 = 1f;
-                return m;
-            }
-        }
-
         public static Matrix4x4 zero
         {
             get { return new Matrix4x4(); }
@@ -98,21 +85,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static Matrix4x4 Translate(Vector3 v)
-        {
-            return TRS(v, Quaternion.identity, Vector3.one);
-        }
-
-        public static Matrix4x4 Rotate(Quaternion q)
-        {
-            return TRS(Vector3.zero, q, Vector3.one);
-        }
-
-        public static Matrix4x4 Scale(Vector3 v)
-        {
-            return TRS(Vector3.zero, Quaternion.identity, v);
-        }
-
         public Vector3 MultiplyPoint(Vector3 p)
         {
             float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
@@ -126,40 +98,6 @@ namespace UnityEngine
                 m00 * p.x + m01 * p.y + m02 * p.z + m03,
                 m10 * p.x + m11 * p.y + m12 * p.z + m13,
                 m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
-        }
-
-        public Vector4 GetColumn(int index)
-        {
-            return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        }
-
-        public Vector4 GetRow(int index)
-        {
-            return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 r = new Matrix4x4();
-                for (int i = 0; i < 4; i++)
-                {
-                    for (int j = 0; j < 4; j++)
-                    {
-                        r[i, j] = this[j, i];
-                    }
-                }
-                return r;
-            }
         }
 
         public Matrix4x4 inverse
@@ -222,33 +160,6 @@ namespace UnityEngine
                 }
                 return result;
             }
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            Matrix4x4 r = new Matrix4x4();
-            for (int i = 0; i < 4; i++)
-            {
-                for (int j = 0; j < 4; j++)
-                {
-                    float sum = 0f;
-                    for (int k = 0; k < 4; k++)
-                    {
-                        sum += a[i, k] * b[k, j];
-                    }
-                    r[i, j] = sum;
-                }
-            }
-            return r;
-        }
-
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v)
-        {
-            return new Vector4(
-                m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-                m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-                m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-                m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
         }
     }
 }

@@ -35,19 +35,9 @@ namespace UnityEngine
             _name = value;
         }
 
-        public int GetInstanceID()
-        {
-            return _instanceId;
-        }
-
         internal static bool IsAlive(Object o)
         {
             return (object)o != null && !o._destroyed;
-        }
-
-        public static implicit operator bool(Object o)
-        {
-            return IsAlive(o);
         }
 
         public static bool operator ==(Object a, Object b)
@@ -104,11 +94,6 @@ namespace UnityEngine
             EngineLoop.DestroyNow(obj);
         }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            EngineLoop.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
@@ -122,39 +107,9 @@ namespace UnityEngine
             }
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return CloneObject(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return CloneObject(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return CloneObject(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return CloneObject(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return CloneObject(original, parent, false, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)CloneObject(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)CloneObject(original, parent, false, null, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
@@ -165,11 +120,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)CloneObject(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)CloneObject(original, parent, false, position, rotation);
         }
 
         private static Object CloneObject(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
@@ -245,11 +195,6 @@ namespace UnityEngine
                 result[i] = (T)found[i];
             }
             return result;
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return FindObjectsOfType(type, false);
         }
 
         private static Object[] FindObjectsOfType(Type type, bool firstOnly)

@@ -52,8 +52,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Values[key] = (double)value; }
         public static void SetString(string key, string value) { Values[key] = value; }
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static string GetString(string key) { return GetString(key, string.Empty); }
 
         public static int GetInt(string key, int defaultValue)
@@ -77,11 +75,6 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
         }
 
         public static void DeleteAll()

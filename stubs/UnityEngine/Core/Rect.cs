@@ -19,15 +19,6 @@ namespace UnityEngine
             _height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size)
-            : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
-        public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
-        public float x { get { return _x; } set { _x = value; } }
-        public float y { get { return _y; } set { _y = value; } }
         public float width { get { return _width; } set { _width = value; } }
         public float height { get { return _height; } set { _height = value; } }
 
@@ -41,24 +32,6 @@ namespace UnityEngine
         {
             get { return new Vector2(_width, _height); }
             set { _width = value.x; _height = value.y; }
-        }
-
-        public Vector2 center
-        {
-            get { return new Vector2(_x + _width / 2f, _y + _height / 2f); }
-            set { _x = value.x - _width / 2f; _y = value.y - _height / 2f; }
-        }
-
-        public Vector2 min
-        {
-            get { return new Vector2(xMin, yMin); }
-            set { xMin = value.x; yMin = value.y; }
-        }
-
-        public Vector2 max
-        {
-            get { return new Vector2(xMax, yMax); }
-            set { xMax = value.x; yMax = value.y; }
         }
 
         public float xMin
@@ -84,37 +57,6 @@ namespace UnityEngine
             get { return Math.Max(_y, _y + _height); }
             set { _height = value - _y; }
         }
-
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-        {
-            return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-        }
-
-        public void Set(float x, float y, float width, float height)
-        {
-            _x = x;
-            _y = y;
-            _width = width;
-            _height = height;
-        }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            return Contains((Vector2)point);
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
-        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
 
         public bool Equals(Rect other)
         {

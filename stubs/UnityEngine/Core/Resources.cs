@@ -56,11 +56,6 @@ namespace UnityEngine
             EngineLoop.CallObjectMessage(so, "OnEnable");
             return so;
         }
-
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -201,20 +196,9 @@ namespace UnityEngine
             return (path ?? string.Empty).EndsWith(".gif", StringComparison.OrdinalIgnoreCase);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            T single = Load<T>(path);
-            return (object)single == null ? new T[0] : new T[] { single };
-        }
-
         public static ResourceRequest LoadAsync<T>(string path) where T : Object
         {
             return LoadAsync(path, typeof(T));
-        }
-
-        public static ResourceRequest LoadAsync(string path)
-        {
-            return LoadAsync(path, typeof(Object));
         }
 
         public static ResourceRequest LoadAsync(string path, Type type)

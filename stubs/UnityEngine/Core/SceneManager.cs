@@ -14,14 +14,7 @@ namespace UnityEngine
             get { return _isDone; }
         }
 
-        public float progress
-        {
-            get { return _isDone ? 1f : (allowSceneActivation ? 0f : 0.9f); }
-        }
-
         public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
 
         public event Action<AsyncOperation> completed;
 
@@ -53,43 +46,6 @@ namespace UnityEngine.SceneManagement
     {
         internal int Handle;
 
-        public string name
-        {
-            get { return SceneManager.NameOf(Handle); }
-        }
-
-        public string path
-        {
-            get { return "Assets/Scenes/" + name + ".unity"; }
-        }
-
-        public int buildIndex
-        {
-            get { return SceneManager.BuildIndexOf(Handle); }
-        }
-
-        public bool isLoaded
-        {
-            get { return SceneManager.IsLoaded(Handle); }
-        }
-
-        public int handle
-        {
-            get { return Handle; }
-        }
-
-        public bool IsValid()
-        {
-            return Handle != 0;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return IsValid() && Handle == SceneManager.GetActiveScene().Handle ? SceneManager.RootObjects() : new GameObject[0];
-        }
-
-        public static bool operator ==(Scene a, Scene b) { return a.Handle == b.Handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.Handle != b.Handle; }
         public override bool Equals(object other) { return other is Scene && ((Scene)other).Handle == Handle; }
         public override int GetHashCode() { return Handle; }
     }
@@ -124,11 +80,6 @@ namespace UnityEngine.SceneManagement
         // Scene names by build index, for loads by index; the host may fill it.
         public static readonly List<string> BuildScenes = new List<string>();
 
-        public static int sceneCount
-        {
-            get { return Loaded().Count; }
-        }
-
         static SceneManager()
         {
             ResetScenes();
@@ -159,72 +110,15 @@ namespace UnityEngine.SceneManagement
             return s;
         }
 
-        private static SceneInfo Find(int handle)
-        {
-            return _scenes.Find(s => s.Handle == handle);
-        }
-
         private static List<SceneInfo> Loaded()
         {
             return _scenes.FindAll(s => s.Loaded);
-        }
-
-        internal static string NameOf(int handle)
-        {
-            SceneInfo info = Find(handle);
-            return info == null ? null : info.Name;
-        }
-
-        internal static int BuildIndexOf(int handle)
-        {
-            SceneInfo info = Find(handle);
-            return info == null ? -1 : info.BuildIndex;
-        }
-
-        internal static bool IsLoaded(int handle)
-        {
-            SceneInfo info = Find(handle);
-            return info != null && info.Loaded;
-        }
-
-        internal static GameObject[] RootObjects()
-        {
-            List<GameObject> roots = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.SceneObjects())
-            {
-                if ((object)go.transform.parent == null && !go._isAsset)
-                {
-                    roots.Add(go);
-                }
-            }
-            return roots.ToArray();
         }
 
         private static int IndexOfName(string name)
         {
             int index = BuildScenes.IndexOf(name);
             return index;
-        }
-
-        private static string NameOfIndex(int index)
-        {
-            return index >= 0 && index < BuildScenes.Count ? BuildScenes[index] : "Scene" + index;
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return Wrap(_active);
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            SceneInfo info = Find(scene.Handle);
-            if (info == null || !info.Loaded)
-            {
-                return false;
-            }
-            SetActive(info);
-            return true;
         }
 
         private static void SetActive(SceneInfo info)
@@ -242,55 +136,9 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public static Scene GetSceneByName(string name)
-        {
-            return Wrap(Loaded().Find(s => s.Name == name));
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            List<SceneInfo> loaded = Loaded();
-            return Wrap(index >= 0 && index < loaded.Count ? loaded[index] : null);
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            Queue(sceneName, IndexOfName(sceneName), mode);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            Queue(NameOfIndex(sceneBuildIndex), sceneBuildIndex, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             return Queue(sceneName, IndexOfName(sceneName), mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            return Queue(NameOfIndex(sceneBuildIndex), sceneBuildIndex, mode);
         }
 
         private static AsyncOperation Queue(string name, int buildIndex, LoadSceneMode mode)
@@ -312,36 +160,6 @@ namespace UnityEngine.SceneManagement
             }
             Unload(info, true);
             return true;
-        }
-
-        public static bool UnloadScene(Scene scene)
-        {
-            SceneInfo info = Find(scene.Handle);
-            if (info == null || !info.Loaded)
-            {
-                return false;
-            }
-            Unload(info, true);
-            return true;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            AsyncOperation operation = new AsyncOperation();
-            SceneInfo info = Loaded().Find(s => s.Name == sceneName);
-            if (info != null)
-            {
-                PendingLoad load = new PendingLoad();
-                load.Scene = info;
-                load.Operation = operation;
-                load.Unload = true;
-                _pending.Add(load);
-            }
-            else
-            {
-                operation.Complete();
-            }
-            return operation;
         }
 
         private static void Unload(SceneInfo info, bool switchActive)

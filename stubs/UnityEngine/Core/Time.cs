@@ -8,16 +8,12 @@ namespace UnityEngine
 
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float timeSinceLevelLoad { get { return time - LevelLoadTime; } }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float fixedTime { get; internal set; }
-        public static float fixedUnscaledTime { get { return fixedTime; } }
         public static float fixedDeltaTime { get; set; }
         public static float maximumDeltaTime { get; set; }
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static int frameCount { get; internal set; }
         public static bool inFixedTimeStep { get; internal set; }
         internal static float LevelLoadTime { get; set; }

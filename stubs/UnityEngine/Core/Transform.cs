@@ -101,18 +101,6 @@ namespace UnityEngine
             set { localRotation = (object)_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return _localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return (object)_parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
@@ -124,30 +112,10 @@ namespace UnityEngine
             set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
         }
 
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
             set { rotation = Quaternion.LookRotation(value); }
-        }
-
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                Matrix4x4 local = Matrix4x4.TRS(_localPosition, _localRotation, _localScale);
-                return (object)_parent == null ? local : _parent.localToWorldMatrix * local;
-            }
-        }
-
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
         }
 
         public void SetParent(Transform p)
@@ -216,12 +184,6 @@ namespace UnityEngine
             return b == 0f ? a : a / b;
         }
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
         public Transform GetChild(int index)
         {
             if (index < 0 || index >= _children.Count)
@@ -247,22 +209,9 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in _children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
         }
 
         public bool IsChildOf(Transform parent)
@@ -308,11 +257,6 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string n)
-        {
-            return Find(n);
-        }
-
         public IEnumerator GetEnumerator()
         {
             return _children.ToArray().GetEnumerator();
@@ -324,102 +268,11 @@ namespace UnityEngine
             return (object)_parent == null ? r : _parent.TransformPoint(r);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 local = (object)_parent == null ? p : _parent.InverseTransformPoint(p);
             local = Quaternion.Inverse(_localRotation) * (local - _localPosition);
             return new Vector3(Div(local.x, _localScale.x), Div(local.y, _localScale.y), Div(local.z, _localScale.z));
-        }
-
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 TransformDirection(float x, float y, float z)
-        {
-            return TransformDirection(new Vector3(x, y, z));
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            Vector3 r = _localRotation * Vector3.Scale(_localScale, vector);
-            return (object)_parent == null ? r : _parent.TransformVector(r);
-        }
-
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            Vector3 local = (object)_parent == null ? vector : _parent.InverseTransformVector(vector);
-            local = Quaternion.Inverse(_localRotation) * local;
-            return new Vector3(Div(local.x, _localScale.x), Div(local.y, _localScale.y), Div(local.z, _localScale.z));
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
-        public void Translate(float x, float y, float z, Space relativeTo)
-        {
-            Translate(new Vector3(x, y, z), relativeTo);
-        }
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            position += (object)relativeTo == null ? translation : relativeTo.TransformDirection(translation);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = _localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
         }
 
         public void Rotate(Vector3 axis, float angle)
@@ -446,21 +299,6 @@ namespace UnityEngine
             rotation = q * rotation;
         }
 
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Transform target, Vector3 worldUp)
-        {
-            LookAt(target.position, worldUp);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
-        }
-
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             Vector3 d = worldPosition - position;
@@ -477,20 +315,6 @@ namespace UnityEngine
         private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 _sizeDelta = new Vector2(100f, 100f);
         private Vector2 _pivot = new Vector2(0.5f, 0.5f);
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
 
         internal override void CopyLocalValues(Transform other)
         {
@@ -566,12 +390,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, _localPosition.z); }
-            set { anchoredPosition = value; _localPosition.z = value.z; }
-        }
-
         public Rect rect
         {
             get
@@ -580,86 +398,6 @@ namespace UnityEngine
                 Vector2 size = new Vector2(pr.width * (_anchorMax.x - _anchorMin.x) + _sizeDelta.x, pr.height * (_anchorMax.y - _anchorMin.y) + _sizeDelta.y);
                 return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
             }
-        }
-
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(_sizeDelta, _pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                _sizeDelta -= offset;
-                anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                _sizeDelta += offset;
-                anchoredPosition += Vector2.Scale(offset, _pivot);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect pr = ParentRect;
-            if (axis == Axis.Horizontal)
-            {
-                _sizeDelta.x = size - pr.width * (_anchorMax.x - _anchorMin.x);
-            }
-            else
-            {
-                _sizeDelta.y = size - pr.height * (_anchorMax.y - _anchorMin.y);
-            }
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            bool horizontal = edge == Edge.Left || edge == Edge.Right;
-            bool fromMax = edge == Edge.Right || edge == Edge.Top;
-            float anchor = fromMax ? 1f : 0f;
-            Vector2 ap = anchoredPosition;
-            if (horizontal)
-            {
-                _anchorMin.x = anchor;
-                _anchorMax.x = anchor;
-                _sizeDelta.x = size;
-                ap.x = fromMax ? -inset - size * (1f - _pivot.x) : inset + size * _pivot.x;
-            }
-            else
-            {
-                _anchorMin.y = anchor;
-                _anchorMax.y = anchor;
-                _sizeDelta.y = size;
-                ap.y = fromMax ? -inset - size * (1f - _pivot.y) : inset + size * _pivot.y;
-            }
-            anchoredPosition = ap;
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++)
-            {
-                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-            }
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
         }
     }
 

@@ -65,10 +65,6 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         public class OnChangeEvent : UnityEvent<string>
         {
         }
@@ -77,7 +73,6 @@ namespace UnityEngine.UI
 
         public int characterLimit;
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
 
         public string text
         {
@@ -112,28 +107,10 @@ namespace UnityEngine.UI
         public bool wholeNumbers;
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public float minValue
-        {
-            get { return _minValue; }
-            set { _minValue = value; Set(_value, true); }
-        }
-
-        public float maxValue
-        {
-            get { return _maxValue; }
-            set { _maxValue = value; Set(_value, true); }
-        }
-
         public virtual float value
         {
             get { return _value; }
             set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(_minValue, _maxValue) ? 0f : Mathf.InverseLerp(_minValue, _maxValue, _value); }
-            set { this.value = Mathf.Lerp(_minValue, _maxValue, value); }
         }
 
         protected virtual void Set(float input, bool sendCallback)
@@ -163,7 +140,6 @@ namespace UnityEngine.UI
 
         private float _value;
 
-        public float size = 0.2f;
         public ScrollEvent onValueChanged = new ScrollEvent();
 
         public float value
@@ -191,10 +167,8 @@ namespace UnityEngine.UI
         private Vector2 _normalizedPosition;
 
         public RectTransform content;
-        public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
-        public Vector2 velocity;
         public Scrollbar horizontalScrollbar;
         public Scrollbar verticalScrollbar;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
@@ -232,11 +206,6 @@ namespace UnityEngine.UI
         {
             get { return _normalizedPosition.y; }
             set { normalizedPosition = new Vector2(_normalizedPosition.x, value); }
-        }
-
-        public void StopMovement()
-        {
-            velocity = Vector2.zero;
         }
     }
 }

@@ -45,8 +45,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         private static EventSystem _current;
-        private GameObject _selected;
-        private bool _pointerOver;
 
         public static EventSystem current
         {
@@ -65,27 +63,6 @@ namespace UnityEngine.EventSystems
                 return _current;
             }
             set { _current = value; }
-        }
-
-        public GameObject currentSelectedGameObject
-        {
-            get { return _selected; }
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            _selected = selected;
-        }
-
-        // Nothing is under the pointer unless a test says so.
-        public bool IsPointerOverGameObject()
-        {
-            return _pointerOver;
-        }
-
-        public void SetPointerOverGameObject(bool value)
-        {
-            _pointerOver = value;
         }
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)

@@ -24,11 +24,6 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction a in _listeners.ToArray())
@@ -55,27 +50,6 @@ namespace UnityEngine.Events
             foreach (UnityAction<T0> a in _listeners.ToArray())
             {
                 a(arg0);
-            }
-        }
-    }
-
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call)
-        {
-            _listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            _listeners.Remove(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> a in _listeners.ToArray())
-            {
-                a(arg0, arg1);
             }
         }
     }

@@ -20,15 +20,9 @@ namespace UnityEngine.UI
             set { _material = value; }
         }
 
-        public bool raycastTarget = true;
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
-        }
-
-        public virtual void SetAllDirty()
-        {
         }
     }
 
@@ -38,22 +32,11 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
-        public Type type;
-        public float fillAmount = 1f;
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
     }
 
     public class Text : MaskableGraphic
@@ -70,17 +53,6 @@ namespace UnityEngine.UI
         public bool resizeTextForBestFit;
         public int resizeTextMinSize = 10;
         public int resizeTextMaxSize = 40;
-
-        // A plain estimate: about half the font size per character, one line.
-        public virtual float preferredWidth
-        {
-            get { return _text.Length * fontSize * 0.5f; }
-        }
-
-        public virtual float preferredHeight
-        {
-            get { return fontSize * _text.Split('\n').Length * 1.2f; }
-        }
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
         {

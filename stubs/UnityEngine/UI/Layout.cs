@@ -24,20 +24,11 @@ namespace UnityEngine.UI
     public class GridLayoutGroup : LayoutGroup
     {
         public Vector2 cellSize = new Vector2(100f, 100f);
-        public Vector2 spacing;
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing;
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
     }
 
     public class AspectRatioFitter : UIBehaviour
