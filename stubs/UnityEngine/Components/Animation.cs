@@ -138,7 +138,6 @@ namespace UnityEngine
         internal int _shortNameHash;
         internal float _normalizedTime;
         internal float _length;
-        internal float _speed;
 
         public int shortNameHash
         {
@@ -377,7 +376,6 @@ namespace UnityEngine
             info._fullPathHash = s;
             info._normalizedTime = _layerTimes.TryGetValue(layerIndex, out t) ? t : 0f;
             info._length = _layerLengths.TryGetValue(layerIndex, out t) ? t : 0f;
-            info._speed = speed;
             return info;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (audio): AudioSource and AudioClip; nothing is heard, a play lasts the clip's length in game time.
+// Stand-in for the Unity engine (audio): AudioSource and AudioClip; nothing is heard.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -7,15 +7,10 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        private float _playStart;
-        private bool _playing;
-
         public float volume = 1f;
 
         public void Play()
         {
-            _playing = true;
-            _playStart = Time.time;
         }
     }
 }

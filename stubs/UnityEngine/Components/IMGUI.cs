@@ -43,11 +43,8 @@ namespace UnityEngine
 
     public static class GUI
     {
-        private static string _nextControlName = "";
-
         public static void SetNextControlName(string name)
         {
-            _nextControlName = name ?? "";
         }
 
         // No control ever takes focus here.

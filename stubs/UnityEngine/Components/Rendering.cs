@@ -364,12 +364,9 @@ namespace UnityEngine
     {
     }
 
-    // Plays for its duration in game time; no particles are made.
+    // No particles are made.
     public class ParticleSystem : Component
     {
-        private bool _playing;
-        private float _playStart;
-
         public float duration = 5f;
 
         public int particleCount
@@ -384,8 +381,6 @@ namespace UnityEngine
 
         public void Play(bool withChildren)
         {
-            _playing = true;
-            _playStart = Time.time;
             if (withChildren)
             {
                 foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>())
@@ -405,7 +400,6 @@ namespace UnityEngine
 
         public void Stop(bool withChildren)
         {
-            _playing = false;
             if (withChildren)
             {
                 foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>())

@@ -87,8 +87,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool QuitRequested { get; private set; }
-
         public static void OpenURL(string url)
         {
             _openedUrls.Add(url);
@@ -97,7 +95,6 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            QuitRequested = true;
             Debug.Log("Application.Quit");
         }
     }

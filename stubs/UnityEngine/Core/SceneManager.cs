@@ -217,7 +217,6 @@ namespace UnityEngine.SceneManagement
                 {
                     SetActive(load.Scene);
                 }
-                Time.LevelLoadTime = Time.time;
                 UnityAction<Scene, LoadSceneMode> handler = sceneLoaded;
                 if (handler != null)
                 {

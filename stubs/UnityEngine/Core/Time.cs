@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float maximumDeltaTime { get; set; }
         public static int frameCount { get; internal set; }
         public static bool inFixedTimeStep { get; internal set; }
-        internal static float LevelLoadTime { get; set; }
 
         public static float timeScale
         {
@@ -40,7 +39,6 @@ namespace UnityEngine
             fixedDeltaTime = 0.02f;
             maximumDeltaTime = 0.3333333f;
             frameCount = 0;
-            LevelLoadTime = 0f;
         }
     }
 }
