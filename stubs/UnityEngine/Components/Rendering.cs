@@ -13,31 +13,18 @@ namespace UnityEngine
     public enum TextureWrapMode
     {
         Repeat,
-        Clamp,
-        Mirror,
-        MirrorOnce
+        Clamp
     }
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
-        RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
-        RGB565 = 7,
-        DXT1 = 10,
-        DXT5 = 12,
-        ETC_RGB4 = 34
+        RGB565 = 7
     }
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Depth = 1,
-        ARGBHalf = 2,
-        RGB565 = 4,
-        Default = 7
+        ARGB32 = 0
     }
 
     public class Shader : Object

@@ -11,12 +11,9 @@ namespace UnityEngine
         OSXEditor = 0,
         OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
+        LinuxPlayer = 13
     }
 
     public static class Application
