@@ -91,24 +91,4 @@ namespace UnityEngine
             _until = -1f;
         }
     }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public override bool keepWaiting
-        {
-            get { return !_predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public override bool keepWaiting
-        {
-            get { return _predicate(); }
-        }
-    }
 }
