@@ -11,7 +11,6 @@ namespace UnityEngine
         private string _tag = "Untagged";
         internal bool _isAsset;
         internal bool _lifecycleActive;
-        internal bool _dontDestroyOnLoad;
         internal Transform _transform;
 
         public GameObject()

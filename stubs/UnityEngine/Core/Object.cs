@@ -94,17 +94,9 @@ namespace UnityEngine
             EngineLoop.DestroyNow(obj);
         }
 
+        // Scene loads destroy no objects here, so there is nothing to keep.
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject;
-            if ((object)go == null && target is Component)
-            {
-                go = ((Component)target).gameObject;
-            }
-            if ((object)go != null)
-            {
-                go.transform.root.gameObject._dontDestroyOnLoad = true;
-            }
         }
 
         public static T Instantiate<T>(T original) where T : Object

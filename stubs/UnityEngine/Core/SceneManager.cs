@@ -56,7 +56,6 @@ namespace UnityEngine.SceneManagement
         {
             public int Handle;
             public string Name;
-            public int BuildIndex;
             public bool Loaded;
         }
 
@@ -65,7 +64,6 @@ namespace UnityEngine.SceneManagement
             public SceneInfo Scene;
             public LoadSceneMode Mode;
             public AsyncOperation Operation;
-            public bool Unload;
         }
 
         private static readonly List<SceneInfo> _scenes = new List<SceneInfo>();
@@ -77,9 +75,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-        // Scene names by build index, for loads by index; the host may fill it.
-        public static readonly List<string> BuildScenes = new List<string>();
-
         static SceneManager()
         {
             ResetScenes();
@@ -89,16 +84,15 @@ namespace UnityEngine.SceneManagement
         {
             _scenes.Clear();
             _pending.Clear();
-            _active = Add("Start", 0);
+            _active = Add("Start");
             _active.Loaded = true;
         }
 
-        private static SceneInfo Add(string name, int buildIndex)
+        private static SceneInfo Add(string name)
         {
             SceneInfo info = new SceneInfo();
             info.Handle = ++_nextHandle;
             info.Name = name;
-            info.BuildIndex = buildIndex;
             _scenes.Add(info);
             return info;
         }
@@ -113,12 +107,6 @@ namespace UnityEngine.SceneManagement
         private static List<SceneInfo> Loaded()
         {
             return _scenes.FindAll(s => s.Loaded);
-        }
-
-        private static int IndexOfName(string name)
-        {
-            int index = BuildScenes.IndexOf(name);
-            return index;
         }
 
         private static void SetActive(SceneInfo info)
@@ -138,13 +126,13 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            return Queue(sceneName, IndexOfName(sceneName), mode);
+            return Queue(sceneName, mode);
         }
 
-        private static AsyncOperation Queue(string name, int buildIndex, LoadSceneMode mode)
+        private static AsyncOperation Queue(string name, LoadSceneMode mode)
         {
             PendingLoad load = new PendingLoad();
-            load.Scene = Add(name, buildIndex);
+            load.Scene = Add(name);
             load.Mode = mode;
             load.Operation = new AsyncOperation();
             _pending.Add(load);
@@ -191,15 +179,6 @@ namespace UnityEngine.SceneManagement
             _pending.Clear();
             foreach (PendingLoad load in loads)
             {
-                if (load.Unload)
-                {
-                    if (load.Scene.Loaded)
-                    {
-                        Unload(load.Scene, true);
-                    }
-                    load.Operation.Complete();
-                    continue;
-                }
                 if (!load.Operation.allowSceneActivation)
                 {
                     _pending.Add(load);
