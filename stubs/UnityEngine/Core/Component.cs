@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Component, Behaviour, MonoBehaviour): components, enabled state, coroutines, Invoke.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.Coroutine and the yield instructions): run by the EngineLoop scheduler.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
