@@ -22,7 +22,6 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        public string name;
         public AnimationClip clip;
         public float length;
         public float time;
@@ -52,7 +51,6 @@ namespace UnityEngine
                 {
                     AnimationClip c = clip != null && clip.name == name ? clip : null;
                     state = new AnimationState();
-                    state.name = name;
                     state.clip = c;
                     state.length = c != null ? c.length : 0f;
                     _states[name] = state;

@@ -151,8 +151,6 @@ namespace UnityEngine
     {
         [SerializeField] private byte[] _data = new byte[0];
 
-        public TextureFormat format = TextureFormat.RGBA32;
-
         // A blank texture, as a placeholder asset.
         private Texture2D()
         {
@@ -168,7 +166,6 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
         }
 
         // Keeps the bytes; a PNG gives its size from its header.
@@ -204,15 +201,10 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int depth;
-        public RenderTextureFormat format;
-
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
     }
 

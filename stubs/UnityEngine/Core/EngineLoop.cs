@@ -122,9 +122,7 @@ namespace UnityEngine
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time && steps < 10)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
-                Time.inFixedTimeStep = true;
                 RunMessage("FixedUpdate");
-                Time.inFixedTimeStep = false;
                 steps++;
             }
             if (steps == 10)

@@ -51,7 +51,6 @@ namespace UnityEngine
         private static Gyroscope _gyro = new Gyroscope();
 
         public static Vector3 mousePosition { get; set; }
-        public static Vector3 acceleration { get; set; }
 
         public static Gyroscope gyro
         {
@@ -124,7 +123,6 @@ namespace UnityEngine
             _touches = new Touch[0];
             _gyro = new Gyroscope();
             mousePosition = Vector3.zero;
-            acceleration = Vector3.zero;
         }
     }
 

@@ -171,11 +171,8 @@ namespace UnityEngine
     {
         public WWW(string url)
         {
-            this.url = url;
             Debug.Log("WWW: " + url + " (not fetched)");
         }
-
-        public string url { get; private set; }
 
         public string error
         {

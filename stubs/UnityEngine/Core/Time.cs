@@ -13,9 +13,7 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; }
-        public static float maximumDeltaTime { get; set; }
         public static int frameCount { get; internal set; }
-        public static bool inFixedTimeStep { get; internal set; }
 
         public static float timeScale
         {
@@ -37,7 +35,6 @@ namespace UnityEngine
             unscaledTime = 0f;
             fixedTime = 0f;
             fixedDeltaTime = 0.02f;
-            maximumDeltaTime = 0.3333333f;
             frameCount = 0;
         }
     }

@@ -23,8 +23,6 @@ namespace UnityEngine
         {
         }
 
-        public bool hasChanged { get; set; }
-
         internal virtual void CopyLocalValues(Transform other)
         {
             _localPosition = other._localPosition;
@@ -74,19 +72,19 @@ namespace UnityEngine
         public Vector3 localPosition
         {
             get { return _localPosition; }
-            set { _localPosition = value; hasChanged = true; }
+            set { _localPosition = value; }
         }
 
         public Quaternion localRotation
         {
             get { return _localRotation; }
-            set { _localRotation = value; hasChanged = true; }
+            set { _localRotation = value; }
         }
 
         public Vector3 localScale
         {
             get { return _localScale; }
-            set { _localScale = value; hasChanged = true; }
+            set { _localScale = value; }
         }
 
         public Vector3 position
@@ -166,7 +164,6 @@ namespace UnityEngine
             {
                 rectTransform.anchoredPosition = anchored;
             }
-            hasChanged = true;
             EngineLoop.RefreshActive(gameObject);
         }
 
