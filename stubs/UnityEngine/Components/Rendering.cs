@@ -13,31 +13,18 @@ namespace UnityEngine
     public enum TextureWrapMode
     {
         Repeat,
-        Clamp,
-        Mirror,
-        MirrorOnce
+        Clamp
     }
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
-        RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
-        RGB565 = 7,
-        DXT1 = 10,
-        DXT5 = 12,
-        ETC_RGB4 = 34
+        RGB565 = 7
     }
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Depth = 1,
-        ARGBHalf = 2,
-        RGB565 = 4,
-        Default = 7
+        ARGB32 = 0
     }
 
     public class Shader : Object
@@ -98,12 +85,6 @@ namespace UnityEngine
             }
         }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public Texture mainTexture
         {
             get { return GetTexture("_MainTex"); }
@@ -125,9 +106,6 @@ namespace UnityEngine
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
         public float GetFloat(int id) { return Get(id, 0f); }
 
-        public void SetInt(string name, int value) { SetFloat(name, value); }
-        public void SetInt(int id, int value) { SetFloat(id, value); }
-
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public void SetColor(int id, Color value) { _props[id] = value; }
         public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
@@ -147,7 +125,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, object> _props = new Dictionary<int, object>();
 
-        public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
         public void SetFloat(int id, float value) { _props[id] = value; }
         public void Clear() { _props.Clear(); }
 
@@ -174,8 +151,6 @@ namespace UnityEngine
     {
         [SerializeField] private byte[] _data = new byte[0];
 
-        public TextureFormat format = TextureFormat.RGBA32;
-
         // A blank texture, as a placeholder asset.
         private Texture2D()
         {
@@ -191,7 +166,6 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
         }
 
         // Keeps the bytes; a PNG gives its size from its header.
@@ -220,10 +194,6 @@ namespace UnityEngine
             return (byte[])_data.Clone();
         }
 
-        public void Apply()
-        {
-        }
-
         public void Apply(bool updateMipmaps)
         {
         }
@@ -231,15 +201,10 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int depth;
-        public RenderTextureFormat format;
-
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
     }
 
@@ -247,18 +212,6 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 extents;
-
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            this.center = center;
-            extents = size * 0.5f;
-        }
-
-        public Vector3 size
-        {
-            get { return extents * 2f; }
-            set { extents = value * 0.5f; }
-        }
     }
 
     public class Mesh : Object
@@ -302,7 +255,6 @@ namespace UnityEngine
         private MaterialPropertyBlock _block;
 
         public bool enabled = true;
-        public Bounds bounds;
 
         public Material sharedMaterial
         {
@@ -373,7 +325,6 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh;
     }
 
     public class LineRenderer : Renderer
@@ -392,23 +343,14 @@ namespace UnityEngine
     {
     }
 
-    // Plays for its duration in game time; no particles are made.
+    // No particles are made.
     public class ParticleSystem : Component
     {
-        private bool _playing;
-        private float _playStart;
-
         public float duration = 5f;
-        public bool loop;
 
         public int particleCount
         {
             get { return 0; }
-        }
-
-        public bool isPlaying
-        {
-            get { return _playing && (loop || Time.time < _playStart + duration); }
         }
 
         public void Play()
@@ -418,8 +360,6 @@ namespace UnityEngine
 
         public void Play(bool withChildren)
         {
-            _playing = true;
-            _playStart = Time.time;
             if (withChildren)
             {
                 foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>())
@@ -439,7 +379,6 @@ namespace UnityEngine
 
         public void Stop(bool withChildren)
         {
-            _playing = false;
             if (withChildren)
             {
                 foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>())

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.Coroutine and the yield instructions): run by the EngineLoop scheduler.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -36,10 +35,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
 
@@ -93,36 +88,6 @@ namespace UnityEngine
         public override void Reset()
         {
             _until = -1f;
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !_predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return _predicate(); }
         }
     }
 }

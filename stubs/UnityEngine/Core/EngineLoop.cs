@@ -122,9 +122,7 @@ namespace UnityEngine
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time && steps < 10)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
-                Time.inFixedTimeStep = true;
                 RunMessage("FixedUpdate");
-                Time.inFixedTimeStep = false;
                 steps++;
             }
             if (steps == 10)
@@ -140,17 +138,6 @@ namespace UnityEngine
                 if (mb._started && mb.isActiveAndEnabled && FindMethod(mb.GetType(), message, 0) != null)
                 {
                     Call(mb, message);
-                }
-            }
-        }
-
-        public static void SendApplicationPause(bool paused)
-        {
-            foreach (MonoBehaviour mb in _behaviours.ToArray())
-            {
-                if (mb.isActiveAndEnabled)
-                {
-                    CallMessage(mb, "OnApplicationPause", paused);
                 }
             }
         }
@@ -636,11 +623,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string methodName)
         {
             _invokes.RemoveAll(e => ReferenceEquals(e.Owner, owner) && (methodName == null || e.MethodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return _invokes.Exists(e => ReferenceEquals(e.Owner, owner) && (methodName == null || e.MethodName == methodName));
         }
 
         private static void RunInvokes()

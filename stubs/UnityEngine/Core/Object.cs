@@ -35,19 +35,9 @@ namespace UnityEngine
             _name = value;
         }
 
-        public int GetInstanceID()
-        {
-            return _instanceId;
-        }
-
         internal static bool IsAlive(Object o)
         {
             return (object)o != null && !o._destroyed;
-        }
-
-        public static implicit operator bool(Object o)
-        {
-            return IsAlive(o);
         }
 
         public static bool operator ==(Object a, Object b)
@@ -104,57 +94,14 @@ namespace UnityEngine
             EngineLoop.DestroyNow(obj);
         }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            EngineLoop.DestroyNow(obj);
-        }
-
+        // Scene loads destroy no objects here, so there is nothing to keep.
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject;
-            if ((object)go == null && target is Component)
-            {
-                go = ((Component)target).gameObject;
-            }
-            if ((object)go != null)
-            {
-                go.transform.root.gameObject._dontDestroyOnLoad = true;
-            }
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return CloneObject(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return CloneObject(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return CloneObject(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return CloneObject(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return CloneObject(original, parent, false, position, rotation);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)CloneObject(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)CloneObject(original, parent, false, null, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
@@ -165,11 +112,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)CloneObject(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)CloneObject(original, parent, false, position, rotation);
         }
 
         private static Object CloneObject(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
@@ -247,11 +189,6 @@ namespace UnityEngine
             return result;
         }
 
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return FindObjectsOfType(type, false);
-        }
-
         private static Object[] FindObjectsOfType(Type type, bool firstOnly)
         {
             List<Object> result = new List<Object>();
@@ -285,13 +222,6 @@ namespace UnityEngine
     public enum HideFlags
     {
         None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
+        HideInHierarchy = 1
     }
 }
