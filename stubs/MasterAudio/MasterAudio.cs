@@ -1,4 +1,4 @@
-// Stand-in for Master Audio (DarkTonic.MasterAudio.MasterAudio): keeps bus and group volumes; no sound is made.
+// Stand-in for Master Audio (DarkTonic.MasterAudio.MasterAudio): keeps bus and group volumes, mute, pause and which groups play; no sound is made.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,12 +23,16 @@ namespace DarkTonic.MasterAudio
         private class BusState
         {
             public float Volume = 1f;
+            public bool Muted;
+            public bool Paused;
             public Tween Fade;
         }
 
         private class GroupState
         {
             public float Volume = 1f;
+            public bool Muted;
+            public bool Playing;
             public Tween Fade;
             public AudioGroupInfo Info;
         }
@@ -57,8 +61,7 @@ namespace DarkTonic.MasterAudio
         public static PlaySoundResult PlaySound(string sType, float volumePercentage = 1f, float? pitch = null,
             float delaySoundTime = 0f, string variationName = null, bool isChaining = false, bool isSingleSubscribedPlay = false)
         {
-            Play(sType);
-            return new PlaySoundResult();
+            return new PlaySoundResult { SoundPlayed = Play(sType) };
         }
 
         public static bool PlaySoundAndForget(string sType)
@@ -68,8 +71,7 @@ namespace DarkTonic.MasterAudio
 
         public static PlaySoundResult PlaySound3DAtVector3(string sType, Vector3 sourcePosition)
         {
-            Play(sType);
-            return new PlaySoundResult();
+            return new PlaySoundResult { SoundPlayed = Play(sType) };
         }
 
         public static bool PlaySound3DAtVector3AndForget(string sType, Vector3 sourcePosition)
@@ -81,12 +83,19 @@ namespace DarkTonic.MasterAudio
         public static IEnumerator PlaySoundAndWaitUntilFinished(string sType)
         {
             Play(sType);
+            Group(sType).Playing = false;
             yield break;
+        }
+
+        public static bool IsSoundGroupPlaying(string sType)
+        {
+            GroupState group;
+            return sType != null && _groups.TryGetValue(sType, out group) && group.Playing;
         }
 
         public static void StopAllOfSound(string sType)
         {
-            Group(sType);
+            Group(sType).Playing = false;
         }
 
         public static void SetGroupVolume(string sType, float volumeLevel)
@@ -110,12 +119,12 @@ namespace DarkTonic.MasterAudio
 
         public static void MuteGroup(string sType)
         {
-            Group(sType);
+            Group(sType).Muted = true;
         }
 
         public static void UnmuteGroup(string sType)
         {
-            Group(sType);
+            Group(sType).Muted = false;
         }
 
         public static AudioGroupInfo GetGroupInfo(string sType)
@@ -147,22 +156,33 @@ namespace DarkTonic.MasterAudio
 
         public static void MuteBus(string busName)
         {
+            Bus(busName).Muted = true;
         }
 
         public static void UnmuteBus(string busName)
         {
+            Bus(busName).Muted = false;
         }
 
         public static void PauseBus(string busName)
         {
+            Bus(busName).Paused = true;
         }
 
         public static void UnpauseBus(string busName)
         {
+            Bus(busName).Paused = false;
         }
 
         public static void StopBus(string busName)
         {
+            foreach (var group in _groups.Values)
+            {
+                if (group.Info.Group.busName == busName)
+                {
+                    group.Playing = false;
+                }
+            }
         }
 
         private static bool Play(string sType)
@@ -171,7 +191,7 @@ namespace DarkTonic.MasterAudio
             {
                 return false;
             }
-            Group(sType);
+            Group(sType).Playing = true;
             return true;
         }
 
@@ -182,7 +202,7 @@ namespace DarkTonic.MasterAudio
             if (!_groups.TryGetValue(key, out group))
             {
                 group = new GroupState();
-                group.Info = new AudioGroupInfo { Group = new MasterAudioGroup() };
+                group.Info = new AudioGroupInfo { Group = new MasterAudioGroup { name = key } };
                 _groups[key] = group;
             }
             return group;
@@ -237,10 +257,12 @@ namespace DarkTonic.MasterAudio
     // A sound group; here it has no clips and no bus unless one is set.
     public class MasterAudioGroup
     {
+        public string name;
         public string busName;
     }
 
     public class PlaySoundResult
     {
+        public bool SoundPlayed;
     }
 }
