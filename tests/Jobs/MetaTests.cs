@@ -75,8 +75,7 @@ namespace Tests.Jobs
             _game.Frames(2);
             Assert.False(_game.Core.Context.ClubModule.GetMissionsClone().Single().WasStarted);
             var coach = Assert.IsType<MessageBoxEventScreen>(_game.Resolve<PestelLib.UI.Gui>().TopDialog);
-            var texts = _game.Resolve<PestelLib.Localization.LocalizationData>();
-            Assert.Equal(texts.Get("club_mission_not_enough_friends_caption"), coach.GetViewModel.Caption);
+            Assert.Equal("club_mission_not_enough_friends_caption", coach.GetViewModel.Caption); // SetCoachHit keeps the key: the prefab's text shows its text
 
             ((FriendModel)club.Friends.First().Model).SwitchMarked();
             _game.Frames(20);
