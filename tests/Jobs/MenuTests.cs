@@ -52,6 +52,37 @@ namespace Tests.Jobs
             Assert.False(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);
         }
 
+        // The main menu's lockers (LockerModel over the data's lockers, by the names the menu reads) refuse with the level they
+        // open at; the win that opens level 2 opens PvP's, and on the map the coach asks about PvP (CoachPvpQuestion), not yet
+        // about the club (level 3).
+        [Fact]
+        public void MenuLockersOpenWithTheCampaignAndTheCoachAsksAboutPvp()
+        {
+            var menu = _game.StartAtMainMenu();
+            var view = menu.GetComponent<MainMenuContext>();
+            Assert.True(view.PvpLocker.Locked);
+            ((LockerModel)((UiData.IModelReference)view.ClubLocker).Model).OnClick();
+            _game.Frames(5);
+            var box = Assert.IsAssignableFrom<MessageBoxScreen>(_game.TopScreen);
+            Assert.Equal("Opens at level 3", GameSession.ViewModel<MessageBoxContext>(box).Description);
+            box.OnPressA();
+
+            _game.Execute(new S.CommandPvpProcessResults { Result = S.EloRatingGameResult.Win, CurrentLevel = "stage_1_city1_1" });
+            _game.Frames(150); // the first win's achievement closes by itself
+            menu.Settings();
+            _game.Frames(30);
+            Assert.IsType<SettingsScreen>(_game.TopScreen).GoBack();
+            _game.Frames(30);
+            Assert.False(view.PvpLocker.Locked);
+            Assert.True(view.ClubLocker.Locked);
+            menu.ToCampaign();
+            _game.Frames(120);
+
+            var campaign = _game.Core.Context.CampaignModule;
+            Assert.True(campaign.IsMessageEventReceived("tutorial_tournament"));
+            Assert.False(campaign.IsMessageEventReceived("tutorial_club"));
+        }
+
         // After a fight the map is the only screen left (the fight's loading screen doesn't stay in the back stack): its back
         // button shows the main menu anew.
         [Fact]

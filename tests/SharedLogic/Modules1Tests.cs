@@ -228,8 +228,8 @@ namespace Tests
             Assert.Equal(1, results);
             Assert.Equal(600, core.Context.MoneyModule.Ingame);
             Assert.False(core.Context.LockerModule.IsLocked("customizationlocker"));
-            Assert.False(core.Context.LockerModule.IsLocked("pvp_locker"));
-            Assert.True(core.Context.LockerModule.IsLocked("club_locker"));
+            Assert.False(core.Context.LockerModule.IsLocked("TierA_lock4"));
+            Assert.True(core.Context.LockerModule.IsLocked("TierA_lock3"));
 
             core.Process(new CommandNewLevelAnimationPassed());
             core.Process(new CommandClearOldLevelId());
