@@ -49,6 +49,7 @@ namespace Player
                 typeof(PlayerInputInitializer), typeof(CharacterFsmVariablesBind));
             Placeholder.Compose(typeof(MainMenuScreen), "PlayerStats", typeof(PlayerStatsSpawner));
             Placeholder.Compose("RewardSplashScreen", null, typeof(MessageBoxRevenueScreen));
+            Placeholder.Compose("CoachPriceConfirmationScreen", null, typeof(MessageBoxPriceScreen));
             Placeholder.Compose(typeof(MainMenuScreen), null, typeof(Animator), typeof(CanvasGroup));
             Placeholder.Compose(typeof(CustomizationScreen), null, typeof(Animator), typeof(CanvasRaycaster), typeof(UiData.UIRootContext));
             Placeholder.Compose(typeof(CardsViewWidthConverter), null, typeof(UnityEngine.UI.GridLayoutGroup));
@@ -77,7 +78,24 @@ namespace Player
             // The tutorial's landmark prefab (BattleEffectsController.ShowLandmark instantiates it): an asset, not a scene object.
             Placeholder.Compose("LandmarkVfx", null, typeof(Landmark));
             Placeholder.SetData(typeof(BattleEffectsController), "_landmarkVfxPrefab", Resources.Load<GameObject>("LandmarkVfx"));
+            ComposeWeaponScreen();
             ComposeCharacters();
+        }
+
+        // The weapon screen's pages (UIItemsSourceBinding over its Objects), each with the WeaponPreviewSpawner that puts its
+        // weapon's model (WeaponContext.Model) into the screen's preview, from the weapons' models named as the weapons.
+        private static void ComposeWeaponScreen()
+        {
+            Placeholder.ComposeInactive(typeof(ChangeWeaponScreen), "Pages/_itemTemplate", typeof(WeaponPreviewSpawner));
+            Placeholder.Compose(typeof(ChangeWeaponScreen), "Pages", typeof(UiData.UIItemsSourceBinding));
+            Placeholder.SetData(typeof(WeaponPreviewSpawner), "_weapons", new List<GameObject>
+            {
+                Resources.Load<GameObject>("WeaponsIngame/epee"), Resources.Load<GameObject>("WeaponsIngame/sabre"),
+                Resources.Load<GameObject>("WeaponsIngame/foil_05")
+            });
+            var screen = Resources.Load<ChangeWeaponScreen>(nameof(ChangeWeaponScreen));
+            screen.gameObject.GetComponentInChildren<UiData.UIItemsSourceBinding>(true).Path = "Objects";
+            screen.gameObject.GetComponentInChildren<WeaponPreviewSpawner>(true).Path = "Model";
         }
 
         // The sportsman's body models (Resources/Characters/<name>, SportsmanConstructor.InstantiateCharacter): the prefab's map
@@ -104,6 +122,10 @@ namespace Player
             Placeholder.SetData(typeof(SportsmanConstructor), "_characterPrefabsMap", map);
             ComposeWeaponBones("item_weapon_basic");
             ComposeWeaponBones("item_weapon_rare");
+            foreach (var weapon in new[] { "epee", "sabre", "foil_05" })
+            {
+                ComposeWeaponBones(weapon);
+            }
         }
 
         // The bones WeaponChanger.SetWeapon binds between a model and its weapon (Resources/WeaponsIngame/<item id>).

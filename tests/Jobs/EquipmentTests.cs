@@ -53,10 +53,10 @@ namespace Tests.Jobs
             Assert.Equal(cards.CardEffects.Power, view.PlayerFullPower);
         }
 
-        // The weapon screen lists the weapons; a weapon bought as a property the player can't pay for shows the message and
-        // changes nothing (the new player owns no blade card: no weapon shows as equipped).
+        // The weapon screen lists the weapons, each in its preview; the sabre, a property, is refused while the player can't pay
+        // for it (nothing changes), then bought through the price box: it is owned, paid, equipped, shown equipped and previewed.
         [Fact]
-        public void WeaponScreenRefusesASabreThePlayerCantPayFor()
+        public void WeaponScreenRefusesTheSabreUntilThePlayerCanPayThenBuysAndEquipsIt()
         {
             var menu = _game.StartAtMainMenu();
             var money = _game.Core.Context.MoneyModule;
@@ -69,13 +69,29 @@ namespace Tests.Jobs
             screen.NextPage();
             screen.NextPage();
             var sabre = screen.ViewModel.Objects.SelectedItem;
-            ((PropertyModel)((IModelReference)sabre.Property).Model).Buy();
+            var property = (PropertyModel)((IModelReference)sabre.Property).Model;
+            property.Buy();
             _game.Frames(5);
 
-            Assert.IsType<MessageBoxScreen>(_game.TopScreen);
+            Assert.IsType<MessageBoxScreen>(_game.TopScreen).OnPressB();
             Assert.False(_game.Core.Context.PropertyModule.IsPropertyOwned("prop_sabre"));
             Assert.Equal(ingame, money.Ingame);
             Assert.False(sabre.Equipped);
+
+            _game.Core.State.Ingame = sabre.Property.PriceIngame;
+            property.Buy();
+            _game.Frames(5);
+            var box = Assert.IsType<MessageBoxPriceScreen>(_game.TopScreen);
+            Assert.Contains("Sabre", GameSession.ViewModel<MessageBoxContext>(box).Description);
+            box.OnPressB();
+            _game.Frames(30);
+
+            Assert.True(_game.Core.Context.PropertyModule.IsPropertyOwned("prop_sabre"));
+            Assert.Equal(0, money.Ingame);
+            Assert.Equal("sabre", _game.Core.Context.ItemCardModule.GetEquippedCardIdByType(ItemCardType.Weapon));
+            Assert.Equal(new[] { false, true, false }, screen.ViewModel.Objects.Select(w => w.Equipped));
+            Assert.Equal(new[] { "epee(Clone)", "sabre(Clone)", "foil_05(Clone)" }, screen.Slot.Cast<Transform>().Select(t => t.name));
+            Assert.Equal("sabre(Clone)", screen.Slot.Cast<Transform>().Single(t => t.gameObject.activeSelf).name);
         }
 
         // A style opens with its locker (as the player's level opens it); on the style screen the user chooses it and it becomes

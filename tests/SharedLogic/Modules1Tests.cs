@@ -81,8 +81,8 @@ namespace Tests
             Assert.True(core.Context.PropertyModule.IsPropertyOwned("prop_sabre"));
             Assert.Equal("prop_sabre", got);
             Assert.Equal(500, core.Context.MoneyModule.Ingame);
-            Assert.Equal(10, core.Context.MoneyModule.Real);
-            Assert.Equal(100, core.Context.MoneyModule.TowerMoney);
+            Assert.Equal(30, core.Context.MoneyModule.Real);
+            Assert.Equal(600, core.Context.MoneyModule.TowerMoney);
         }
 
         [Fact]

@@ -170,6 +170,7 @@ namespace Tests
             var second = NewCore();
             var packages = new List<string>();
             first.Context.CardDropModule.EventGivePackage += (cards, id) => packages.Add(id);
+            var owned = first.State.OwnedCards.Sum(x => x.Quantity);
 
             first.Process(new BuyCardsPackage { PackageId = "pack_soft" });
             second.Process(new BuyCardsPackage { PackageId = "pack_soft" });
@@ -179,7 +180,7 @@ namespace Tests
             Assert.Equal(first.State.Ingame, second.State.Ingame);
             // 300 paid; the drop gives 50, a tag_money amount (50..150) and one common card.
             Assert.InRange(first.State.Ingame, 500 - 300 + 50 + 50, 500 - 300 + 50 + 150);
-            Assert.Equal(6, first.State.OwnedCards.Sum(x => x.Quantity));
+            Assert.Equal(owned + 1, first.State.OwnedCards.Sum(x => x.Quantity));
         }
 
         [Fact]
