@@ -103,6 +103,34 @@ namespace Tests.Jobs
             Assert.Equal("stage_1_city1_2", onScreen.First(e => !e.Locked && !e.Passed).Id);
         }
 
+        // Fight input: a tap on attack once the back jump after a landed hit is over (the jump's clip is half a second) runs the
+        // attack to its end, and the next tap is taken. The landing is the test's step: the damager's OnIntersect, as the saber's hit.
+        [Fact]
+        public void AFencerAttacksAgainAfterALandedHit()
+        {
+            OpenFirstLevel().StartFight();
+            _game.Frames(10 * FrameRate);
+            var mediator = _game.Resolve<GameBBMediator>();
+            var input = Assert.IsType<BattleInputStandardScreen>(_game.Resolve<Gui>().Get<BattleInputContainerScreen>().InputScreen);
+            var attack = mediator.Player.GetComponent<PlayerAttack>();
+            input.ClickAction(0);
+            for (var i = 0; i < FrameRate && !attack.Damager.enabled; i++)
+            {
+                _game.Frames(1);
+            }
+            attack.Damager.OnIntersect(null);
+            _game.Frames(20);
+
+            input.ClickAction(0);
+            _game.Frames(5);
+            Assert.NotNull(attack.CurrentAction);
+            _game.Frames(2 * FrameRate);
+            Assert.Null(attack.CurrentAction);
+            input.ClickAction(0);
+            _game.Frames(5);
+            Assert.NotNull(attack.CurrentAction);
+        }
+
         [Fact]
         public void FightLeftToRunOutIsADrawThatLeavesTheLevelOpenAndGoesBackToTheMap()
         {

@@ -177,7 +177,8 @@ namespace UnityEngine
 
     // Keeps its parameters and, per layer, the state last played or cross-faded; no transitions run. A state played whose
     // clip (the controller's, else the host's clip of that state name) has events sends them to the object at their time
-    // (held while the animator's speed is 0); its state info gives the clip's length.
+    // (held while the animator's speed is 0); a play ends the layer's play before it, whose events not yet due are dropped,
+    // so a state entered again plays its clip from its start. Its state info gives the clip's length.
     public class Animator : Behaviour
     {
         private sealed class PendingEvent
@@ -254,6 +255,7 @@ namespace UnityEngine
         {
             int l = layer < 0 ? 0 : layer;
             SendDueEvents(this, l);
+            _pending.RemoveAll(e => e.Animator == this && e.Layer == l);
             _knownStates.Add(stateNameHash);
             _layerStates[l] = stateNameHash;
             _layerTimes[l] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
