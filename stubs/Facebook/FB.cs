@@ -1,6 +1,8 @@
-// Stand-in for the Facebook SDK (Facebook.Unity.FB): initializes, but nobody is ever logged in; a login ends cancelled, calls end with an error.
+// Stand-in for the Facebook SDK (Facebook.Unity.FB): initializes, but nobody is ever logged in; a login ends cancelled (on a
+// later frame, as after the SDK's dialog), calls end with an error.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -62,7 +64,7 @@ namespace Facebook.Unity
         {
             if (callback != null)
             {
-                callback(new Result(null, true));
+                new GameObject("FacebookLoginDialog").AddComponent<LoginDialog>().Callback = callback;
             }
         }
 
@@ -95,6 +97,18 @@ namespace Facebook.Unity
             if (callback != null)
             {
                 callback(new Result(NotLoggedIn, false));
+            }
+        }
+
+        // The SDK's login dialog: the user closes it, and the login answers cancelled, on the next frame.
+        private class LoginDialog : MonoBehaviour
+        {
+            public FacebookDelegate<ILoginResult> Callback;
+
+            private void Update()
+            {
+                Destroy(gameObject);
+                Callback(new Result(null, true));
             }
         }
 

@@ -1,5 +1,5 @@
-// Stand-in for Google Play Games (GooglePlayGames.PlayGamesPlatform): activates as the social platform; Authenticate signs in
-// this machine's player (the start's game-services task needs it), SignOut signs out.
+// Stand-in for Google Play Games (GooglePlayGames.PlayGamesPlatform): activates as the social platform (its user is then
+// Social.localUser); Authenticate signs in this machine's player (the start's game-services task needs it), SignOut signs out.
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -10,7 +10,13 @@ namespace GooglePlayGames
     {
         private static PlayGamesPlatform _instance;
         private readonly Local _local = new Local();
+        private readonly ILocalUser _localUser;
         private bool _authenticated;
+
+        private PlayGamesPlatform()
+        {
+            _localUser = new PlayGamesLocalUser(this);
+        }
 
         public static PlayGamesPlatform Instance
         {
@@ -32,7 +38,7 @@ namespace GooglePlayGames
 
         public ILocalUser localUser
         {
-            get { return _local.localUser; }
+            get { return _localUser; }
         }
 
         public bool IsAuthenticated()
@@ -76,6 +82,32 @@ namespace GooglePlayGames
 
         public void ShowAchievementsUI()
         {
+        }
+
+        // The platform's player: signed in as the platform is; no name is known here.
+        private class PlayGamesLocalUser : ILocalUser
+        {
+            private readonly PlayGamesPlatform _platform;
+
+            public PlayGamesLocalUser(PlayGamesPlatform platform)
+            {
+                _platform = platform;
+            }
+
+            public bool authenticated { get { return _platform.IsAuthenticated(); } }
+            public string userName { get { return ""; } }
+            public string id { get { return _platform.GetUserId(); } }
+
+            public void Authenticate(Action<bool> callback)
+            {
+                _platform.Authenticate((success, message) =>
+                {
+                    if (callback != null)
+                    {
+                        callback(success);
+                    }
+                }, false);
+            }
         }
     }
 }

@@ -160,6 +160,30 @@ namespace Tests.Jobs
             Assert.Null(gui.Get<NameChangeScreen>());
         }
 
+        // Sign-in from the settings: Facebook answers after its dialog (here it refuses) and the "signing in" indicator clears;
+        // the Play Games player signed in at the start shows signed in, and its buttons sign out and in again.
+        [Fact]
+        public void SettingsSignInClearsTheFacebookIndicatorAndShowsThePlayGamesPlayer()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.Settings();
+            _game.Frames(2);
+            var settings = Assert.IsType<SettingsScreen>(_game.TopScreen);
+            var view = ViewModel<SettingsContext>(settings);
+
+            settings.FBLogin();
+            Assert.True(view.IsLoggingInFB);
+            _game.Frames(2);
+            Assert.False(view.IsLoggingInFB);
+            Assert.False(view.LoggedIn);
+
+            Assert.True(view.GooglePlayLoggedIn);
+            settings.GooglePlayLogout();
+            Assert.False(view.GooglePlayLoggedIn);
+            settings.GooglePlayLogin();
+            Assert.True(view.GooglePlayLoggedIn);
+        }
+
         // The profile from the player stats bar over the main menu (a first visit: its coach hint, CommandResetShowed).
         [Fact]
         public void ProfileRefusesABadWordForAName()
