@@ -13,6 +13,10 @@ namespace Player
             {
                 Console.WriteLine("Start-up complete.");
             }
+            else if (UnityEngine.EngineLoop.HasQuit)
+            {
+                Console.WriteLine("The game quit (Application.Quit).");
+            }
             else if (StartScene.FailureMessage != null)
             {
                 Console.WriteLine("Start-up failed in " + (StartScene.FailedTask ?? "a start-up task") + ": " + StartScene.FailureMessage);

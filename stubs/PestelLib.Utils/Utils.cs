@@ -120,30 +120,17 @@ namespace PestelLib.Utils
         }
     }
 
-    // PlayerPrefs integers, read once and kept; SetInt writes through.
+    // PlayerPrefs integers, kept in PlayerPrefs' own memory (so they follow its DeleteAll and a new run's load).
     public static class PlayerPrefsCached
     {
-        private static readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
-
         public static void SetInt(string key, int value)
         {
-            _ints[key] = value;
             PlayerPrefs.SetInt(key, value);
         }
 
         public static int GetInt(string key, int defaultValue)
         {
-            int value;
-            if (!_ints.TryGetValue(key, out value))
-            {
-                if (!PlayerPrefs.HasKey(key))
-                {
-                    return defaultValue;
-                }
-                value = PlayerPrefs.GetInt(key, defaultValue);
-                _ints[key] = value;
-            }
-            return value;
+            return PlayerPrefs.GetInt(key, defaultValue);
         }
     }
 

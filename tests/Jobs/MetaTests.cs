@@ -184,6 +184,23 @@ namespace Tests.Jobs
             Assert.True(view.GooglePlayLoggedIn);
         }
 
+        // Delete account, accepted in its box: the game clears its prefs and quits; the next start is a new player's (the intro fight).
+        [Fact]
+        public void ADeletedAccountStartsAsANewPlayer()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.Settings();
+            _game.Frames(2);
+            Assert.IsType<SettingsScreen>(_game.TopScreen).DeleteAccount();
+            _game.Frames(2);
+            Assert.IsType<MessageBoxScreen>(_game.Resolve<PestelLib.UI.Gui>().TopDialog).OnPressB();
+            _game.Frames(30);
+
+            Assert.True(_game.Start());
+            Assert.False(_game.Core.Context.TutorialModule.IsStepPassed(TutorialFlags.OldMenuTutorialDone));
+            Assert.IsType<BattleInputContainerScreen>(_game.TopScreen);
+        }
+
         // The profile from the player stats bar over the main menu (a first visit: its coach hint, CommandResetShowed).
         [Fact]
         public void ProfileRefusesABadWordForAName()

@@ -90,9 +90,12 @@ namespace UnityEngine
             Debug.Log("Application.OpenURL: " + url);
         }
 
+        // As the engine at quit: PlayerPrefs are saved and the program ends (no frame runs after it; the host ends the process).
         public static void Quit()
         {
             Debug.Log("Application.Quit");
+            PlayerPrefs.Save();
+            EngineLoop.HasQuit = true;
         }
     }
 

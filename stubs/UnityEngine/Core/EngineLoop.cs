@@ -34,9 +34,12 @@ namespace UnityEngine
 
         internal static int Suspended { get; set; }
 
+        // Whether the game has quit (Application.Quit): no frame runs after it, until a new run (Reset).
+        public static bool HasQuit { get; internal set; }
+
         public static void RunFrames(int count)
         {
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < count && !HasQuit; i++)
             {
                 RunFrame();
             }
@@ -44,7 +47,7 @@ namespace UnityEngine
 
         public static bool RunUntil(Func<bool> done, int maxFrames)
         {
-            for (int i = 0; i < maxFrames; i++)
+            for (int i = 0; i < maxFrames && !HasQuit; i++)
             {
                 if (done())
                 {
@@ -69,6 +72,7 @@ namespace UnityEngine
             _coroutines.Clear();
             _invokes.Clear();
             _destroys.Clear();
+            HasQuit = false;
             Time.ResetClock();
             Application.ResetDataPath();
             PlayerPrefs.ClearMemory();
