@@ -1,6 +1,11 @@
-// Stand-in for the store billing plug-in (Billing.IBilling, MarketProduct): nothing is ever paid; a Buy stays pending unless a test completes it.
+// Stand-in for the store billing plug-in (Billing.IBilling, MarketProduct): the store lists the game's real-money packs; nothing
+// is ever paid; a Buy stays pending unless a test completes it.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using PestelLib.SharedLogic.Defs;
+using S;
+using UnityDI;
 using UnityEngine;
 
 namespace Billing
@@ -20,11 +25,11 @@ namespace Billing
         public string price_currency_code;
     }
 
-    // The store of this machine: it lists only the products a test adds and never takes a payment.
+    // The store of this machine: its products are the game's real-money packs (the bank's HardMoney cards: their ids, their
+    // prices in US dollars); it never takes a payment.
     public class BillingStandIn : IBilling
     {
         private static readonly List<BillingStandIn> _instances = new List<BillingStandIn>();
-        private static readonly List<MarketProduct> _products = new List<MarketProduct>();
         private readonly List<string> _pending = new List<string>();
 
         public event Action<string> OnPurchaseComplete;
@@ -36,25 +41,29 @@ namespace Billing
 
         public List<MarketProduct> GetProducts()
         {
-            return new List<MarketProduct>(_products);
+            var products = new List<MarketProduct>();
+            var defs = ContainerHolder.Container == null ? null : ContainerHolder.Container.Resolve<Definitions>();
+            if (defs == null)
+            {
+                return products;
+            }
+            foreach (var card in defs.BankCards.FindAll(x => x.MoneyType == MoneyType.HardMoney))
+            {
+                products.Add(new MarketProduct
+                {
+                    sku = card.Id,
+                    price = "$" + card.Price.ToString("0.00", CultureInfo.InvariantCulture),
+                    price_amount_micros = Math.Round(card.Price * 1000000.0).ToString(CultureInfo.InvariantCulture),
+                    price_currency_code = "USD"
+                });
+            }
+            return products;
         }
 
         public void Buy(string sku)
         {
             Debug.Log("Billing stand-in: purchase of '" + sku + "' is pending; nothing is paid");
             _pending.Add(sku);
-        }
-
-        // Only for tests: lists a product in the store.
-        public static void AddProductForTest(string sku, string price, string priceAmountMicros, string currencyCode)
-        {
-            _products.Add(new MarketProduct
-            {
-                sku = sku,
-                price = price,
-                price_amount_micros = priceAmountMicros,
-                price_currency_code = currencyCode
-            });
         }
 
         // Only for tests: completes a pending purchase as if the store had been paid. False when none is pending.

@@ -18,20 +18,7 @@ namespace Tests.Jobs
     [Collection("Game")]
     public class ShopTests : IDisposable
     {
-        private static bool _productsListed;
-
         private readonly GameSession _game = new GameSession();
-
-        public ShopTests()
-        {
-            // The store lists the bank's real-money packs (their ids are the store's products); it never takes a payment.
-            if (!_productsListed)
-            {
-                BillingStandIn.AddProductForTest("hard_1", "$1.99", "1990000", "USD");
-                BillingStandIn.AddProductForTest("hard_2", "$9.99", "9990000", "USD");
-                _productsListed = true;
-            }
-        }
 
         public void Dispose()
         {
