@@ -131,7 +131,9 @@ namespace Player
                 Add("HudLabels", "HudLabels"),
                 Add("Main Camera", "MainCamera", typeof(Camera), typeof(DynamicCamera)),
                 Add("IntroCamera", "IntroCamera", typeof(IntroCamera)),
-                Add("Initializer", "Initializer", typeof(Initializer))
+                Add("Initializer", "Initializer", typeof(Initializer)),
+                // The debug menu (Initializer.InitDebugMenu makes none): it builds its items on the container the Initializer made.
+                Add("DebugMenu", "Untagged", typeof(ZentanoDebugMenu))
             };
             SceneManager.sceneLoaded -= MakeArena;
             SceneManager.sceneLoaded += MakeArena;
@@ -143,7 +145,7 @@ namespace Player
             {
                 go.SetActive(true);
             }
-            return scene[scene.Length - 1].GetComponent<Initializer>();
+            return scene[scene.Length - 2].GetComponent<Initializer>();
         }
 
         // A fight's level scene (SceneLoader loads it before each fight; the mediator destroys its "Arena" root after): the arena

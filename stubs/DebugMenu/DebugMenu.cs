@@ -1,4 +1,5 @@
-// Stand-in for the maker's debug menu (SM.Core.Unity): a menu of named items and sub-menus that keeps its items; nothing is drawn.
+// Stand-in for the maker's debug menu (SM.Core.Unity): a menu of named items and sub-menus that keeps its items and their
+// actions; nothing is drawn, a press (the user's tap on an item) runs the item's action.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -31,20 +32,30 @@ namespace SM.Core.Unity
         }
     }
 
-    // An item whose label can change (a function).
+    // An item that runs its action; its label can change (a function).
     public class DebugMenuButton : DebugMenuItem
     {
         private readonly Func<string> _label;
+        private readonly Action _action;
 
-        public DebugMenuButton(IDebugMenu root, Func<string> label)
+        public DebugMenuButton(IDebugMenu root, Func<string> label, Action action)
             : base(root, null)
         {
             _label = label;
+            _action = action;
         }
 
         public override string Name
         {
             get { return _label(); }
+        }
+
+        public void Press()
+        {
+            if (_action != null)
+            {
+                _action();
+            }
         }
     }
 
@@ -69,7 +80,7 @@ namespace SM.Core.Unity
 
         public void Add(Func<string> label, Action action = null)
         {
-            Items.Add(new DebugMenuButton(Root, label));
+            Items.Add(new DebugMenuButton(Root, label, action));
         }
     }
 

@@ -3,10 +3,12 @@
 // screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map.
 using System;
 using System.Linq;
+using System.Reflection;
 using Fencing;
 using Fencing.UI.Screens.BattleResultScreen;
 using PestelLib.UI;
 using S;
+using SM.Core.Unity;
 using Xunit;
 
 namespace Tests.Jobs
@@ -129,6 +131,28 @@ namespace Tests.Jobs
             input.ClickAction(0);
             _game.Frames(5);
             Assert.NotNull(attack.CurrentAction);
+        }
+
+        // The debug menu (ZentanoDebugMenu, a start-scene object): a tap on its cheat "Enable fast win", and the level's start wins
+        // it at once (CampaignMMXEventModel's cheats), with the win's revenue.
+        [Fact]
+        public void TheDebugMenusFastWinWinsTheLevelAtItsStartWithItsRevenue()
+        {
+            var level = OpenFirstLevel();
+            var core = _game.Core;
+            var ingame = core.Context.MoneyModule.Ingame;
+            var revenue = core.Context.CampaignModule.GetRevenue(EloRatingGameResult.Win, FirstLevel);
+            var debugMenu = UnityEngine.Object.FindObjectOfType<ZentanoDebugMenu>();
+            var root = (DebugSubMenu) typeof(DebugMenu<ZentanoDebugMenu>).GetField("m_root", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(debugMenu);
+            var cheats = (DebugSubMenu) root.Items.Single(x => x.Name == "Cheats");
+            ((DebugMenuButton) cheats.Items.Single(x => x.Name == "Enable fast win")).Press();
+
+            level.StartFight();
+            _game.Frames(60);
+
+            Assert.False(_game.Resolve<GameBBMediator>().IsInFight);
+            Assert.Equal(EventState.Completed, core.Context.CampaignModule.GetLevelState(FirstLevel).EventState);
+            Assert.True(core.Context.MoneyModule.Ingame >= ingame + revenue.Ingame);
         }
 
         [Fact]
