@@ -3,10 +3,12 @@
 // screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map.
 using System;
 using System.Linq;
+using System.Reflection;
 using Fencing;
 using Fencing.UI.Screens.BattleResultScreen;
 using PestelLib.UI;
 using S;
+using SM.Core.Unity;
 using Xunit;
 
 namespace Tests.Jobs
@@ -101,6 +103,56 @@ namespace Tests.Jobs
             var onScreen = map.GetCurrentTierViewModel().EventsOnScreen.Items.ToList();
             Assert.True(onScreen.Single(e => e.Id == FirstLevel).Passed);
             Assert.Equal("stage_1_city1_2", onScreen.First(e => !e.Locked && !e.Passed).Id);
+        }
+
+        // Fight input: a tap on attack once the back jump after a landed hit is over (the jump's clip is half a second) runs the
+        // attack to its end, and the next tap is taken. The landing is the test's step: the damager's OnIntersect, as the saber's hit.
+        [Fact]
+        public void AFencerAttacksAgainAfterALandedHit()
+        {
+            OpenFirstLevel().StartFight();
+            _game.Frames(10 * FrameRate);
+            var mediator = _game.Resolve<GameBBMediator>();
+            var input = Assert.IsType<BattleInputStandardScreen>(_game.Resolve<Gui>().Get<BattleInputContainerScreen>().InputScreen);
+            var attack = mediator.Player.GetComponent<PlayerAttack>();
+            input.ClickAction(0);
+            for (var i = 0; i < FrameRate && !attack.Damager.enabled; i++)
+            {
+                _game.Frames(1);
+            }
+            attack.Damager.OnIntersect(null);
+            _game.Frames(20);
+
+            input.ClickAction(0);
+            _game.Frames(5);
+            Assert.NotNull(attack.CurrentAction);
+            _game.Frames(2 * FrameRate);
+            Assert.Null(attack.CurrentAction);
+            input.ClickAction(0);
+            _game.Frames(5);
+            Assert.NotNull(attack.CurrentAction);
+        }
+
+        // The debug menu (ZentanoDebugMenu, a start-scene object): a tap on its cheat "Enable fast win", and the level's start wins
+        // it at once (CampaignMMXEventModel's cheats), with the win's revenue.
+        [Fact]
+        public void TheDebugMenusFastWinWinsTheLevelAtItsStartWithItsRevenue()
+        {
+            var level = OpenFirstLevel();
+            var core = _game.Core;
+            var ingame = core.Context.MoneyModule.Ingame;
+            var revenue = core.Context.CampaignModule.GetRevenue(EloRatingGameResult.Win, FirstLevel);
+            var debugMenu = UnityEngine.Object.FindObjectOfType<ZentanoDebugMenu>();
+            var root = (DebugSubMenu) typeof(DebugMenu<ZentanoDebugMenu>).GetField("m_root", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(debugMenu);
+            var cheats = (DebugSubMenu) root.Items.Single(x => x.Name == "Cheats");
+            ((DebugMenuButton) cheats.Items.Single(x => x.Name == "Enable fast win")).Press();
+
+            level.StartFight();
+            _game.Frames(60);
+
+            Assert.False(_game.Resolve<GameBBMediator>().IsInFight);
+            Assert.Equal(EventState.Completed, core.Context.CampaignModule.GetLevelState(FirstLevel).EventState);
+            Assert.True(core.Context.MoneyModule.Ingame >= ingame + revenue.Ingame);
         }
 
         [Fact]

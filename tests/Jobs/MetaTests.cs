@@ -159,6 +159,47 @@ namespace Tests.Jobs
             Assert.Null(gui.Get<NameChangeScreen>());
         }
 
+        // Sign-in from the settings: Facebook answers after its dialog (here it refuses) and the "signing in" indicator clears;
+        // the Play Games player signed in at the start shows signed in, and its buttons sign out and in again.
+        [Fact]
+        public void SettingsSignInClearsTheFacebookIndicatorAndShowsThePlayGamesPlayer()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.Settings();
+            _game.Frames(2);
+            var settings = Assert.IsType<SettingsScreen>(_game.TopScreen);
+            var view = ViewModel<SettingsContext>(settings);
+
+            settings.FBLogin();
+            Assert.True(view.IsLoggingInFB);
+            _game.Frames(2);
+            Assert.False(view.IsLoggingInFB);
+            Assert.False(view.LoggedIn);
+
+            Assert.True(view.GooglePlayLoggedIn);
+            settings.GooglePlayLogout();
+            Assert.False(view.GooglePlayLoggedIn);
+            settings.GooglePlayLogin();
+            Assert.True(view.GooglePlayLoggedIn);
+        }
+
+        // Delete account, accepted in its box: the game clears its prefs and quits; the next start is a new player's (the intro fight).
+        [Fact]
+        public void ADeletedAccountStartsAsANewPlayer()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.Settings();
+            _game.Frames(2);
+            Assert.IsType<SettingsScreen>(_game.TopScreen).DeleteAccount();
+            _game.Frames(2);
+            Assert.IsType<MessageBoxScreen>(_game.Resolve<PestelLib.UI.Gui>().TopDialog).OnPressB();
+            _game.Frames(30);
+
+            Assert.True(_game.Start());
+            Assert.False(_game.Core.Context.TutorialModule.IsStepPassed(TutorialFlags.OldMenuTutorialDone));
+            Assert.IsType<BattleInputContainerScreen>(_game.TopScreen);
+        }
+
         // The profile from the player stats bar over the main menu (a first visit: its coach hint, CommandResetShowed).
         [Fact]
         public void ProfileRefusesABadWordForAName()
