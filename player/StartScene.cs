@@ -63,6 +63,9 @@ namespace Player
             Animator.AddHostClip("Doublet", 1.5f, "HitStart", "HitEnd", "HitStart", "HitEnd", "AttackComplete");
             Animator.AddHostClip("Parry", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
             Animator.AddHostClip("JumpBack", 0.5f, "AttackComplete");
+            // The steps' clips carry the root motion that moves a sportsman (AnimatorAligner.OnAnimatorMove): a metre a second.
+            Animator.AddHostClip("MoveForward", 1f, Vector3.forward);
+            Animator.AddHostClip("MoveBackward", 1f, -Vector3.forward);
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
             // The fight's input screens: the container activates the one the battle mode takes (OnEnable) and hides it (OnDisable).
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_standardInput", typeof(BattleInputStandardScreen));
@@ -102,8 +105,12 @@ namespace Player
                 Placeholder.Compose(model, "SM_Chest_M");
             }
             Placeholder.SetData(typeof(SportsmanConstructor), "_characterPrefabsMap", map);
-            ComposeWeaponBones("item_weapon_basic");
-            ComposeWeaponBones("item_weapon_rare");
+            foreach (var weapon in new[] { "item_weapon_basic", "item_weapon_rare" })
+            {
+                ComposeWeaponBones(weapon);
+                // The blade whose rays the sportsman's Damager casts while a hit is on (Saber, its SaberHistory).
+                Placeholder.Compose(weapon, null, typeof(Saber), typeof(SaberHistory));
+            }
         }
 
         // The bones WeaponChanger.SetWeapon binds between a model and its weapon (Resources/WeaponsIngame/<item id>).
@@ -165,12 +172,14 @@ namespace Player
             arena.SetActive(true);
         }
 
-        // The arena's start positions (ArenaStartPosController takes its children's ArenaStartPos): the default track's, one a side.
+        // The arena's start positions (ArenaStartPosController takes its children's ArenaStartPos): the default track's, one a side,
+        // facing the other.
         private static void AddStartPos(GameObject controller, ArenaStartPosSportsman sportsman, float x)
         {
             var go = Placeholder.CreateObject(sportsman + "StartPos");
             go.transform.SetParent(controller.transform, false);
             go.transform.localPosition = new Vector3(x, 0.755f, 0.518f);
+            go.transform.localRotation = Quaternion.Euler(0f, x < 0f ? 90f : -90f, 0f);
             var pos = go.AddComponent<ArenaStartPos>();
             typeof(ArenaStartPos).GetField("_sportsman", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pos, sportsman);
         }

@@ -130,5 +130,25 @@ namespace Tests.Jobs
             Assert.True(mediator.IsInMenu);
             Assert.Equal(FirstLevel, map.GetCurrentTierViewModel().EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Id);
         }
+
+        // The AI opponent (job): left alone, the computer's sportsman steps in from the start's 3 m to its attack distance
+        // (AISportsman.CorrectDistance through AIInput; the steps' root motion, AnimatorAligner) and attacks (AIDecisionSimple).
+        [Fact]
+        public void OpponentLeftAloneStepsInAndAttacks()
+        {
+            var level = OpenFirstLevel();
+            level.StartFight();
+            _game.Frames(10 * FrameRate);
+            var mediator = _game.Resolve<GameBBMediator>();
+            Assert.True(mediator.IsInFight);
+            var logged = UnityEngine.Debug.Lines.Count;
+            var attacks = 0;
+            mediator.Opponent.GetComponent<PlayerAttack>().OnActionRun += action => attacks += action.Def.Slot == BattleActionSlot.Attack ? 1 : 0;
+
+            _game.Frames(20 * FrameRate);
+
+            Assert.True(attacks > 0);
+            Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
+        }
     }
 }

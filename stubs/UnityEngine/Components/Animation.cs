@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (animation): Animation, Animator, clips, controllers and state machine behaviours; nothing moves, each keeps what is set and the state last played.
+// Stand-in for the Unity engine (animation): Animation, Animator, clips, controllers and state machine behaviours; each keeps what is set and the state last played; a host clip's root motion goes to the object's OnAnimatorMove.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,6 +14,8 @@ namespace UnityEngine
         public float length;
         public float frameRate = 30f;
         public AnimationEvent[] events = new AnimationEvent[0];
+        // The root's motion per second, in the animated object's own space.
+        public Vector3 averageSpeed;
 
         public void SampleAnimation(GameObject go, float time)
         {
@@ -191,6 +193,7 @@ namespace UnityEngine
 
         private static readonly Dictionary<int, AnimationClip> _hostClips = new Dictionary<int, AnimationClip>();
         private static readonly List<PendingEvent> _pending = new List<PendingEvent>();
+        private static readonly HashSet<Animator> _moving = new HashSet<Animator>();
 
         private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
         private readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
@@ -204,9 +207,18 @@ namespace UnityEngine
 
         public float speed = 1f;
         public RuntimeAnimatorController runtimeAnimatorController;
-        public Vector3 deltaPosition;
-        public Vector3 velocity;
         public Vector3 rootPosition;
+
+        // The root motion of the state playing on the base layer: its host clip's speed turned to the object's facing.
+        public Vector3 velocity
+        {
+            get { return transform.rotation * RootSpeed * speed; }
+        }
+
+        public Vector3 deltaPosition
+        {
+            get { return velocity * Time.deltaTime; }
+        }
 
         // A CRC-32 of the name, as a stable id for a state or parameter.
         public static int StringToHash(string name)
@@ -259,6 +271,10 @@ namespace UnityEngine
             _layerTimes[l] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
             _layerLengths.Remove(l);
             ScheduleEvents(l, stateNameHash);
+            if (RootSpeed != Vector3.zero)
+            {
+                _moving.Add(this);
+            }
         }
 
         // The host's clip for a state name that the prefabs' controllers hold (the source has no controller assets): its events
@@ -274,6 +290,39 @@ namespace UnityEngine
                 clip.events[i] = new AnimationEvent { functionName = eventFunctions[i], time = length * (i + 1) / eventFunctions.Length };
             }
             _hostClips[StringToHash(stateName)] = clip;
+        }
+
+        // A host's clip that also moves the root (a move state's), at averageSpeed per second in the object's own space.
+        public static void AddHostClip(string stateName, float length, Vector3 averageSpeed, params string[] eventFunctions)
+        {
+            AddHostClip(stateName, length, eventFunctions);
+            _hostClips[StringToHash(stateName)].averageSpeed = averageSpeed;
+        }
+
+        private Vector3 RootSpeed
+        {
+            get
+            {
+                AnimationClip clip;
+                return _hostClips.TryGetValue(GetCurrentStateHash(0), out clip) ? clip.averageSpeed : Vector3.zero;
+            }
+        }
+
+        // Called by the frame loop after Update: an animator whose state moves its root hands the motion to its object's script
+        // (OnAnimatorMove), as Unity's root motion does.
+        internal static void MoveRoots()
+        {
+            foreach (Animator animator in new List<Animator>(_moving))
+            {
+                if (animator == null || animator.RootSpeed == Vector3.zero)
+                {
+                    _moving.Remove(animator);
+                }
+                else if (animator.isActiveAndEnabled)
+                {
+                    animator.gameObject.SendMessage("OnAnimatorMove", SendMessageOptions.DontRequireReceiver);
+                }
+            }
         }
 
         private void ScheduleEvents(int layer, int stateHash)
@@ -336,6 +385,7 @@ namespace UnityEngine
         {
             _pending.Clear();
             _hostClips.Clear();
+            _moving.Clear();
         }
 
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f)

@@ -90,6 +90,7 @@ namespace UnityEngine
             RunFixedUpdates();
             RunMessage("Update");
             Animator.RunEvents();
+            Animator.MoveRoots();
             RunInvokes();
             RunCoroutines(false);
             RunMessage("LateUpdate");
