@@ -62,6 +62,8 @@ namespace Player
             }
             Animator.AddHostClip("Doublet", 1.5f, "HitStart", "HitEnd", "HitStart", "HitEnd", "AttackComplete");
             Animator.AddHostClip("Parry", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
+            // The dodge (PlayerAttack.SideStep: the SIDE_STEP action, a defence) completes as a parry does, without a block.
+            Animator.AddHostClip("SIDE_STEP", 0.5f, "BlockComplete");
             Animator.AddHostClip("JumpBack", 0.5f, "AttackComplete");
             // The steps' clips carry the root motion that moves a sportsman (AnimatorAligner.OnAnimatorMove): a metre a second.
             Animator.AddHostClip("MoveForward", 1f, Vector3.forward);

@@ -150,5 +150,54 @@ namespace Tests.Jobs
             Assert.True(attacks > 0);
             Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
         }
+
+        // Chance moments (job: fight input), with focus on: the player dodges the opponent's hit (DefeatHitMinigameDetector, the
+        // SIDE_STEP action) and breaks its parry (OpponentBlockMinigameDetector through PlayerAttack.PreBlock). The hits are the
+        // test's, as a landed sword's; the chances are made sure ones: the debug menu's "always evasions", a break chance of 100.
+        [Fact]
+        public void WithFocusTheOpponentsHitIsDodgedAndItsParryBroken()
+        {
+            var level = OpenFirstLevel();
+            _game.Execute(new CommandTutorInfoPassed { Flag = TutorialFlags.FirstFightHitAvailable });
+            _game.Resolve<GameSessionData>().AlwayesEvasions = true;
+            _game.Core.Defs.ConstantSettings.BaseBreak = 100;
+            _game.Core.Defs.ConstantSettings.MaxBreakChance = 100;
+            level.StartFight();
+            _game.Frames(10 * FrameRate);
+            var mediator = _game.Resolve<GameBBMediator>();
+            var input = Assert.IsType<BattleInputStandardScreen>(_game.Resolve<Gui>().Get<BattleInputContainerScreen>().InputScreen);
+            var player = mediator.Player.GetComponent<PlayerAttack>();
+            var opponent = mediator.Opponent.GetComponent<PlayerAttack>();
+            var logged = UnityEngine.Debug.Lines.Count;
+
+            var dodged = false;
+            var broken = false;
+            for (var i = 0; i < 60 * FrameRate && !(dodged && broken); i++)
+            {
+                if (i % 45 == 0)
+                {
+                    input.ClickAction(0);
+                }
+                _game.Frames(1);
+                if (!dodged && opponent.Damager.enabled && opponent.LastHitResult == HitResult.MISS)
+                {
+                    opponent.Damager.OnIntersect(mediator.Player.BodyConstructor.ChestHitBox);
+                    Assert.Equal(HitResult.FAKE_MISS, opponent.LastHitResult);
+                    Assert.Equal(BattleActionType.SIDE_STEP, player.CurrentAction.Type);
+                    _game.Frames(FrameRate);
+                    Assert.Null(player.CurrentAction); // the dodge is over: the fencer can act again
+                    dodged = true;
+                }
+                if (player.Damager.enabled && opponent.IsInBlock)
+                {
+                    player.Damager.OnIntersect(mediator.Opponent.BodyConstructor.ChestHitBox);
+                    broken = player.LastHitResult == HitResult.HIT;
+                }
+            }
+
+            Assert.True(dodged);
+            Assert.True(broken);
+            Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
+        }
     }
 }
