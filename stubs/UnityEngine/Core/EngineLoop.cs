@@ -94,6 +94,7 @@ namespace UnityEngine
             RunFixedUpdates();
             RunMessage("Update");
             Animator.RunEvents();
+            Animator.MoveRoots();
             RunInvokes();
             RunCoroutines(false);
             RunMessage("LateUpdate");
