@@ -9,6 +9,17 @@ namespace PestelLib.SharedLogic.Modules
     {
         public Action<TutorialFlags> OnTutorialFlagSet = flag => { };
 
+        // The actions the move tutorials teach, with the flag each tutorial records at its end.
+        private static readonly Dictionary<BattleActionType, TutorialActionFlags> TaughtActions = new Dictionary<BattleActionType, TutorialActionFlags>
+        {
+            { BattleActionType.Feint, TutorialActionFlags.BaseAttackFeint },
+            { BattleActionType.Doublet, TutorialActionFlags.BaseAttackTempo },
+            { BattleActionType.NullBlockCounter, TutorialActionFlags.BaseParryRiposte },
+            { BattleActionType.CounterTemp, TutorialActionFlags.ConterTempoAttack },
+            { BattleActionType.Beat, TutorialActionFlags.TaauntRiposte },
+            { BattleActionType.Volt, TutorialActionFlags.VoltComplete }
+        };
+
         public TutorialModule(SharedLogicCore core) : base(core)
         {
             Register<CommandTutorInfoPassed>(c => SetFlag(c.Flag));
@@ -90,9 +101,16 @@ namespace PestelLib.SharedLogic.Modules
             return State.LearnedActions.Contains(flag);
         }
 
+        // An action a move tutorial teaches is learned once that tutorial has ended (the flag its end records); any other
+        // action is learned once opened.
         public bool IsActionLearned(BattleActionType action)
         {
-            return State.LearnedBattleActions.Contains(action) || State.OpenedActions.Exists(x => x.Type == action);
+            TutorialActionFlags flag;
+            if (TaughtActions.TryGetValue(action, out flag))
+            {
+                return IsActionLearned(flag);
+            }
+            return State.OpenedActions.Exists(x => x.Type == action);
         }
     }
 }

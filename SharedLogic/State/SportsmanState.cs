@@ -62,7 +62,6 @@ namespace S
         // tutorial
         public List<TutorialFlags> TutorialFlags = new List<TutorialFlags>();
         public List<TutorialActionFlags> LearnedActions = new List<TutorialActionFlags>();
-        public List<BattleActionType> LearnedBattleActions = new List<BattleActionType>();
         public List<MetaTutorialNewPlayersFlags> MetaTutorialNewPlayersFlags = new List<MetaTutorialNewPlayersFlags>();
         public List<MetaTutorialOldPlayersFlags> MetaTutorialOldPlayersFlags = new List<MetaTutorialOldPlayersFlags>();
         public ConcentrationTutorialPassedState ConcentrationTutorialState;

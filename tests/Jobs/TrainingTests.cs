@@ -54,6 +54,7 @@ namespace Tests.Jobs
             russian.Style.SwitchTraing();
             var actions = russian.Style.Actions;
             var feint = actions.Items.First(a => a.Type == BattleActionType.Feint);
+            Assert.False(feint.IsLearned);
             actions.SelectItem(actions.IndexOf(feint));
             screen.TrainAction();
             _game.Frames(10 * FrameRate);
@@ -84,9 +85,6 @@ namespace Tests.Jobs
 
             Assert.True(mediator.IsInMenu);
             Assert.True(_game.Core.Context.TutorialModule.IsActionLearned(TutorialActionFlags.BaseAttackFeint));
-            // The style screen's coach message, shown again on the return: a tap closes it.
-            Assert.IsType<MessageBoxScreen>(_game.TopScreen).Close();
-            _game.Frames(5);
             Assert.Same(screen, _game.TopScreen);
             Assert.True(view.InfoVisible);
             Assert.False(view.IsLoading);

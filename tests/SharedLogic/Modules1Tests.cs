@@ -188,6 +188,22 @@ namespace Tests
             Assert.True(tutorial.IsActionLearned(TutorialActionFlags.BaseAttackFeint));
         }
 
+        // An action a move tutorial teaches (the feint, opened from the start) is learned by its tutorial's end only; an opened
+        // action with no such tutorial (the jab) is learned, one not opened (the lunge) is not.
+        [Fact]
+        public void AnActionIsLearnedByTheEndOfTheTutorialThatTeachesIt()
+        {
+            var core = NewCore();
+            var tutorial = core.Context.TutorialModule;
+            Assert.True(tutorial.IsActionLearned(BattleActionType.Jab));
+            Assert.False(tutorial.IsActionLearned(BattleActionType.Lunge));
+            Assert.False(tutorial.IsActionLearned(BattleActionType.Feint));
+
+            core.Process(new CommandActionLearned { Flag = TutorialActionFlags.BaseAttackFeint });
+            Assert.True(tutorial.IsActionLearned(BattleActionType.Feint));
+            Assert.False(tutorial.IsActionLearned(BattleActionType.Beat));
+        }
+
         [Fact]
         public void UnlockingAStyleLockerOpensTheStyleAndNotifies()
         {
