@@ -55,13 +55,14 @@ namespace Player
             // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
             // The sportsman's controller, the action states CharacterFSMHolder plays (Fsm.BattleActionType, PlayerAttack.RunAction): an
-            // attack's clip strikes and completes, a parry's blocks and completes, the back jump's completes (PlayerBackJump).
-            foreach (var attack in new[] { "Jab", "Lunge", "Feint", "Beat", "CounterAttack", "Remise", "GoForAttack", "ItsAttack", "ApprRun" })
+            // attack's clip strikes and completes, a defence's (parry, volt) blocks and completes, the back jump's completes (PlayerBackJump).
+            foreach (var attack in new[] { "Jab", "Lunge", "Feint", "Beat", "CounterAttack", "Remise", "GoForAttack", "ItsAttack", "ApprRun", "CounterTemp", "NullBlockCounter" })
             {
                 Animator.AddHostClip(attack, 1.2f, "HitStart", "HitEnd", "AttackComplete");
             }
             Animator.AddHostClip("Doublet", 1.5f, "HitStart", "HitEnd", "HitStart", "HitEnd", "AttackComplete");
             Animator.AddHostClip("Parry", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
+            Animator.AddHostClip("Volt", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
             Animator.AddHostClip("JumpBack", 0.5f, "AttackComplete");
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
             // The fight's input screens: the container activates the one the battle mode takes (OnEnable) and hides it (OnDisable).

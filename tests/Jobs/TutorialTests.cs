@@ -1,6 +1,8 @@
-// The first run of a new player: the intro fight and the fight-basics tutorial (GameBBMediator.ShowMainMenu → StartTutorialIntro)
-// through the game's own code, to the registration and the main menu.
+// The fight tutorials: the first run of a new player, the intro fight and the fight-basics tutorial (GameBBMediator.ShowMainMenu →
+// StartTutorialIntro) through the game's own code, to the registration and the main menu; a move tutorial offered on the style
+// screen.
 using System;
+using System.Linq;
 using Fencing;
 using S;
 using UiData;
@@ -13,6 +15,7 @@ namespace Tests.Jobs
     public class TutorialTests : IDisposable
     {
         private readonly GameSession _game = new GameSession();
+        private readonly PlayerAttackData[] _struck = new PlayerAttackData[2];
 
         public void Dispose()
         {
@@ -33,20 +36,13 @@ namespace Tests.Jobs
         {
             Assert.True(_game.Start());
             Assert.IsType<TutorialRoundIntro>(Mediator.RoundLogic);
-            var gui = _game.Resolve<PestelLib.UI.Gui>();
-            var sportsmen = new[] { Mediator.Player.GetComponent<PlayerAttack>(), Mediator.Opponent.GetComponent<PlayerAttack>() };
-            var struck = new PlayerAttackData[2];
             var basicsFought = false;
 
             for (var frame = 0; frame < 6000 && !(_game.TopScreen is MainMenuScreen); frame++)
             {
                 basicsFought |= Mediator.RoundLogic is TutorialRoundFightBasics;
                 var top = _game.TopScreen;
-                if (top is MessageBoxEventScreen)
-                {
-                    ((MessageBoxEventScreen)top).Continue();
-                }
-                else if (top is RegistrationScreen && frame % 30 == 0)
+                if (top is RegistrationScreen && frame % 30 == 0)
                 {
                     var name = top.GetComponent<UIRootContext>().FindProperty<string>("Name", null);
                     if (string.IsNullOrEmpty(name.GetValue()))
@@ -55,22 +51,7 @@ namespace Tests.Jobs
                     }
                     ((RegistrationScreen)top).Apply();
                 }
-                var container = gui.Get<BattleInputContainerScreen>();
-                var input = container != null ? container.InputScreen as BattleInputTutorialScreen : null;
-                if (input != null && Mediator.IsInFight && frame % 10 == 0)
-                {
-                    TapEnabledAction(input);
-                }
-                for (var i = 0; i < 2; i++)
-                {
-                    var attack = sportsmen[i];
-                    if (Mediator.IsInFight && attack.Damager.enabled && attack.CurrentActionData != null && struck[i] != attack.CurrentActionData)
-                    {
-                        struck[i] = attack.CurrentActionData;
-                        attack.Damager.OnIntersect(null);
-                    }
-                }
-                _game.Frames(1);
+                PlayFrame(frame);
             }
 
             Assert.True(basicsFought);
@@ -83,6 +64,67 @@ namespace Tests.Jobs
             Assert.True(_game.Start());
             _game.DismissNotifications();
             Assert.IsType<MainMenuScreen>(_game.TopScreen);
+        }
+
+        // A style chosen on the style screen offers the first of its moves not learned yet (ActionTutorialNotificationController):
+        // the russian style's doublet, whose tutorial (TutorialRoundDoublet, fought with the sword style's doublet) teaches it.
+        [Fact]
+        public void AStyleChosenOffersItsMoveTutorialWhichTeachesTheMove()
+        {
+            var menu = _game.StartAtMainMenu();
+            _game.Execute(new CommandUnlockLocker { LockerId = "style_russian_locker" });
+            menu.GoToStyleGroupScreen();
+            _game.Frames(20);
+            Assert.IsType<MessageBoxEventScreen>(_game.TopScreen).Continue();
+            _game.Frames(5);
+            var groups = GameSession.ViewModel<StylesGroupsContext>(_game.TopScreen).StyleGroups;
+            var russian = groups.First(g => g.Id == "russian");
+            groups.SelectItem(groups.IndexOf(russian));
+            var doublet = russian.Style.Actions.Items.First(a => a.Type == BattleActionType.Doublet);
+            Assert.False(doublet.IsLearned);
+
+            russian.Style.SetActive();
+            _game.Frames(5);
+            Assert.IsType<MessageBoxEventScreen>(_game.TopScreen).Continue();
+            _game.Frames(30);
+            var round = Assert.IsType<TutorialRoundDoublet>(Mediator.RoundLogic);
+            Assert.Equal(BattleActionType.Doublet, Mediator.Player.GetSlotAction(BattleActionSlot.Attack).Type);
+            for (var frame = 0; frame < 3000 && !Mediator.IsInMenu; frame++)
+            {
+                PlayFrame(frame);
+            }
+
+            Assert.Equal(EloRatingGameResult.Win, round.GetResultCode());
+            Assert.True(Mediator.IsInMenu);
+            Assert.True(doublet.IsLearned);
+        }
+
+        // One frame of a tutorial fight as the user plays it: the coach's message tapped away, the action button the tutorial
+        // enables tapped, and a sword that is out handed the hit it would land.
+        private void PlayFrame(int frame)
+        {
+            var top = _game.TopScreen as MessageBoxEventScreen;
+            if (top != null)
+            {
+                top.Continue();
+            }
+            var container = _game.Resolve<PestelLib.UI.Gui>().Get<BattleInputContainerScreen>();
+            var input = container != null ? container.InputScreen as BattleInputTutorialScreen : null;
+            if (input != null && Mediator.IsInFight && frame % 10 == 0)
+            {
+                TapEnabledAction(input);
+            }
+            var sportsmen = new[] { Mediator.Player.GetComponent<PlayerAttack>(), Mediator.Opponent.GetComponent<PlayerAttack>() };
+            for (var i = 0; i < 2; i++)
+            {
+                var attack = sportsmen[i];
+                if (Mediator.IsInFight && attack.Damager.enabled && attack.CurrentActionData != null && _struck[i] != attack.CurrentActionData)
+                {
+                    _struck[i] = attack.CurrentActionData;
+                    attack.Damager.OnIntersect(null);
+                }
+            }
+            _game.Frames(1);
         }
 
         private static void TapEnabledAction(BattleInputTutorialScreen input)

@@ -120,28 +120,28 @@ namespace Fencing
                 case BattleActionType.Feint:
                 case BattleActionType.FeintWithoutMovement:
                     return "tutorial_feint";
-                case BattleActionType.AttackWhileHanded:
+                case BattleActionType.Doublet:
                 case BattleActionType.DoubleWhileHanded:
                     return "tutorial_doublet";
-                case BattleActionType.Press:
+                case BattleActionType.Beat:
                 case BattleActionType.PressWithoutMovement:
                     return "tutorial_beat";
-                case BattleActionType.Stop:
+                case BattleActionType.NullBlockCounter:
                 case BattleActionType.StopWithoutMovement:
                     return "tutorial_riposte";
                 case BattleActionType.CounterTemp:
                 case BattleActionType.CounterTempWithoutMovement:
                     return "tutorial_countertemp";
-                case BattleActionType.ChangeFrom:
+                case BattleActionType.Volt:
                 case BattleActionType.ChangeFromWithoutMovement:
                     return "tutorial_volt";
                 case BattleActionType.Jab:
                 case BattleActionType.JabWithoutMovement:
                     return "tutorial_jab";
-                case BattleActionType.Attack:
+                case BattleActionType.ApprRun:
                 case BattleActionType.AttackWithoutMovement:
                     return "tutorial_lunge";
-                case BattleActionType.StopCutDef:
+                case BattleActionType.Parry:
                 case BattleActionType.StopCutNoMovementDef:
                     return "tutorial_parry";
                 default:

@@ -12,7 +12,7 @@ namespace Fencing
                     GetSelectedStyle() == "attack" ? S.BattleActionSlot.Defence : S.BattleActionSlot.Attack,
 				},
 				true,
-				S.BattleActionType.BlockCouner);
+				S.BattleActionType.CounterTemp);
 			step.SetAiState(true, true);
 			step.SetDelayBeforeFreeze(0.45f);
 			step.SetupObjective("tutorial_counter_hits_obj");

@@ -12,7 +12,7 @@ namespace Fencing
 					S.BattleActionSlot.Attack
 				},
 				false,
-				S.BattleActionType.AtkAction);
+				S.BattleActionType.Doublet);
 			step.SetAiState(true, true);
 			step.SetLandmark(true);
 			step.SetupMovementPoint(1f, Opponent.transform);
