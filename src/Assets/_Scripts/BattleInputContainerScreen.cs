@@ -81,7 +81,7 @@ namespace Fencing
 				case S.CampaignEventType.TrainingIntro:
 				case S.CampaignEventType.TrainingFinal:
 				case S.CampaignEventType.Reduction:
-				case S.CampaignEventType.ConcentrationTutorial:
+				case S.CampaignEventType.TutorialFocus:
 				case S.CampaignEventType.ActionScrollsTutorial:
 				case S.CampaignEventType.TrainingCatch:
 				case S.CampaignEventType.TutorialFirstBattle:

@@ -210,7 +210,7 @@ namespace Fencing
         {
             base.BattleFinished();
 
-            CommandProcessor.ExecuteCommand(new S.CommandTutorInfoPassed { Flag = S.TutorialFlags.Focus });
+            CommandProcessor.ExecuteCommand(new S.CommandTutorInfoPassed { Flag = S.TutorialFlags.FocusTutor });
             SetInFocusTutorial(false);
         }
     }
