@@ -529,7 +529,6 @@ namespace S
         SA_POLICY_ACCEPTED,
         FacebookInfoPassed,
         FightTutor15,
-        FirstFightHitAvailable,
         FocusTutor,
         GoldTutorial,
         GreenValleyEnter,

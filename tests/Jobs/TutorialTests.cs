@@ -1,6 +1,6 @@
 // The fight tutorials: the first run of a new player, the intro fight and the fight-basics tutorial (GameBBMediator.ShowMainMenu →
 // StartTutorialIntro) through the game's own code, to the registration and the main menu; a move tutorial offered on the style
-// screen.
+// screen; the focus tutorial of the campaign's focus level.
 using System;
 using System.Linq;
 using Fencing;
@@ -97,6 +97,44 @@ namespace Tests.Jobs
             Assert.Equal(EloRatingGameResult.Win, round.GetResultCode());
             Assert.True(Mediator.IsInMenu);
             Assert.True(doublet.IsLearned);
+        }
+
+        // The focus level of the Regional tier (ConstantSettings.FocusTutorialLevelId) starts with the focus tutorial
+        // (TutorialRoundFocus); won, it goes on to the level's own fight, where focus is on. The City1 events are won as the
+        // campaign's fights send their results, and the map's flight to the new tier is over (its end's command: CitiesMap's
+        // flight throws here, issue 16.3).
+        [Fact]
+        public void TheFocusLevelTeachesFocusThenItsFightHasFocusOn()
+        {
+            var menu = _game.StartAtMainMenu();
+            foreach (var won in new[] { "stage_1_city1_1", "stage_1_city1_2", "stage_1_city1_3" })
+            {
+                _game.Execute(new CommandPvpProcessResults { Result = EloRatingGameResult.Win, CurrentLevel = won });
+            }
+            _game.Execute(new CommandSetTierUnlockSequence { IsSequenceActive = false });
+            menu.ToCampaign();
+            _game.Frames(6 * 30);
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var level = (CampaignMMXEventModel)map.GetCurrentTierViewModel().EventsOnScreen.Items.Single(e => e.Id == "regional_1").Model;
+            level.OnSelect();
+            _game.Frames(60);
+
+            level.StartFight();
+            _game.Frames(30);
+            // The coach's tap starts the tutorial, then the game's own Assert.Throw("Start focus tutorial") throws.
+            Assert.Throws<InvalidOperationException>(() => Assert.IsType<MessageBoxEventScreen>(_game.TopScreen).Continue());
+            Assert.Equal("tutorial_focus", Mediator.CurrentLevelId);
+            for (var frame = 0; frame < 3000 && Mediator.CurrentLevelId == "tutorial_focus"; frame++)
+            {
+                PlayFrame(frame);
+            }
+
+            Assert.True(_game.Core.Context.TutorialModule.IsStepPassed(TutorialFlags.FocusTutor));
+            _game.Frames(10 * 30);
+            Assert.Equal("regional_1", Mediator.CurrentLevelId);
+            Assert.IsType<StandardRound>(Mediator.RoundLogic);
+            Assert.True(Mediator.IsInFight);
+            Assert.True(Mediator.Player.IsFocusOn);
         }
 
         // One frame of a tutorial fight as the user plays it: the coach's message tapped away, the action button the tutorial

@@ -90,7 +90,7 @@ namespace Fencing
 
         public bool IsLowFocus { get { return CurrentFocusValue <= LowFocus; } }
         
-        public bool IsAvailable { get { return Round.FocusMultiplier > 0 && (_sharedLogic.Context.TutorialModule.IsStepPassed(TutorialFlags.FirstFightHitAvailable) || _sportsman.IsFocusOn) && !(Round is SabreRound); } }
+        public bool IsAvailable { get { return Round.FocusMultiplier > 0 && (_sharedLogic.Context.TutorialModule.IsStepPassed(TutorialFlags.FocusTutor) || _sportsman.IsFocusOn) && !(Round is SabreRound); } }
 
         public bool IsFocusEnough(BattleAction action)
         {
