@@ -56,8 +56,8 @@ namespace Player
             // The screens' controllers (AnimatedGuiScreen): the Hide clip ends with the event that completes the hide.
             Animator.AddHostClip("Hide", 0.25f, "OnCompleteHideAnimation");
             // The sportsman's controller, the action states CharacterFSMHolder plays (Fsm.BattleActionType, PlayerAttack.RunAction): an
-            // attack's clip strikes and completes, a parry's blocks and completes, the back jump's completes (PlayerBackJump).
-            foreach (var attack in new[] { "Jab", "Lunge", "Feint", "Beat", "CounterAttack", "Remise", "GoForAttack", "ItsAttack", "ApprRun" })
+            // attack's clip strikes and completes, a defence's (parry, volt) blocks and completes, the back jump's completes (PlayerBackJump).
+            foreach (var attack in new[] { "Jab", "Lunge", "Feint", "Beat", "CounterAttack", "Remise", "GoForAttack", "ItsAttack", "ApprRun", "CounterTemp", "NullBlockCounter" })
             {
                 Animator.AddHostClip(attack, 1.2f, "HitStart", "HitEnd", "AttackComplete");
             }
@@ -65,6 +65,7 @@ namespace Player
             Animator.AddHostClip("Parry", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
             // The dodge (PlayerAttack.SideStep: the SIDE_STEP action, a defence) completes as a parry does, without a block.
             Animator.AddHostClip("SIDE_STEP", 0.5f, "BlockComplete");
+            Animator.AddHostClip("Volt", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
             Animator.AddHostClip("JumpBack", 0.5f, "AttackComplete");
             // The steps' clips carry the root motion that moves a sportsman (AnimatorAligner.OnAnimatorMove): a metre a second.
             Animator.AddHostClip("MoveForward", 1f, Vector3.forward);
