@@ -203,14 +203,14 @@ namespace Tests.Jobs
             Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
         }
 
-        // Chance moments (job: fight input), with focus on: the player dodges the opponent's hit (DefeatHitMinigameDetector, the
-        // SIDE_STEP action) and breaks its parry (OpponentBlockMinigameDetector through PlayerAttack.PreBlock). The hits are the
+        // Chance moments (job: fight input), with focus on (the focus tutorial passed): the player dodges the opponent's hit
+        // (DefeatHitMinigameDetector, the SIDE_STEP action) and breaks its parry (OpponentBlockMinigameDetector through PlayerAttack.PreBlock). The hits are the
         // test's, as a landed sword's; the chances are made sure ones: the debug menu's "always evasions", a break chance of 100.
         [Fact]
         public void WithFocusTheOpponentsHitIsDodgedAndItsParryBroken()
         {
             var level = OpenFirstLevel();
-            _game.Execute(new CommandTutorInfoPassed { Flag = TutorialFlags.FirstFightHitAvailable });
+            _game.Execute(new CommandTutorInfoPassed { Flag = TutorialFlags.FocusTutor });
             _game.Resolve<GameSessionData>().AlwayesEvasions = true;
             _game.Core.Defs.ConstantSettings.BaseBreak = 100;
             _game.Core.Defs.ConstantSettings.MaxBreakChance = 100;
