@@ -104,6 +104,9 @@ namespace Player
             Placeholder.SetData(typeof(SportsmanConstructor), "_characterPrefabsMap", map);
             ComposeWeaponBones("item_weapon_basic");
             ComposeWeaponBones("item_weapon_rare");
+            // The weapon's blade: the Damager checks its Saber for a hit (raycasts that hit nothing here), SaberHistory keeps its path.
+            Placeholder.Compose("item_weapon_basic", null, typeof(Saber), typeof(SaberHistory));
+            Placeholder.Compose("item_weapon_rare", null, typeof(Saber), typeof(SaberHistory));
         }
 
         // The bones WeaponChanger.SetWeapon binds between a model and its weapon (Resources/WeaponsIngame/<item id>).
