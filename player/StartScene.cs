@@ -77,6 +77,12 @@ namespace Player
             // The tutorial's landmark prefab (BattleEffectsController.ShowLandmark instantiates it): an asset, not a scene object.
             Placeholder.Compose("LandmarkVfx", null, typeof(Landmark));
             Placeholder.SetData(typeof(BattleEffectsController), "_landmarkVfxPrefab", Resources.Load<GameObject>("LandmarkVfx"));
+            // The sabre round's change-over effect (BattleEffectsController.ShowChangeOverEffect spawns it and plays its CompositeVFX).
+            Placeholder.Compose("ChangeOverVfx", null, typeof(CompositeVFX));
+            Placeholder.SetData(typeof(BattleEffectsController), "_changeOverVfxPrefab", Resources.Load<GameObject>("ChangeOverVfx"));
+            // The slide-tap training's sequence element (QTESequenceGenerator instantiates it for each attack or defence to tap).
+            Placeholder.Compose("QTESequenceElement", null, typeof(QTESequenceElementView), typeof(QTESequenceElementModel));
+            Placeholder.SetData(typeof(QTESequenceGenerator), "_actionPrefab", Resources.Load<GameObject>("QTESequenceElement"));
             ComposeCharacters();
         }
 
@@ -136,6 +142,8 @@ namespace Player
                 Add("IntroCamera", "IntroCamera", typeof(IntroCamera)),
                 Add("Initializer", "Initializer", typeof(Initializer))
             };
+            // The arena's fight camera (FightingCameraSelector._camera) is the main camera, which follows a fencer (DynamicCamera).
+            Placeholder.SetData(typeof(FightingCameraSelector), "_camera", Array.Find(scene, go => go.tag == "MainCamera").GetComponent<Camera>());
             SceneManager.sceneLoaded -= MakeArena;
             SceneManager.sceneLoaded += MakeArena;
             foreach (var go in scene)

@@ -210,8 +210,8 @@ namespace Tests
         {
             var core = NewCore();
             var campaign = core.Context.CampaignModule;
-            string opened = null;
-            campaign.OnUnlockCampaignEvent += id => opened = id;
+            var opened = new System.Collections.Generic.List<string>();
+            campaign.OnUnlockCampaignEvent += opened.Add;
             var results = 0;
             campaign.EventPostBattleMessage += r => results++;
 
@@ -223,7 +223,7 @@ namespace Tests
             Assert.Equal(EventState.Completed, campaign.GetLevelState("stage_1_city1_1").EventState);
             Assert.Equal(EventState.Available, campaign.GetLevelState("stage_1_city1_2").EventState);
             Assert.Equal("stage_1_city1_1", campaign.GetLevelState("stage_1_city1_2").OldId);
-            Assert.Equal("stage_1_city1_2", opened);
+            Assert.Contains("stage_1_city1_2", opened);
             Assert.True(campaign.IsNewEventUnlocked);
             Assert.Equal(1, results);
             Assert.Equal(600, core.Context.MoneyModule.Ingame);

@@ -62,12 +62,15 @@ namespace Fencing
 				case S.CampaignEventType.ShowFight:
 				case S.CampaignEventType.Standard:
 				case S.CampaignEventType.Pvp:
+				case S.CampaignEventType.OneTouch:
+				case S.CampaignEventType.NonStop:
+				case S.CampaignEventType.Infinite:
 					InputScreen = _standardInput;
 					break;
-				case S.CampaignEventType.Single:
+				case S.CampaignEventType.Sabre:
 					InputScreen = _sabreInput;
 					break;
-				case S.CampaignEventType.Catch:
+				case S.CampaignEventType.SlidingTap:
 					InputScreen = _slideTapInput;
 					break;
 				case S.CampaignEventType.Tutorial_Meata_Battle:

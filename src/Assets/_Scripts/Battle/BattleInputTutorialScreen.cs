@@ -98,7 +98,7 @@ namespace Fencing
 
 		private void SelectSlot(BattleActionSlot actionSlot)
 		{
-			if (_gameMediator.IsEventType(CampaignEventType.Single) ||
+			if (_gameMediator.IsEventType(CampaignEventType.Sabre) ||
 				_gameMediator.IsEventType(CampaignEventType.Tutorial_Uniqueness_Battle) ||
 				_gameMediator.IsEventType(CampaignEventType.Tutorial_Belts_Battle) ||
 				_gameMediator.IsEventType(CampaignEventType.Tutorial_Meata_Type_Battle))
