@@ -100,13 +100,18 @@ namespace PestelLib.SharedLogic.Modules
             }
         }
 
-        // One active action per slot: the opened action chosen becomes the active one of its slot.
+        // One active action per slot: the action chosen (the repertoire's pick) becomes the active one of its slot, opened
+        // when it wasn't.
         private void SetActionActive(CommandSetActionActive command)
         {
             var def = Defs.ActionDefs.Find(x => x.Type == command.ActionType);
-            if (def == null || !State.OpenedActions.Exists(x => x.Type == command.ActionType))
+            if (def == null)
             {
                 return;
+            }
+            if (!State.OpenedActions.Exists(x => x.Type == command.ActionType))
+            {
+                State.OpenedActions.Add(new BattleActionState { Type = command.ActionType });
             }
             foreach (var action in State.OpenedActions)
             {

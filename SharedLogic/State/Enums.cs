@@ -60,7 +60,6 @@ namespace S
         Defence = 2,
         Special = 1,
         Move = 3,
-        step,
         Defend,
         Defensive,
         Fient,

@@ -51,6 +51,21 @@ namespace Tests
             Assert.Equal(1, changed);
         }
 
+        // One active action per slot: the action picked is opened when it wasn't and becomes its slot's active one.
+        [Fact]
+        public void APickedActionBecomesTheActiveOneOfItsSlot()
+        {
+            var core = NewCore();
+            Func<BattleActionType, bool> active = type => core.State.OpenedActions.Exists(x => x.Type == type && x.IsActivated);
+            Assert.True(active(BattleActionType.Feint));
+            Assert.DoesNotContain(core.State.OpenedActions, x => x.Type == BattleActionType.Beat);
+
+            core.Process(new CommandSetActionActive { ActionType = BattleActionType.Beat });
+            Assert.True(active(BattleActionType.Beat));
+            Assert.False(active(BattleActionType.Feint));
+            Assert.True(active(BattleActionType.Jab) && active(BattleActionType.Parry));
+        }
+
         [Fact]
         public void PropertyThatCantBePaidIsNotBoughtAndChangesNothing()
         {

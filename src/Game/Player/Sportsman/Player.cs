@@ -42,6 +42,11 @@ namespace Fencing {
 			}
 		}
 
+		public override void PrepareForBattle() {
+			base.PrepareForBattle();
+			BattleActions.InsertRange(0, OpenedActions);
+		}
+
 		protected virtual bool IsActionValidForRepertuar(BattleActionDef def) {
 			return def.IsInitialAction;
 		}

@@ -48,7 +48,7 @@ namespace Fencing
     public event Action OnPrevAction = () => { };
     public event Action OnChangeSlot = () => { };
 
-    public static readonly BattleActionSlot[] VisibleSlots = {BattleActionSlot.Special, BattleActionSlot.step, BattleActionSlot.Attack}; 
+    public static readonly BattleActionSlot[] VisibleSlots = {BattleActionSlot.Special, BattleActionSlot.Defence, BattleActionSlot.Attack}; 
 
     public bool PlayAnim { get; set; }
     public bool ActionsVisible = false;
