@@ -1,6 +1,7 @@
 // A run of the game for the tests: the host's start scene (player/StartScene.cs) through the game's own start-up code,
 // on a data folder of its own, with the engine, the container and the start's flags as at launch.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Fencing;
@@ -25,8 +26,11 @@ namespace Tests
     {
         public readonly string DataPath = Path.Combine(Path.GetTempPath(), "fencing-test-" + Guid.NewGuid().ToString("N"));
 
+        private readonly List<string> _exceptions = new List<string>();
+
         public void Dispose()
         {
+            UnityEngine.Debug.LogWritten -= OnLog;
             EngineLoop.Reset();
             if (Directory.Exists(DataPath))
             {
@@ -73,6 +77,21 @@ namespace Tests
                     box.Continue();
                 }
                 Frames(30);
+            }
+        }
+
+        // The exceptions the game's code logs from the call on (the engine's log watched).
+        public List<string> WatchExceptions()
+        {
+            UnityEngine.Debug.LogWritten += OnLog;
+            return _exceptions;
+        }
+
+        private void OnLog(string text, LogType type)
+        {
+            if (type == LogType.Exception)
+            {
+                _exceptions.Add(text);
             }
         }
 

@@ -8,7 +8,6 @@ using Fencing;
 using Fencing.UI.Screens.BattleResultScreen;
 using PestelLib.UI;
 using S;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.Jobs
@@ -19,20 +18,11 @@ namespace Tests.Jobs
         private const int FrameRate = 30;
 
         private readonly GameSession _game = new GameSession();
-        private readonly List<string> _exceptions = new List<string>();
+        private List<string> _exceptions;
 
         public void Dispose()
         {
-            UnityEngine.Debug.LogWritten -= OnLog;
             _game.Dispose();
-        }
-
-        private void OnLog(string text, LogType type)
-        {
-            if (type == LogType.Exception)
-            {
-                _exceptions.Add(text);
-            }
         }
 
         // Main menu → the map, with the first level won (its result given as the result screen gives it; the campaign test
@@ -41,7 +31,7 @@ namespace Tests.Jobs
         private GameBBMediator StartLevel(string id)
         {
             var menu = _game.StartAtMainMenu();
-            UnityEngine.Debug.LogWritten += OnLog;
+            _exceptions = _game.WatchExceptions();
             _game.Execute(new CommandPvpProcessResults { Result = EloRatingGameResult.Win, CurrentLevel = "stage_1_city1_1" });
             _game.Frames(10 * FrameRate); // the first win's achievement closes by itself
             menu.ToCampaign();

@@ -2,13 +2,11 @@
 // BattleAction.SetAsActive → Player.MakeActionActive → CommandSetActionActive), saved and used by the next fight's slot
 // (Player.PrepareForBattle, GetSlotAction); the battle actions tree (BattleActionsTreeScreen) with its three slots.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Fencing;
 using Fencing.UI.Screens.BattleResultScreen;
 using PestelLib.UI;
 using S;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.Jobs
@@ -19,20 +17,10 @@ namespace Tests.Jobs
         private const int FrameRate = 30;
 
         private readonly GameSession _game = new GameSession();
-        private readonly List<string> _exceptions = new List<string>();
 
         public void Dispose()
         {
-            UnityEngine.Debug.LogWritten -= OnLog;
             _game.Dispose();
-        }
-
-        private void OnLog(string text, LogType type)
-        {
-            if (type == LogType.Exception)
-            {
-                _exceptions.Add(text);
-            }
         }
 
         // In the game's flow the repertoire screen is the fight's loading screen (RepertuarScreenTemp), which closes as the
@@ -42,7 +30,7 @@ namespace Tests.Jobs
         public void APickOnTheRepertoireIsSavedAndUsedByTheNextFight()
         {
             var menu = _game.StartAtMainMenu();
-            UnityEngine.Debug.LogWritten += OnLog;
+            var exceptions = _game.WatchExceptions();
             var gui = _game.Resolve<Gui>();
 
             var repertoire = gui.Show<RepertuarScreen>();
@@ -89,7 +77,7 @@ namespace Tests.Jobs
             Assert.Equal(BattleActionType.Parry, tree.ViewModel.Slots.SelectedItem.Actions.SelectedItem.Type);
             tree.SelectSpecial();
             Assert.Equal(BattleActionType.Beat, tree.ViewModel.Slots.SelectedItem.Actions.SelectedItem.Type);
-            Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
+            Assert.Empty(exceptions);
         }
     }
 }
