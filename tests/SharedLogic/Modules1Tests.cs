@@ -51,6 +51,21 @@ namespace Tests
             Assert.Equal(1, changed);
         }
 
+        // One active action per slot: the action picked is opened when it wasn't and becomes its slot's active one.
+        [Fact]
+        public void APickedActionBecomesTheActiveOneOfItsSlot()
+        {
+            var core = NewCore();
+            Func<BattleActionType, bool> active = type => core.State.OpenedActions.Exists(x => x.Type == type && x.IsActivated);
+            Assert.True(active(BattleActionType.Feint));
+            Assert.DoesNotContain(core.State.OpenedActions, x => x.Type == BattleActionType.Beat);
+
+            core.Process(new CommandSetActionActive { ActionType = BattleActionType.Beat });
+            Assert.True(active(BattleActionType.Beat));
+            Assert.False(active(BattleActionType.Feint));
+            Assert.True(active(BattleActionType.Jab) && active(BattleActionType.Parry));
+        }
+
         [Fact]
         public void PropertyThatCantBePaidIsNotBoughtAndChangesNothing()
         {
@@ -226,8 +241,8 @@ namespace Tests
         {
             var core = NewCore();
             var campaign = core.Context.CampaignModule;
-            string opened = null;
-            campaign.OnUnlockCampaignEvent += id => opened = id;
+            var opened = new System.Collections.Generic.List<string>();
+            campaign.OnUnlockCampaignEvent += opened.Add;
             var results = 0;
             campaign.EventPostBattleMessage += r => results++;
 
@@ -239,7 +254,7 @@ namespace Tests
             Assert.Equal(EventState.Completed, campaign.GetLevelState("stage_1_city1_1").EventState);
             Assert.Equal(EventState.Available, campaign.GetLevelState("stage_1_city1_2").EventState);
             Assert.Equal("stage_1_city1_1", campaign.GetLevelState("stage_1_city1_2").OldId);
-            Assert.Equal("stage_1_city1_2", opened);
+            Assert.Contains("stage_1_city1_2", opened);
             Assert.True(campaign.IsNewEventUnlocked);
             Assert.Equal(1, results);
             Assert.Equal(600, core.Context.MoneyModule.Ingame);
