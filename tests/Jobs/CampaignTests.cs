@@ -2,6 +2,7 @@
 // level (CampaignMMXEventModel.StartFight), the fight (GameBBMediator and its FSM, StandardRound, the sportsmen), the result
 // screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Fencing;
 using Fencing.UI.Screens.BattleResultScreen;
@@ -41,6 +42,32 @@ namespace Tests.Jobs
             _game.Frames(60);
             Assert.True(first.Selected);
             return level;
+        }
+
+        // The user taps away the notifications on top, one after the other (a reward's box, the reward cards, a story message);
+        // the screens tapped, a story message by its caption.
+        private List<string> TapAwayNotifications()
+        {
+            var shown = new List<string>();
+            for (var top = _game.TopScreen; top is MessageBoxScreen || top.GetType().Name == "CardRewardScreen"; top = _game.TopScreen)
+            {
+                var message = top as MessageBoxEventScreen;
+                shown.Add(message != null ? message.GetViewModel.Caption : top.GetType().Name);
+                if (message != null)
+                {
+                    message.Continue();
+                }
+                else if (top is MessageBoxScreen)
+                {
+                    ((MessageBoxScreen) top).OnPressB();
+                }
+                else
+                {
+                    top.GetType().GetMethod("OnContinue").Invoke(top, null);
+                }
+                _game.Frames(30);
+            }
+            return shown;
         }
 
         // The user's path through a won fight. One step is the test's: the engine stand-in plays no animations, and the
@@ -97,6 +124,7 @@ namespace Tests.Jobs
             result.Continue();
             _game.Frames(10 * FrameRate);
 
+            Assert.Contains("CardRewardScreen", TapAwayNotifications()); // the won level's cards, shown over the map
             var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             var onScreen = map.GetCurrentTierViewModel().EventsOnScreen.Items.ToList();
             Assert.True(onScreen.Single(e => e.Id == FirstLevel).Passed);
