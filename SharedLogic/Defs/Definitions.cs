@@ -348,11 +348,12 @@ namespace PestelLib.SharedLogic.Defs
         public string SportsmanName;
         public string UnityScene;
 
+        // A stage of a ladder step fought in stages, or the step itself (the map's ladder level).
         public bool IsMultiStaged(Definitions defs)
         {
             foreach (var level in defs.LevelDefs)
             {
-                if (level != this && level.Tier == Tier && level.LadderStep == LadderStep && level.Stage != 0 && Stage != 0)
+                if (level != this && level.Tier == Tier && level.LadderStep == LadderStep && level.Stage != 0 && (Stage != 0 || CampaignSection == CampaignSection.Ladder))
                 {
                     return true;
                 }

@@ -25,17 +25,19 @@ namespace PestelLib.SharedLogic.Modules
 
         public bool IsNewEventUnlocked { get; protected set; }
 
+        // The current tier's cup (its ladder step, the map's boss; the next tier's blocker) is open and not yet won.
         public bool IsBossFightAvailable
         {
             get
             {
                 var tier = GetCurrentTierDef();
-                if (tier == null || string.IsNullOrEmpty(tier.BlockerId))
+                var boss = tier == null ? null : Defs.LevelDefs.Find(x => x.Tier == tier.Tier && x.CampaignSection == CampaignSection.Ladder && x.Stage == 0);
+                if (boss == null)
                 {
                     return false;
                 }
-                var blocker = GetLevelState(tier.BlockerId);
-                return blocker.EventState != EventState.Locked && blocker.EventState != EventState.Completed;
+                var state = GetLevelState(boss.Id).EventState;
+                return state != EventState.Locked && state != EventState.Completed;
             }
         }
 
@@ -143,7 +145,8 @@ namespace PestelLib.SharedLogic.Modules
 
         // A campaign battle's result (the client sends it as CommandPvpProcessResults, whose rule hands the campaign levels
         // here): a win passes the level, gives its revenue, opens the levels after it and the lockers up to the furthest
-        // level open; then the post-battle messages are raised. Levels outside the campaign are left alone.
+        // level open; the last stage of a ladder step fought in stages passes the step as well. Then the post-battle
+        // messages are raised. Levels outside the campaign are left alone.
         public void ProcessBattleResult(string levelId, EloRatingGameResult result)
         {
             CampaignLevelDef def;
@@ -153,23 +156,35 @@ namespace PestelLib.SharedLogic.Modules
             }
             if (result == EloRatingGameResult.Win)
             {
-                var state = GetOrAddLevelState(levelId);
-                state.Wins++;
-                state.EventState = EventState.Completed;
-                state.RevenueReceived = true;
-                var revenue = Defs.Revenues.Find(x => x.Id == def.RevenueId);
-                var unlocks = revenue != null && Core.Context.LockerModule.IsLocked(revenue.LockerId);
-                Core.Context.MoneyModule.GiveRevenue(revenue);
-                if (unlocks)
+                PassLevel(def);
+                var step = def.Stage == 0 ? null : Defs.LevelDefs.Find(x => x.Stage == 0 && x.CampaignSection == CampaignSection.Ladder
+                                                                             && x.Tier == def.Tier && x.LadderStep == def.LadderStep);
+                if (step != null && !Defs.LevelDefs.Exists(x => x.Tier == def.Tier && x.LadderStep == def.LadderStep && x.Stage > def.Stage))
                 {
-                    OnLockerUnlocked(revenue.LockerId);
+                    PassLevel(step);
                 }
-                OpenLevelsAfter(def);
             }
             EventPostBattleMessage(result);
         }
 
-        // The levels a won level opens: its UnlockLevelId, else the campaign levels numbered next.
+        private void PassLevel(CampaignLevelDef def)
+        {
+            var state = GetOrAddLevelState(def.Id);
+            state.Wins++;
+            state.EventState = EventState.Completed;
+            state.RevenueReceived = true;
+            var revenue = Defs.Revenues.Find(x => x.Id == def.RevenueId);
+            var unlocks = revenue != null && Core.Context.LockerModule.IsLocked(revenue.LockerId);
+            Core.Context.MoneyModule.GiveRevenue(revenue);
+            if (unlocks)
+            {
+                OnLockerUnlocked(revenue.LockerId);
+            }
+            OpenLevelsAfter(def);
+        }
+
+        // The levels a won level opens: its UnlockLevelId, else the campaign levels numbered next. A tier's ladder step
+        // (its cup, the map's boss) opens as the current one.
         private void OpenLevelsAfter(CampaignLevelDef won)
         {
             var tierBefore = GetCurrentTier();
@@ -178,12 +193,12 @@ namespace PestelLib.SharedLogic.Modules
                 var opens = string.IsNullOrEmpty(won.UnlockLevelId)
                     ? IsCampaignSection(next.CampaignSection) && next.Level == won.Level + 1
                     : next.Id == won.UnlockLevelId;
-                var state = GetOrAddLevelState(next.Id);
-                if (!opens || state.EventState != EventState.Locked)
+                if (!opens || GetLevelState(next.Id).EventState != EventState.Locked)
                 {
                     continue;
                 }
-                state.EventState = EventState.Available;
+                var state = GetOrAddLevelState(next.Id);
+                state.EventState = next.CampaignSection == CampaignSection.Ladder && next.Stage == 0 ? EventState.Current : EventState.Available;
                 state.OldId = won.Id;
                 IsNewEventUnlocked = true;
                 OnUnlockCampaignEvent(next.Id);
@@ -231,7 +246,7 @@ namespace PestelLib.SharedLogic.Modules
             return state;
         }
 
-        private static bool IsCampaignSection(CampaignSection section)
+        internal static bool IsCampaignSection(CampaignSection section)
         {
             return section == CampaignSection.Campaign || section == CampaignSection.Tutorial
                    || section == CampaignSection.Event || section == CampaignSection.Ladder;

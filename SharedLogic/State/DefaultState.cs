@@ -1,5 +1,6 @@
 // The game's shared logic: a new player's state, made from the definitions.
 using PestelLib.SharedLogic.Defs;
+using PestelLib.SharedLogic.Modules;
 
 namespace S
 {
@@ -66,9 +67,14 @@ namespace S
                 state.SlotStates.Add(new SlotState { Type = slot });
             }
 
-            // Open at the start: the first level and the campaign's first event.
+            // The campaign map's levels (a ladder step's stages get theirs when the step starts); open at the start: the first
+            // level and the campaign's first event.
             for (var i = 0; i < defs.LevelDefs.Count; i++)
             {
+                if (defs.LevelDefs[i].Stage != 0 || !CampaignModule.IsCampaignSection(defs.LevelDefs[i].CampaignSection))
+                {
+                    continue;
+                }
                 state.Levels.Add(new LevelState
                 {
                     Id = defs.LevelDefs[i].Id,

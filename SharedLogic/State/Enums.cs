@@ -513,8 +513,6 @@ namespace S
 
     public enum TowerMessage
     {
-        IntroMessage,
-        TutorialShow,
         TowerFirstTimeEnteredId,
         TowerFirstTimeFinishedId,
         TowerFailedId,

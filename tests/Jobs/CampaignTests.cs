@@ -1,6 +1,7 @@
 // The campaign (job): from the main menu to the campaign map (MainMenuScreen.ToCampaign, CampaignMMXScreen), its first open
 // level (CampaignMMXEventModel.StartFight), the fight (GameBBMediator and its FSM, StandardRound, the sportsmen), the result
-// screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map.
+// screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map; the tier's cup and its
+// bracket (FixtureListScreen).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,6 +69,17 @@ namespace Tests.Jobs
                 _game.Frames(30);
             }
             return shown;
+        }
+
+        // The fight's end by the round's own method (the pause screen's debug end), then the user's tap through the cutscene.
+        private void EndTheFight(EloRatingGameResult result)
+        {
+            _game.Resolve<GameBBMediator>().RoundLogic.DbgFinishBattle(result);
+            _game.Frames(150);
+            UnityEngine.Input.SetMouseButton(0, true);
+            _game.Frames(1);
+            UnityEngine.Input.SetMouseButton(0, false);
+            _game.Frames(60);
         }
 
         // The user's path through a won fight. One step is the test's: the engine stand-in plays no animations, and the
@@ -157,6 +169,52 @@ namespace Tests.Jobs
             var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             Assert.True(mediator.IsInMenu);
             Assert.Equal(FirstLevel, map.GetCurrentTierViewModel().EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Id);
+        }
+
+        // The tier's cup (ladder1_group, the map's boss) opens with the last of its events; the map's cup button selects it, its
+        // start shows the bracket, whose three stages are fought from it; the last stage's win passes the cup, and the map comes
+        // back on the next tier, opened. The events are won by their results, as the result screen sends them.
+        [Fact]
+        public void TheCupOpensAfterTheTiersEventsAndItsBracketWonOpensTheNextTier()
+        {
+            var menu = _game.StartAtMainMenu();
+            foreach (var level in new[] { FirstLevel, "stage_1_city1_2", "stage_1_city1_3" })
+            {
+                _game.Execute(new CommandPvpProcessResults { CurrentLevel = level, Result = EloRatingGameResult.Win });
+            }
+            menu.ToCampaign();
+            _game.Frames(5 * FrameRate); // the achievement for the first win closes by itself
+            TapAwayNotifications();
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var city = map.GetCurrentTierViewModel();
+            Assert.Equal(CampaignTier.City1, city.Id);
+            Assert.True(city.IsOpenedBoss);
+            Assert.Equal(new[] { "ladder1_group" }, city.Ladder.Items.Select(e => e.Id));
+
+            map.OnCupClick();
+            _game.Frames(60);
+            var cup = city.EventsOnScreen.SelectedItem;
+            Assert.Equal("ladder1_group", cup.Id);
+            ((CampaignMMXEventModel) cup.Model).StartFight();
+            _game.Frames(60);
+            for (var stage = 0; stage < 3; stage++)
+            {
+                var bracket = Assert.IsType<FixtureListScreen>(_game.TopScreen);
+                Assert.Equal(stage, bracket.CurrentStageIndex());
+                ((CampaignMMXEventModel) GameSession.ViewModel<FixtureListContext>(bracket).CurrentStage.Model).StartFightOnStage();
+                _game.Frames(300);
+                Assert.Equal("ladder1_group_" + (stage + 1), _game.Resolve<GameBBMediator>().CurrentLevelId);
+                EndTheFight(EloRatingGameResult.Win);
+                _game.Resolve<Gui>().Get<BattleResultScreen>().Continue();
+                _game.Frames(300);
+                TapAwayNotifications();
+            }
+
+            var regional = Assert.IsType<CampaignMMXScreen>(_game.TopScreen).GetCurrentTierViewModel();
+            Assert.Equal(EventState.Completed, _game.Core.Context.CampaignModule.GetLevelState("ladder1_group").EventState);
+            Assert.Equal(CampaignTier.Regional, regional.Id);
+            Assert.False(regional.Locked);
+            Assert.Equal("regional_1", regional.EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Id);
         }
     }
 }

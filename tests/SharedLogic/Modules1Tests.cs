@@ -237,6 +237,39 @@ namespace Tests
             Assert.Null(campaign.GetLevelState("stage_1_city1_2").OldId);
         }
 
+        // The tier's cup (its ladder step) opens as the current level with the last of its events; started, its first stage
+        // opens; each stage won opens the next, the last passes the cup, which opens the next tier.
+        [Fact]
+        public void CampaignCupOpensAfterTheTiersEventsAndItsLastStageWonPassesItAndOpensTheNextTier()
+        {
+            var core = NewCore();
+            var campaign = core.Context.CampaignModule;
+            Func<string, EventState> state = id => campaign.GetLevelState(id).EventState;
+            Action<string> win = id => core.Process(new CommandPvpProcessResults { CurrentLevel = id, Result = EloRatingGameResult.Win });
+            win("stage_1_city1_1");
+            win("stage_1_city1_2");
+            Assert.Equal(EventState.Locked, state("ladder1_group"));
+            win("stage_1_city1_3");
+            Assert.Equal(EventState.Current, state("ladder1_group"));
+            Assert.True(campaign.IsBossFightAvailable);
+            Assert.Equal(EventState.Locked, state("regional_1"));
+            Assert.True(core.Defs.LevelDefsById["ladder1_group"].IsMultiStaged(core.Defs));
+            Assert.False(core.Defs.LevelDefsById["stage_1_city1_1"].IsMultiStaged(core.Defs));
+
+            core.Process(new CommandResetCampaignStep { Tier = CampaignTier.City1, Step = 1 });
+            Assert.Equal(EventState.Available, state("ladder1_group_1"));
+            Assert.Equal(EventState.Locked, state("ladder1_group_2"));
+            win("ladder1_group_1");
+            win("ladder1_group_2");
+            Assert.Equal(EventState.Available, state("ladder1_group_3"));
+            Assert.Equal(EventState.Current, state("ladder1_group"));
+            win("ladder1_group_3");
+            Assert.Equal(EventState.Completed, state("ladder1_group"));
+            Assert.Equal(EventState.Available, state("regional_1"));
+            Assert.Equal((int) CampaignTier.Regional, campaign.GetCurrentTier());
+            Assert.DoesNotContain(core.State.Levels, x => x.Id == "tower_1"); // the state holds the campaign's levels only
+        }
+
         [Fact]
         public void CampaignMessagesAndEventTypesAreRemembered()
         {

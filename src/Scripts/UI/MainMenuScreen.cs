@@ -347,7 +347,7 @@ namespace Fencing
                 _commandProcessor.ExecuteCommand(new S.CommandMessageEventReceived() { MessageEventId = "tutorial_tower" });
                 _commandProcessor.ExecuteCommand(new S.CommandUnlockLocker { LockerId = "tower_lock" });
                 _fencingNotificationManager.AddNotification(new CoachTowerQuestion(S.CoachQestionType.Tower));
-                _fencingNotificationManager.AddNotification(new MkTowerNotificationFirstTimeEntered(S.TowerMessage.TutorialShow));
+                _fencingNotificationManager.AddNotification(new MkTowerNotificationFirstTimeEntered(S.TowerMessage.TowerFirstTimeEnteredId));
             }
         }
 

@@ -789,7 +789,7 @@ namespace Fencing
                     LockerId = "tower_lock"
                 });
                 _fencingNotificationManager.AddNotification(new CoachTowerQuestion(CoachQestionType.TowerQuestionOne));
-                _fencingNotificationManager.AddNotification(new MkTowerNotificationFirstTimeEntered(TowerMessage.IntroMessage));
+                _fencingNotificationManager.AddNotification(new MkTowerNotificationFirstTimeEntered(TowerMessage.TowerFirstTimeEnteredId));
             }
         }
 
