@@ -70,10 +70,11 @@ namespace Player
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_slideTapInput", typeof(BattleInputTapSlideScreen));
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_tutorialScreen", typeof(BattleInputTutorialScreen));
             // The notifications' default preset: the pending notifications show over the screens that call
-            // FencingNotificationManager.ShowNotifications (main menu, campaign map, club, PvP, card and package shops, MK tower); no
-            // custom presets.
+            // FencingNotificationManager.ShowNotifications (main menu, campaign map, the fight's HUD for a level's before-round
+            // message, club, PvP, card and package shops, MK tower); no custom presets.
             Placeholder.SetData(typeof(NotificationSettings), "_defaultPreset", new NotificationPreset { Screens = new List<string>
-                { "MainMenuScreen", "CampaignMMXScreen", "ClubScreen", "PvpScreen", "ShopCardsScreen", "PackageShopScreen", "LeaderboardScreen" } });
+                { "MainMenuScreen", "CampaignMMXScreen", "HUDScreen", "ClubScreen", "PvpScreen", "ShopCardsScreen", "PackageShopScreen",
+                "LeaderboardScreen" } });
             Placeholder.SetData(typeof(NotificationSettings), "_customPresets", new List<NotificationPreset>());
             // The tutorial's landmark prefab (BattleEffectsController.ShowLandmark instantiates it): an asset, not a scene object.
             Placeholder.Compose("LandmarkVfx", null, typeof(Landmark));

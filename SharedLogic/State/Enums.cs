@@ -346,13 +346,9 @@ namespace S
 
     public enum NotificationMessageType
     {
-        Nothing,
         Positive,
         OpenEvent,
         StartFight,
-        FirstRound,
-        PostBattle,
-        PreItemReward,
         EventReward,
         Tutorial
     }

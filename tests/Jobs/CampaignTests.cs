@@ -1,12 +1,13 @@
 // The campaign (job): from the main menu to the campaign map (MainMenuScreen.ToCampaign, CampaignMMXScreen), its first open
 // level (CampaignMMXEventModel.StartFight), the fight (GameBBMediator and its FSM, StandardRound, the sportsmen), the result
 // screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map; the tier's cup and its
-// bracket (FixtureListScreen).
+// bracket (FixtureListScreen); the levels' story messages (CampaignMessagesManager, MessageEventNotification).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Fencing;
 using Fencing.UI.Screens.BattleResultScreen;
+using PestelLib.Localization;
 using PestelLib.UI;
 using S;
 using Xunit;
@@ -80,6 +81,11 @@ namespace Tests.Jobs
             _game.Frames(1);
             UnityEngine.Input.SetMouseButton(0, false);
             _game.Frames(60);
+        }
+
+        private string Caption(string messageId)
+        {
+            return _game.Resolve<LocalizationData>().Get(_game.Core.Defs.MessageEventsById[messageId].CaptionId);
         }
 
         // The user's path through a won fight. One step is the test's: the engine stand-in plays no animations, and the
@@ -215,6 +221,46 @@ namespace Tests.Jobs
             Assert.Equal(CampaignTier.Regional, regional.Id);
             Assert.False(regional.Locked);
             Assert.Equal("regional_1", regional.EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Id);
+        }
+
+        // The story messages of a level (stage_1_city1_2): on its opening, over the map; before its fight, whose start waits for
+        // the tap; before its first round, over the fight, whose round waits for the tap; after its defeat, on the map again.
+        [Fact]
+        public void ALevelsStoryMessagesShowOnItsOpeningBeforeItsFightAndRoundAndAfterItsDefeat()
+        {
+            const string level = "stage_1_city1_2";
+            var menu = _game.StartAtMainMenu();
+            _game.Execute(new CommandPvpProcessResults { CurrentLevel = FirstLevel, Result = EloRatingGameResult.Win });
+            menu.ToCampaign();
+            _game.Frames(5 * FrameRate);
+            Assert.Equal(Caption(level + "_open"), TapAwayNotifications().Last());
+
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var model = (CampaignMMXEventModel) map.GetCurrentTierViewModel().EventsOnScreen.Items.Single(e => e.Id == level).Model;
+            model.OnSelect();
+            _game.Frames(60);
+            model.StartFight();
+            _game.Frames(60);
+            var mediator = _game.Resolve<GameBBMediator>();
+            var message = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            Assert.Equal(Caption(level + "_before_battle"), message.GetViewModel.Caption);
+            Assert.True(mediator.IsInMenu);
+
+            message.Continue();
+            _game.Frames(10 * FrameRate);
+            message = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            Assert.Equal(Caption(level + "_before_round"), message.GetViewModel.Caption);
+            Assert.Equal(level, mediator.CurrentLevelId);
+            Assert.False(mediator.IsInFight);
+            message.Continue();
+            _game.Frames(5 * FrameRate);
+            Assert.True(mediator.IsInFight);
+
+            EndTheFight(EloRatingGameResult.Lose);
+            _game.Resolve<Gui>().Get<BattleResultScreen>().Continue();
+            _game.Frames(10 * FrameRate);
+            Assert.Equal(new[] { Caption(level + "_defeat") }, TapAwayNotifications());
+            Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
         }
     }
 }

@@ -60,16 +60,16 @@ namespace Fencing
 			{
 				switch (_messageType)
 				{
-					case NotificationMessageType.PostBattle:
+					case NotificationMessageType.EventReward:
 						GameBBMediator.ProcessPostBattleMessages(_gameResultToMessage);
 						break;
-					case NotificationMessageType.PreItemReward:
+					case NotificationMessageType.StartFight:
 						model.ProcessStartFight();
 						break;
-					case NotificationMessageType.FirstRound:
+					case NotificationMessageType.Tutorial:
 						GameBBMediator.OnFirstRoundMessageSkipped();
 						break;
-					case NotificationMessageType.Nothing:
+					case NotificationMessageType.OpenEvent:
 						break;
 					default:
 						throw new Exception($"Not implemented {_messageType}");
