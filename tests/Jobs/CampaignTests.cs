@@ -211,6 +211,11 @@ namespace Tests.Jobs
                 _game.Frames(300);
                 Assert.Equal("ladder1_group_" + (stage + 1), _game.Resolve<GameBBMediator>().CurrentLevelId);
                 EndTheFight(EloRatingGameResult.Win);
+                if (stage == 2)
+                {
+                    // The world map's flight to the new tier is over (its end's command; the flight throws here, issue 16.3).
+                    _game.Execute(new CommandSetTierUnlockSequence { IsSequenceActive = false });
+                }
                 _game.Resolve<Gui>().Get<BattleResultScreen>().Continue();
                 _game.Frames(300);
                 TapAwayNotifications();
