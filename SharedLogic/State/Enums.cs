@@ -334,13 +334,9 @@ namespace S
 
     public enum NotificationMessageType
     {
-        Nothing,
         Positive,
         OpenEvent,
         StartFight,
-        FirstRound,
-        PostBattle,
-        PreItemReward,
         EventReward,
         Tutorial
     }
@@ -501,8 +497,6 @@ namespace S
 
     public enum TowerMessage
     {
-        IntroMessage,
-        TutorialShow,
         TowerFirstTimeEnteredId,
         TowerFirstTimeFinishedId,
         TowerFailedId,

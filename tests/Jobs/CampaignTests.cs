@@ -1,11 +1,14 @@
 // The campaign (job): from the main menu to the campaign map (MainMenuScreen.ToCampaign, CampaignMMXScreen), its first open
 // level (CampaignMMXEventModel.StartFight), the fight (GameBBMediator and its FSM, StandardRound, the sportsmen), the result
-// screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map.
+// screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map; the tier's cup and its
+// bracket (FixtureListScreen); the levels' story messages (CampaignMessagesManager, MessageEventNotification).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Fencing;
 using Fencing.UI.Screens.BattleResultScreen;
+using PestelLib.Localization;
 using PestelLib.UI;
 using S;
 using SM.Core.Unity;
@@ -43,6 +46,48 @@ namespace Tests.Jobs
             _game.Frames(60);
             Assert.True(first.Selected);
             return level;
+        }
+
+        // The user taps away the notifications on top, one after the other (a reward's box, the reward cards, a story message);
+        // the screens tapped, a story message by its caption.
+        private List<string> TapAwayNotifications()
+        {
+            var shown = new List<string>();
+            for (var top = _game.TopScreen; top is MessageBoxScreen || top.GetType().Name == "CardRewardScreen"; top = _game.TopScreen)
+            {
+                var message = top as MessageBoxEventScreen;
+                shown.Add(message != null ? message.GetViewModel.Caption : top.GetType().Name);
+                if (message != null)
+                {
+                    message.Continue();
+                }
+                else if (top is MessageBoxScreen)
+                {
+                    ((MessageBoxScreen) top).OnPressB();
+                }
+                else
+                {
+                    top.GetType().GetMethod("OnContinue").Invoke(top, null);
+                }
+                _game.Frames(30);
+            }
+            return shown;
+        }
+
+        // The fight's end by the round's own method (the pause screen's debug end), then the user's tap through the cutscene.
+        private void EndTheFight(EloRatingGameResult result)
+        {
+            _game.Resolve<GameBBMediator>().RoundLogic.DbgFinishBattle(result);
+            _game.Frames(150);
+            UnityEngine.Input.SetMouseButton(0, true);
+            _game.Frames(1);
+            UnityEngine.Input.SetMouseButton(0, false);
+            _game.Frames(60);
+        }
+
+        private string Caption(string messageId)
+        {
+            return _game.Resolve<LocalizationData>().Get(_game.Core.Defs.MessageEventsById[messageId].CaptionId);
         }
 
         // The user's path through a won fight. One step is the test's: the engine stand-in plays no animations, and the
@@ -99,6 +144,7 @@ namespace Tests.Jobs
             result.Continue();
             _game.Frames(10 * FrameRate);
 
+            Assert.Contains("CardRewardScreen", TapAwayNotifications()); // the won level's cards, shown over the map
             var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             var onScreen = map.GetCurrentTierViewModel().EventsOnScreen.Items.ToList();
             Assert.True(onScreen.Single(e => e.Id == FirstLevel).Passed);
@@ -250,6 +296,97 @@ namespace Tests.Jobs
             Assert.True(dodged);
             Assert.True(broken);
             Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
+        }
+
+        // The tier's cup (ladder1_group, the map's boss) opens with the last of its events; the map's cup button selects it, its
+        // start shows the bracket, whose three stages are fought from it; the last stage's win passes the cup, and the map comes
+        // back on the next tier, opened. The events are won by their results, as the result screen sends them.
+        [Fact]
+        public void TheCupOpensAfterTheTiersEventsAndItsBracketWonOpensTheNextTier()
+        {
+            var menu = _game.StartAtMainMenu();
+            foreach (var level in new[] { FirstLevel, "stage_1_city1_2", "stage_1_city1_3" })
+            {
+                _game.Execute(new CommandPvpProcessResults { CurrentLevel = level, Result = EloRatingGameResult.Win });
+            }
+            menu.ToCampaign();
+            _game.Frames(5 * FrameRate); // the achievement for the first win closes by itself
+            TapAwayNotifications();
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var city = map.GetCurrentTierViewModel();
+            Assert.Equal(CampaignTier.City1, city.Id);
+            Assert.True(city.IsOpenedBoss);
+            Assert.Equal(new[] { "ladder1_group" }, city.Ladder.Items.Select(e => e.Id));
+
+            map.OnCupClick();
+            _game.Frames(60);
+            var cup = city.EventsOnScreen.SelectedItem;
+            Assert.Equal("ladder1_group", cup.Id);
+            ((CampaignMMXEventModel) cup.Model).StartFight();
+            _game.Frames(60);
+            for (var stage = 0; stage < 3; stage++)
+            {
+                var bracket = Assert.IsType<FixtureListScreen>(_game.TopScreen);
+                Assert.Equal(stage, bracket.CurrentStageIndex());
+                ((CampaignMMXEventModel) GameSession.ViewModel<FixtureListContext>(bracket).CurrentStage.Model).StartFightOnStage();
+                _game.Frames(300);
+                Assert.Equal("ladder1_group_" + (stage + 1), _game.Resolve<GameBBMediator>().CurrentLevelId);
+                EndTheFight(EloRatingGameResult.Win);
+                if (stage == 2)
+                {
+                    // The world map's flight to the new tier is over (its end's command; the flight throws here, issue 16.3).
+                    _game.Execute(new CommandSetTierUnlockSequence { IsSequenceActive = false });
+                }
+                _game.Resolve<Gui>().Get<BattleResultScreen>().Continue();
+                _game.Frames(300);
+                TapAwayNotifications();
+            }
+
+            var regional = Assert.IsType<CampaignMMXScreen>(_game.TopScreen).GetCurrentTierViewModel();
+            Assert.Equal(EventState.Completed, _game.Core.Context.CampaignModule.GetLevelState("ladder1_group").EventState);
+            Assert.Equal(CampaignTier.Regional, regional.Id);
+            Assert.False(regional.Locked);
+            Assert.Equal("regional_1", regional.EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Id);
+        }
+
+        // The story messages of a level (stage_1_city1_2): on its opening, over the map; before its fight, whose start waits for
+        // the tap; before its first round, over the fight, whose round waits for the tap; after its defeat, on the map again.
+        [Fact]
+        public void ALevelsStoryMessagesShowOnItsOpeningBeforeItsFightAndRoundAndAfterItsDefeat()
+        {
+            const string level = "stage_1_city1_2";
+            var menu = _game.StartAtMainMenu();
+            _game.Execute(new CommandPvpProcessResults { CurrentLevel = FirstLevel, Result = EloRatingGameResult.Win });
+            menu.ToCampaign();
+            _game.Frames(5 * FrameRate);
+            Assert.Equal(Caption(level + "_open"), TapAwayNotifications().Last());
+
+            var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
+            var model = (CampaignMMXEventModel) map.GetCurrentTierViewModel().EventsOnScreen.Items.Single(e => e.Id == level).Model;
+            model.OnSelect();
+            _game.Frames(60);
+            model.StartFight();
+            _game.Frames(60);
+            var mediator = _game.Resolve<GameBBMediator>();
+            var message = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            Assert.Equal(Caption(level + "_before_battle"), message.GetViewModel.Caption);
+            Assert.True(mediator.IsInMenu);
+
+            message.Continue();
+            _game.Frames(10 * FrameRate);
+            message = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            Assert.Equal(Caption(level + "_before_round"), message.GetViewModel.Caption);
+            Assert.Equal(level, mediator.CurrentLevelId);
+            Assert.False(mediator.IsInFight);
+            message.Continue();
+            _game.Frames(5 * FrameRate);
+            Assert.True(mediator.IsInFight);
+
+            EndTheFight(EloRatingGameResult.Lose);
+            _game.Resolve<Gui>().Get<BattleResultScreen>().Continue();
+            _game.Frames(10 * FrameRate);
+            Assert.Equal(new[] { Caption(level + "_defeat") }, TapAwayNotifications());
+            Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
         }
     }
 }
