@@ -1,6 +1,7 @@
 // The game's shared logic: quests. Every quest has a state in SportsmanState.Quests; the PvP contracts are PvpQuestsCount
 // quests (not achievements) picked with the game's random source into SportsmanState.PvpQuests. What a quest counts is its
-// QuestDef.Event (wins, battles, battle actions of its ActionType, blocks, ...): each counted event adds to its progress,
+// QuestDef.Event (wins, battles, battle actions of its ActionType, blocks, ...): each counted event adds to its progress
+// (a contract's progress changes the contract list: OnListChanged, on which the PvP screen rebuilds its quests),
 // and a quest whose progress reaches its Amount is completed (OnQuestCompleted). A completed quest's revenue is given once
 // (CommandGetQuestRevenue); a contract whose revenue is taken or that is deleted gives its place to a new one, which waits
 // QuestCooldown before it counts; a reroll (for RerollQuestsPrice real money) picks all contracts anew.
@@ -177,6 +178,10 @@ namespace PestelLib.SharedLogic.Modules
             }
             quest.Completed = Math.Min(def.Amount, quest.Completed + amount);
             OnQuestCompletedIncrement(quest.Id, quest.Completed);
+            if (State.PvpQuests.Contains(quest))
+            {
+                OnListChanged();
+            }
             if (quest.Completed >= def.Amount)
             {
                 MarkCompleted(quest, def);

@@ -2,6 +2,7 @@
 // PvpScreen, PvpOpponentsScreen, PvpOpponentModel.Fight, GameBBMediator, RewardPVPScreen); to the tower, a run's fight and
 // its points (MainMenuScreen.LeaderboardScreen, MkTowerManager, LeaderboardScreen, MkTowerRewardScreen).
 using System;
+using System.Linq;
 using Fencing;
 using GameServer;
 using PestelLib.ClientConfig;
@@ -80,6 +81,7 @@ namespace Tests.Jobs
             Assert.IsType<PvpScreen>(_game.TopScreen);
             Assert.Equal(10, pvp.ViewModel.Rating); // the PvP level's revenue, pvp_win_friend
             Assert.Equal(10, _game.Core.Context.PvpModule.CurrentTournamentPRating);
+            Assert.Equal(1, pvp.ViewModel.Quests.Items.Single(x => x.Id == "q_win_3").Amount); // the contract counts the win
         }
 
         [Fact]

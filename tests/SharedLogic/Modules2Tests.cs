@@ -315,6 +315,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AContractsProgressChangesTheContractList()
+        {
+            var core = NewCore();
+            core.Process(new CommanPvpUpdateTournament());
+            var changes = 0;
+            core.Context.QuestModule.OnListChanged += () => changes++;
+
+            core.Process(Fight("facebook_pvp_1", EloRatingGameResult.Win));
+
+            Assert.Equal(1, core.State.PvpQuests.Find(x => x.Id == "q_win_3").Completed);
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
         public void AClubMissionRunsItsTimeAndAWonOneGivesItsRevenue()
         {
             var core = NewCore();
