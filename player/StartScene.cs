@@ -72,7 +72,8 @@ namespace Player
             // The notifications' default preset: the pending notifications show over the screens that call
             // FencingNotificationManager.ShowNotifications (main menu, club, PvP, card and package shops, MK tower); no custom presets.
             Placeholder.SetData(typeof(NotificationSettings), "_defaultPreset", new NotificationPreset { Screens = new List<string>
-                { "MainMenuScreen", "ClubScreen", "PvpScreen", "ShopCardsScreen", "PackageShopScreen", "LeaderboardScreen" } });
+                { "MainMenuScreen", "ClubScreen", "PvpScreen", "ShopCardsScreen", "PackageShopScreen", "LeaderboardScreen",
+                "MkTowerRewardScreen" } });
             Placeholder.SetData(typeof(NotificationSettings), "_customPresets", new List<NotificationPreset>());
             // The tutorial's landmark prefab (BattleEffectsController.ShowLandmark instantiates it): an asset, not a scene object.
             Placeholder.Compose("LandmarkVfx", null, typeof(Landmark));

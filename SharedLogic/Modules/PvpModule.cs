@@ -1,7 +1,8 @@
 // The game's shared logic: PvP (the rating tournaments with their steps, the opponents) and the result of a fight.
 // A fight's result (CommandPvpProcessResults): a PvP level won gives its revenue (with its rating, PRating), a PvP level lost
 // takes PvpLoseRating rating (not below 0); an MK tower level goes to the tower (MkTowerModule), any other level to the
-// campaign (CampaignModule.ProcessBattleResult) and, won, gives its card drops; every fight counts for the statistics and
+// campaign (CampaignModule.ProcessBattleResult); a tower or campaign level won gives its card drops (a tower win's reward
+// cards end the fight: CardRewardScreen.OnContinue); every fight counts for the statistics and
 // the quests (a battle, a win). A tournament lasts its Duration (ms); when it is over (CommanPvpUpdateTournament) the step
 // the rating reached gives its prize (OnGetPrize), the next tournament starts with rating 0 (OnChangeTournament).
 using System;
@@ -119,6 +120,10 @@ namespace PestelLib.SharedLogic.Modules
             if (level != null && level.CampaignSection == CampaignSection.MkTower)
             {
                 Core.Context.MkTowerModule.ProcessResult(command);
+                if (win)
+                {
+                    Core.Context.CardDropModule.GiveLevelDrops(level);
+                }
             }
             else if (level != null && level.CampaignSection == CampaignSection.Pvp)
             {

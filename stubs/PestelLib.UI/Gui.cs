@@ -176,6 +176,10 @@ namespace PestelLib.UI
             { "HUDScreen", "Hud" }
         };
 
+        // The screens whose prefab unloads them when they are hidden: they are told so (WillBecameUnloaded) while still shown;
+        // here they stay made.
+        private static readonly HashSet<string> PrefabsUnloadedOnHide = new HashSet<string> { "MkTowerRewardScreen" };
+
         private static string Layer(Component screen)
         {
             string layer;
@@ -269,6 +273,10 @@ namespace PestelLib.UI
             if (screen == null)
             {
                 return;
+            }
+            if (PrefabsUnloadedOnHide.Contains(screen.name) && _visible.Contains(screen))
+            {
+                Raise(screen, ScreenEvent.WillBecameUnloaded);
             }
             var oldTop = TopScreen;
             _dialogs.Remove(screen);

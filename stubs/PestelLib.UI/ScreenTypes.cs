@@ -46,7 +46,8 @@ namespace PestelLib.UI
         Separate
     }
 
-    // Gui raises Show when a screen becomes visible and Hide when it stops being visible; the others are the screens' own.
+    // Gui raises Show when a screen becomes visible and Hide when it stops being visible (and WillBecameUnloaded before, to a
+    // screen its prefab unloads when hidden); the others are the screens' own.
     public enum ScreenEvent
     {
         Show,

@@ -1,6 +1,6 @@
 // PvP and the MK tower (job): from the main menu to a PvP opponent, the fight and its reward (MainMenuScreen.PvpTournament,
 // PvpScreen, PvpOpponentsScreen, PvpOpponentModel.Fight, GameBBMediator, RewardPVPScreen); to the tower, a run's fight and
-// its points (MainMenuScreen.LeaderboardScreen, MkTowerManager, LeaderboardScreen, MkTowerRewardScreen).
+// its points (MainMenuScreen.LeaderboardScreen, MkTowerManager, LeaderboardScreen, MkTowerRewardScreen, CardRewardScreen).
 using System;
 using System.Linq;
 using Fencing;
@@ -85,7 +85,7 @@ namespace Tests.Jobs
         }
 
         [Fact]
-        public void ATowerWinInAnOpenPeriodSpendsAnEnergyTokenAndAddsTheFightsPointsToTheRun()
+        public void ATowerWinInAnOpenPeriodSpendsAnEnergyTokenAddsTheFightsPointsAndLeadsBackToTheTowerForTheNext()
         {
             GameServerStandIn.TowerEndDate = DateTime.UtcNow.AddDays(7);
             var menu = _game.StartAtMainMenu();
@@ -112,6 +112,15 @@ namespace Tests.Jobs
             _game.Frames(30);
             Assert.Equal(1, tower.TotalWins);
             Assert.Equal(160, tower.MkPoints); // a win 100, flawless 50, one hit 10 (MkTowerUtils) on the ground floor
+
+            var cards = _game.TopScreen; // the win's reward cards show as its reward screen goes: their Continue ends the fight
+            Assert.Equal("CardRewardScreen", cards.GetType().Name);
+            cards.GetType().GetMethod("OnContinue").Invoke(cards, null);
+            _game.Frames(150); // the first win's achievement popup closes itself
+            Assert.Same(screen, _game.TopScreen);
+            screen.ProceedMkTowerContest();
+            _game.Frames(300);
+            Assert.Equal("tower_2", _game.Resolve<GameBBMediator>().CurrentLevelId);
         }
 
         [Fact]

@@ -396,6 +396,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ATowerWinGivesItsLevelsRewardCardsAndALossNone()
+        {
+            var core = NewCore();
+            var rewards = 0;
+            core.Context.CardDropModule.OnGiveReward += (cards, state) => rewards++;
+            core.Process(new CommandStartTower());
+
+            core.Process(Fight("tower_1", EloRatingGameResult.Win));
+            core.Process(Fight("tower_2", EloRatingGameResult.Lose));
+
+            Assert.Equal(1, rewards);
+        }
+
+        [Fact]
         public void TheTowerEndsWithItsPeriod()
         {
             var core = NewCore();
