@@ -1,4 +1,4 @@
-// The meta jobs from the main menu: the club's missions, quests and achievements, daily rewards, profile and settings.
+// The meta jobs from the main menu: the club's missions, quests and achievements, daily rewards, profile, character and settings.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -183,6 +183,22 @@ namespace Tests.Jobs
             Assert.Equal(name, _game.Core.Context.PlayerIdentity.PlayerName);
             Assert.NotNull(gui.Get<NameChangeScreen>());
             Assert.IsType<MessageBoxScreen>(gui.TopDialog);
+        }
+
+        [Fact]
+        public void TheCharacterScreenSetsTheOtherCharacterActive()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.ChangeCharacter();
+            _game.Frames(2);
+            var screen = Assert.IsType<ChangeCharacterScreen>(_game.TopScreen);
+            var characters = ViewModel<ChangeCharacterContext>(screen).Objects;
+            screen.NextPage();
+            characters.GetItem(characters.SelectedIndex).SetAsActive();
+
+            Assert.Equal(PlayerChar.Female, _game.Core.Context.Queries.Gender);
+            Assert.True(characters.GetItem(1).Activated);
+            Assert.False(characters.GetItem(0).Activated);
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace Fencing
         [BindableMethod]
         public void SetAsActive()
         {
-            var sportsman = ContainerHolder.Container.Resolve<AISportsman>("Player");
+            var sportsman = ContainerHolder.Container.Resolve<Player>("Player");
             sportsman.SetGender(Id);
         }
     }
