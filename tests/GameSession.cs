@@ -58,7 +58,21 @@ namespace Tests
             Execute(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
             Assert.True(Start());
             DismissNotifications();
+            TakeDailyReward();
             return Assert.IsType<MainMenuScreen>(StartScene.TopScreen);
+        }
+
+        // The user takes the day's reward the main menu shows, if it shows one (DailyRewardsScreen), and taps its splash away.
+        public void TakeDailyReward()
+        {
+            var screen = StartScene.TopScreen as DailyRewardsScreen;
+            if (screen != null)
+            {
+                screen.GetReward();
+                Frames(2);
+                Assert.IsType<MessageBoxRevenueScreen>(StartScene.TopScreen).OnPressB();
+                Frames(30);
+            }
         }
 
         // The user taps away the game's pending notifications that the screen on top shows, one after the other.

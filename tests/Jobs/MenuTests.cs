@@ -47,6 +47,7 @@ namespace Tests.Jobs
             Assert.True(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);
             box.Continue();
             _game.Frames(30);
+            _game.TakeDailyReward();
 
             Assert.IsType<MainMenuScreen>(_game.TopScreen);
             Assert.False(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);

@@ -114,29 +114,33 @@ namespace Tests.Jobs
             Assert.False(_game.Core.Context.QuestModule.HasUnusedAchievements);
         }
 
-        // Nothing in the game's code opens the daily rewards screen: the test opens it over the main menu, as a popup.
+        // The main menu shows the day's reward while it can be claimed: the start takes the first day's from it; a new day
+        // (the menu's debug button) shows the next day's when the menu shows again, and a claimed day shows none.
         [Fact]
-        public void DailyRewardIsGivenOnceADayFromItsScreen()
+        public void DailyRewardShowsOnTheMainMenuOnceADay()
         {
-            _game.StartAtMainMenu();
-            var gui = _game.Resolve<PestelLib.UI.Gui>();
+            var menu = _game.StartAtMainMenu();
+            var daily = _game.Core.Context.DailyRewardsModule;
             var money = _game.Core.Context.MoneyModule;
+            Assert.Equal(1, daily.GetCurrentDay());
+            Assert.False(daily.CanClaim(DateTime.UtcNow));
+
+            menu.DebugDailyReward();
+            menu.Settings();
+            _game.Frames(2);
+            ((SettingsScreen)_game.TopScreen).GoBack();
+            _game.Frames(2);
+            var screen = Assert.IsType<DailyRewardsScreen>(_game.TopScreen);
+            Assert.Equal(2, ViewModel<DailyRewardContext>(screen).CurrentDay);
             var ingame = money.Ingame;
+            _game.TakeDailyReward();
+            Assert.Equal(ingame + 100, money.Ingame);
 
-            var screen = gui.Show<DailyRewardsScreen>(PestelLib.UI.GuiScreenType.Popup);
+            menu.Settings();
             _game.Frames(2);
-            Assert.Equal(1, ViewModel<DailyRewardContext>(screen).CurrentDay);
-            screen.GetReward();
+            ((SettingsScreen)_game.TopScreen).GoBack();
             _game.Frames(2);
-
-            Assert.Equal(ingame + 50, money.Ingame);
-            Assert.IsType<MessageBoxRevenueScreen>(gui.TopDialog);
-
-            screen = gui.Show<DailyRewardsScreen>(PestelLib.UI.GuiScreenType.Popup);
-            _game.Frames(2);
-            screen.GetReward();
-            Assert.Equal(ingame + 50, money.Ingame);
-            Assert.Equal(1, _game.Core.Context.DailyRewardsModule.GetCurrentDay());
+            Assert.Same(menu, _game.TopScreen);
         }
 
         [Fact]

@@ -74,7 +74,9 @@ namespace Tests.Jobs
             }
 
             Assert.True(basicsFought);
+            _game.Frames(2); // the new main menu's Show
             _game.DismissNotifications();
+            _game.TakeDailyReward();
             Assert.IsType<MainMenuScreen>(_game.TopScreen);
             Assert.True(_game.Core.Context.TutorialModule.IsStepPassed(TutorialFlags.OldMenuTutorialDone));
             Assert.Equal("Fencer", _game.Core.Context.PlayerIdentity.PlayerName);

@@ -187,6 +187,10 @@ namespace Fencing
                     UpdateNotify();
                     UpdateMkTowerVisibility();
                     StartCoroutine(IsMissionState());
+                    if (_sharedLogicCore.Context.DailyRewardsModule.CanClaim(_sharedTime.GetNowDateTime()))
+                    {
+                        _gui.Show<DailyRewardsScreen>(GuiScreenType.Popup);
+                    }
                     _fencingNotificationManager.ShowNotifications();
                     break;
 
