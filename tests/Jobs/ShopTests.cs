@@ -107,6 +107,7 @@ namespace Tests.Jobs
 
             Assert.True(BillingStandIn.CompletePurchaseForTest("hard_1"));
             Assert.Equal(real + _game.Core.Defs.BankCards.Find(x => x.Id == "hard_1").Amount, _game.Core.Context.MoneyModule.Real);
+            Assert.Contains(UnityEngine.Debug.Lines, l => l.StartsWith("MyTracker: Flurry.purchase", StringComparison.Ordinal)); // the analytics
         }
 
         // SoftMoneyModel: a game money pack of the bank (MoneyType.SoftMoney) is paid with real money, at once.

@@ -1,6 +1,7 @@
 // The game's analytics entry point (bound to IFencingStats): hands every event on to each tracker in the scene.
 using System;
 using S;
+using UnityDI;
 using UnityEngine;
 
 namespace Fencing
@@ -8,6 +9,12 @@ namespace Fencing
     public class FencingStats : MonoBehaviour, IFencingStats
     {
         private FencingStatsBase[] _trackers;
+
+        // The tracker the start registers (MyTrackerFencingStats, TaskInitDependencyInjection) is made with the entry point.
+        private void Awake()
+        {
+            ContainerHolder.Container.Resolve<MyTrackerFencingStats>();
+        }
 
         private void Forward(Action<FencingStatsBase> log)
         {
