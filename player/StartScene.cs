@@ -74,7 +74,10 @@ namespace Player
             Placeholder.SetData(typeof(NotificationSettings), "_defaultPreset", new NotificationPreset { Screens = new List<string>
                 { "MainMenuScreen", "ClubScreen", "PvpScreen", "ShopCardsScreen", "PackageShopScreen", "LeaderboardScreen",
                 "MkTowerRewardScreen" } });
-            Placeholder.SetData(typeof(NotificationSettings), "_customPresets", new List<NotificationPreset>());
+            // One custom preset: the tower's welcome (MkTowerNotificationFirstTimeEntered, queued as the tower screen is first
+            // enabled) shows in the tower only.
+            Placeholder.SetData(typeof(NotificationSettings), "_customPresets", new List<NotificationPreset> { new NotificationPreset
+                { NotificationName = "MkTowerNotificationFirstTimeEntered", Screens = new List<string> { "LeaderboardScreen" } } });
             // The tutorial's landmark prefab (BattleEffectsController.ShowLandmark instantiates it): an asset, not a scene object.
             Placeholder.Compose("LandmarkVfx", null, typeof(Landmark));
             Placeholder.SetData(typeof(BattleEffectsController), "_landmarkVfxPrefab", Resources.Load<GameObject>("LandmarkVfx"));

@@ -75,11 +75,12 @@ namespace Tests
             }
         }
 
-        // The user taps away the game's pending notifications that the screen on top shows, one after the other.
+        // The user taps away the game's pending notifications and the coach's messages that the screen on top shows, one after
+        // the other.
         public void DismissNotifications()
         {
             var notifications = Resolve<FencingNotificationManager>();
-            for (var i = 0; i < 20 && notifications.IsShowingNotifications; i++)
+            for (var i = 0; i < 20 && (notifications.IsShowingNotifications || StartScene.TopScreen is MessageBoxEventScreen); i++)
             {
                 var box = StartScene.TopScreen as MessageBoxEventScreen;
                 if (box != null)

@@ -41,12 +41,18 @@ namespace PestelLib.SharedLogic.Modules
             }
         }
 
-        // Sets a tutorial flag once and tells the listeners.
+        // Sets a tutorial flag once and tells the listeners. The intro's end (OldMenuTutorialDone, as the registration shows the
+        // first main menu) moves a new player on to the new players' meta tutorial, at its first main menu step.
         public void SetFlag(TutorialFlags flag)
         {
             if (AddOnce(State.TutorialFlags, flag) && OnTutorialFlagSet != null)
             {
                 OnTutorialFlagSet(flag);
+            }
+            if (flag == TutorialFlags.OldMenuTutorialDone && State.ConcentrationTutorialState == ConcentrationTutorialPassedState.NewPlayer)
+            {
+                State.ConcentrationTutorialState = ConcentrationTutorialPassedState.FullTutorialRequired;
+                AddOnce(State.MetaTutorialNewPlayersFlags, MetaTutorialNewPlayersFlags.FirstMainMenu);
             }
         }
 

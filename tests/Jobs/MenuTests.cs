@@ -35,22 +35,25 @@ namespace Tests.Jobs
             Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
         }
 
-        // The game's pending notifications show over the main menu (NotificationSettings' default preset), one a tap.
+        // The game's pending notifications show over the main menu as it shows (NotificationSettings' default preset), one a tap.
         [Fact]
         public void PendingNotificationShowsOverTheMainMenuUntilTapped()
         {
-            Assert.True(_game.Start());
-            _game.Execute(new S.CommandTutorInfoPassed { Flag = S.TutorialFlags.OldMenuTutorialDone });
-            Assert.True(_game.Start());
+            var menu = _game.StartAtMainMenu();
+            var notifications = _game.Resolve<FencingNotificationManager>();
+            notifications.AddNotification(new MkTowerNotificationFailed(S.TowerMessage.TowerFailedId));
+            menu.Settings();
+            _game.Frames(30);
+            Assert.IsType<SettingsScreen>(_game.TopScreen).GoBack();
+            _game.Frames(30);
 
             var box = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
-            Assert.True(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);
+            Assert.True(notifications.IsShowingNotifications);
             box.Continue();
             _game.Frames(30);
-            _game.TakeDailyReward();
 
-            Assert.IsType<MainMenuScreen>(_game.TopScreen);
-            Assert.False(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);
+            Assert.Same(menu, _game.TopScreen);
+            Assert.False(notifications.IsShowingNotifications);
         }
 
         // After a fight the map is the only screen left (the fight's loading screen doesn't stay in the back stack): its back

@@ -95,6 +95,7 @@ namespace Tests.Jobs
 
             menu.LeaderboardScreen();
             _game.Frames(90);
+            _game.DismissNotifications(); // the tower's welcome
             var screen = Assert.IsType<LeaderboardScreen>(_game.TopScreen);
             Assert.Equal(2, screen.ViewModel.MkTowerState.MkTowerModes.Count);
             Assert.Equal(MkTowerMode.Normal, screen.ViewModel.MkTowerState.MkTowerModes.GetItem(0).MkTowerMode);
@@ -124,7 +125,7 @@ namespace Tests.Jobs
         }
 
         [Fact]
-        public void ARunLeftOpenWhenTheServerSaysThePeriodIsOverIsEndedAndTheTowerClosedMessageQueued()
+        public void ARunLeftOpenWhenTheServerSaysThePeriodIsOverIsEndedAndTheTowerClosedMessageShown()
         {
             Assert.True(_game.Start());
             _game.Execute(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
@@ -133,8 +134,9 @@ namespace Tests.Jobs
             Assert.True(_game.Start());
 
             Assert.False(_game.Core.Context.MkTowerModule.IsStarted); // MkTowerManager: CommandEndTower, TowerCompleted
-            Assert.Contains(_game.Core.Context.NotificationModule.GetNotifications(),
-                n => n.CommandMkTowerNotification != null && n.CommandMkTowerNotification.TowerMessage == TowerMessage.TowerClosedId);
+            var closed = _game.Resolve<Gui>().Get<MessageBoxTowerEvent>(); // MkTowerNotificationClose, over the main menu
+            Assert.True(closed.gameObject.activeSelf);
+            Assert.Equal("Closed", closed.GetComponent<UiData.UIRootContext>().FindProperty<string>("BackgroundType", null).GetValue());
         }
     }
 }

@@ -74,7 +74,7 @@ namespace Tests.Jobs
             }
 
             Assert.True(basicsFought);
-            _game.Frames(2); // the new main menu's Show
+            _game.Frames(10); // the new main menu's Show and its coach
             _game.DismissNotifications();
             _game.TakeDailyReward();
             Assert.IsType<MainMenuScreen>(_game.TopScreen);
@@ -85,6 +85,27 @@ namespace Tests.Jobs
             Assert.True(_game.Start());
             _game.DismissNotifications();
             Assert.IsType<MainMenuScreen>(_game.TopScreen);
+        }
+
+        // The meta tutorial's first guided step (job: coach hints and meta tutorial): on the first main menu after the intro (the
+        // flag its end sets as the registration shows the menu) the coach sends the new player to the campaign, whose button
+        // passes the step.
+        [Fact]
+        public void TheCoachSendsANewPlayerPastTheIntroToTheCampaign()
+        {
+            Assert.True(_game.Start());
+            _game.Execute(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
+            Assert.True(_game.Start());
+
+            var coach = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            var texts = _game.Resolve<PestelLib.Localization.LocalizationData>();
+            Assert.Equal(texts.Get("stage_1_city1_1_caption"), coach.GetViewModel.Caption);
+            _game.DismissNotifications();
+            _game.TakeDailyReward();
+            Assert.IsType<MainMenuScreen>(_game.TopScreen).ToCampaign();
+            _game.Frames(30);
+
+            Assert.True(_game.Core.Context.TutorialModule.IsMetaTutorialStepPassed(MetaTutorialNewPlayersFlags.SendToCampaign));
         }
 
         private static void TapEnabledAction(BattleInputTutorialScreen input)
