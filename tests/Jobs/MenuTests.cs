@@ -79,5 +79,26 @@ namespace Tests.Jobs
 
             Assert.Same(menu, _game.TopScreen);
         }
+
+        // The meta tutorial's first guided step (job: coach hints and meta tutorial): on the first main menu after the intro (the
+        // flag its end sets as the registration shows the menu) the coach sends the new player to the campaign, whose button
+        // passes the step.
+        [Fact]
+        public void TheCoachSendsANewPlayerPastTheIntroToTheCampaign()
+        {
+            Assert.True(_game.Start());
+            _game.Execute(new S.CommandTutorInfoPassed { Flag = S.TutorialFlags.OldMenuTutorialDone });
+            Assert.True(_game.Start());
+
+            var coach = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            var texts = _game.Resolve<PestelLib.Localization.LocalizationData>();
+            Assert.Equal(texts.Get("stage_1_city1_1_caption"), coach.GetViewModel.Caption);
+            _game.DismissNotifications();
+            _game.TakeDailyReward();
+            Assert.IsType<MainMenuScreen>(_game.TopScreen).ToCampaign();
+            _game.Frames(30);
+
+            Assert.True(_game.Core.Context.TutorialModule.IsMetaTutorialStepPassed(S.MetaTutorialNewPlayersFlags.SendToCampaign));
+        }
     }
 }

@@ -188,22 +188,6 @@ namespace Tests
             Assert.True(tutorial.IsActionLearned(TutorialActionFlags.BaseAttackFeint));
         }
 
-        // The intro's end moves a new player on to the new players' meta tutorial, at its first main menu step; once only.
-        [Fact]
-        public void TheIntrosEndStartsANewPlayersMetaTutorialAtTheFirstMainMenu()
-        {
-            var core = NewCore();
-            var tutorial = core.Context.TutorialModule;
-
-            core.Process(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
-            Assert.Equal(ConcentrationTutorialPassedState.FullTutorialRequired, tutorial.ConcentrationTutorialState);
-            Assert.True(tutorial.IsMetaTutorialStepPassed(MetaTutorialNewPlayersFlags.FirstMainMenu));
-
-            core.Process(new CommandSetNewPlayerMetaTutorialStepPassed { flag = MetaTutorialNewPlayersFlags.NewPlayersTutorialPassed });
-            core.Process(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
-            Assert.Equal(ConcentrationTutorialPassedState.Passed, tutorial.ConcentrationTutorialState);
-        }
-
         [Fact]
         public void UnlockingAStyleLockerOpensTheStyleAndNotifies()
         {
@@ -219,6 +203,22 @@ namespace Tests
             Assert.Equal(ItemStyleState.Locked, core.State.Styles.Find(x => x.Id == "russian").StateStyle);
             var notification = Assert.Single(core.Context.NotificationModule.GetNotifications());
             Assert.Equal("italian", notification.CommanOpenNewStyle.StyleId);
+        }
+
+        // The intro's end moves a new player on to the new players' meta tutorial, at its first main menu step; once only.
+        [Fact]
+        public void TheIntrosEndStartsANewPlayersMetaTutorialAtTheFirstMainMenu()
+        {
+            var core = NewCore();
+            var tutorial = core.Context.TutorialModule;
+
+            core.Process(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
+            Assert.Equal(ConcentrationTutorialPassedState.FullTutorialRequired, tutorial.ConcentrationTutorialState);
+            Assert.True(tutorial.IsMetaTutorialStepPassed(MetaTutorialNewPlayersFlags.FirstMainMenu));
+
+            core.Process(new CommandSetNewPlayerMetaTutorialStepPassed { flag = MetaTutorialNewPlayersFlags.NewPlayersTutorialPassed });
+            core.Process(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
+            Assert.Equal(ConcentrationTutorialPassedState.Passed, tutorial.ConcentrationTutorialState);
         }
 
         [Fact]
