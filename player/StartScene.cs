@@ -78,11 +78,14 @@ namespace Player
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_tutorialScreen", typeof(BattleInputTutorialScreen));
             // The notifications' default preset: the pending notifications show over the screens that call
             // FencingNotificationManager.ShowNotifications (main menu, campaign map, the fight's HUD for a level's before-round
-            // message, club, PvP, card and package shops, MK tower); no custom presets.
+            // message, club, PvP, card and package shops, MK tower and its reward screen).
             Placeholder.SetData(typeof(NotificationSettings), "_defaultPreset", new NotificationPreset { Screens = new List<string>
                 { "MainMenuScreen", "CampaignMMXScreen", "HUDScreen", "ClubScreen", "PvpScreen", "ShopCardsScreen", "PackageShopScreen",
-                "LeaderboardScreen" } });
-            Placeholder.SetData(typeof(NotificationSettings), "_customPresets", new List<NotificationPreset>());
+                "LeaderboardScreen", "MkTowerRewardScreen" } });
+            // One custom preset: the tower's welcome (MkTowerNotificationFirstTimeEntered, queued as the tower screen is first
+            // enabled) shows in the tower only.
+            Placeholder.SetData(typeof(NotificationSettings), "_customPresets", new List<NotificationPreset> { new NotificationPreset
+                { NotificationName = "MkTowerNotificationFirstTimeEntered", Screens = new List<string> { "LeaderboardScreen" } } });
             // The tutorial's landmark prefab (BattleEffectsController.ShowLandmark instantiates it): an asset, not a scene object.
             Placeholder.Compose("LandmarkVfx", null, typeof(Landmark));
             Placeholder.SetData(typeof(BattleEffectsController), "_landmarkVfxPrefab", Resources.Load<GameObject>("LandmarkVfx"));

@@ -35,21 +35,25 @@ namespace Tests.Jobs
             Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
         }
 
-        // The game's pending notifications show over the main menu (NotificationSettings' default preset), one a tap.
+        // The game's pending notifications show over the main menu as it shows (NotificationSettings' default preset), one a tap.
         [Fact]
         public void PendingNotificationShowsOverTheMainMenuUntilTapped()
         {
-            Assert.True(_game.Start());
-            _game.Execute(new S.CommandTutorInfoPassed { Flag = S.TutorialFlags.OldMenuTutorialDone });
-            Assert.True(_game.Start());
+            var menu = _game.StartAtMainMenu();
+            var notifications = _game.Resolve<FencingNotificationManager>();
+            notifications.AddNotification(new MkTowerNotificationFailed(S.TowerMessage.TowerFailedId));
+            menu.Settings();
+            _game.Frames(30);
+            Assert.IsType<SettingsScreen>(_game.TopScreen).GoBack();
+            _game.Frames(30);
 
             var box = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
-            Assert.True(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);
+            Assert.True(notifications.IsShowingNotifications);
             box.Continue();
             _game.Frames(30);
 
-            Assert.IsType<MainMenuScreen>(_game.TopScreen);
-            Assert.False(_game.Resolve<FencingNotificationManager>().IsShowingNotifications);
+            Assert.Same(menu, _game.TopScreen);
+            Assert.False(notifications.IsShowingNotifications);
         }
 
         // The main menu's lockers (LockerModel over the data's lockers, by the names the menu reads) refuse with the level they
@@ -105,6 +109,27 @@ namespace Tests.Jobs
             _game.Frames(60);
 
             Assert.Same(menu, _game.TopScreen);
+        }
+
+        // The meta tutorial's first guided step (job: coach hints and meta tutorial): on the first main menu after the intro (the
+        // flag its end sets as the registration shows the menu) the coach sends the new player to the campaign, whose button
+        // passes the step.
+        [Fact]
+        public void TheCoachSendsANewPlayerPastTheIntroToTheCampaign()
+        {
+            Assert.True(_game.Start());
+            _game.Execute(new S.CommandTutorInfoPassed { Flag = S.TutorialFlags.OldMenuTutorialDone });
+            Assert.True(_game.Start());
+
+            var coach = Assert.IsType<MessageBoxEventScreen>(_game.TopScreen);
+            var texts = _game.Resolve<PestelLib.Localization.LocalizationData>();
+            Assert.Equal(texts.Get("stage_1_city1_1_caption"), coach.GetViewModel.Caption);
+            _game.DismissNotifications();
+            _game.TakeDailyReward();
+            Assert.IsType<MainMenuScreen>(_game.TopScreen).ToCampaign();
+            _game.Frames(30);
+
+            Assert.True(_game.Core.Context.TutorialModule.IsMetaTutorialStepPassed(S.MetaTutorialNewPlayersFlags.SendToCampaign));
         }
     }
 }

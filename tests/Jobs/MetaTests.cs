@@ -1,4 +1,4 @@
-// The meta jobs from the main menu: the club's missions, quests and achievements, daily rewards, profile and settings.
+// The meta jobs from the main menu: the club's missions, quests and achievements, daily rewards, profile, character and settings.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -113,29 +113,33 @@ namespace Tests.Jobs
             Assert.False(_game.Core.Context.QuestModule.HasUnusedAchievements);
         }
 
-        // Nothing in the game's code opens the daily rewards screen: the test opens it over the main menu, as a popup.
+        // The main menu shows the day's reward while it can be claimed: the start takes the first day's from it; a new day
+        // (the menu's debug button) shows the next day's when the menu shows again, and a claimed day shows none.
         [Fact]
-        public void DailyRewardIsGivenOnceADayFromItsScreen()
+        public void DailyRewardShowsOnTheMainMenuOnceADay()
         {
-            _game.StartAtMainMenu();
-            var gui = _game.Resolve<PestelLib.UI.Gui>();
+            var menu = _game.StartAtMainMenu();
+            var daily = _game.Core.Context.DailyRewardsModule;
             var money = _game.Core.Context.MoneyModule;
+            Assert.Equal(1, daily.GetCurrentDay());
+            Assert.False(daily.CanClaim(DateTime.UtcNow));
+
+            menu.DebugDailyReward();
+            menu.Settings();
+            _game.Frames(2);
+            ((SettingsScreen)_game.TopScreen).GoBack();
+            _game.Frames(2);
+            var screen = Assert.IsType<DailyRewardsScreen>(_game.TopScreen);
+            Assert.Equal(2, ViewModel<DailyRewardContext>(screen).CurrentDay);
             var ingame = money.Ingame;
+            _game.TakeDailyReward();
+            Assert.Equal(ingame + 100, money.Ingame);
 
-            var screen = gui.Show<DailyRewardsScreen>(PestelLib.UI.GuiScreenType.Popup);
+            menu.Settings();
             _game.Frames(2);
-            Assert.Equal(1, ViewModel<DailyRewardContext>(screen).CurrentDay);
-            screen.GetReward();
+            ((SettingsScreen)_game.TopScreen).GoBack();
             _game.Frames(2);
-
-            Assert.Equal(ingame + 50, money.Ingame);
-            Assert.IsType<MessageBoxRevenueScreen>(gui.TopDialog);
-
-            screen = gui.Show<DailyRewardsScreen>(PestelLib.UI.GuiScreenType.Popup);
-            _game.Frames(2);
-            screen.GetReward();
-            Assert.Equal(ingame + 50, money.Ingame);
-            Assert.Equal(1, _game.Core.Context.DailyRewardsModule.GetCurrentDay());
+            Assert.Same(menu, _game.TopScreen);
         }
 
         [Fact]
@@ -223,6 +227,22 @@ namespace Tests.Jobs
             Assert.Equal(name, _game.Core.Context.PlayerIdentity.PlayerName);
             Assert.NotNull(gui.Get<NameChangeScreen>());
             Assert.IsType<MessageBoxScreen>(gui.TopDialog);
+        }
+
+        [Fact]
+        public void TheCharacterScreenSetsTheOtherCharacterActive()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.ChangeCharacter();
+            _game.Frames(2);
+            var screen = Assert.IsType<ChangeCharacterScreen>(_game.TopScreen);
+            var characters = ViewModel<ChangeCharacterContext>(screen).Objects;
+            screen.NextPage();
+            characters.GetItem(characters.SelectedIndex).SetAsActive();
+
+            Assert.Equal(PlayerChar.Female, _game.Core.Context.Queries.Gender);
+            Assert.True(characters.GetItem(1).Activated);
+            Assert.False(characters.GetItem(0).Activated);
         }
 
         [Fact]

@@ -1,7 +1,8 @@
 // PvP and the MK tower (job): from the main menu to a PvP opponent, the fight and its reward (MainMenuScreen.PvpTournament,
 // PvpScreen, PvpOpponentsScreen, PvpOpponentModel.Fight, GameBBMediator, RewardPVPScreen); to the tower, a run's fight and
-// its points (MainMenuScreen.LeaderboardScreen, MkTowerManager, LeaderboardScreen, MkTowerRewardScreen).
+// its points (MainMenuScreen.LeaderboardScreen, MkTowerManager, LeaderboardScreen, MkTowerRewardScreen, CardRewardScreen).
 using System;
+using System.Linq;
 using Fencing;
 using GameServer;
 using PestelLib.ClientConfig;
@@ -80,10 +81,11 @@ namespace Tests.Jobs
             Assert.IsType<PvpScreen>(_game.TopScreen);
             Assert.Equal(10, pvp.ViewModel.Rating); // the PvP level's revenue, pvp_win_friend
             Assert.Equal(10, _game.Core.Context.PvpModule.CurrentTournamentPRating);
+            Assert.Equal(1, pvp.ViewModel.Quests.Items.Single(x => x.Id == "q_win_3").Amount); // the contract counts the win
         }
 
         [Fact]
-        public void ATowerWinInAnOpenPeriodSpendsAnEnergyTokenAndAddsTheFightsPointsToTheRun()
+        public void ATowerWinInAnOpenPeriodSpendsAnEnergyTokenAddsTheFightsPointsAndLeadsBackToTheTowerForTheNext()
         {
             GameServerStandIn.TowerEndDate = DateTime.UtcNow.AddDays(7);
             var menu = _game.StartAtMainMenu();
@@ -93,6 +95,7 @@ namespace Tests.Jobs
 
             menu.LeaderboardScreen();
             _game.Frames(90);
+            _game.DismissNotifications(); // the tower's welcome
             var screen = Assert.IsType<LeaderboardScreen>(_game.TopScreen);
             Assert.Equal(2, screen.ViewModel.MkTowerState.MkTowerModes.Count);
             Assert.Equal(MkTowerMode.Normal, screen.ViewModel.MkTowerState.MkTowerModes.GetItem(0).MkTowerMode);
@@ -110,10 +113,19 @@ namespace Tests.Jobs
             _game.Frames(30);
             Assert.Equal(1, tower.TotalWins);
             Assert.Equal(160, tower.MkPoints); // a win 100, flawless 50, one hit 10 (MkTowerUtils) on the ground floor
+
+            var cards = _game.TopScreen; // the win's reward cards show as its reward screen goes: their Continue ends the fight
+            Assert.Equal("CardRewardScreen", cards.GetType().Name);
+            cards.GetType().GetMethod("OnContinue").Invoke(cards, null);
+            _game.Frames(150); // the first win's achievement popup closes itself
+            Assert.Same(screen, _game.TopScreen);
+            screen.ProceedMkTowerContest();
+            _game.Frames(300);
+            Assert.Equal("tower_2", _game.Resolve<GameBBMediator>().CurrentLevelId);
         }
 
         [Fact]
-        public void ARunLeftOpenWhenTheServerSaysThePeriodIsOverIsEndedAndTheTowerClosedMessageQueued()
+        public void ARunLeftOpenWhenTheServerSaysThePeriodIsOverIsEndedAndTheTowerClosedMessageShown()
         {
             Assert.True(_game.Start());
             _game.Execute(new CommandTutorInfoPassed { Flag = TutorialFlags.OldMenuTutorialDone });
@@ -122,8 +134,9 @@ namespace Tests.Jobs
             Assert.True(_game.Start());
 
             Assert.False(_game.Core.Context.MkTowerModule.IsStarted); // MkTowerManager: CommandEndTower, TowerCompleted
-            Assert.Contains(_game.Core.Context.NotificationModule.GetNotifications(),
-                n => n.CommandMkTowerNotification != null && n.CommandMkTowerNotification.TowerMessage == TowerMessage.TowerClosedId);
+            var closed = _game.Resolve<Gui>().Get<MessageBoxTowerEvent>(); // MkTowerNotificationClose, over the main menu
+            Assert.True(closed.gameObject.activeSelf);
+            Assert.Equal("Closed", closed.GetComponent<UiData.UIRootContext>().FindProperty<string>("BackgroundType", null).GetValue());
         }
     }
 }

@@ -55,7 +55,9 @@ namespace Tests.Jobs
             }
 
             Assert.True(basicsFought);
+            _game.Frames(10); // the new main menu's Show and its coach
             _game.DismissNotifications();
+            _game.TakeDailyReward();
             Assert.IsType<MainMenuScreen>(_game.TopScreen);
             Assert.True(_game.Core.Context.TutorialModule.IsStepPassed(TutorialFlags.OldMenuTutorialDone));
             Assert.Equal("Fencer", _game.Core.Context.PlayerIdentity.PlayerName);

@@ -316,6 +316,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AContractsProgressChangesTheContractList()
+        {
+            var core = NewCore();
+            core.Process(new CommanPvpUpdateTournament());
+            var changes = 0;
+            core.Context.QuestModule.OnListChanged += () => changes++;
+
+            core.Process(Fight("facebook_pvp_1", EloRatingGameResult.Win));
+
+            Assert.Equal(1, core.State.PvpQuests.Find(x => x.Id == "q_win_3").Completed);
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
         public void AClubMissionRunsItsTimeAndAWonOneGivesItsRevenue()
         {
             var core = NewCore();
@@ -380,6 +394,20 @@ namespace Tests
             Assert.Equal(1, lost);
             Assert.Equal(0, tower.TotalWins);
             Assert.Equal(2, tower.LastTowerLevel);
+        }
+
+        [Fact]
+        public void ATowerWinGivesItsLevelsRewardCardsAndALossNone()
+        {
+            var core = NewCore();
+            var rewards = 0;
+            core.Context.CardDropModule.OnGiveReward += (cards, state) => rewards++;
+            core.Process(new CommandStartTower());
+
+            core.Process(Fight("tower_1", EloRatingGameResult.Win));
+            core.Process(Fight("tower_2", EloRatingGameResult.Lose));
+
+            Assert.Equal(1, rewards);
         }
 
         [Fact]
