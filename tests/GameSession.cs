@@ -95,6 +95,32 @@ namespace Tests
             }
         }
 
+        // The user taps away the notifications on top, one after the other (a reward's box, the reward cards, a story message);
+        // the screens tapped, a story message by its caption.
+        public List<string> TapAwayNotifications()
+        {
+            var shown = new List<string>();
+            for (var top = TopScreen; top is MessageBoxScreen || top.GetType().Name == "CardRewardScreen"; top = TopScreen)
+            {
+                var message = top as MessageBoxEventScreen;
+                shown.Add(message != null ? message.GetViewModel.Caption : top.GetType().Name);
+                if (message != null)
+                {
+                    message.Continue();
+                }
+                else if (top is MessageBoxScreen)
+                {
+                    ((MessageBoxScreen) top).OnPressB();
+                }
+                else
+                {
+                    top.GetType().GetMethod("OnContinue").Invoke(top, null);
+                }
+                Frames(30);
+            }
+            return shown;
+        }
+
         // The exceptions the game's code logs from the call on (the engine's log watched).
         public List<string> WatchExceptions()
         {

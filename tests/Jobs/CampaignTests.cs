@@ -48,32 +48,6 @@ namespace Tests.Jobs
             return level;
         }
 
-        // The user taps away the notifications on top, one after the other (a reward's box, the reward cards, a story message);
-        // the screens tapped, a story message by its caption.
-        private List<string> TapAwayNotifications()
-        {
-            var shown = new List<string>();
-            for (var top = _game.TopScreen; top is MessageBoxScreen || top.GetType().Name == "CardRewardScreen"; top = _game.TopScreen)
-            {
-                var message = top as MessageBoxEventScreen;
-                shown.Add(message != null ? message.GetViewModel.Caption : top.GetType().Name);
-                if (message != null)
-                {
-                    message.Continue();
-                }
-                else if (top is MessageBoxScreen)
-                {
-                    ((MessageBoxScreen) top).OnPressB();
-                }
-                else
-                {
-                    top.GetType().GetMethod("OnContinue").Invoke(top, null);
-                }
-                _game.Frames(30);
-            }
-            return shown;
-        }
-
         // The fight's end by the round's own method (the pause screen's debug end), then the user's tap through the cutscene.
         private void EndTheFight(EloRatingGameResult result)
         {
@@ -144,7 +118,7 @@ namespace Tests.Jobs
             result.Continue();
             _game.Frames(10 * FrameRate);
 
-            Assert.Contains("CardRewardScreen", TapAwayNotifications()); // the won level's cards, shown over the map
+            Assert.Contains("CardRewardScreen", _game.TapAwayNotifications()); // the won level's cards, shown over the map
             var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             var onScreen = map.GetCurrentTierViewModel().EventsOnScreen.Items.ToList();
             Assert.True(onScreen.Single(e => e.Id == FirstLevel).Passed);
@@ -311,7 +285,7 @@ namespace Tests.Jobs
             }
             menu.ToCampaign();
             _game.Frames(5 * FrameRate); // the achievement for the first win closes by itself
-            TapAwayNotifications();
+            _game.TapAwayNotifications();
             var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             var city = map.GetCurrentTierViewModel();
             Assert.Equal(CampaignTier.City1, city.Id);
@@ -339,7 +313,7 @@ namespace Tests.Jobs
                 }
                 _game.Resolve<Gui>().Get<BattleResultScreen>().Continue();
                 _game.Frames(300);
-                TapAwayNotifications();
+                _game.TapAwayNotifications();
             }
 
             var regional = Assert.IsType<CampaignMMXScreen>(_game.TopScreen).GetCurrentTierViewModel();
@@ -359,7 +333,7 @@ namespace Tests.Jobs
             _game.Execute(new CommandPvpProcessResults { CurrentLevel = FirstLevel, Result = EloRatingGameResult.Win });
             menu.ToCampaign();
             _game.Frames(5 * FrameRate);
-            Assert.Equal(Caption(level + "_open"), TapAwayNotifications().Last());
+            Assert.Equal(Caption(level + "_open"), _game.TapAwayNotifications().Last());
 
             var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             var model = (CampaignMMXEventModel) map.GetCurrentTierViewModel().EventsOnScreen.Items.Single(e => e.Id == level).Model;
@@ -385,7 +359,7 @@ namespace Tests.Jobs
             EndTheFight(EloRatingGameResult.Lose);
             _game.Resolve<Gui>().Get<BattleResultScreen>().Continue();
             _game.Frames(10 * FrameRate);
-            Assert.Equal(new[] { Caption(level + "_defeat") }, TapAwayNotifications());
+            Assert.Equal(new[] { Caption(level + "_defeat") }, _game.TapAwayNotifications());
             Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
         }
     }

@@ -36,6 +36,7 @@ namespace Tests.Jobs
             _game.Frames(10 * FrameRate); // the first win's achievement closes by itself
             menu.ToCampaign();
             _game.Frames(60);
+            _game.TapAwayNotifications(); // the won level's reward, shown over the map
 
             var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             var level = (CampaignMMXEventModel) map.GetCurrentTierViewModel().EventsOnScreen.Items.Single(e => e.Id == id && !e.Locked).Model;

@@ -109,13 +109,14 @@ namespace Tests.Jobs
         public void TheFocusLevelTeachesFocusThenItsFightHasFocusOn()
         {
             var menu = _game.StartAtMainMenu();
-            foreach (var won in new[] { "stage_1_city1_1", "stage_1_city1_2", "stage_1_city1_3" })
+            foreach (var won in new[] { "stage_1_city1_1", "stage_1_city1_2", "stage_1_city1_3", "ladder1_group" })
             {
                 _game.Execute(new CommandPvpProcessResults { Result = EloRatingGameResult.Win, CurrentLevel = won });
             }
             _game.Execute(new CommandSetTierUnlockSequence { IsSequenceActive = false });
             menu.ToCampaign();
             _game.Frames(6 * 30);
+            _game.TapAwayNotifications(); // the won levels' rewards, shown over the map
             var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             var level = (CampaignMMXEventModel)map.GetCurrentTierViewModel().EventsOnScreen.Items.Single(e => e.Id == "regional_1").Model;
             level.OnSelect();
