@@ -152,12 +152,15 @@ namespace Player
         {
             var arena = Add("Arena", "Arena");
             Add("BattleEffectsController", "BattleEffectsController", typeof(BattleEffectsController)).transform.SetParent(arena.transform, false);
-            Add("CutsceneController", "CutsceneController", typeof(CutsceneController)).transform.SetParent(arena.transform, false);
+            var cutscene = Add("CutsceneController", "CutsceneController", typeof(CutsceneController));
+            cutscene.transform.SetParent(arena.transform, false);
             var startPoses = Add("ArenaStartPosController", "ArenaStartPosController", typeof(ArenaStartPosController));
             startPoses.transform.SetParent(arena.transform, false);
             AddStartPos(startPoses, ArenaStartPosSportsman.Player, -1.5f);
             AddStartPos(startPoses, ArenaStartPosSportsman.Opponent, 1.5f);
             Placeholder.FillAll(arena);
+            // The cutscene's guide animator is held disabled: CutsceneController.Play enables it for a won fight's cutscene.
+            cutscene.transform.Find("_guideAnimator").GetComponent<Animator>().enabled = false;
             foreach (Transform child in arena.transform)
             {
                 child.gameObject.SetActive(true);

@@ -20,6 +20,7 @@ namespace Tests.Jobs
         public void Dispose()
         {
             GameServerStandIn.TowerEndDate = default(DateTime);
+            _game.Resolve<Config>().UseLocalState = false;
             _game.Dispose();
         }
 
@@ -42,8 +43,8 @@ namespace Tests.Jobs
             _game.Frames(60);
         }
 
-        [Fact]
-        public void APvpWinAgainstAnOpponentFromTheListRaisesTheRatingThePvpScreenShows()
+        // Main menu → PvP → the fight with the first opponent of the list.
+        private PvpScreen FightTheFirstOpponent()
         {
             var menu = _game.StartAtMainMenu();
             menu.PvpTournament();
@@ -68,6 +69,13 @@ namespace Tests.Jobs
 
             ((PvpOpponentModel)list.ViewModel.Opponents.GetItem(0).Model).Fight();
             _game.Frames(300);
+            return pvp;
+        }
+
+        [Fact]
+        public void APvpWinAgainstAnOpponentFromTheListRaisesTheRatingThePvpScreenShows()
+        {
+            var pvp = FightTheFirstOpponent();
             var mediator = _game.Resolve<GameBBMediator>();
             Assert.Equal(GameMode.PvpFacebook, mediator.CurrentGameMode);
             Assert.Equal("facebook_pvp_1", mediator.CurrentLevelId);
@@ -80,6 +88,20 @@ namespace Tests.Jobs
             Assert.IsType<PvpScreen>(_game.TopScreen);
             Assert.Equal(10, pvp.ViewModel.Rating); // the PvP level's revenue, pvp_win_friend
             Assert.Equal(10, _game.Core.Context.PvpModule.CurrentTournamentPRating);
+        }
+
+        // A lost fight's reward screen comes without the cutscene: a tap (the cutscene's skip) doesn't show it again, the result
+        // is sent once.
+        [Fact]
+        public void APvpLossIsCountedOnceThoughTheUserTapsItsRewardScreen()
+        {
+            FightTheFirstOpponent();
+            _game.Resolve<GameBBMediator>().RoundLogic.DbgFinishBattle(EloRatingGameResult.Lose);
+            _game.Frames(150);
+            Assert.Equal("result_defeat", Assert.IsType<RewardPVPScreen>(_game.TopScreen).ViewModel.WinOrLose);
+
+            Tap();
+            Assert.Equal(1, _game.Core.Context.PlayerStatisticsModule.WinStatistics.TotalPVPBattles);
         }
 
         [Fact]
