@@ -47,6 +47,8 @@ namespace Player
             Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
                 typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput), typeof(SportsmanVFXController), typeof(PlayerBackJump),
                 typeof(PlayerInputInitializer), typeof(CharacterFsmVariablesBind));
+            // The replay's camera under the sportsman (ReplayCameraController.ReplayCameras: tagged, under the player's root).
+            Placeholder.ComposeTagged("AISportsman", "ReplayCamera", "ReplayCamera", typeof(Camera), typeof(CameraTools.Sources.CameraSettings));
             Placeholder.Compose(typeof(MainMenuScreen), "PlayerStats", typeof(PlayerStatsSpawner));
             Placeholder.Compose("RewardSplashScreen", null, typeof(MessageBoxRevenueScreen));
             Placeholder.Compose(typeof(MainMenuScreen), null, typeof(Animator), typeof(CanvasGroup));

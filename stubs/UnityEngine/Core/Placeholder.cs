@@ -20,6 +20,9 @@ namespace UnityEngine
         // child names.
         private static readonly HashSet<string> _inactive = new HashSet<string>();
 
+        // The tags of the named children that the code finds by tag: for a component type or prefab name and child, the tag.
+        private static readonly Dictionary<string, string> _tags = new Dictionary<string, string>();
+
         // The prefab's serialized values that the source doesn't hold (e.g. a list of prefab names): for a component type, the
         // field's value set when a placeholder of it is filled.
         private static readonly Dictionary<Type, Dictionary<string, object>> _data = new Dictionary<Type, Dictionary<string, object>>();
@@ -60,7 +63,19 @@ namespace UnityEngine
         public static void ComposeInactive(Type type, string child, params Type[] components)
         {
             Compose((object)type, child, components);
-            _inactive.Add(type.FullName + "|" + child);
+            _inactive.Add(PartKey(type, child));
+        }
+
+        // The child of the make-up carries the tag in the prefab.
+        public static void ComposeTagged(string prefabName, string child, string tag, params Type[] components)
+        {
+            Compose((object)prefabName, child, components);
+            _tags[PartKey(prefabName, child)] = tag;
+        }
+
+        private static string PartKey(object key, string child)
+        {
+            return (key is Type ? ((Type)key).FullName : key) + "|" + child;
         }
 
         // Adds the component (unless there) with the make-up the table gives its type.
@@ -99,7 +114,12 @@ namespace UnityEngine
                 {
                     AddComposed(target, t);
                 }
-                if (key is Type && _inactive.Contains(((Type)key).FullName + "|" + part.Key))
+                string tag;
+                if (_tags.TryGetValue(PartKey(key, part.Key), out tag))
+                {
+                    target.tag = tag;
+                }
+                if (key is Type && _inactive.Contains(PartKey(key, part.Key)))
                 {
                     target.SetActive(false);
                 }
