@@ -66,6 +66,14 @@ namespace Player
             Animator.AddHostClip("Parry", 1f, "BlockStart", "CanInterruptByAction", "BlockEnd", "BlockComplete");
             Animator.AddHostClip("JumpBack", 0.5f, "AttackComplete");
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
+            // The arena's scoreboard (four digits, each a mesh with its renderer, one quad a digit) and two judges.
+            foreach (var digit in new[] { "_plrDigitUnitMesh", "_plrDigitTenMesh", "_oppDigitUnitMesh", "_oppDigitTenMesh" })
+            {
+                Placeholder.Compose(typeof(ArenaHitDigits), digit, typeof(MeshFilter), typeof(MeshRenderer));
+            }
+            Placeholder.SetData(typeof(ArenaHitDigits), "_digitsDuplicate", 1);
+            Placeholder.Compose(typeof(ArenaJudgesController), "Judge1", typeof(Animator));
+            Placeholder.Compose(typeof(ArenaJudgesController), "Judge2", typeof(Animator));
             // The fight's input screens: the container activates the one the battle mode takes (OnEnable) and hides it (OnDisable).
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_standardInput", typeof(BattleInputStandardScreen));
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_sabreInput", typeof(BattleInputSabreScreen));
@@ -125,7 +133,6 @@ namespace Player
             var scene = new[]
             {
                 Add("EventSystem", "EventSystem", typeof(EventSystem)),
-                Add("ArenaEffectsController", "ArenaEffectsController", typeof(ArenaEffectsController)),
                 Add("FightingCameraSelector", "FightingCameraSelector", typeof(FightingCameraSelector)),
                 Add("ArenaTrackPreset", "ArenaTrackPreset", typeof(ArenaTrackPreset)),
                 Add("BlurOptimized", "BlurOptimized", typeof(BlurOptimized)),
@@ -160,9 +167,24 @@ namespace Player
             startPoses.transform.SetParent(arena.transform, false);
             AddStartPos(startPoses, ArenaStartPosSportsman.Player, -1.5f);
             AddStartPos(startPoses, ArenaStartPosSportsman.Opponent, 1.5f);
+            var effects = Add("ArenaEffectsController", "ArenaEffectsController", typeof(ArenaEffectsController));
+            effects.transform.SetParent(arena.transform, false);
+            Add("ArenaSoundController", "Untagged", typeof(ArenaSoundController)).transform.SetParent(arena.transform, false);
+            var scoreboard = Add("Scoreboard", "Untagged", typeof(ArenaHitDigits));
+            scoreboard.transform.SetParent(arena.transform, false);
+            var judges = Add("Judges", "Untagged", typeof(ArenaJudgesController));
+            judges.transform.SetParent(arena.transform, false);
             Placeholder.FillAll(arena);
             // The cutscene's guide animator is held disabled: CutsceneController.Play enables it for a won fight's cutscene.
             cutscene.transform.Find("_guideAnimator").GetComponent<Animator>().enabled = false;
+            // The arena objects that ArenaEffectsController tells of the fight's events, the judges' animators, and the
+            // scoreboard's digits: a quad each, whose four uvs SegmentDigitMesh sets to the digit.
+            SetSerialized(effects.GetComponent<ArenaEffectsController>(), "_arenaDynamicObjects", arena.GetComponentsInChildren<ArenaDynamicObject>(true));
+            SetSerialized(judges.GetComponent<ArenaJudgesController>(), "_judgesAnimators", judges.GetComponentsInChildren<Animator>(true));
+            foreach (var digit in scoreboard.GetComponentsInChildren<MeshFilter>(true))
+            {
+                digit.sharedMesh.uv = new Vector2[4];
+            }
             foreach (Transform child in arena.transform)
             {
                 child.gameObject.SetActive(true);
@@ -176,8 +198,13 @@ namespace Player
             var go = Placeholder.CreateObject(sportsman + "StartPos");
             go.transform.SetParent(controller.transform, false);
             go.transform.localPosition = new Vector3(x, 0.755f, 0.518f);
-            var pos = go.AddComponent<ArenaStartPos>();
-            typeof(ArenaStartPos).GetField("_sportsman", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pos, sportsman);
+            SetSerialized(go.AddComponent<ArenaStartPos>(), "_sportsman", sportsman);
+        }
+
+        // A serialized value of a level scene's object, which the scene holds for each of its objects.
+        private static void SetSerialized(Component component, string field, object value)
+        {
+            component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
         }
 
         private static GameObject Add(string name, string tag, params Type[] components)

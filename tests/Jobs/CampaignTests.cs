@@ -3,6 +3,7 @@
 // screen (BattleResultScreen, CommandPvpProcessResults through the shared logic) and back to the map.
 using System;
 using System.Linq;
+using DarkTonic.MasterAudio;
 using Fencing;
 using Fencing.UI.Screens.BattleResultScreen;
 using PestelLib.UI;
@@ -101,6 +102,39 @@ namespace Tests.Jobs
             var onScreen = map.GetCurrentTierViewModel().EventsOnScreen.Items.ToList();
             Assert.True(onScreen.Single(e => e.Id == FirstLevel).Passed);
             Assert.Equal("stage_1_city1_2", onScreen.First(e => !e.Locked && !e.Passed).Id);
+        }
+
+        // The arena's presentation and the replay: the referee's call, a hit's sound, the points on the scoreboard (the unit
+        // digit's quad shows the digit's column of the digits texture), and the match's winning touch replayed by a camera
+        // under the player, the HUD hidden.
+        [Fact]
+        public void TheArenaCallsAndScoresTheFightAndTheWinningTouchIsReplayed()
+        {
+            OpenFirstLevel().StartFight();
+            _game.Frames(10 * FrameRate);
+            var mediator = _game.Resolve<GameBBMediator>();
+            var attack = mediator.Player.GetSlotAction(BattleActionSlot.Attack);
+            Assert.True(MasterAudio.IsSoundGroupPlaying("VO_Allez"));
+            mediator.RoundLogic.AddPlayerHit(attack);
+            _game.Frames(10);
+            Assert.True(MasterAudio.IsSoundGroupPlaying("CharHit"));
+
+            var gui = _game.Resolve<Gui>();
+            Func<UnityEngine.Component, bool> shown = screen => screen != null && screen.gameObject.activeSelf;
+            for (var i = 0; i < 90 && !shown(gui.Get<ReplayScreen>()); i++)
+            {
+                if (mediator.IsInFight)
+                {
+                    mediator.RoundLogic.AddPlayerHit(attack);
+                }
+                _game.Frames(FrameRate);
+            }
+
+            Assert.True(shown(gui.Get<ReplayScreen>()));
+            Assert.Equal("ReplayCamera", _game.Resolve<CameraStack>().TopCamera.gameObject.tag);
+            Assert.False(shown(gui.Get<HUDScreen>()));
+            var unit = UnityEngine.Object.FindObjectOfType<ArenaHitDigits>().transform.Find("_plrDigitUnitMesh");
+            Assert.Equal(0.09f * mediator.RoundLogic.GetPlayerPoints(), unit.GetComponent<UnityEngine.MeshFilter>().mesh.uv[3].x, 4);
         }
 
         [Fact]
