@@ -39,6 +39,18 @@ namespace Player
             Placeholder.Compose(typeof(RegistrationScreen), null, typeof(Animator));
             Placeholder.Compose(typeof(StartBattleScreen), null, typeof(Animation));
             Placeholder.Compose(typeof(CamAnim), null, typeof(Camera));
+            // The world map: the city grid's camera, the map's route line, its two marker spawners and the marker prefab they
+            // spawn, the countries' locators on the map (CountryDef.GeoLocator).
+            Placeholder.Compose(typeof(CityGrid), "_camera", typeof(Camera));
+            foreach (var locator in new[] { "FR", "IT", "RU", "BR", "CN" })
+            {
+                Placeholder.Compose(typeof(CitiesMap), "_locatorsRoot/" + locator);
+            }
+            Placeholder.Compose(typeof(CitiesMap), "_route", typeof(MeshRenderer));
+            Placeholder.Compose(typeof(CitiesMap), "_destinationWidgetSpawner", typeof(Widget3dSpawner));
+            Placeholder.Compose(typeof(CitiesMap), "_departureWidgetSpawner", typeof(Widget3dSpawner));
+            Placeholder.Compose("CityMapMarker", null, typeof(CityMapMarker));
+            Placeholder.SetData(typeof(Widget3dSpawner), "_widgetPrefab", Resources.Load<GameObject>("CityMapMarker"));
             Placeholder.Compose(typeof(ShopCardsScreen), null, typeof(CanvasRaycaster));
             Placeholder.Compose(typeof(ShopCardsScreen), "_detailedCardInfoPrefab", typeof(Fencing.Popups.DetailedCardInfoPopup));
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab", typeof(Animator));
@@ -140,6 +152,7 @@ namespace Player
                 Add("HudLabels", "HudLabels"),
                 Add("Main Camera", "MainCamera", typeof(Camera), typeof(DynamicCamera)),
                 Add("IntroCamera", "IntroCamera", typeof(IntroCamera)),
+                AddMapAnimation(),
                 Add("Initializer", "Initializer", typeof(Initializer))
             };
             SceneManager.sceneLoaded -= MakeArena;
@@ -153,6 +166,19 @@ namespace Player
                 go.SetActive(true);
             }
             return scene[scene.Length - 1].GetComponent<Initializer>();
+        }
+
+        // The world map's animated mesh (CitiesMap._mapAnimation), a quad of the map texture's proportions with its material: a
+        // scene object beside the map, whose own object stays hidden until CitiesMap.Show has read the mesh's bounds and material.
+        private static GameObject AddMapAnimation()
+        {
+            var animation = Add("MapAnimation", "Untagged", typeof(Animation));
+            var map = Placeholder.CreateObject("Map");
+            map.transform.SetParent(animation.transform, false);
+            map.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds { extents = new Vector3(9.6f, 5.7f, 0f) } };
+            map.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            Placeholder.SetData(typeof(CitiesMap), "_mapAnimation", animation.GetComponent<Animation>());
+            return animation;
         }
 
         // A fight's level scene (SceneLoader loads it before each fight; the mediator destroys its "Arena" root after): the arena

@@ -22,7 +22,6 @@ namespace PestelLib.UI
         // Dialogs: shown over the screens.
         Dialog,
         Popup,
-        POPUP_3D,
         Modal,
         ModalDialog,
         ModalNotCloseable,
@@ -31,7 +30,8 @@ namespace PestelLib.UI
         Creadits,
         Persistent,
 
-        // Layers: shown and hidden on their own, outside the back stack.
+        // Layers: shown and hidden on their own, outside the back stack (POPUP_3D: over the 3D world map, which takes the taps).
+        POPUP_3D,
         UI,
         NonUI,
         System,

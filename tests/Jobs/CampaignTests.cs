@@ -137,6 +137,41 @@ namespace Tests.Jobs
             Assert.Equal(0.09f * mediator.RoundLogic.GetPlayerPoints(), unit.GetComponent<UnityEngine.MeshFilter>().mesh.uv[3].x, 4);
         }
 
+        // The city's third level won opens the next tier: the world map shows the flight to its country (CitiesMap), a tap on
+        // the map goes back to the campaign on the new tier. The fights end as the pause screen's debug win ends them.
+        [Fact]
+        public void TheThirdWinFliesOverTheWorldMapToTheNextTier()
+        {
+            _game.StartAtMainMenu().ToCampaign();
+            _game.Frames(60);
+            for (var won = 0; won < 3; won++)
+            {
+                var level = (CampaignMMXEventModel)Assert.IsType<CampaignMMXScreen>(_game.TopScreen).GetCurrentTierViewModel()
+                    .EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Model;
+                level.OnSelect();
+                _game.Frames(60);
+                level.StartFight();
+                _game.Frames(10 * FrameRate);
+                _game.Resolve<GameBBMediator>().RoundLogic.DbgFinishBattle(EloRatingGameResult.Win);
+                _game.Frames(5 * FrameRate);
+                UnityEngine.Input.SetMouseButton(0, true);
+                _game.Frames(1);
+                UnityEngine.Input.SetMouseButton(0, false);
+                _game.Frames(5 * FrameRate);
+                Assert.IsType<BattleResultScreen>(_game.TopScreen).Continue();
+                _game.Frames(10 * FrameRate);
+            }
+
+            Assert.True(_game.Resolve<CityGrid>().Map.IsShown());
+            UnityEngine.Input.SetTouches(new UnityEngine.Touch { phase = UnityEngine.TouchPhase.Began });
+            _game.Frames(1);
+            UnityEngine.Input.SetTouches();
+            _game.Frames(4 * FrameRate);
+            var tier = Assert.IsType<CampaignMMXScreen>(_game.TopScreen).GetCurrentTierViewModel();
+            Assert.Equal(CampaignTier.Regional, tier.Id);
+            Assert.Equal("regional_1", tier.EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Id);
+        }
+
         [Fact]
         public void FightLeftToRunOutIsADrawThatLeavesTheLevelOpenAndGoesBackToTheMap()
         {

@@ -106,6 +106,12 @@ namespace UnityEngine
             SetKey(KeyCode.Mouse0 + button, pressed);
         }
 
+        // The touches on the screen (a tap: one touch Began, then none).
+        public static void SetTouches(params Touch[] touches)
+        {
+            _touches = touches;
+        }
+
         internal static void EndFrame()
         {
             _down.Clear();

@@ -222,7 +222,8 @@ namespace UnityEngine
             FillFields(component, 0);
         }
 
-        // Fills the component's null serialized fields: a Component with its own object's (or, a game type, an ancestor's) component of that type, else (as a
+        // Fills the component's null serialized fields: a Component with the one the make-up gives the child named as the field,
+        // else its own object's (or, a game type, an ancestor's) component of that type, else (as a
         // GameObject) with a blank child named as the field, whose fields are filled in turn a few levels down, as a prefab
         // would hold them; art with a blank asset.
         private static void FillFields(Component component, int depth)
@@ -255,13 +256,14 @@ namespace UnityEngine
                         f.SetValue(component, CreateBlankAsset(ft, f.Name));
                         continue;
                     }
-                    Component own = isObject || typeof(Transform).IsAssignableFrom(ft) ? null : component.GetComponent(ft) ?? Ancestor(root, ft);
+                    Transform named = root.Find(f.Name);
+                    bool composed = named != null && !isObject && named.GetComponent(ft) != null;
+                    Component own = isObject || composed || typeof(Transform).IsAssignableFrom(ft) ? null : component.GetComponent(ft) ?? Ancestor(root, ft);
                     if (own != null)
                     {
                         f.SetValue(component, own);
                         continue;
                     }
-                    Transform named = root.Find(f.Name);
                     GameObject child = named != null ? named.gameObject : CreateObject(f.Name);
                     child.transform.SetParent(root, false);
                     if (isObject)
