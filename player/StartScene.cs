@@ -86,6 +86,9 @@ namespace Player
             Placeholder.SetData(typeof(ArenaHitDigits), "_digitsDuplicate", 1);
             Placeholder.Compose(typeof(ArenaJudgesController), "Judge1", typeof(Animator));
             Placeholder.Compose(typeof(ArenaJudgesController), "Judge2", typeof(Animator));
+            // The credits' text under the root that CreditsScreen rolls at its speed (points a second) until its last line is past.
+            Placeholder.Compose(typeof(CreditsScreen), "_root/Credits", typeof(UnityEngine.UI.Text));
+            Placeholder.SetData(typeof(CreditsScreen), "_speed", 50f);
             // The fight's input screens: the container activates the one the battle mode takes (OnEnable) and hides it (OnDisable).
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_standardInput", typeof(BattleInputStandardScreen));
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_sabreInput", typeof(BattleInputSabreScreen));

@@ -160,6 +160,25 @@ namespace Tests.Jobs
             Assert.Null(gui.Get<NameChangeScreen>());
         }
 
+        // The credits from the settings roll their lines by and close themselves once the last is past.
+        [Fact]
+        public void CreditsFromTheSettingsRollToTheirEndAndClose()
+        {
+            var menu = _game.StartAtMainMenu();
+            menu.Settings();
+            _game.Frames(2);
+            var settings = Assert.IsType<SettingsScreen>(_game.TopScreen);
+            var logged = UnityEngine.Debug.Lines.Count;
+
+            settings.ShowCredits();
+            _game.Frames(30);
+            Assert.IsType<CreditsScreen>(_game.TopScreen);
+            _game.Frames(90);
+
+            Assert.Same(settings, _game.TopScreen);
+            Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
+        }
+
         // The profile from the player stats bar over the main menu (a first visit: its coach hint, CommandResetShowed).
         [Fact]
         public void ProfileRefusesABadWordForAName()
