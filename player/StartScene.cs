@@ -86,6 +86,11 @@ namespace Player
             Placeholder.SetData(typeof(ArenaHitDigits), "_digitsDuplicate", 1);
             Placeholder.Compose(typeof(ArenaJudgesController), "Judge1", typeof(Animator));
             Placeholder.Compose(typeof(ArenaJudgesController), "Judge2", typeof(Animator));
+            // The rating screen's five stars, each tapped by its button (FencingToggleGroup).
+            for (int i = 1; i <= 5; i++)
+            {
+                Placeholder.Compose(typeof(RatingScreen), "_ratingStarsGroup/Star" + i, typeof(UnityEngine.UI.Button));
+            }
             // The credits' text under the root that CreditsScreen rolls at its speed (points a second) until its last line is past.
             Placeholder.Compose(typeof(CreditsScreen), "_root/Credits", typeof(UnityEngine.UI.Text));
             Placeholder.SetData(typeof(CreditsScreen), "_speed", 50f);

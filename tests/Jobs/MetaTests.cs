@@ -179,6 +179,25 @@ namespace Tests.Jobs
             Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
         }
 
+        // Rate the app from the main menu: a tap on the fourth star lights the four (a positive rating) and makes the buttons
+        // available; rating in the app goes on to the feedback screen.
+        [Fact]
+        public void FourStarsTappedMakeAPositiveRatingThatGoesOnToTheFeedback()
+        {
+            _game.StartAtMainMenu().RateThisApp();
+            _game.Frames(30);
+            var rating = Assert.IsType<RatingScreen>(_game.TopScreen);
+            var viewModel = GameSession.ViewModel<RatingScreenContext>(rating);
+            Assert.False(viewModel.IsButtonsAvailable);
+
+            rating.GetComponentsInChildren<UnityEngine.UI.Button>()[3].OnPointerClick(null);
+            Assert.True(viewModel.IsRatingPositive);
+            Assert.True(viewModel.IsButtonsAvailable);
+            rating.RateInApp();
+            _game.Frames(30);
+            Assert.IsType<FeedbackScreen>(_game.TopScreen);
+        }
+
         // The profile from the player stats bar over the main menu (a first visit: its coach hint, CommandResetShowed).
         [Fact]
         public void ProfileRefusesABadWordForAName()

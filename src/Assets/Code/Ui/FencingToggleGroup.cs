@@ -1,7 +1,9 @@
-// A group of tab/star toggles (the objects under it, or the ones set in the inspector): keeps which are on.
+// A group of tab/star toggles (the objects under it, or the ones set in the inspector): keeps which are on. Select turns
+// one on (a tab); a tap on a toggle's button turns it on with the ones before it (a row of stars).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Fencing
 {
@@ -89,8 +91,23 @@ namespace Fencing
             }
             while (_isOn.Count < _toggles.Count)
             {
+                int index = _isOn.Count;
+                Button button = _toggles[index].GetComponent<Button>();
+                if (button != null)
+                {
+                    button.onClick.AddListener(() => SwitchOnUpTo(index));
+                }
                 _isOn.Add(false);
             }
+        }
+
+        private void SwitchOnUpTo(int index)
+        {
+            for (int i = 0; i < _isOn.Count; i++)
+            {
+                _isOn[i] = i <= index;
+            }
+            OnToggleSwitched();
         }
     }
 }
