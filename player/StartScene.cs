@@ -39,6 +39,18 @@ namespace Player
             Placeholder.Compose(typeof(RegistrationScreen), null, typeof(Animator));
             Placeholder.Compose(typeof(StartBattleScreen), null, typeof(Animation));
             Placeholder.Compose(typeof(CamAnim), null, typeof(Camera));
+            // The world map: the city grid's camera, the map's route line, its two marker spawners and the marker prefab they
+            // spawn, the countries' locators on the map (CountryDef.GeoLocator).
+            Placeholder.Compose(typeof(CityGrid), "_camera", typeof(Camera));
+            foreach (var locator in new[] { "FR", "IT", "RU", "BR", "CN" })
+            {
+                Placeholder.Compose(typeof(CitiesMap), "_locatorsRoot/" + locator);
+            }
+            Placeholder.Compose(typeof(CitiesMap), "_route", typeof(MeshRenderer));
+            Placeholder.Compose(typeof(CitiesMap), "_destinationWidgetSpawner", typeof(Widget3dSpawner));
+            Placeholder.Compose(typeof(CitiesMap), "_departureWidgetSpawner", typeof(Widget3dSpawner));
+            Placeholder.Compose("CityMapMarker", null, typeof(CityMapMarker));
+            Placeholder.SetData(typeof(Widget3dSpawner), "_widgetPrefab", Resources.Load<GameObject>("CityMapMarker"));
             Placeholder.Compose(typeof(ShopCardsScreen), null, typeof(CanvasRaycaster));
             Placeholder.Compose(typeof(ShopCardsScreen), "_detailedCardInfoPrefab", typeof(Fencing.Popups.DetailedCardInfoPopup));
             Placeholder.Compose(typeof(SportsmenRoom), "_previewRoomPrefab", typeof(Animator));
@@ -47,6 +59,8 @@ namespace Player
             Placeholder.Compose("AISportsman", null, typeof(SportsmanConstructor), typeof(PlayerAttack), typeof(Damager),
                 typeof(MovesAnimationDataDispatcher), typeof(CharacterFSMHolder), typeof(CompositeInput), typeof(SportsmanVFXController), typeof(PlayerBackJump),
                 typeof(PlayerInputInitializer), typeof(CharacterFsmVariablesBind));
+            // The replay's camera under the sportsman (ReplayCameraController.ReplayCameras: tagged, under the player's root).
+            Placeholder.ComposeTagged("AISportsman", "ReplayCamera", "ReplayCamera", typeof(Camera), typeof(CameraTools.Sources.CameraSettings));
             Placeholder.Compose(typeof(MainMenuScreen), "PlayerStats", typeof(PlayerStatsSpawner));
             Placeholder.Compose("RewardSplashScreen", null, typeof(MessageBoxRevenueScreen));
             Placeholder.Compose("CoachPriceConfirmationScreen", null, typeof(MessageBoxPriceScreen));
@@ -71,6 +85,22 @@ namespace Player
             Animator.AddHostClip("MoveForward", 1f, Vector3.forward);
             Animator.AddHostClip("MoveBackward", 1f, -Vector3.forward);
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
+            // The arena's scoreboard (four digits, each a mesh with its renderer, one quad a digit) and two judges.
+            foreach (var digit in new[] { "_plrDigitUnitMesh", "_plrDigitTenMesh", "_oppDigitUnitMesh", "_oppDigitTenMesh" })
+            {
+                Placeholder.Compose(typeof(ArenaHitDigits), digit, typeof(MeshFilter), typeof(MeshRenderer));
+            }
+            Placeholder.SetData(typeof(ArenaHitDigits), "_digitsDuplicate", 1);
+            Placeholder.Compose(typeof(ArenaJudgesController), "Judge1", typeof(Animator));
+            Placeholder.Compose(typeof(ArenaJudgesController), "Judge2", typeof(Animator));
+            // The rating screen's five stars, each tapped by its button (FencingToggleGroup).
+            for (int i = 1; i <= 5; i++)
+            {
+                Placeholder.Compose(typeof(RatingScreen), "_ratingStarsGroup/Star" + i, typeof(UnityEngine.UI.Button));
+            }
+            // The credits' text under the root that CreditsScreen rolls at its speed (points a second) until its last line is past.
+            Placeholder.Compose(typeof(CreditsScreen), "_root/Credits", typeof(UnityEngine.UI.Text));
+            Placeholder.SetData(typeof(CreditsScreen), "_speed", 50f);
             // The fight's input screens: the container activates the one the battle mode takes (OnEnable) and hides it (OnDisable).
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_standardInput", typeof(BattleInputStandardScreen));
             Placeholder.ComposeInactive(typeof(BattleInputContainerScreen), "_sabreInput", typeof(BattleInputSabreScreen));
@@ -162,7 +192,6 @@ namespace Player
             var scene = new[]
             {
                 Add("EventSystem", "EventSystem", typeof(EventSystem)),
-                Add("ArenaEffectsController", "ArenaEffectsController", typeof(ArenaEffectsController)),
                 Add("FightingCameraSelector", "FightingCameraSelector", typeof(FightingCameraSelector)),
                 Add("ArenaTrackPreset", "ArenaTrackPreset", typeof(ArenaTrackPreset)),
                 Add("BlurOptimized", "BlurOptimized", typeof(BlurOptimized)),
@@ -170,6 +199,7 @@ namespace Player
                 Add("HudLabels", "HudLabels"),
                 Add("Main Camera", "MainCamera", typeof(Camera), typeof(DynamicCamera)),
                 Add("IntroCamera", "IntroCamera", typeof(IntroCamera)),
+                AddMapAnimation(),
                 Add("Initializer", "Initializer", typeof(Initializer)),
                 // The debug menu (Initializer.InitDebugMenu makes none): it builds its items on the container the Initializer made.
                 Add("DebugMenu", "Untagged", typeof(ZentanoDebugMenu))
@@ -189,18 +219,49 @@ namespace Player
             return scene[scene.Length - 2].GetComponent<Initializer>();
         }
 
+        // The world map's animated mesh (CitiesMap._mapAnimation), a quad of the map texture's proportions with its material: a
+        // scene object beside the map, whose own object stays hidden until CitiesMap.Show has read the mesh's bounds and material.
+        private static GameObject AddMapAnimation()
+        {
+            var animation = Add("MapAnimation", "Untagged", typeof(Animation));
+            var map = Placeholder.CreateObject("Map");
+            map.transform.SetParent(animation.transform, false);
+            map.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds { extents = new Vector3(9.6f, 5.7f, 0f) } };
+            map.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            Placeholder.SetData(typeof(CitiesMap), "_mapAnimation", animation.GetComponent<Animation>());
+            return animation;
+        }
+
         // A fight's level scene (SceneLoader loads it before each fight; the mediator destroys its "Arena" root after): the arena
         // objects whose Start takes the sportsmen that TaskMakePlayers made.
         private static void MakeArena(Scene scene, LoadSceneMode mode)
         {
             var arena = Add("Arena", "Arena");
             Add("BattleEffectsController", "BattleEffectsController", typeof(BattleEffectsController)).transform.SetParent(arena.transform, false);
-            Add("CutsceneController", "CutsceneController", typeof(CutsceneController)).transform.SetParent(arena.transform, false);
+            var cutscene = Add("CutsceneController", "CutsceneController", typeof(CutsceneController));
+            cutscene.transform.SetParent(arena.transform, false);
             var startPoses = Add("ArenaStartPosController", "ArenaStartPosController", typeof(ArenaStartPosController));
             startPoses.transform.SetParent(arena.transform, false);
             AddStartPos(startPoses, ArenaStartPosSportsman.Player, -1.5f);
             AddStartPos(startPoses, ArenaStartPosSportsman.Opponent, 1.5f);
+            var effects = Add("ArenaEffectsController", "ArenaEffectsController", typeof(ArenaEffectsController));
+            effects.transform.SetParent(arena.transform, false);
+            Add("ArenaSoundController", "Untagged", typeof(ArenaSoundController)).transform.SetParent(arena.transform, false);
+            var scoreboard = Add("Scoreboard", "Untagged", typeof(ArenaHitDigits));
+            scoreboard.transform.SetParent(arena.transform, false);
+            var judges = Add("Judges", "Untagged", typeof(ArenaJudgesController));
+            judges.transform.SetParent(arena.transform, false);
             Placeholder.FillAll(arena);
+            // The cutscene's guide animator is held disabled: CutsceneController.Play enables it for a won fight's cutscene.
+            cutscene.transform.Find("_guideAnimator").GetComponent<Animator>().enabled = false;
+            // The arena objects that ArenaEffectsController tells of the fight's events, the judges' animators, and the
+            // scoreboard's digits: a quad each, whose four uvs SegmentDigitMesh sets to the digit.
+            SetSerialized(effects.GetComponent<ArenaEffectsController>(), "_arenaDynamicObjects", arena.GetComponentsInChildren<ArenaDynamicObject>(true));
+            SetSerialized(judges.GetComponent<ArenaJudgesController>(), "_judgesAnimators", judges.GetComponentsInChildren<Animator>(true));
+            foreach (var digit in scoreboard.GetComponentsInChildren<MeshFilter>(true))
+            {
+                digit.sharedMesh.uv = new Vector2[4];
+            }
             foreach (Transform child in arena.transform)
             {
                 child.gameObject.SetActive(true);
@@ -216,8 +277,13 @@ namespace Player
             go.transform.SetParent(controller.transform, false);
             go.transform.localPosition = new Vector3(x, 0.755f, 0.518f);
             go.transform.localRotation = Quaternion.Euler(0f, x < 0f ? 90f : -90f, 0f);
-            var pos = go.AddComponent<ArenaStartPos>();
-            typeof(ArenaStartPos).GetField("_sportsman", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pos, sportsman);
+            SetSerialized(go.AddComponent<ArenaStartPos>(), "_sportsman", sportsman);
+        }
+
+        // A serialized value of a level scene's object, which the scene holds for each of its objects.
+        private static void SetSerialized(Component component, string field, object value)
+        {
+            component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
         }
 
         private static GameObject Add(string name, string tag, params Type[] components)

@@ -100,7 +100,7 @@ namespace Tests
         public List<string> TapAwayNotifications()
         {
             var shown = new List<string>();
-            for (var top = TopScreen; top is MessageBoxScreen || top.GetType().Name == "CardRewardScreen"; top = TopScreen)
+            for (var top = TopScreen; top != null && (top is MessageBoxScreen || top.GetType().Name == "CardRewardScreen"); top = TopScreen)
             {
                 var message = top as MessageBoxEventScreen;
                 shown.Add(message != null ? message.GetViewModel.Caption : top.GetType().Name);

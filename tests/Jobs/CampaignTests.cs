@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DarkTonic.MasterAudio;
 using Fencing;
 using Fencing.UI.Screens.BattleResultScreen;
 using PestelLib.Localization;
@@ -175,6 +176,39 @@ namespace Tests.Jobs
             Assert.True(core.Context.MoneyModule.Ingame >= ingame + revenue.Ingame);
         }
 
+        // The arena's presentation and the replay: the referee's call, a hit's sound, the points on the scoreboard (the unit
+        // digit's quad shows the digit's column of the digits texture), and the match's winning touch replayed by a camera
+        // under the player, the HUD hidden.
+        [Fact]
+        public void TheArenaCallsAndScoresTheFightAndTheWinningTouchIsReplayed()
+        {
+            OpenFirstLevel().StartFight();
+            _game.Frames(10 * FrameRate);
+            var mediator = _game.Resolve<GameBBMediator>();
+            var attack = mediator.Player.GetSlotAction(BattleActionSlot.Attack);
+            Assert.True(MasterAudio.IsSoundGroupPlaying("VO_Allez"));
+            mediator.RoundLogic.AddPlayerHit(attack);
+            _game.Frames(10);
+            Assert.True(MasterAudio.IsSoundGroupPlaying("CharHit"));
+
+            var gui = _game.Resolve<Gui>();
+            Func<UnityEngine.Component, bool> shown = screen => screen != null && screen.gameObject.activeSelf;
+            for (var i = 0; i < 90 && !shown(gui.Get<ReplayScreen>()); i++)
+            {
+                if (mediator.IsInFight)
+                {
+                    mediator.RoundLogic.AddPlayerHit(attack);
+                }
+                _game.Frames(FrameRate);
+            }
+
+            Assert.True(shown(gui.Get<ReplayScreen>()));
+            Assert.Equal("ReplayCamera", _game.Resolve<CameraStack>().TopCamera.gameObject.tag);
+            Assert.False(shown(gui.Get<HUDScreen>()));
+            var unit = UnityEngine.Object.FindObjectOfType<ArenaHitDigits>().transform.Find("_plrDigitUnitMesh");
+            Assert.Equal(0.09f * mediator.RoundLogic.GetPlayerPoints(), unit.GetComponent<UnityEngine.MeshFilter>().mesh.uv[3].x, 4);
+        }
+
         [Fact]
         public void FightLeftToRunOutIsADrawThatLeavesTheLevelOpenAndGoesBackToTheMap()
         {
@@ -273,8 +307,8 @@ namespace Tests.Jobs
         }
 
         // The tier's cup (ladder1_group, the map's boss) opens with the last of its events; the map's cup button selects it, its
-        // start shows the bracket, whose three stages are fought from it; the last stage's win passes the cup, and the map comes
-        // back on the next tier, opened. The events are won by their results, as the result screen sends them.
+        // start shows the bracket, whose three stages are fought from it; the last stage's win passes the cup, the world map flies to
+        // the next tier, and the user's touch brings the campaign back on it, opened. The events are won by their results, as the result screen sends them.
         [Fact]
         public void TheCupOpensAfterTheTiersEventsAndItsBracketWonOpensTheNextTier()
         {
@@ -306,15 +340,18 @@ namespace Tests.Jobs
                 _game.Frames(300);
                 Assert.Equal("ladder1_group_" + (stage + 1), _game.Resolve<GameBBMediator>().CurrentLevelId);
                 EndTheFight(EloRatingGameResult.Win);
-                if (stage == 2)
-                {
-                    // The world map's flight to the new tier is over (its end's command; the flight throws here, issue 16.3).
-                    _game.Execute(new CommandSetTierUnlockSequence { IsSequenceActive = false });
-                }
                 _game.Resolve<Gui>().Get<BattleResultScreen>().Continue();
                 _game.Frames(300);
                 _game.TapAwayNotifications();
             }
+
+            // The world map (CitiesMap) shows the flight to the new tier's country; the user's touch goes back to the campaign.
+            Assert.True(_game.Resolve<CityGrid>().Map.IsShown());
+            UnityEngine.Input.SetTouches(new UnityEngine.Touch { phase = UnityEngine.TouchPhase.Began });
+            _game.Frames(1);
+            UnityEngine.Input.SetTouches();
+            _game.Frames(4 * FrameRate);
+            _game.TapAwayNotifications();
 
             var regional = Assert.IsType<CampaignMMXScreen>(_game.TopScreen).GetCurrentTierViewModel();
             Assert.Equal(EventState.Completed, _game.Core.Context.CampaignModule.GetLevelState("ladder1_group").EventState);

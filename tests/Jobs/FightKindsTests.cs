@@ -131,6 +131,7 @@ namespace Tests.Jobs
             Assert.Equal(5, view.Mistakes);
 
             // The win's cutscene: a tap skips it to the result.
+            _game.Frames(5 * FrameRate);
             UnityEngine.Input.SetMouseButton(0, true);
             _game.Frames(1);
             UnityEngine.Input.SetMouseButton(0, false);
