@@ -216,7 +216,7 @@ namespace Player
             {
                 go.SetActive(true);
             }
-            return scene[scene.Length - 2].GetComponent<Initializer>();
+            return Array.Find(scene, go => go.tag == "Initializer").GetComponent<Initializer>();
         }
 
         // The world map's animated mesh (CitiesMap._mapAnimation), a quad of the map texture's proportions with its material: a
@@ -237,20 +237,15 @@ namespace Player
         private static void MakeArena(Scene scene, LoadSceneMode mode)
         {
             var arena = Add("Arena", "Arena");
-            Add("BattleEffectsController", "BattleEffectsController", typeof(BattleEffectsController)).transform.SetParent(arena.transform, false);
-            var cutscene = Add("CutsceneController", "CutsceneController", typeof(CutsceneController));
-            cutscene.transform.SetParent(arena.transform, false);
-            var startPoses = Add("ArenaStartPosController", "ArenaStartPosController", typeof(ArenaStartPosController));
-            startPoses.transform.SetParent(arena.transform, false);
+            AddTo(arena, "BattleEffectsController", "BattleEffectsController", typeof(BattleEffectsController));
+            var cutscene = AddTo(arena, "CutsceneController", "CutsceneController", typeof(CutsceneController));
+            var startPoses = AddTo(arena, "ArenaStartPosController", "ArenaStartPosController", typeof(ArenaStartPosController));
             AddStartPos(startPoses, ArenaStartPosSportsman.Player, -1.5f);
             AddStartPos(startPoses, ArenaStartPosSportsman.Opponent, 1.5f);
-            var effects = Add("ArenaEffectsController", "ArenaEffectsController", typeof(ArenaEffectsController));
-            effects.transform.SetParent(arena.transform, false);
-            Add("ArenaSoundController", "Untagged", typeof(ArenaSoundController)).transform.SetParent(arena.transform, false);
-            var scoreboard = Add("Scoreboard", "Untagged", typeof(ArenaHitDigits));
-            scoreboard.transform.SetParent(arena.transform, false);
-            var judges = Add("Judges", "Untagged", typeof(ArenaJudgesController));
-            judges.transform.SetParent(arena.transform, false);
+            var effects = AddTo(arena, "ArenaEffectsController", "ArenaEffectsController", typeof(ArenaEffectsController));
+            AddTo(arena, "ArenaSoundController", "Untagged", typeof(ArenaSoundController));
+            var scoreboard = AddTo(arena, "Scoreboard", "Untagged", typeof(ArenaHitDigits));
+            var judges = AddTo(arena, "Judges", "Untagged", typeof(ArenaJudgesController));
             Placeholder.FillAll(arena);
             // The cutscene's guide animator is held disabled: CutsceneController.Play enables it for a won fight's cutscene.
             cutscene.transform.Find("_guideAnimator").GetComponent<Animator>().enabled = false;
@@ -295,6 +290,14 @@ namespace Player
             {
                 Placeholder.AddComposed(go, type);
             }
+            return go;
+        }
+
+        // A level scene's object under its root.
+        private static GameObject AddTo(GameObject parent, string name, string tag, params Type[] components)
+        {
+            var go = Add(name, tag, components);
+            go.transform.SetParent(parent.transform, false);
             return go;
         }
 

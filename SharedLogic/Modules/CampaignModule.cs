@@ -31,7 +31,7 @@ namespace PestelLib.SharedLogic.Modules
             get
             {
                 var tier = GetCurrentTierDef();
-                var boss = tier == null ? null : Defs.LevelDefs.Find(x => x.Tier == tier.Tier && x.CampaignSection == CampaignSection.Ladder && x.Stage == 0);
+                var boss = tier == null ? null : Defs.LevelDefs.Find(x => x.Tier == tier.Tier && IsLadderStep(x));
                 if (boss == null)
                 {
                     return false;
@@ -157,8 +157,7 @@ namespace PestelLib.SharedLogic.Modules
             if (result == EloRatingGameResult.Win)
             {
                 PassLevel(def);
-                var step = def.Stage == 0 ? null : Defs.LevelDefs.Find(x => x.Stage == 0 && x.CampaignSection == CampaignSection.Ladder
-                                                                             && x.Tier == def.Tier && x.LadderStep == def.LadderStep);
+                var step = def.Stage == 0 ? null : Defs.LevelDefs.Find(x => IsLadderStep(x) && x.Tier == def.Tier && x.LadderStep == def.LadderStep);
                 if (step != null && !Defs.LevelDefs.Exists(x => x.Tier == def.Tier && x.LadderStep == def.LadderStep && x.Stage > def.Stage))
                 {
                     PassLevel(step);
@@ -198,7 +197,7 @@ namespace PestelLib.SharedLogic.Modules
                     continue;
                 }
                 var state = GetOrAddLevelState(next.Id);
-                state.EventState = next.CampaignSection == CampaignSection.Ladder && next.Stage == 0 ? EventState.Current : EventState.Available;
+                state.EventState = IsLadderStep(next) ? EventState.Current : EventState.Available;
                 state.OldId = won.Id;
                 IsNewEventUnlocked = true;
                 OnUnlockCampaignEvent(next.Id);
@@ -244,6 +243,12 @@ namespace PestelLib.SharedLogic.Modules
                 State.Levels.Add(state);
             }
             return state;
+        }
+
+        // A tier's ladder step as the map shows it (its cup), not one of the stages it is fought in.
+        private static bool IsLadderStep(CampaignLevelDef def)
+        {
+            return def.CampaignSection == CampaignSection.Ladder && def.Stage == 0;
         }
 
         internal static bool IsCampaignSection(CampaignSection section)
