@@ -149,14 +149,15 @@ namespace PestelLib.UI
             }
         }
 
-        // Drops the semi-modal screens shown over a battle from the back stack (the top one stays).
+        // Drops the semi-modal screens shown over a battle (its result screens, shown SemiModal) from the back stack (the top
+        // one stays); the screens shown SemiModalNotCloseable (the main menu, the screen the fight was started from) stay.
         public void ClearSemiBattleScreenIfExists()
         {
             var top = TopScreen;
             foreach (var screen in _stack.ToArray())
             {
                 GuiScreenType type;
-                if (screen != top && _screenTypes.TryGetValue(screen, out type) && (type == GuiScreenType.SemiModal || type == GuiScreenType.SemiModalNotCloseable))
+                if (screen != top && _screenTypes.TryGetValue(screen, out type) && type == GuiScreenType.SemiModal)
                 {
                     _stack.Remove(screen);
                 }

@@ -107,7 +107,7 @@ namespace Tests.Jobs
         }
 
         [Fact]
-        public void ATowerWinInAnOpenPeriodSpendsAnEnergyTokenAddsTheFightsPointsAndLeadsBackToTheTowerForTheNext()
+        public void ATowerWinInAnOpenPeriodSpendsAnEnergyTokenAddsTheFightsPointsAndLeadsBackToTheTowerWhoseBackButtonReachesTheMenu()
         {
             GameServerStandIn.TowerEndDate = DateTime.UtcNow.AddDays(7);
             var menu = _game.StartAtMainMenu();
@@ -141,6 +141,11 @@ namespace Tests.Jobs
             cards.GetType().GetMethod("OnContinue").Invoke(cards, null);
             _game.Frames(150); // the first win's achievement popup closes itself
             Assert.Same(screen, _game.TopScreen);
+            screen.GoBack(); // the main menu the fight was started from is still under the tower
+            _game.Frames(30);
+            Assert.Same(menu, _game.TopScreen);
+            menu.LeaderboardScreen();
+            _game.Frames(90);
             screen.ProceedMkTowerContest();
             _game.Frames(300);
             Assert.Equal("tower_2", _game.Resolve<GameBBMediator>().CurrentLevelId);
