@@ -96,11 +96,11 @@ namespace Tests
         }
 
         // The user taps away the notifications on top, one after the other (a reward's box, the reward cards, a story message);
-        // the screens tapped, a story message by its caption.
-        public List<string> TapAwayNotifications()
+        // the screens tapped, a story message by its caption; up to the screen named stopAt, if given.
+        public List<string> TapAwayNotifications(string stopAt = null)
         {
             var shown = new List<string>();
-            for (var top = TopScreen; top != null && (top is MessageBoxScreen || top.GetType().Name == "CardRewardScreen"); top = TopScreen)
+            for (var top = TopScreen; top != null && top.name != stopAt && (top is MessageBoxScreen || top.GetType().Name == "CardRewardScreen"); top = TopScreen)
             {
                 var message = top as MessageBoxEventScreen;
                 shown.Add(message != null ? message.GetViewModel.Caption : top.GetType().Name);

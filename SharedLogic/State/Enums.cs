@@ -234,16 +234,9 @@ namespace S
 
     public enum CoachQestionType
     {
-        Club,
         ClubQuestionOne,
-        Mk,
-        OldPlayerPackage,
         OldPlayersOfferPackage,
-        Package,
-        Pvp,
         PvpQuestionOne,
-        Tournament,
-        Tower,
         TowerQuestionOne
     }
 

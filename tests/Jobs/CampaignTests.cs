@@ -370,7 +370,7 @@ namespace Tests.Jobs
             _game.Execute(new CommandPvpProcessResults { CurrentLevel = FirstLevel, Result = EloRatingGameResult.Win });
             menu.ToCampaign();
             _game.Frames(5 * FrameRate);
-            Assert.Equal(Caption(level + "_open"), _game.TapAwayNotifications().Last());
+            Assert.Contains(Caption(level + "_open"), _game.TapAwayNotifications()); // and the coach's question on PvP
 
             var map = Assert.IsType<CampaignMMXScreen>(_game.TopScreen);
             var model = (CampaignMMXEventModel) map.GetCurrentTierViewModel().EventsOnScreen.Items.Single(e => e.Id == level).Model;

@@ -58,7 +58,7 @@ namespace Tests.Jobs
 
         // The main menu's lockers (LockerModel over the data's lockers, by the names the menu reads) refuse with the level they
         // open at; the win that opens level 2 opens PvP's, and on the map the coach asks about PvP (CoachPvpQuestion), not yet
-        // about the club (level 3).
+        // about the club (level 3); the question shows after the win's reward and leads to PvP.
         [Fact]
         public void MenuLockersOpenWithTheCampaignAndTheCoachAsksAboutPvp()
         {
@@ -85,6 +85,14 @@ namespace Tests.Jobs
             var campaign = _game.Core.Context.CampaignModule;
             Assert.True(campaign.IsMessageEventReceived("tutorial_tournament"));
             Assert.False(campaign.IsMessageEventReceived("tutorial_club"));
+
+            _game.TapAwayNotifications("CoachQuestionScreen"); // the win's reward and its cards
+            var question = Assert.IsAssignableFrom<MessageBoxScreen>(_game.TopScreen); // CoachPvpQuestion, queued by the map
+            question.OnPressA();
+            _game.Frames(60);
+            _game.DismissNotifications(); // the coach's next message
+            Assert.IsType<PvpScreen>(_game.TopScreen);
+            Assert.DoesNotContain(_game.Core.State.Notifications, n => n.CommandCoachQuestionNotification != null);
         }
 
         // After a fight the map is the only screen left (the fight's loading screen doesn't stay in the back stack): its back

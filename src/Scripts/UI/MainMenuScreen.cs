@@ -326,7 +326,7 @@ namespace Fencing
                 !_sharedLogicCore.Context.CampaignModule.IsMessageEventReceived("tutorial_old_players_2_1"))
             {
                 _commandProcessor.ExecuteCommand(new S.CommandMessageEventReceived() { MessageEventId = "tutorial_old_players_2_1" });
-                _fencingNotificationManager.AddNotification(new CoachTutorialPackageQuestion(S.CoachQestionType.Package));
+                _fencingNotificationManager.AddNotification(new CoachTutorialPackageQuestion(S.CoachQestionType.OldPlayersOfferPackage));
             }
             CommonTutorialActions();
         }
@@ -336,13 +336,13 @@ namespace Fencing
             if (!_sharedLogicCore.Context.CampaignModule.IsMessageEventReceived("tutorial_club") && !_sharedLogicCore.Context.LockerModule.IsLocked("TierA_lock3"))
             {
                 _commandProcessor.ExecuteCommand(new S.CommandMessageEventReceived() { MessageEventId = "tutorial_club" });
-                _fencingNotificationManager.AddNotification(new CoachClubQuestion(S.CoachQestionType.Club));
+                _fencingNotificationManager.AddNotification(new CoachClubQuestion(S.CoachQestionType.ClubQuestionOne));
             }
 
             if (!_sharedLogicCore.Context.CampaignModule.IsMessageEventReceived("tutorial_tournament") && !_sharedLogicCore.Context.LockerModule.IsLocked("TierA_lock4"))
             {
                 _commandProcessor.ExecuteCommand(new S.CommandMessageEventReceived() { MessageEventId = "tutorial_tournament" });
-                _fencingNotificationManager.AddNotification(new CoachPvpQuestion(S.CoachQestionType.Tournament));
+                _fencingNotificationManager.AddNotification(new CoachPvpQuestion(S.CoachQestionType.PvpQuestionOne));
             }
 
             if (_sharedLogicCore.Context.CampaignModule.GetLevelState("ladder1_group").EventState == S.EventState.Completed &&
@@ -350,7 +350,7 @@ namespace Fencing
             {
                 _commandProcessor.ExecuteCommand(new S.CommandMessageEventReceived() { MessageEventId = "tutorial_tower" });
                 _commandProcessor.ExecuteCommand(new S.CommandUnlockLocker { LockerId = "tower_lock" });
-                _fencingNotificationManager.AddNotification(new CoachTowerQuestion(S.CoachQestionType.Tower));
+                _fencingNotificationManager.AddNotification(new CoachTowerQuestion(S.CoachQestionType.TowerQuestionOne));
                 _fencingNotificationManager.AddNotification(new MkTowerNotificationFirstTimeEntered(S.TowerMessage.TowerFirstTimeEnteredId));
             }
         }

@@ -284,16 +284,16 @@ namespace Fencing
                 CommandCoachQuestionNotification command = noficationContainer.CommandCoachQuestionNotification;
                 switch (command.questionType)
                 {
-                    case CoachQestionType.Club:
+                    case CoachQestionType.ClubQuestionOne:
                         notification = new CoachClubQuestion(command.questionType);
                         break;
-                    case CoachQestionType.Pvp:
+                    case CoachQestionType.PvpQuestionOne:
                         notification = new CoachPvpQuestion(command.questionType);
                         break;
-                    case CoachQestionType.Mk:
+                    case CoachQestionType.TowerQuestionOne:
                         notification = new CoachTowerQuestion(command.questionType);
                         break;
-                    case CoachQestionType.OldPlayerPackage:
+                    case CoachQestionType.OldPlayersOfferPackage:
                         notification = new CoachTutorialPackageQuestion(command.questionType);
                         break;
                 }
