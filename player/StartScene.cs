@@ -84,6 +84,12 @@ namespace Player
             // The steps' clips carry the root motion that moves a sportsman (AnimatorAligner.OnAnimatorMove): a metre a second.
             Animator.AddHostClip("MoveForward", 1f, Vector3.forward);
             Animator.AddHostClip("MoveBackward", 1f, -Vector3.forward);
+            // The win's cutscene (CutsceneController.Play): the guide animator's camera clip, per gender, for each idle state a fight
+            // ends in (the sportsman's SabreIdle before the first step, Idle after).
+            foreach (var camera in new[] { "M_Idle_1", "F_Idle_1", "M_SabreIdle_1", "F_SabreIdle_1" })
+            {
+                Animator.AddHostClip(camera, 5f);
+            }
             Placeholder.Compose(typeof(ElevatorController), null, typeof(Animator));
             // The arena's scoreboard (four digits, each a mesh with its renderer, one quad a digit) and two judges.
             foreach (var digit in new[] { "_plrDigitUnitMesh", "_plrDigitTenMesh", "_oppDigitUnitMesh", "_oppDigitTenMesh" })

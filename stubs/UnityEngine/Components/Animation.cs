@@ -407,9 +407,10 @@ namespace UnityEngine
             return _layerStates.TryGetValue(layerIndex, out s) ? s : 0;
         }
 
+        // A state played, or one the host has a clip for (the controllers' states).
         public bool HasState(int layerIndex, int stateID)
         {
-            return _knownStates.Contains(stateID);
+            return _knownStates.Contains(stateID) || _hostClips.ContainsKey(stateID);
         }
 
         public bool IsInTransition(int layerIndex)
