@@ -56,6 +56,7 @@ namespace Tests.Jobs
             var feint = actions.Items.First(a => a.Type == BattleActionType.Feint);
             Assert.False(feint.IsLearned);
             actions.SelectItem(actions.IndexOf(feint));
+            var exceptions = _game.WatchExceptions();
             screen.TrainAction();
             _game.Frames(10 * FrameRate);
 
@@ -89,6 +90,7 @@ namespace Tests.Jobs
             Assert.True(view.InfoVisible);
             Assert.False(view.IsLoading);
             Assert.True(feint.IsLearned);
+            Assert.Empty(exceptions); // the style's three buttons each have their action
         }
 
         // An action with no move tutorial (the italian style's lunge): the coach says so and no fight starts.
