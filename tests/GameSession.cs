@@ -46,6 +46,10 @@ namespace Tests
             ContainerHolder.Container = null;
             GameInitState.InitComplete = false;
             GameInitState.UIPreloadedFinish = false;
+            foreach (var field in typeof(TaskInitDependencyInjection).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                field.SetValue(null, null);
+            }
             UnityEngine.Debug.WriteToConsole = false;
         }
 
