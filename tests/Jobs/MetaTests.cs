@@ -305,6 +305,7 @@ namespace Tests.Jobs
             Assert.Equal(0f, DarkTonic.MasterAudio.MasterAudio.GetBusVolume(new DarkTonic.MasterAudio.MasterAudioGroup { busName = "UI" }));
             Assert.Equal(0.5f, DarkTonic.MasterAudio.MasterAudio.GetBusVolume(new DarkTonic.MasterAudio.MasterAudioGroup { busName = "Music" }));
             Assert.Equal("ru_RU", _game.Resolve<PestelLib.Localization.LocalizationData>().CurrentLocale);
+            Assert.Equal("Да", _game.Resolve<PestelLib.Localization.LocalizationData>().Get("common_yes"));
             Assert.Equal("ru_RU", ViewModel<SettingsContext>(settings).CurrentLanguage.Locale);
             Assert.Null(gui.Get<LanguagePickerScreen>());
         }
