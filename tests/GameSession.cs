@@ -167,6 +167,23 @@ namespace Tests
             return (T)data.GetValue(screen.GetComponent<UIRootContext>());
         }
 
+        // The fight's end by the round's own method (the pause screen's debug end), then the user's tap through the cutscene.
+        public void EndTheFight(EloRatingGameResult result)
+        {
+            Resolve<GameBBMediator>().RoundLogic.DbgFinishBattle(result);
+            Frames(150);
+            Tap();
+            Frames(60);
+        }
+
+        // A touch of the screen, one frame long (the cutscene's skip).
+        public void Tap()
+        {
+            UnityEngine.Input.SetMouseButton(0, true);
+            Frames(1);
+            UnityEngine.Input.SetMouseButton(0, false);
+        }
+
         public void Frames(int count)
         {
             EngineLoop.RunFrames(count);

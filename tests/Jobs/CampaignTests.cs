@@ -49,17 +49,6 @@ namespace Tests.Jobs
             return level;
         }
 
-        // The fight's end by the round's own method (the pause screen's debug end), then the user's tap through the cutscene.
-        private void EndTheFight(EloRatingGameResult result)
-        {
-            _game.Resolve<GameBBMediator>().RoundLogic.DbgFinishBattle(result);
-            _game.Frames(150);
-            UnityEngine.Input.SetMouseButton(0, true);
-            _game.Frames(1);
-            UnityEngine.Input.SetMouseButton(0, false);
-            _game.Frames(60);
-        }
-
         private string Caption(string messageId)
         {
             return _game.Resolve<LocalizationData>().Get(_game.Core.Defs.MessageEventsById[messageId].CaptionId);
@@ -103,9 +92,7 @@ namespace Tests.Jobs
             Assert.Equal(GameBBMediatorFSM.FsmState.BattleResult, fsm.state);
 
             // The win's cutscene: a tap skips it to the result (the achievement for a first win closes by itself).
-            UnityEngine.Input.SetMouseButton(0, true);
-            _game.Frames(1);
-            UnityEngine.Input.SetMouseButton(0, false);
+            _game.Tap();
             _game.Frames(5 * FrameRate);
 
             var result = Assert.IsType<BattleResultScreen>(_game.TopScreen);
@@ -339,7 +326,7 @@ namespace Tests.Jobs
                 ((CampaignMMXEventModel) GameSession.ViewModel<FixtureListContext>(bracket).CurrentStage.Model).StartFightOnStage();
                 _game.Frames(300);
                 Assert.Equal("ladder1_group_" + (stage + 1), _game.Resolve<GameBBMediator>().CurrentLevelId);
-                EndTheFight(EloRatingGameResult.Win);
+                _game.EndTheFight(EloRatingGameResult.Win);
                 _game.Resolve<Gui>().Get<BattleResultScreen>().Continue();
                 _game.Frames(300);
                 _game.TapAwayNotifications();
@@ -393,7 +380,7 @@ namespace Tests.Jobs
             _game.Frames(5 * FrameRate);
             Assert.True(mediator.IsInFight);
 
-            EndTheFight(EloRatingGameResult.Lose);
+            _game.EndTheFight(EloRatingGameResult.Lose);
             _game.Resolve<Gui>().Get<BattleResultScreen>().Continue();
             _game.Frames(10 * FrameRate);
             Assert.Equal(new[] { Caption(level + "_defeat") }, _game.TapAwayNotifications());

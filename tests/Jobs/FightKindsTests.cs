@@ -132,9 +132,7 @@ namespace Tests.Jobs
 
             // The win's cutscene: a tap skips it to the result.
             _game.Frames(5 * FrameRate);
-            UnityEngine.Input.SetMouseButton(0, true);
-            _game.Frames(1);
-            UnityEngine.Input.SetMouseButton(0, false);
+            _game.Tap();
             _game.Frames(5 * FrameRate);
             Assert.Equal(EloRatingGameResult.Win, Assert.IsType<BattleResultScreen>(_game.TopScreen).Result);
             Assert.Empty(_exceptions);

@@ -8,7 +8,6 @@ using GameServer;
 using PestelLib.ClientConfig;
 using PestelLib.UI;
 using S;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.Jobs
@@ -29,19 +28,8 @@ namespace Tests.Jobs
         // user's tap through the victory cutscene.
         private void WinTheFight()
         {
-            var mediator = _game.Resolve<GameBBMediator>();
-            Assert.True(mediator.IsInFight);
-            mediator.RoundLogic.DbgFinishBattle(EloRatingGameResult.Win);
-            _game.Frames(150);
-            Tap();
-        }
-
-        private void Tap()
-        {
-            Input.SetMouseButton(0, true);
-            _game.Frames(1);
-            Input.SetMouseButton(0, false);
-            _game.Frames(60);
+            Assert.True(_game.Resolve<GameBBMediator>().IsInFight);
+            _game.EndTheFight(EloRatingGameResult.Win);
         }
 
         // Main menu → PvP → the fight with the first opponent of the list.
@@ -102,7 +90,8 @@ namespace Tests.Jobs
             _game.Frames(150);
             Assert.Equal("result_defeat", Assert.IsType<RewardPVPScreen>(_game.TopScreen).ViewModel.WinOrLose);
 
-            Tap();
+            _game.Tap();
+            _game.Frames(60);
             Assert.Equal(1, _game.Core.Context.PlayerStatisticsModule.WinStatistics.TotalPVPBattles);
         }
 
