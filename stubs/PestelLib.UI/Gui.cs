@@ -36,11 +36,11 @@ namespace PestelLib.UI
             get { return Canvas(ref _playerStatCanvas, "PlayerStatCanvas"); }
         }
 
-        // The screen on top of the back stack (visible), or null. A GameScreen (a fight's loading screen) leaves the back stack
-        // when the next screen shows over it.
+        // The screen on top of the back stack, or null while that one is hidden (Hide shows no screen under the one hidden).
+        // A GameScreen (a fight's loading screen) leaves the back stack when the next screen shows over it.
         public Component TopScreen
         {
-            get { return _stack.Count > 0 ? _stack[_stack.Count - 1] : null; }
+            get { return _stack.Count > 0 && _visible.Contains(_stack[_stack.Count - 1]) ? _stack[_stack.Count - 1] : null; }
         }
 
         public Component TopDialog
@@ -85,12 +85,12 @@ namespace PestelLib.UI
 
         public void Hide<T>(bool useTranslateAnimation = true) where T : Component
         {
-            HideScreen(Find(typeof(T), null));
+            HideScreen(Find(typeof(T), null), false);
         }
 
         public void Hide(GameObject screen, bool useTranslateAnimation = true)
         {
-            HideScreen(Find(screen));
+            HideScreen(Find(screen), false);
         }
 
         public void Close<T>() where T : Component
@@ -116,11 +116,11 @@ namespace PestelLib.UI
         {
             if (_dialogs.Count > 0)
             {
-                HideScreen(TopDialog);
+                HideScreen(TopDialog, true);
             }
             else if (CanGoBack)
             {
-                HideScreen(TopScreen);
+                HideScreen(TopScreen, true);
             }
         }
 
@@ -196,6 +196,11 @@ namespace PestelLib.UI
             var screen = Find(type, prefabName) ?? Make(type, prefabName);
             var oldTop = TopScreen;
             var previous = _stack.FindLast(s => Layer(s) == Layer(screen));
+            var index = _stack.IndexOf(screen);
+            if (index >= 0 && screenType == GuiScreenType.Popup)
+            {
+                screenType = _screenTypes[screen]; // a screen of the back stack stays a screen
+            }
             _screenTypes[screen] = screenType;
             _stack.Remove(screen);
             _dialogs.Remove(screen);
@@ -212,6 +217,15 @@ namespace PestelLib.UI
                         SetVisible(other, false);
                     }
                     _stack.Clear();
+                }
+                else if (index >= 0)
+                {
+                    // Showing a screen of the back stack goes back to it: the screens of its layer above it leave the stack.
+                    foreach (var above in _stack.GetRange(index, _stack.Count - index).FindAll(s => Layer(s) == Layer(screen)))
+                    {
+                        SetVisible(above, false);
+                        _stack.Remove(above);
+                    }
                 }
                 else if (previous != null)
                 {
@@ -269,7 +283,8 @@ namespace PestelLib.UI
             }
         }
 
-        private void HideScreen(Component screen)
+        // Hides a screen; showUnder (a going back) shows the screen under it.
+        private void HideScreen(Component screen, bool showUnder)
         {
             if (screen == null)
             {
@@ -283,9 +298,9 @@ namespace PestelLib.UI
             _dialogs.Remove(screen);
             _stack.Remove(screen);
             SetVisible(screen, false);
-            if (screen == oldTop && TopScreen != null)
+            if (showUnder && screen == oldTop && _stack.Count > 0)
             {
-                SetVisible(TopScreen, true);
+                SetVisible(_stack[_stack.Count - 1], true);
             }
             ChangedTop(oldTop);
         }
@@ -296,7 +311,7 @@ namespace PestelLib.UI
             {
                 return;
             }
-            HideScreen(screen);
+            HideScreen(screen, true);
             _screens.Remove(screen);
             _screenTypes.Remove(screen);
             if (_focusScreen == screen)

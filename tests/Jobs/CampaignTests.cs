@@ -293,11 +293,9 @@ namespace Tests.Jobs
             Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("Exception", StringComparison.Ordinal));
         }
 
-        // The tier's cup (ladder1_group, the map's boss) opens with the last of its events; the map's cup button selects it, its
-        // start shows the bracket, whose three stages are fought from it; the last stage's win passes the cup, the world map flies to
-        // the next tier, and the user's touch brings the campaign back on it, opened. The events are won by their results, as the result screen sends them.
-        [Fact]
-        public void TheCupOpensAfterTheTiersEventsAndItsBracketWonOpensTheNextTier()
+        // The tier's events won by their results, as the result screen sends them; the map's cup button selects the cup, its start
+        // shows the bracket (FixtureListScreen).
+        private CampaignMMXScreen StartTheCup()
         {
             var menu = _game.StartAtMainMenu();
             foreach (var level in new[] { FirstLevel, "stage_1_city1_2", "stage_1_city1_3" })
@@ -319,6 +317,17 @@ namespace Tests.Jobs
             Assert.Equal("ladder1_group", cup.Id);
             ((CampaignMMXEventModel) cup.Model).StartFight();
             _game.Frames(60);
+            return map;
+        }
+
+        // The tier's cup (ladder1_group, the map's boss) opens with the last of its events; the bracket's three stages are fought
+        // from it; the last stage's win passes the cup, the bracket is not shown again, the world map flies to the next tier, and
+        // the user's touch brings the campaign back on it, opened.
+        [Fact]
+        public void TheCupOpensAfterTheTiersEventsAndItsBracketWonOpensTheNextTier()
+        {
+            StartTheCup();
+            var exceptions = _game.WatchExceptions();
             for (var stage = 0; stage < 3; stage++)
             {
                 var bracket = Assert.IsType<FixtureListScreen>(_game.TopScreen);
@@ -332,8 +341,10 @@ namespace Tests.Jobs
                 _game.TapAwayNotifications();
             }
 
-            // The world map (CitiesMap) shows the flight to the new tier's country; the user's touch goes back to the campaign.
+            // The world map (CitiesMap) shows the flight to the new tier's country, the bracket gone; the user's touch goes back to
+            // the campaign.
             Assert.True(_game.Resolve<CityGrid>().Map.IsShown());
+            Assert.False(_game.Resolve<Gui>().Get<FixtureListScreen>().gameObject.activeSelf);
             UnityEngine.Input.SetTouches(new UnityEngine.Touch { phase = UnityEngine.TouchPhase.Began });
             _game.Frames(1);
             UnityEngine.Input.SetTouches();
@@ -341,10 +352,32 @@ namespace Tests.Jobs
             _game.TapAwayNotifications();
 
             var regional = Assert.IsType<CampaignMMXScreen>(_game.TopScreen).GetCurrentTierViewModel();
+            Assert.Empty(exceptions);
             Assert.Equal(EventState.Completed, _game.Core.Context.CampaignModule.GetLevelState("ladder1_group").EventState);
             Assert.Equal(CampaignTier.Regional, regional.Id);
             Assert.False(regional.Locked);
             Assert.Equal("regional_1", regional.EventsOnScreen.Items.First(e => !e.Locked && !e.Passed).Id);
+        }
+
+        // The bracket's back button asks to give the cup up; yes shows the map again, the bracket gone; the cup's fight shows it
+        // again.
+        [Fact]
+        public void GivingUpTheCupReturnsToTheMapWhereTheCupStartsAgain()
+        {
+            var map = StartTheCup();
+            var bracket = Assert.IsType<FixtureListScreen>(_game.TopScreen);
+            bracket.OnBackButtonPressed();
+            _game.Frames(30);
+            Assert.IsType<MessageBoxScreen>(_game.TopScreen).OnPressA();
+            _game.Frames(60);
+            Assert.Same(map, _game.TopScreen);
+            Assert.False(bracket.gameObject.activeSelf);
+
+            map.OnCupClick();
+            _game.Frames(60);
+            ((CampaignMMXEventModel) map.GetCurrentTierViewModel().EventsOnScreen.SelectedItem.Model).StartFight();
+            _game.Frames(60);
+            Assert.Same(bracket, _game.TopScreen);
         }
 
         // The story messages of a level (stage_1_city1_2): on its opening, over the map; before its fight, whose start waits for
