@@ -76,6 +76,7 @@ namespace Fencing.ActionQueue
 
         public void Clear()
         {
+            if (_current != null) _current.Complete -= OnCompleteAction;
             _current?.Dispose();
             foreach (var act in _action)
             {
