@@ -9,7 +9,7 @@ namespace Fencing.ActionQueue
         private readonly float _delay;
         private Sequence _sequence;
 
-        private float _timeScale;
+        private float _timeScale = 1f;
 
         public CustomActionWithDelay(Action action, float delay)
         {
