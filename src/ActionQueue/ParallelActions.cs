@@ -35,6 +35,10 @@ namespace Fencing.ActionQueue
                 act.Complete += EndAction;
                 act.Process();
             }
+            if (_actions.Count == 0)
+            {
+                OnComplete();
+            }
         }
 
         private void EndAction()
