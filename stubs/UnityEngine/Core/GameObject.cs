@@ -53,6 +53,12 @@ namespace UnityEngine
             get { return this; }
         }
 
+        // Assets are in no scene.
+        public UnityEngine.SceneManagement.Scene scene
+        {
+            get { return _isAsset ? default(UnityEngine.SceneManagement.Scene) : UnityEngine.SceneManagement.SceneManager.ActiveScene; }
+        }
+
         public bool activeSelf
         {
             get { return _activeSelf; }

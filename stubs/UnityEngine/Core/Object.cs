@@ -174,13 +174,13 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            Object[] found = FindObjectsOfType(type, true);
+            Object[] found = FindObjectsOfType(type, true, false);
             return found.Length > 0 ? found[0] : null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            Object[] found = FindObjectsOfType(typeof(T), false);
+            Object[] found = FindObjectsOfType(typeof(T), false, false);
             T[] result = new T[found.Length];
             for (int i = 0; i < found.Length; i++)
             {
@@ -189,12 +189,12 @@ namespace UnityEngine
             return result;
         }
 
-        private static Object[] FindObjectsOfType(Type type, bool firstOnly)
+        internal static Object[] FindObjectsOfType(Type type, bool firstOnly, bool includeInactive)
         {
             List<Object> result = new List<Object>();
             foreach (GameObject go in EngineLoop.SceneObjects())
             {
-                if (!go.activeInHierarchy)
+                if (!includeInactive && !go.activeInHierarchy)
                 {
                     continue;
                 }

@@ -100,6 +100,12 @@ namespace UnityEngine
             return null;
         }
 
+        // Every object of the type: inactive ones and assets too.
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            return Array.ConvertAll(Object.FindObjectsOfType(typeof(T), false, true), o => (T)o);
+        }
+
         internal static void ClearCache()
         {
             _cache.Clear();

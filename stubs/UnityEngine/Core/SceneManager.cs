@@ -46,6 +46,8 @@ namespace UnityEngine.SceneManagement
     {
         internal int Handle;
 
+        public bool IsValid() { return Handle != 0; }
+
         public override bool Equals(object other) { return other is Scene && ((Scene)other).Handle == Handle; }
         public override int GetHashCode() { return Handle; }
     }
@@ -102,6 +104,12 @@ namespace UnityEngine.SceneManagement
             Scene s = new Scene();
             s.Handle = info == null ? 0 : info.Handle;
             return s;
+        }
+
+        // The scene that the scene objects are in (one here: the active one).
+        internal static Scene ActiveScene
+        {
+            get { return Wrap(_active); }
         }
 
         private static List<SceneInfo> Loaded()
