@@ -436,7 +436,8 @@ namespace Fencing
                     var key = _intantiatedCities.First(x => x.Value == item).Key;
                     _intantiatedCities.Remove(key);
                     _citiesIndex.Remove(item);
-                    Destroy(item);
+                    item.transform.SetParent(null);
+                    Destroy(item.gameObject);
                 }
             }
 
