@@ -260,7 +260,7 @@ namespace Fencing
                     _playerAttack.IsInvulnerable = true;
                     WasTriggered = true;
                     _playerAttack.SideStep(secondChance);
-                    if (_usingCounter <= 2)
+                    if (_usingCounter < 2)
                     {
                         _usingCounter++;
                     }
