@@ -48,13 +48,13 @@ namespace Fencing
 		protected override void SetupMessageBoxScreen(MessageBoxScreen msgBox, Action onExecuted)
 		{
 			var campaignWindow = _gui.Get<CampaignMMXScreen>();
-			if (campaignWindow == null)
+			if (campaignWindow == null && _messageType == NotificationMessageType.StartFight)
 			{
 				onExecuted();
 				return;
 			}
 
-			var model = campaignWindow.GetEvents.Find(x => x.ViewModel.Id == _modelId);
+			var model = campaignWindow != null ? campaignWindow.GetEvents.Find(x => x.ViewModel.Id == _modelId) : null;
 
 			msgBox.Setup(_headerText, _bodyText, null, null, null, null, () =>
 			{
