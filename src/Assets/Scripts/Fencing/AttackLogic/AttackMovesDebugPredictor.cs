@@ -88,6 +88,7 @@ namespace Fencing
                 }
             }
 
+            if (foundData.Count == 0) return;
             _storedRecord = foundData[0];
             LogUtils.FrameLog($"Active record stored {_storedRecord.FromAnim}::{_storedRecord.ToAnim} ({_storedRecord.BlendParameter}::{stepBlendValue})");
 
@@ -151,6 +152,7 @@ namespace Fencing
 
         private void OnActionEnd()
         {
+            if (_realData == null) return;
             _realData.MoveDistance = Mathf.Abs(_playerAttack.transform.position.x - _initialPosition.x);
 
             _realData = null;
