@@ -32,7 +32,10 @@ namespace Fencing.BattleProtocol
         public static void AddToProtocol(S.BattleProtocol newData)
         {
             var container = GetDatabase();
-            container.Records.AddRange(newData.Records);
+            if (container == null)
+                container = newData;
+            else
+                container.Records.AddRange(newData.Records);
 
             if (!Directory.Exists(PathToFolder))
             {
