@@ -115,8 +115,14 @@ namespace Fencing
 
             _animator.CrossFade("CustomizationPreviewSceneLoading", 0, 0);
 
-            _opponentCustomization.gameObject.AddComponent<SportsmanLoadingScreenAnimations>();
-            PlayerCustomization.gameObject.AddComponent<SportsmanLoadingScreenAnimations>();
+            if (_opponentCustomization.gameObject.GetComponent<SportsmanLoadingScreenAnimations>() == null)
+            {
+                _opponentCustomization.gameObject.AddComponent<SportsmanLoadingScreenAnimations>();
+            }
+            if (PlayerCustomization.gameObject.GetComponent<SportsmanLoadingScreenAnimations>() == null)
+            {
+                PlayerCustomization.gameObject.AddComponent<SportsmanLoadingScreenAnimations>();
+            }
             PlayerCustomization.transform.localRotation = Quaternion.identity;
         }
 
