@@ -48,7 +48,7 @@ namespace Fencing {
             float playerRelativePos = _playerConstructor.AnimatorAligner.RelativePosition();
             float opponentRelativePos = 1 - _opponentConstructor.AnimatorAligner.RelativePosition();
 
-            float rotVal = playerRelativePos + opponentRelativePos / 2;
+            float rotVal = (playerRelativePos + opponentRelativePos) / 2;
             _spectatorAnimator.SetFloat("LookAt", rotVal + _headRotationOffset);
         }
 
