@@ -80,7 +80,7 @@ namespace Fencing
 
 		private void LateUpdate()
 		{
-			if (_wasExecuted)
+			if (_wasExecuted || _saber == null)
 				return;
 
 			if (!SkipAllIntersections)
