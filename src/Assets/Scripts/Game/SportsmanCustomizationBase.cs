@@ -214,9 +214,14 @@ namespace Fencing
 			};
 
 			var color = GetColorById(card.Color);
-			var materialName = MaterialNameById(card.Type, card.ItemId);
+			var id = _sportsmanConstructor.Gender == S.PlayerChar.Male || _sportsmanConstructor.Gender == S.PlayerChar.child
+				? card.CustomizationIdMan
+				: card.CustomizationIdWoman;
+			var materialName = MaterialNameById(card.Type, id);
 			if (materialName != null)
 				StartCoroutine(SetMaterial(card.Type, materialName, color, onComplete));
+			else
+				onComplete();
 		}
 
 		private IEnumerator SetMaterial(S.ItemCardType itemCard, string materialName, Color color, Action onComplete)
