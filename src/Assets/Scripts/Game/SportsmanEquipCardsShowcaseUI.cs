@@ -58,7 +58,7 @@ namespace Fencing
 					Debug.LogError("Can't parse default material name");
 					return;
 				}
-				_materialMapping.Add(m, i);
+				_materialMapping[m] = i;
 			}
 		}
 
