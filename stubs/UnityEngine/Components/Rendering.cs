@@ -150,6 +150,8 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         [SerializeField] private byte[] _data = new byte[0];
+        private TextureFormat _format = TextureFormat.RGBA32;
+        private Color[] _pixels;
 
         // A blank texture, as a placeholder asset.
         private Texture2D()
@@ -166,6 +168,7 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
+            _format = textureFormat;
         }
 
         // Keeps the bytes; a PNG gives its size from its header.
@@ -192,6 +195,47 @@ namespace UnityEngine
         public byte[] GetRawTextureData()
         {
             return (byte[])_data.Clone();
+        }
+
+        // Keeps the pixels; the raw data holds them in the texture's format (RGB565: 5, 6 and 5 bits; RGBA32: a byte each), with no mip levels.
+        public void SetPixels(Color[] colors)
+        {
+            _pixels = (Color[])colors.Clone();
+            bool rgb565 = _format == TextureFormat.RGB565;
+            _data = new byte[_pixels.Length * (rgb565 ? 2 : 4)];
+            for (int i = 0; i < _pixels.Length; i++)
+            {
+                Color32 c = _pixels[i];
+                if (rgb565)
+                {
+                    int packed = (c.r >> 3) << 11 | (c.g >> 2) << 5 | c.b >> 3;
+                    _data[i * 2] = (byte)packed;
+                    _data[i * 2 + 1] = (byte)(packed >> 8);
+                }
+                else
+                {
+                    _data[i * 4] = c.r;
+                    _data[i * 4 + 1] = c.g;
+                    _data[i * 4 + 2] = c.b;
+                    _data[i * 4 + 3] = c.a;
+                }
+            }
+        }
+
+        // Blends the four set pixels nearest to (u, v), clamped at the edges; a texture whose pixels were never set is blank.
+        public Color GetPixelBilinear(float u, float v)
+        {
+            if (_pixels == null || _pixels.Length < width * height || width <= 0 || height <= 0)
+            {
+                return new Color(0, 0, 0, 0);
+            }
+            float x = Mathf.Clamp(u * width - 0.5f, 0, width - 1);
+            float y = Mathf.Clamp(v * height - 0.5f, 0, height - 1);
+            int x0 = (int)x, y0 = (int)y;
+            int x1 = Mathf.Min(x0 + 1, width - 1), y1 = Mathf.Min(y0 + 1, height - 1);
+            Color bottom = Color.LerpUnclamped(_pixels[y0 * width + x0], _pixels[y0 * width + x1], x - x0);
+            Color top = Color.LerpUnclamped(_pixels[y1 * width + x0], _pixels[y1 * width + x1], x - x0);
+            return Color.LerpUnclamped(bottom, top, y - y0);
         }
 
         public void Apply(bool updateMipmaps)

@@ -37,9 +37,25 @@ namespace Fencing
 				return result;
 			}
 			var texture = LoadTexture(flagId, folder);
-			File.WriteAllBytes(cachePath, texture.GetRawTextureData());
+			if (texture.name == folder + "_" + flagId + "_not_found")
+				return texture;
+			var converted = ToCacheFormat(texture, width, height, textureFormat);
+			File.WriteAllBytes(cachePath, converted.GetRawTextureData());
+			Object.Destroy(converted);
 			SetNoBackupFlag(cachePath);
 			return texture;
+		}
+
+		private static Texture2D ToCacheFormat(Texture2D source, int width, int height, TextureFormat textureFormat)
+		{
+			var pixels = new Color[width * height];
+			for (int y = 0; y < height; y++)
+				for (int x = 0; x < width; x++)
+					pixels[y * width + x] = source.GetPixelBilinear((x + 0.5f) / width, (y + 0.5f) / height);
+			var result = new Texture2D(width, height, textureFormat, true);
+			result.SetPixels(pixels);
+			result.Apply(true);
+			return result;
 		}
 
 		public static void CacheTexture(string folder, string flagId, int width, int height, TextureFormat textureFormat)
@@ -50,7 +66,11 @@ namespace Fencing
 			if (File.Exists(cachePath))
 				return;
 			var texture = LoadTexture(flagId, folder);
-			File.WriteAllBytes(cachePath, texture.GetRawTextureData());
+			if (texture.name == folder + "_" + flagId + "_not_found")
+				return;
+			var converted = ToCacheFormat(texture, width, height, textureFormat);
+			File.WriteAllBytes(cachePath, converted.GetRawTextureData());
+			Object.Destroy(converted);
 			SetNoBackupFlag(cachePath);
 		}
 
