@@ -177,8 +177,8 @@ namespace Fencing
 
 		public void SetCoachHit(string desc, string caption, Action tapAciton = null)
 		{
-			_viewModel.Description = TextConverting(desc, MessageEventFormatVariableType.GenderMan, MessageEventFormatVariableType.CityCaptureEvent);
-			_viewModel.Caption = TextConverting(caption, MessageEventFormatVariableType.GenderMan, MessageEventFormatVariableType.CityCaptureEvent);
+			_viewModel.Description = TextConverting(desc, FormatVariable(MessageEventFormatVariableType.GenderMan, null), FormatVariable(MessageEventFormatVariableType.CityCaptureEvent, null));
+			_viewModel.Caption = TextConverting(caption, FormatVariable(MessageEventFormatVariableType.GenderMan, null), FormatVariable(MessageEventFormatVariableType.CityCaptureEvent, null));
 
 			_viewModel.IsTrainer = true;
 			_viewModel.IsManager = false;
@@ -191,8 +191,8 @@ namespace Fencing
 
 		public void SetManager(string caption, string desc, Action tapAciton = null)
 		{
-			_viewModel.Description = TextConverting(desc, MessageEventFormatVariableType.GenderMan, MessageEventFormatVariableType.CityCaptureEvent);
-			_viewModel.Caption = TextConverting(caption, MessageEventFormatVariableType.GenderMan, MessageEventFormatVariableType.CityCaptureEvent);
+			_viewModel.Description = TextConverting(desc, FormatVariable(MessageEventFormatVariableType.GenderMan, null), FormatVariable(MessageEventFormatVariableType.CityCaptureEvent, null));
+			_viewModel.Caption = TextConverting(caption, FormatVariable(MessageEventFormatVariableType.GenderMan, null), FormatVariable(MessageEventFormatVariableType.CityCaptureEvent, null));
 
 			_viewModel.IsTrainer = false;
 			_viewModel.IsManager = true;
