@@ -140,7 +140,7 @@ namespace Fencing
 
           if (selectedIndex == i)
           {
-            slot.Actions.SelectItem(i);
+            slot.Actions.SelectItem(slot.Actions.Count - 1);
           }
           else
           {
@@ -156,7 +156,7 @@ namespace Fencing
                                                     BattleActionContext selectedItem = slot.InactiveActions.SelectedItem;
                                                     BattleAction battleAction = (BattleAction) selectedItem.Model;
                                                     battleAction.SetAsActive();
-                                                    PopulateSlotsWithActions(_player, slotsCollection, filter);
+                                                    PopulateSlotsWithActions(sportsman, slotsCollection, filter);
                                                     slot.SelectionActive = false;
                                                   };
       }
