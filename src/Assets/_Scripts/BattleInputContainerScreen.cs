@@ -44,7 +44,7 @@ namespace Fencing
 				_pauseCustomButtons[i].enabled = !isSuspend;
 			}
 			_canvasGroup.alpha = isSuspend ? 0f : 1f;
-			_eventSystem.enabled = isSuspend;
+			_eventSystem.enabled = !isSuspend;
 		}
 
 		private void OnEnable()
