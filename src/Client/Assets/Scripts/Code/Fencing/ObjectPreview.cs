@@ -85,6 +85,11 @@ namespace Fencing
             if (_rotatedAngle >= 360f)
             {
                 transform.localRotation = _startRotation;
+                if (_targetIndex != _shownIndex)
+                {
+                    _rotatedAngle = 0f;
+                    return;
+                }
                 _isRotating = false;
                 _targetIndex = -1;
                 OnEndRotation();
