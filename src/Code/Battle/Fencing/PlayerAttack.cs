@@ -489,7 +489,7 @@ namespace Fencing
         {
             base.SafeUpdate();
 
-            if (!_gameBbMediator.IsInFight || _gamePause.IsSinglePlayerPause)
+            if ((!_gameBbMediator.IsInFight && !_gameBbMediator.IsInTraining) || _gamePause.IsSinglePlayerPause)
             {
                 return;
             }
