@@ -94,6 +94,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
+        public float distance { get; set; }
         public Collider collider { get; set; }
 
         public Transform transform

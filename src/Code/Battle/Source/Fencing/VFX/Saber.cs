@@ -124,7 +124,7 @@ namespace Fencing
                 }
             }
 
-            RaycastHit[] sortedHits = buffer.ToArray();
+            RaycastHit[] sortedHits = buffer.OrderBy(h => h.distance).ToArray();
             
             if (sortedHits.Length > 0)
             {
