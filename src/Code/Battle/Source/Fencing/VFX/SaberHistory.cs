@@ -84,6 +84,8 @@ namespace Fencing
 				Timestamp = Time.time,
 			};
 
+			if (prevItem == null)
+				prevItem = nextItem;
 			float t = Mathf.InverseLerp(prevItem.Timestamp, nextItem.Timestamp, timestamp);
 			Vector3 start = Vector3.Lerp(prevItem.StartPoint, nextItem.StartPoint, t);
 			Vector3 end = Vector3.Lerp(prevItem.EndPoint, nextItem.EndPoint, t);
