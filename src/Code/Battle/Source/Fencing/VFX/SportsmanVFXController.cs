@@ -30,8 +30,8 @@ namespace Fencing
 
             if (_followTarget != FollowTarget.None)
             {
-                LinkTransform linkTransform = gameobjectInstance.GetComponent<LinkTransform>() ??
-                                              gameobjectInstance.AddComponent<LinkTransform>();
+                LinkTransform linkTransform = gameobjectInstance.GetComponent<LinkTransform>();
+                if (linkTransform == null) linkTransform = gameobjectInstance.AddComponent<LinkTransform>();
                 linkTransform.Target = GetTransformByTarget(_followTarget, constructor);
                 linkTransform.IsInheritRotation = true;
             }
