@@ -72,6 +72,11 @@ namespace Fencing
                     screen.OnResetSportsmans += OnResetSportsmans;
                     screen.OnClose += OnRoundPrepareScreenClosed;    
                 }
+                else
+                {
+                    this.Player.PrepareForNewRound();
+                    this.Opponent.PrepareForNewRound();
+                }
             }
             else
             {
