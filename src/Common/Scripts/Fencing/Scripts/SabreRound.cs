@@ -67,6 +67,7 @@ namespace Fencing
 
         public override void StopRound()
         {
+            base.StopRound();
             _playerStateIcon.SetEnabled(false);
             _opponentStateIcon.SetEnabled(false);
             ClearDelayChangeAttacker();
