@@ -20,6 +20,7 @@ namespace Fencing
             
             int halfTotalCount = Mathf.RoundToInt(rect.width / itemRect.width)/2;
             int halfTotalHeight = Mathf.RoundToInt(rect.height / itemRect.height)/2;
+            int cellCount = Mathf.Max(1, halfTotalCount * 2) * Mathf.Max(1, halfTotalHeight * 2);
 
             var otherPos = new List<Vector3>();
             for (int i = 0; i < transform.childCount; i++)
@@ -29,7 +30,7 @@ namespace Fencing
                 do
                 {
                     pos = new Vector3(Mathf.RoundToInt(Random.Range(-halfTotalCount, halfTotalCount) * itemRect.width), Mathf.RoundToInt(Random.Range(-halfTotalHeight, halfTotalHeight) * itemRect.height), 0);
-                } while (otherPos.Contains(pos));
+                } while (otherPos.Contains(pos) && otherPos.Count < cellCount);
                 otherPos.Add(pos);
                 child.localPosition = pos;
             }
