@@ -313,7 +313,7 @@ namespace Fencing
             if (text)
                 _animatedText.Skip();
 
-            return caption && text;
+            return caption || text;
         }
 
         [BindableMethod]
