@@ -67,7 +67,7 @@ namespace Fencing
 
             _initialized = true;
             _clubModule = _sharedLogicCore.Context.ClubModule;
-            _clubModule.OnMissionRemoved += (s) => UpdateMission();
+            _clubModule.OnMissionRemoved += (s) => { if (this != null) UpdateMission(); };
             _lockerId = _definitions.MenuButtons.First(x => x.Id == "Club").LockerId;
             _facebookLogin.OnLogin += SetLoggedIn;
             _facebookLogin.OnLogout += OnLogout;
@@ -348,7 +348,10 @@ namespace Fencing
                 {
                     sportsmanState.FacebookId = facebookId;
                     f.SportsmanState = sportsmanState;
-                    _viewModel.Friends.Add(f.ViewModel);
+                    if (!_viewModel.Friends.Contains(f.ViewModel))
+                    {
+                        _viewModel.Friends.Add(f.ViewModel);
+                    }
                 }
             }
             TryCheckManyFriendsAchievment();
