@@ -70,7 +70,7 @@ namespace Fencing
 
         public Property<string> IdProperty
         {
-            get { return _privateIconProperty; }
+            get { return _privateIdProperty; }
         }
 
         public string Id
