@@ -135,6 +135,7 @@ namespace Fencing
             
             KillTweener(_lightTweener);
             KillTweener(_cameraFloatingTweener);
+            KillTweener(_blurTweener);
             
             KillMainCameraTweeners();
         }
