@@ -166,6 +166,7 @@ public class AttackMovesDataRecorder : MonoBehaviour {
 
     private void CleanUp() {
         _dataToStore = null;
+        _activeRecordData = null;
         _awaitingAnimationCtrlIdx = 0;
         _awaitingAttackAnimationIdx = 0;
         if (_awaitAnimationControllers != null) {
