@@ -14,6 +14,8 @@ public abstract class AwaitAnimBaseController {
     
     public bool IsActive { get; protected set; }
 
+    private bool _forcedCleanUp;
+
     protected AwaitAnimBaseController(AttackMovesDataRecorder owner, AnimationId animId, Action onDone, float delay = 0, float blendValue = 0) {
         Owner = owner;
         AnimId = animId;
@@ -24,6 +26,7 @@ public abstract class AwaitAnimBaseController {
 
     public virtual void Start() {
         IsActive = true;
+        _forcedCleanUp = false;
         string animName = Owner.GetAnimNameById(AnimId);
         PestelLib.Utils.LogUtils.FrameLog("Gonna start from " + animName);
         
@@ -49,16 +52,23 @@ public abstract class AwaitAnimBaseController {
     }
 
     public void ForceCleanUp() {
+        _forcedCleanUp = true;
         CleanUp();
     }
 
     protected virtual void Complete() {
+        if (_forcedCleanUp) {
+            return;
+        }
         Owner.StartCoroutine(DoComplete());
     }
 
     protected IEnumerator DoComplete() {
         if (Delay > 0) {
             yield return new WaitForSeconds(Delay);        
+        }
+        if (_forcedCleanUp) {
+            yield break;
         }
         CleanUp(); 
         OnDone();
