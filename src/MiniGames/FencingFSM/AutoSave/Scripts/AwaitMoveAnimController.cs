@@ -6,6 +6,7 @@ namespace Fencing.AttackMovesData {
 public class AwaitMoveAnimController : AwaitAnimBaseController {
     private readonly float _animTime;
     private bool _isLooped;
+    private bool _isCompleted;
 
     public AwaitMoveAnimController(AttackMovesDataRecorder owner, AnimationId animId, Action onDone, float animTime, float delay = 0, float blendValue = 0) : base(owner, animId, onDone, delay, blendValue) {
         _animTime = animTime;
@@ -17,6 +18,7 @@ public class AwaitMoveAnimController : AwaitAnimBaseController {
 
     public override void Start() {
         _isLooped = false;
+        _isCompleted = false;
         Owner.Animator.SetFloat("StepDist", BlendValue);
         base.Start();
     }
@@ -42,7 +44,8 @@ public class AwaitMoveAnimController : AwaitAnimBaseController {
             return;
         }
         
-        if (normTime >= _animTime) {
+        if (!_isCompleted && normTime >= _animTime) {
+            _isCompleted = true;
             Complete();        
         }
     }
