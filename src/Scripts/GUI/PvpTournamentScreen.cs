@@ -116,7 +116,7 @@ namespace Fencing
         [BindableMethod]
         public void StartBattle()
         {
-            if (Input.GetKey(KeyCode.LeftControl))
+            if (UnityEngine.Debug.isDebugBuild && Input.GetKey(KeyCode.LeftControl))
             {
                 _commandProcessor.ExecuteCommand(new CommandTournamentProcessResults(){ OpponentUid = _gameBbMediator.CurrentOpponentUid, Result = EloRatingGameResult.Win});
             }

@@ -19,6 +19,12 @@ namespace UnityEngine
 
         public static bool WriteToConsole { get; set; } = true;
 
+        // The host plays as a release build.
+        public static bool isDebugBuild
+        {
+            get { return false; }
+        }
+
         public static IList<string> Lines
         {
             get
