@@ -27,6 +27,7 @@ namespace Fencing
 				if (freeSpaceInBytes < minFreeSpace)
 				{
 					OnFailed(this, new System.Exception(localization.Get("sorry_you_dont_have_enought_free_space")));
+					return;
 				}
 			}
 			OnComplete(this);
