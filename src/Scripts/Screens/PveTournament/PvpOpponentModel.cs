@@ -194,8 +194,8 @@ namespace Fencing
 
         private string FindBannerId()
         {
-            var cardId = _sportsmanState.EquippedCards.Count > 0 ? _sportsmanState.EquippedCards.Find(
-                    x => CardUtils.ItemCardTypeById(_sharedLogicCore, x.Id) == ItemCardType.Banner).Id ?? string.Empty : string.Empty;
+            var cardId = _sportsmanState.EquippedCards.Count > 0 ? _sportsmanState.EquippedCards.Where(
+                    x => CardUtils.ItemCardTypeById(_sharedLogicCore, x.Id) == ItemCardType.Banner).Select(x => x.Id).FirstOrDefault() ?? string.Empty : string.Empty;
             return cardId != string.Empty ? _sharedLogicCore.Defs.ItemCardsById[cardId].ItemId : _sharedLogicCore.Defs.ItemCardsById["zentano_card"].ItemId;
         }
     }
