@@ -278,10 +278,10 @@ namespace Fencing
             }
             var opponentSportsman = FencingSerializer.Deserialize<SportsmanState>(responseData.Profile);
             stackFriend.Add(responseData.FacebookId);
-            currentFriend = friendModels.First(x => x.Uid == responseData.FacebookId);
+            currentFriend = friendModels.FirstOrDefault(x => x.Uid == responseData.FacebookId);
             _commandProcessor.ExecuteCommand(new CommandSetFacebookOpponentId
             {
-                FacebookId = currentFriend.Uid
+                FacebookId = responseData.FacebookId
             });
             ApplyFacebookFriendProfile(opponentSportsman);
         }
@@ -290,13 +290,13 @@ namespace Fencing
         {
             var opponent = new PvpOpponentModel(ViewModel, sportsmanState, new PvpOpponentTypeModel(ViewModel.Opponents.Count,PvpOpponentType.FacebookFriend))
             {
-                FacebookOpponent = true,
-                ViewModel =
-                {
-                    Name = currentFriend.Name,
-                    Id = currentFriend.Uid
-                }    
+                FacebookOpponent = true
             };
+            if (currentFriend != null)
+            {
+                opponent.ViewModel.Name = currentFriend.Name;
+                opponent.ViewModel.Id = currentFriend.Uid;
+            }
             if (ViewModel.Opponents.Count == 2)
             {
                 ViewModel.Opponents.Remove(1);
