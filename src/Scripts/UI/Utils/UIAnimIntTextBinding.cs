@@ -237,6 +237,16 @@ namespace UiData
                     if (InstantSetToZero)
                     {
                         _currentValue = _targetValue;
+                        if (!string.IsNullOrEmpty(Sound) && _soundSarted)
+                        {
+                            MasterAudio.StopAllOfSound(Sound);
+                            _soundSarted = false;
+                        }
+                        if (EventTextChange != null)
+                        {
+                            EventTextChange();
+                        }
+                        UpdateReceiver();
                         return;
                     }
                     else
