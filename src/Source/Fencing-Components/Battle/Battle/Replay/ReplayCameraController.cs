@@ -28,6 +28,11 @@ namespace Fencing
             _replayManager.OnReplayEnd += ReplayManagerOnOnReplayEnd;
         }
 
+        private void OnDestroy()
+        {
+            Destroy();
+        }
+
         private void Destroy()
         {
             _replayManager.OnReplayBegin -= ReplayManagerOnOnReplayBegin;
