@@ -48,7 +48,7 @@ namespace Fencing
                     rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x + pointX, rectTransform.anchoredPosition.y);
                     break;
                 case PointEdge.Right:
-                    pointX = _width - (int)_safeArea.width;
+                    pointX = _width - (int)_safeArea.xMax;
                     rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x - pointX, rectTransform.anchoredPosition.y);
                     break;
                 default:
@@ -74,13 +74,13 @@ namespace Fencing
                     rectTransform.anchorMin = new Vector2(rectTransform.anchorMin.x - minAnchor.x, rectTransform.anchorMin.y);
                     break;
                 case Operation.AddToRightSide:
-                    rectTransform.anchorMax = new Vector2(rectTransform.anchorMax.x + minAnchor.x, rectTransform.anchorMax.y);
+                    rectTransform.anchorMax = new Vector2(rectTransform.anchorMax.x + (1f - maxAnchor.x), rectTransform.anchorMax.y);
                     break;
                 case Operation.SubstractFromLeftSide:
                     rectTransform.anchorMin = new Vector2(rectTransform.anchorMin.x + minAnchor.x, rectTransform.anchorMin.y);
                     break;
                 case Operation.SubstractFromRightSide:
-                    rectTransform.anchorMax = new Vector2(rectTransform.anchorMax.x - minAnchor.x, rectTransform.anchorMax.y);
+                    rectTransform.anchorMax = new Vector2(rectTransform.anchorMax.x - (1f - maxAnchor.x), rectTransform.anchorMax.y);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("operation", operation, null);
