@@ -91,6 +91,8 @@ namespace Fencing
                     "RewardSplashScreen");
             }
 
+            if (messageBoxScreen == null) return;
+
             var messageBoxRevenueScreen = messageBoxScreen.GetComponent<MessageBoxRevenueScreen>();
             messageBoxRevenueScreen.SetRevenue(revenueDef);
         }
