@@ -107,7 +107,7 @@ namespace Fencing
 
         private void CollectionChanged(UiData.Collection<SelectedCardContext> cards)
         {
-            if (!ReferenceEquals(_cards, null)) ResetAll();
+            if (!ReferenceEquals(_cards, null) && _focusCard != null) ResetAll();
             
             Cards = cards;
 
@@ -116,6 +116,7 @@ namespace Fencing
             RecalculateContentWidth();
 
             FocusCardIndex = _cardsCount > 0 ? _cards.SelectedIndex : NoCardsIndex;
+            if (FocusCardIndex == NoCardsIndex) return;
             
             SpawnCardsTo(FocusCardIndex);            
             
@@ -132,9 +133,9 @@ namespace Fencing
             _cards.SelectedItem.Selected = false;
             _focusCard.Deselect();
             
-            _cardsBehaviour.Clear();
-
             ResetCards();
+
+            _cardsBehaviour.Clear();
 
             FocusCardIndex = _cardsCount = NoCardsIndex;
 
