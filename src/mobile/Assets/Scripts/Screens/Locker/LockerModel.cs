@@ -34,6 +34,9 @@ namespace Fencing
             if (!_sharedLogicCore.Defs.LockerDefsById.TryGetValue(lockerId, out _lockerDef))
             {
                 _viewModel.Locked = false;
+                _viewModel.LockedByLevel = false;
+                _viewModel.Level = 0;
+                _viewModel.Message = null;
                 return;
             }
             
@@ -45,6 +48,11 @@ namespace Fencing
                 _viewModel.Message = string.Format(localization.Get("locked_by_level"), _lockerDef.Level);
                 _viewModel.LockedByLevel = true;
                 _viewModel.Level = _lockerDef.Level;
+            }
+            else
+            {
+                _viewModel.LockedByLevel = false;
+                _viewModel.Level = 0;
             }
         }
 
