@@ -26,7 +26,7 @@ namespace Fencing
                 images[i].material = _imagesMaterials[i];
                 if (!images[i].material.HasProperty("_Color"))
                 {
-                    return;
+                    continue;
                 }
 
                 Color color = images[i].material.GetColor("_Color");
