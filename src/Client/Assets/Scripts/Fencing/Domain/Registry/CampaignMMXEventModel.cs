@@ -438,7 +438,7 @@ namespace Fencing
 
         private bool CheckCheats()
         {
-            if (Input.GetKey(KeyCode.LeftControl) || _sessionData.FastWin)
+            if ((UnityEngine.Debug.isDebugBuild && Input.GetKey(KeyCode.LeftControl)) || _sessionData.FastWin)
             {
                 _gameBbMediator.CurrentLevelId = _state.Id;
                 _commandProcessor.ExecuteCommand(new S.CommandPvpProcessResults
