@@ -72,6 +72,8 @@ namespace Tests.Jobs
             var mediator = _game.Resolve<GameBBMediator>();
             Assert.True(mediator.IsInFight);
             Assert.IsType<StandardRound>(mediator.RoundLogic);
+            // The UI takes taps while the round runs: the fight's input is not suspended.
+            Assert.True(_game.Resolve<UnityEngine.EventSystems.EventSystem>().enabled);
             var input = Assert.IsType<BattleInputStandardScreen>(_game.Resolve<Gui>().Get<BattleInputContainerScreen>().InputScreen);
 
             input.ClickRight(true);
