@@ -75,7 +75,8 @@ namespace Fencing
         public void ShowChangeOverEffect()
         {
             var vfx = _poolManager.Spawn(_changeOverVfxPrefab);
-            LinkTransform link = vfx.GetComponent<LinkTransform>() ?? vfx.AddComponent<LinkTransform>();
+            LinkTransform link = vfx.GetComponent<LinkTransform>();
+            if (link == null) link = vfx.AddComponent<LinkTransform>();
             link.Target = _cameraSelector.UsedCamera.transform;
             link.Offset = _cameraSelector.UsedCamera.transform.forward;
             link.IsInheritRotation = true;
