@@ -1,4 +1,4 @@
-// Shared logic, part two: item cards and their effects, card drops, shop, PvP, club, quests and the MK tower, each rule
+// Rules of the shared logic modules: item cards and their effects, card drops, shop, PvP, club, quests and the MK tower, each rule
 // run as the client runs it (a command through SharedLogicCore.Process on a new player's state and the game's data file).
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class Modules2Tests
+    public class CardsAndCompetitionModulesTests
     {
         private static readonly string DataJson = File.ReadAllText(FindDataFile());
 

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class Modules1Tests
+    public class PlayerProgressModulesTests
     {
         private static Definitions _defs;
 
