@@ -103,8 +103,8 @@ namespace Tests.Jobs
 
         // The focus level of the Regional tier (ConstantSettings.FocusTutorialLevelId) starts with the focus tutorial
         // (TutorialRoundFocus); won, it goes on to the level's own fight, where focus is on. The City1 events are won as the
-        // campaign's fights send their results, and the map's flight to the new tier is over (its end's command: CitiesMap's
-        // flight throws here, issue 16.3).
+        // campaign's fights send their results, and the map's flight to the new tier is taken as over (its end's command), so
+        // the map opens on the new tier.
         [Fact]
         public void TheFocusLevelTeachesFocusThenItsFightHasFocusOn()
         {

@@ -1,4 +1,4 @@
-// The start (issue 13): the host's start scene (player/StartScene.cs) through the game's own start-up code, Initializer.Awake.
+// The start: the host's start scene (player/StartScene.cs) through the game's own start-up code, Initializer.Awake.
 using System;
 using System.IO;
 using Fencing;
