@@ -37,13 +37,19 @@ namespace Fencing
 				return result;
 			}
 			var texture = LoadTexture(flagId, folder);
+			WriteToCache(cachePath, texture, folder, flagId, width, height, textureFormat);
+			return texture;
+		}
+
+		// Stores the texture in the format and size the cache is read back in; a missing asset is not stored.
+		private static void WriteToCache(string cachePath, Texture2D texture, string folder, string flagId, int width, int height, TextureFormat textureFormat)
+		{
 			if (texture.name == folder + "_" + flagId + "_not_found")
-				return texture;
+				return;
 			var converted = ToCacheFormat(texture, width, height, textureFormat);
 			File.WriteAllBytes(cachePath, converted.GetRawTextureData());
 			Object.Destroy(converted);
 			SetNoBackupFlag(cachePath);
-			return texture;
 		}
 
 		private static Texture2D ToCacheFormat(Texture2D source, int width, int height, TextureFormat textureFormat)
@@ -66,12 +72,7 @@ namespace Fencing
 			if (File.Exists(cachePath))
 				return;
 			var texture = LoadTexture(flagId, folder);
-			if (texture.name == folder + "_" + flagId + "_not_found")
-				return;
-			var converted = ToCacheFormat(texture, width, height, textureFormat);
-			File.WriteAllBytes(cachePath, converted.GetRawTextureData());
-			Object.Destroy(converted);
-			SetNoBackupFlag(cachePath);
+			WriteToCache(cachePath, texture, folder, flagId, width, height, textureFormat);
 		}
 
 		private static string GetCachePath(string folder, string flagId)
