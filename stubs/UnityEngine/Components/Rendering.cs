@@ -179,6 +179,7 @@ namespace UnityEngine
                 return false;
             }
             _data = (byte[])data.Clone();
+            _pixels = null;
             if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
             {
                 width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
@@ -190,6 +191,7 @@ namespace UnityEngine
         public void LoadRawTextureData(byte[] data)
         {
             _data = data == null ? new byte[0] : (byte[])data.Clone();
+            _pixels = null;
         }
 
         public byte[] GetRawTextureData()
