@@ -108,6 +108,7 @@ namespace Tests.Jobs
             _game.Frames(90);
             _game.DismissNotifications(); // the tower's welcome
             var screen = Assert.IsType<LeaderboardScreen>(_game.TopScreen);
+            Assert.True(screen.ViewModel.IsElevatorEnabled); // no first-time message: the elevator runs
             Assert.Equal(2, screen.ViewModel.MkTowerState.MkTowerModes.Count);
             Assert.Equal(MkTowerMode.Normal, screen.ViewModel.MkTowerState.MkTowerModes.GetItem(0).MkTowerMode);
             Assert.Equal(energy.MaxEnergy, energy.Amount(DateTime.UtcNow));
@@ -130,6 +131,7 @@ namespace Tests.Jobs
             cards.GetType().GetMethod("OnContinue").Invoke(cards, null);
             _game.Frames(150); // the first win's achievement popup closes itself
             Assert.Same(screen, _game.TopScreen);
+            Assert.True(screen.ViewModel.IsElevatorEnabled);
             screen.GoBack(); // the main menu the fight was started from is still under the tower
             _game.Frames(30);
             Assert.Same(menu, _game.TopScreen);

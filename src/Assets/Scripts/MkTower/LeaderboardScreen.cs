@@ -179,6 +179,7 @@ namespace Fencing
             
             ViewModel.ShowPopup = false;
             ViewModel.MkTowerState.IsVIsibleModeList = false;
+            ViewModel.IsElevatorEnabled = false;
         }
 
         [UsedImplicitly]
@@ -205,7 +206,6 @@ namespace Fencing
             ViewModel.IsFirstTime = !_sharedLogicCore.Context.TutorialModule.IsStepPassed(S.TutorialFlags.LeaderboardTutorial);
             ViewModel.IsStylesVisited = _sharedLogicCore.Context.PlayerIdentity.IsMenuVisited("StyleGroups");
             ViewModel.IsMkTowerStarted = _sharedLogicCore.Context.MkTowerModule.IsStarted;
-            ViewModel.IsElevatorEnabled = false;
             ViewModel.TotalWins = PestelMathf.Clamp(_sharedLogicCore.Context.MkTowerModule.TotalWins + 1, 1, 12);
 
             FillElevatorContext(_sharedLogicCore.Context.MkTowerModule.TowerEvents);
