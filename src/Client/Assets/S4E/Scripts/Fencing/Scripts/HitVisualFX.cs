@@ -35,12 +35,12 @@ namespace Fencing
         {
             if (newParticle != null)
                 _poolManager.Despawn(newParticle);
+            newParticle = _poolManager.Spawn(_vfxPrefab);
             if (_constructor.ChestOrigin != null)
             {
-                newParticle = _poolManager.Spawn(_vfxPrefab);
                 newParticle.transform.SetParent(_constructor.ChestOrigin);
-                _vfx = newParticle.GetComponent<BaseVFX>();
             }
+            _vfx = newParticle.GetComponent<BaseVFX>();
             _vfx.transform.position = pos;
             _vfx.transform.rotation = Quaternion.FromToRotation(Vector3.forward, normal);
             _vfx.Show();
