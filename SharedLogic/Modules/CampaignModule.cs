@@ -332,7 +332,7 @@ namespace PestelLib.SharedLogic.Modules
             }
         }
 
-        // An "event reach" quest is completed when its level is.
+        // An "event reach" quest is completed when its event has been counted up to its Amount.
         public bool IsEventReachedQuestCompleted(QuestDef quest)
         {
             var state = State.Quests.Find(x => x.Id == quest.Id);
